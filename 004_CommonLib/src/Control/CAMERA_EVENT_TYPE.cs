@@ -1,0 +1,23 @@
+namespace CommonLib.Control
+{
+    /// <summary>
+    /// Bit flags, so one value can report several camera events at once, e.g. MOTION | ALARM =
+    /// 0x0003.
+    /// </summary>
+    public enum CAMERA_EVENT_TYPE
+    {
+        NONE = 0x0000,
+        MOTION = 0x0001,
+        ALARM = 0x0002,
+        VIDEOLOSS = 0x0004,
+        IV_PASSING = 0x0008,
+        IV_ENTERING = 0x0010,
+        IV_EXITING = 0x0020,
+        IV_APPEARING = 0x0040,
+        IV_DISAPPEARING = 0x0080,
+        IV_SCENE_CHANGE = 0x0100,
+        FACE_DETECTION = 0x0200,
+        AUDIO = 0x0400,
+        DEVICE_DISCONNECT = 0x0800
+    }
+}

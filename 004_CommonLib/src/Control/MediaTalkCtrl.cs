@@ -1,0 +1,16 @@
+using System;
+
+namespace CommonLib.Control
+{
+    [Serializable]
+    public class MediaTalkCtrl : BaseCtrl
+    {
+        /// <summary>
+        /// The frame data is used only with TALK_SEND; TALK_START and TALK_STOP open and close the
+        /// talk session.
+        /// </summary>
+        public byte[] m_btOID;            //I
+        public MEDIA_CONTROL m_nControl;  //I
+        public byte[] m_btFrameData;      //I
+    }
+}

@@ -1,0 +1,172 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+
+using DataMan.Network;
+using DataMan.Utility;
+using DataMan.Diagnostics;
+using DataMan.EventArgs;
+
+using DataManStructs;
+
+namespace DataMan
+{
+	abstract class MediaStream
+	{
+		#region Fields (4) 
+
+		protected uint _streamLength;
+		protected uint _frameSize;
+		protected byte[] _frame;
+		protected List<Packet<VNP_MEDIA_HEADER>> _packetList = new List<Packet<VNP_MEDIA_HEADER>>();
+
+		#endregion Fields 
+
+		#region Properties (3) 
+        [DefaultValueAttribute(false)]
+        public bool StreamComplete
+		{
+			get;
+			protected set;
+		}
+
+		public uint MediaID
+		{
+			get
+			{
+				if (_packetList.Count > 0)
+					return _packetList[0].PacketHeader.media_session;
+
+				return 0;
+			}
+		}
+
+		public ushort FrameSequence
+		{
+			get
+			{
+				if (_packetList.Count > 0)
+					return _packetList[0].PacketHeader.frame_sequence;
+
+				return 0;
+			}
+		}
+
+		#endregion Properties 
+	}
+
+	class AudioStream : MediaStream
+	{
+		#region Methods (2) 
+
+		// Public Methods (1) 
+
+		public void AddAudioPacket(Packet<VNP_MEDIA_HEADER> packet)
+		{
+			int index = 0;
+			var packetHeader = packet.PacketHeader;
+			var packetStream = packet.PacketStream;
+			int headerSize = Marshal.SizeOf(typeof(VNP_MEDIA_HEADER));
+
+			if (packetStream == null || packetStream.Length < headerSize
+				|| (long)packetHeader.length > (long)(packetStream.Length - headerSize))
+				return;
+
+			index = _packetList.FindIndex(item => item.PacketHeader.packet_sequence == packetHeader.packet_sequence);
+			if (index != -1)
+				return;
+
+			if (packetHeader.is_extension == 1)
+			{
+				if (packetStream.Length < headerSize + Marshal.SizeOf(typeof(MEDIA_AUDIO_HEADER)))
+					return;
+
+				_packetList.Insert(0, packet);
+
+				var audioHeader = (MEDIA_AUDIO_HEADER)ObjectByteArrayConverter.ByteArrayToObject(packet.PacketStream,
+					Marshal.SizeOf(typeof(VNP_MEDIA_HEADER)), typeof(MEDIA_AUDIO_HEADER));
+
+				_frameSize = (uint)Marshal.SizeOf(typeof(MEDIA_AUDIO_HEADER)) + audioHeader.frame_size;
+
+				_streamLength += packetHeader.length;
+
+				if (_streamLength >= _frameSize)
+				{
+					StreamComplete = true;
+
+					CompleteAudioFrame();
+				}
+			}
+			else
+			{
+				index = _packetList.FindIndex(item => (Math.Abs(item.PacketHeader.packet_sequence - packetHeader.packet_sequence) < 31676)
+						 && item.PacketHeader.packet_sequence > packetHeader.packet_sequence);
+
+				if (index == -1)
+					index = _packetList.Count;
+
+				_packetList.Insert(index, packet);
+
+				_streamLength += packetHeader.length;
+
+				if (_frameSize > 0 && _streamLength >= _frameSize)
+				{
+					StreamComplete = true;
+
+					CompleteAudioFrame();
+				}
+			}
+		}
+
+		// Private Methods (1) 
+
+		private void CompleteAudioFrame()
+		{
+			try
+			{
+				if (StreamComplete)
+				{
+					_frame = new byte[_frameSize];
+					int index = 0;
+					int headerSize = Marshal.SizeOf(typeof(VNP_MEDIA_HEADER));
+
+					foreach (var item in _packetList)
+					{
+						var packetHeader = item.PacketHeader;
+						var packetStream = item.PacketStream;
+
+						int count = (int)Math.Min((long)packetHeader.length, (long)(_frame.Length - index));
+						Array.Copy(packetStream, headerSize, _frame, index, count);
+						index += count;
+
+						if (index >= _frame.Length)
+							break;
+					}
+				}
+			}
+			catch (Exception exp)
+			{
+				SolralixDebug.WriteLine("[AudioStream.CompleteAudioFrame]" + exp.ToString());
+			}
+		}
+		#endregion Methods 
+
+		#region Property (1)
+		/// <summary>
+		/// 获取音频帧
+		/// </summary>
+		public byte[] GetAudioFrame()
+		{
+			return _frame;
+		}
+		#endregion
+	}
+
+	class VideoInfo
+	{
+		public uint VideoID {get; set;}
+        public byte[] VideoInfoStruct{ get;set;}
+
+	}
+}

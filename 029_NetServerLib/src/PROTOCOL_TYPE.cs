@@ -1,0 +1,13 @@
+namespace NetServerLib
+{
+    /// <summary>
+    /// Selects the socket kind an acceptor opens; only TCP and UDP are handled by BaseAcceptor.
+    /// </summary>
+    public enum PROTOCOL_TYPE
+    {
+        NONE = 0,
+        TCP,
+        UDP,
+        UDP_MULTICAST,
+    }
+}

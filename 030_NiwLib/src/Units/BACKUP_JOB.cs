@@ -1,0 +1,96 @@
+namespace NiwLib.Units
+{
+    /// <summary>
+    /// Each BJ_n member has the value n, and NONE is 0, so the value can be used directly as a job
+    /// number from 1 to 82.
+    /// </summary>
+    public enum BACKUP_JOB
+    {
+        /// <summary>
+        /// Appending BJ_83 keeps the value-equals-suffix rule; inserting in the middle breaks it.
+        /// </summary>
+        NONE,  //0
+        BJ_1,  //1
+        BJ_2,  //2
+        BJ_3,  //3
+        BJ_4,  //4
+        BJ_5,  //5
+        BJ_6,  //6
+        BJ_7,  //7
+        BJ_8,  //8
+        BJ_9,  //9
+        BJ_10,  //10
+        BJ_11,  //11
+        BJ_12,  //12
+        BJ_13,  //13
+        BJ_14,  //14
+        BJ_15,  //15
+        BJ_16,  //16
+        BJ_17,  //17
+        BJ_18,  //18
+        BJ_19,  //19
+        BJ_20,  //20
+        BJ_21,  //21
+        BJ_22,  //22
+        BJ_23,  //23
+        BJ_24,  //24
+        BJ_25,  //25
+        BJ_26,  //26
+        BJ_27,  //27
+        BJ_28,  //28
+        BJ_29,  //29
+        BJ_30,  //30
+        BJ_31,  //31
+        BJ_32,  //32
+        BJ_33,  //33
+        BJ_34,  //34
+        BJ_35,  //35
+        BJ_36,  //36
+        BJ_37,  //37
+        BJ_38,  //38
+        BJ_39,  //39
+        BJ_40,  //40
+        BJ_41,  //41
+        BJ_42,  //42
+        BJ_43,  //43
+        BJ_44,  //44
+        BJ_45,  //45
+        BJ_46,  //46
+        BJ_47,  //47
+        BJ_48,  //48
+        BJ_49,  //49
+        BJ_50,  //50
+        BJ_51,  //51
+        BJ_52,  //52
+        BJ_53,  //53
+        BJ_54,  //54
+        BJ_55,  //55
+        BJ_56,  //56
+        BJ_57,  //57
+        BJ_58,  //58
+        BJ_59,  //59
+        BJ_60,  //60
+        BJ_61,  //61
+        BJ_62,  //62
+        BJ_63,  //63
+        BJ_64,  //64
+        BJ_65,  //65
+        BJ_66,  //66
+        BJ_67,  //67
+        BJ_68,  //68
+        BJ_69,  //69
+        BJ_70,  //70
+        BJ_71,  //71
+        BJ_72,  //72
+        BJ_73,  //73
+        BJ_74,  //74
+        BJ_75,  //75
+        BJ_76,  //76
+        BJ_77,  //77
+        BJ_78,  //78
+        BJ_79,  //79
+        BJ_80,  //80
+        BJ_81,  //81
+        BJ_82  //82
+    }
+}

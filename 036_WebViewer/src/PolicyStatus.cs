@@ -1,0 +1,9 @@
+namespace WebViewer{
+    /// <summary>
+    /// Shows whether Start or Stop was called last.
+    /// </summary>
+    public enum PolicyStatus{
+        Stop,
+        Start
+    }
+}
