@@ -1,0 +1,44 @@
+using System.Net.Sockets;
+using System.Text;
+using WebViewer;
+using Xunit;
+
+namespace WebViewer.Tests
+{
+    public class PolicyServerTests
+    {
+        static string Ask(string request)
+        {
+            using (var client = new TcpClient("127.0.0.1", 943))
+            {
+                var stream = client.GetStream();
+                byte[] data = Encoding.UTF8.GetBytes(request);
+                stream.Write(data, 0, data.Length);
+                var reply = new StringBuilder();
+                var buffer = new byte[4096];
+                int read;
+                while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
+                    reply.Append(Encoding.UTF8.GetString(buffer, 0, read));
+                return reply.ToString();
+            }
+        }
+
+        [Fact]
+        public void AnswersThePolicyRequestAndClosesOnAnythingElse()
+        {
+            var server = new PolicyServer();
+            Assert.True(server.Start());
+            try
+            {
+                string policy = Ask("<policy-file-request/>");
+                Assert.Contains("<socket-resource port=\"4504-4509\" protocol=\"tcp\" />", policy);
+                Assert.Equal("", Ask("GET / HTTP/1.0\r\n\r\n"));
+            }
+            finally
+            {
+                server.Stop();
+            }
+            Assert.Equal(PolicyStatus.Stop, server.Status);
+        }
+    }
+}
