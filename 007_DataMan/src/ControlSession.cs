@@ -20,7 +20,7 @@ namespace DataMan
 			}
 		}
 
-		public delegate void DeviceEventSink(DataMan.EventArgs.DeviceEventArgs e);
+		public delegate void DeviceEventSink(global::DataMan.EventArgs.DeviceEventArgs e);
 		public event DeviceEventSink Event;
 		public event DeviceEventSink Response;
 
@@ -34,7 +34,7 @@ namespace DataMan
 				_timer = new Timer(new TimerCallback(this.OnTimer));
 		}
 
-		protected void FireEvent(DataMan.EventArgs.DeviceEventArgs e)
+		protected void FireEvent(global::DataMan.EventArgs.DeviceEventArgs e)
 		{
 			// Handlers are invoked on the calling thread; an exception from one stops the rest.
 			if (Event != null)
@@ -43,7 +43,7 @@ namespace DataMan
 			}
 		}
 
-		protected void FireResponse(DataMan.EventArgs.DeviceEventArgs e)
+		protected void FireResponse(global::DataMan.EventArgs.DeviceEventArgs e)
 		{
 			if (Response != null)
 			{

@@ -40,7 +40,7 @@ namespace DataMan
         {
             String msg;
             msg = String.Format("DataMan Silverlight Loading {0}.{1}", DataManInfo.com_majorversion, DataManInfo.com_minorversion);
-            NiwDebug.WriteLine(msg);
+            SolralixDebug.WriteLine(msg);
 
             AutoSearchMaster.Event += new DeviceEventSink(OnEvent);
             AutoSearchMaster.DoWork();
@@ -205,11 +205,11 @@ namespace DataMan
         {
             try
             {
-                System.Windows.Deployment.Current.Dispatcher.BeginInvoke(() => dels(serverGroupID, serverID, e));
+                System.Threading.ThreadPool.QueueUserWorkItem(_ => dels(serverGroupID, serverID, e));
             }
             catch (Exception ex)
             {
-                NiwDebug.WriteLine(String.Format("Exception : {0} - {1}", ex.GetBaseException().StackTrace, ex));
+                SolralixDebug.WriteLine(String.Format("Exception : {0} - {1}", ex.GetBaseException().StackTrace, ex));
             }
         }
 

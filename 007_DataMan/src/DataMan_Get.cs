@@ -1828,22 +1828,8 @@ namespace DataMan
             if (IsWriteLog == false)
                 DataManInfo.IsWriteLog = false;
 
-            try
-            {
-                System.IO.IsolatedStorage.IsolatedStorageSettings appSetting = System.IO.IsolatedStorage.IsolatedStorageSettings.SiteSettings;
-                if (appSetting.Contains("systemport") == true)
-                {
-                    appSetting["systemport"] = controlPort;
-                }
-                else
-                {
-                    appSetting.Add("systemport", controlPort);
-                }
-            }
-            catch (Exception )
-            {
-              
-            }
+            // The Silverlight build kept controlPort as "systemport" in the plug-in's site settings;
+            // .NET has no such store and nothing here reads it back.
                         
             ServerGroup serverGroup = ObjectByteArrayConverter.Find(_serverGroupList, item => item.ServerGroupID == serverGroupID);
             if (serverGroup == null)

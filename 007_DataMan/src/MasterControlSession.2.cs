@@ -8,8 +8,6 @@ using System.Xml.Linq;
 using DataMan.EventArgs;
 using DataMan.Network;
 using DataMan.Structs;
-using DataMan.Interface;
-using SCHandler = System.EventHandler<DataMan.EventArgs.ServerConnectionEventArgs>;
 using DeviceHandler = System.EventHandler<DataMan.EventArgs.DeviceEventArgs>;
 using DataMan.Utility;
 using DataMan.InterfaceParams;

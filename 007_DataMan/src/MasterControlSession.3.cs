@@ -4,12 +4,11 @@ namespace DataMan
     using System.Collections.Generic;
     using System.Net.Sockets;
     using System.Runtime.InteropServices;
-    using DataMan.EventArgs;
-    using DataMan.Enumerations;
-    using DataMan.Structs;
-    using DataMan.Utility;
-    using DataMan.Network;
-    using DataMan.Resources;
+    using global::DataMan.EventArgs;
+    using global::DataMan.Enumerations;
+    using global::DataMan.Structs;
+    using global::DataMan.Utility;
+    using global::DataMan.Network;
 
     /// <summary>
     /// Master control session.
@@ -483,7 +482,7 @@ namespace DataMan
                             // other uids in the same reply is dropped.
                             videoInfoListTemp = ObjectByteArrayConverter.FindAll(videoInfoList, delegate(VideoInfo info)
                             {
-                                return info.uid == currentObj.uid;
+                                return info.VideoID == currentObj.uid;
                             });
                             if (videoInfoListTemp.Count > 0)
                                 this._videoInfoList.AddRange(videoInfoListTemp);
@@ -513,7 +512,7 @@ namespace DataMan
                             {
                                 ObjectByteArrayConverter.RemoveAll(this._videoInfoList, delegate(VideoInfo each)
                                 {
-                                    return (currentObj.uid == each.uid);
+                                    return (currentObj.uid == each.VideoID);
                                 });
                             }
                         }

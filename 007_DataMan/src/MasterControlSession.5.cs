@@ -62,7 +62,6 @@ namespace DataMan
                 Array.Copy(source, 0, destination, destinationIndex, length);
         }
 
-        List<VNP_BASE_UNIT> _objList = null;
         /// <summary>
         /// This turns the children of the XML root into a flat objList. Nested elements become
         /// separate entries that follow their parent.
@@ -176,8 +175,8 @@ namespace DataMan
                         List<XMLHelper> xmlLines = x.GetXmlsByNames("SCHEDULE_LINE");
                         foreach (XMLHelper xm in xmlLines)
                         {
-                            VNP_SCHEDULE_LINE sl = xm.XmlToObj<VNP_SCHEDULE_LINE>();
-                            objList.Add(sl);
+                            VNP_SCHEDULE_LINE line = xm.XmlToObj<VNP_SCHEDULE_LINE>();
+                            objList.Add(line);
                         }
                         break;
                     case VNPE_DEVICE_TYPE.VNP_OTYPE_ALARM_OUT:
@@ -321,8 +320,8 @@ namespace DataMan
                         List<XMLHelper> xmlBcList = x.GetXmlsByNames("BACKUP_COMMON");
                         foreach (XMLHelper xb in xmlBcList)
                         {
-                            VNP_BACKUP_COMMON bc = xb.XmlToObj<VNP_BACKUP_COMMON>();
-                            objList.Add(bc);
+                            VNP_BACKUP_COMMON common = xb.XmlToObj<VNP_BACKUP_COMMON>();
+                            objList.Add(common);
                         }
 
                         List<XMLHelper> xmlSBcList = x.GetXmlsByNames("SCHEDULE_REMOTE_BACKUP_COMMON");

@@ -548,7 +548,7 @@ namespace DataMan
                     {
                         // A matching stream with no cached VideoInfo is skipped, and the search
                         // continues with the camera's other videos.
-                        VideoInfo vi = ObjectByteArrayConverter.Find(this._videoInfoList, delegate(VideoInfo item) { return item.Uid == video.uid; });
+                        VideoInfo vi = ObjectByteArrayConverter.Find(this._videoInfoList, delegate(VideoInfo item) { return item.VideoID == video.uid; });
                         if (vi != null)
                         {
                             return vi.Data;
@@ -588,7 +588,7 @@ namespace DataMan
                 {
                     // Videos without cached info or with null data contribute nothing, so the
                     // result can be shorter than the number of videos.
-                    VideoInfo vi = ObjectByteArrayConverter.Find(this._videoInfoList, delegate(VideoInfo item) { return item.Uid == videos[i].uid; });
+                    VideoInfo vi = ObjectByteArrayConverter.Find(this._videoInfoList, delegate(VideoInfo item) { return item.VideoID == videos[i].uid; });
                     if (vi != null)
                     {
                         if (vi.Data != null)

@@ -5,17 +5,14 @@
 #define RELEASE
 using System;
 using System.Collections.Generic;
-using System.Windows.Controls;
 using System.Runtime.InteropServices;
 using DataMan.Diagnostics;
 using DataMan.Enumerations;
 using DataMan.EventArgs;
 using DataMan.Structs;
 using DataMan.Information;
-using DataMan.Interface;
 using DataMan.Network;
 using DataMan.Utility;
-using MsgBox = DataMan.MessageBox;
 
 namespace DataMan
 {
@@ -597,7 +594,7 @@ namespace DataMan
 
             // Every reply that is not dropped above is traced, including commands that have no
             // handler.
-            NiwDebug.WriteLine(string.Format("*** OnRes.MCS :\t cmd = {0}, sub_cmd = {1}, res = {2}, len = {3} ***",
+            SolralixDebug.WriteLine(string.Format("*** OnRes.MCS :\t cmd = {0}, sub_cmd = {1}, res = {2}, len = {3} ***",
                 ((VNPE_COMMAND_ID)header.command).ToString(),
                 ((VNPE_SUB_COMMAND_ID)header.command_sub).ToString(),
                 ((VNPE_RESPONSE_CODE)header.rescode).ToString(),

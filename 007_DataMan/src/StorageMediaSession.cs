@@ -168,7 +168,7 @@ namespace DataMan
                 });
             }
             
-            Diagnostics.NiwDebug.WriteLine(String.Format("*** OnRes.SMS :\t cmd = {0}, sub_cmd = {1}, res = {2}, len = {3} ***", 
+            Diagnostics.SolralixDebug.WriteLine(String.Format("*** OnRes.SMS :\t cmd = {0}, sub_cmd = {1}, res = {2}, len = {3} ***", 
                 ((VNPE_COMMAND_ID)cmdHeader.command).ToString(),
                 ((VNPE_SUB_COMMAND_ID)cmdHeader.command_sub).ToString(),
                 ((VNPE_RESPONSE_CODE)cmdHeader.rescode).ToString(),
@@ -184,7 +184,7 @@ namespace DataMan
         {
             double count = videoFrameCount + audioFrameCount;
             if (count > 0)
-                Diagnostics.NiwDebug.WriteLine(String.Format(
+                Diagnostics.SolralixDebug.WriteLine(String.Format(
                     "[5 sec] {0} images received. (Video({1}, {3} bytes), Audio({2}, {4} bytes))"
                     , count, videoFrameCount, audioFrameCount, vidoeFrameLength, audioFrameLength));
 
@@ -298,7 +298,7 @@ namespace DataMan
                     if (index == -1)
                         break;
 
-                    NiwDebug.WriteLine(String.Format("[NVR.SP] drops {0} incomplete video streams.", index));
+                    SolralixDebug.WriteLine(String.Format("[NVR.SP] drops {0} incomplete video streams.", index));
 
                     videoStreamList.RemoveRange(0, index);
                 }
@@ -389,7 +389,7 @@ namespace DataMan
                         break;
 
                     string strLog = String.Format("[NVR.SP] drops {0} incomplete audio streams.", index);
-                    NiwDebug.WriteLine(strLog);
+                    SolralixDebug.WriteLine(strLog);
 
                     audioStreamList.RemoveRange(0, index);
                 }

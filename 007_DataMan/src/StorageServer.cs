@@ -269,7 +269,7 @@ namespace DataMan
 
                 case ResponseCode.MediaOpen_OK:
                 case ResponseCode.MediaClose_OK:
-                    DataMan.InterfaceParams.MediaItem item = e.Data as DataMan.InterfaceParams.MediaItem;
+                    global::DataMan.InterfaceParams.MediaItem item = e.Data as global::DataMan.InterfaceParams.MediaItem;
                     // A multicast media id of 0 means the stream is unicast, so no group is joined
                     // or left.
                     if (item._multicastMediaID != 0)

@@ -129,7 +129,7 @@ namespace DataMan
             }
             catch (Exception ex)
             {
-                NiwDebug.WriteLine(string.Format("Exception : {0} - {1}", ex.GetBaseException().StackTrace, ex));
+                SolralixDebug.WriteLine(string.Format("Exception : {0} - {1}", ex.GetBaseException().StackTrace, ex));
             }
         }
 

@@ -1,6 +1,6 @@
 using System;
 
-namespace DataMan
+namespace DataMan.Enumerations
 {
     /// <summary>
     /// 작업 성공/실패 유형
@@ -130,5 +130,12 @@ namespace DataMan
         NTPStatusEvent,
         SetupAuthEvent,
         DiskRemoveEvent,
+
+        // Used by 006/007 and 002 CGIServer.
+        DefaultSessionClose,
+        MasterServerReconnectFailed,
+        MasterServerReconnectSuccess,
+        MediaReadyEvent,
+        StorageServerReconnectSuccess,
     }
 }

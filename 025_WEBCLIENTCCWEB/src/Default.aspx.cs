@@ -62,6 +62,7 @@ namespace WEB_CLIENT_CC_WEB
 
       foreach (Process proc in Process.GetProcesses())
       {
+        try { proc.ProcessName.ToString(); } catch (InvalidOperationException) { continue; }   // exited since the list was taken (Mono reads names late)
         if (proc.ProcessName == "NiwMasterService")
         {
           registryPath = proc.MainModule.FileName.Replace(@"Bin\Service\NiwMasterService.exe", @"Config\NiwInfo.ini");
@@ -84,7 +85,7 @@ namespace WEB_CLIENT_CC_WEB
 
       if (registryPath == "")
       {
-        registryPath = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + @"\Samsung\BribeNex ware\Config\NiwInfo.ini";
+        registryPath = IniSetting.Path;
       }
 
       if (true)

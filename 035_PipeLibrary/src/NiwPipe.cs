@@ -92,10 +92,14 @@ namespace PipeLibrary
         }
         void ServiceReceive(object data)
         {
-            //ACL 생성
+            //ACL 생성 (Windows only: Mono has no pipe ACLs and knows no "Users" account)
+            PipeSecurity pipeSa = null;
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+            {
             PipeAccessRule pa = new PipeAccessRule(GetLocalNameFromSID("Users"), PipeAccessRights.ReadWrite, AccessControlType.Allow);
-            PipeSecurity pipeSa = new PipeSecurity();
+            pipeSa = new PipeSecurity();
             pipeSa.AddAccessRule(pa);
+            }
 
             while (IsRun)
             {

@@ -98,7 +98,7 @@ namespace DataMan.Utility
       }
       catch (Exception e)
       {
-        NiwDebug.WriteLine(string.Format("Exception : {0} - {1}", e.GetBaseException().StackTrace, e));
+        SolralixDebug.WriteLine(string.Format("Exception : {0} - {1}", e.GetBaseException().StackTrace, e));
       }
     }
 
@@ -140,7 +140,7 @@ namespace DataMan.Utility
       }
       catch (Exception e)
       {
-        NiwDebug.WriteLine(string.Format("Exception : {0} - {1}", e.GetBaseException().StackTrace, e));
+        SolralixDebug.WriteLine(string.Format("Exception : {0} - {1}", e.GetBaseException().StackTrace, e));
       }
     }
 
@@ -480,6 +480,68 @@ namespace DataMan.Utility
       return buf;
     }
 
+    // Members the server parts (016 master client manager, 021 storage client manager) call,
+    // which read the same XML through System.Xml.Linq.
+
+    public void SetAttribute(string name, byte value)
+    {
+      node.SetAttribute(name, value.ToString());
+    }
+
+    /// <summary>Like SetAttribute(string, string), but a null value writes an empty attribute.</summary>
+    public void SetAttributeEx(string name, string value)
+    {
+      node.SetAttribute(name, value ?? "");
+    }
+
+    /// <summary>The whole document as an XDocument (a copy: changes to it are not written back).</summary>
+    public System.Xml.Linq.XDocument Document
+    {
+      get { return doc == null ? null : System.Xml.Linq.XDocument.Parse(doc.OuterXml); }
+    }
+
+    /// <summary>The element under the cursor as an XElement (a copy).</summary>
+    public System.Xml.Linq.XElement GetRootElement()
+    {
+      return node == null ? null : System.Xml.Linq.XElement.Parse(node.OuterXml);
+    }
+
+    public static string GetAttribute(System.Xml.Linq.XElement element, string name)
+    {
+      return GetAttribute(element, name, "");
+    }
+
+    public static string GetAttribute(System.Xml.Linq.XElement element, string name, string defaultValue)
+    {
+      if (element == null) return defaultValue;
+      System.Xml.Linq.XAttribute attr = element.Attribute(name);
+      return attr == null ? defaultValue : attr.Value;
+    }
+
+    /// <summary>An empty or unreadable value gives 0.</summary>
+    public static uint ToUInt32(string value)
+    {
+      uint result;
+      return uint.TryParse(value, out result) ? result : 0;
+    }
+
+    public static byte[] SumArray(byte[][] buffers)
+    {
+      int length = 0;
+      foreach (byte[] b in buffers)
+        length += (b == null) ? 0 : b.Length;
+
+      byte[] buf = new byte[length];
+      int idx = 0;
+      foreach (byte[] b in buffers)
+      {
+        if (b == null) continue;
+        Array.Copy(b, 0, buf, idx, b.Length);
+        idx += b.Length;
+      }
+      return buf;
+    }
+
     /// <summary>
     /// Creates T and fills its public fields from same-named attributes. Unknown attributes are
     /// ignored. A failed conversion leaves the field at its default and moves on to the next
@@ -529,7 +591,7 @@ namespace DataMan.Utility
                     }
                     catch (FormatException e)
                     {
-                      NiwDebug.WriteLine(string.Format("Exception : {0} - {1}", e.GetBaseException().StackTrace, e));
+                      SolralixDebug.WriteLine(string.Format("Exception : {0} - {1}", e.GetBaseException().StackTrace, e));
                     }
                     break;
                   case "Byte[]":
@@ -540,7 +602,7 @@ namespace DataMan.Utility
                     }
                     catch (FormatException e)
                     {
-                      NiwDebug.WriteLine(string.Format("Exception : {0} - {1}", e.GetBaseException().StackTrace, e));
+                      SolralixDebug.WriteLine(string.Format("Exception : {0} - {1}", e.GetBaseException().StackTrace, e));
                     }
                     break;
                   case "SByte[]":
@@ -579,7 +641,7 @@ namespace DataMan.Utility
                     }
                     catch (FormatException e)
                     {
-                      NiwDebug.WriteLine(string.Format("Exception : {0} - {1}", e.GetBaseException().StackTrace, e));
+                      SolralixDebug.WriteLine(string.Format("Exception : {0} - {1}", e.GetBaseException().StackTrace, e));
                     }
                     break;
                   case "UInt64[]":
@@ -658,7 +720,7 @@ namespace DataMan.Utility
         }
         catch (Exception e)
         {
-          NiwDebug.WriteLine(string.Format("Exception : {0} - {1}", e.GetBaseException().StackTrace, e));
+          SolralixDebug.WriteLine(string.Format("Exception : {0} - {1}", e.GetBaseException().StackTrace, e));
         }
       }
 

@@ -9,7 +9,7 @@ namespace DataMan.Network
     class StateObject
     {
         public object Packet { get; set; }
-        public DataMan.EventArgs.DeviceEventArgs EventArgs { get; set; }
+        public global::DataMan.EventArgs.DeviceEventArgs EventArgs { get; set; }
         public object Data { get; set; }
     }
     #endregion

@@ -3,6 +3,7 @@ using DataMan.Enumerations;
 using DataMan.Utility;
 using System.Net;
 using DataMan.Diagnostics;
+using DataMan.Structs;
 
 namespace DataMan.Network
 {

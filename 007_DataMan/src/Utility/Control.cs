@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Controls;
 using System.Security;
 using System.Reflection;
 

@@ -3,8 +3,6 @@ using System.Text;
 using System.Linq;
 using System.Reflection;
 using System.Windows;
-using System.Windows.Resources;
-using System.Windows.Controls;
 
 using DataMan;
 using DataMan.Enumerations;

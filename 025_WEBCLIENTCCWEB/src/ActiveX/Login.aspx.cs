@@ -43,6 +43,10 @@ namespace WEB_CLIENT_CC_WEB.ActiveX
                 masterPort = rkey.GetValue("MasterPort", "").ToString();
                 PORT = masterPort;    //읽어 온 Port값으로 Setting 32
             }
+            else
+            {
+                PORT = IniSetting.Read("MasterPort");
+            }
 
             IPAddress = Request.Url.DnsSafeHost;
 

@@ -72,6 +72,11 @@ namespace WEB_CLIENT_CC_WEB.ActiveX
                 string model = rkey.GetValue("Model", "").ToString();
                 MODEL = model;
             }
+            else
+            {
+                PORT = IniSetting.Read("MasterPort");
+                MODEL = IniSetting.Read("Model");
+            }
 
             IPAddress = Request.Url.DnsSafeHost;
 

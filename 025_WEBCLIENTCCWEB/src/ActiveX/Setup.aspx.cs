@@ -60,6 +60,10 @@ namespace WEB_CLIENT_CC_WEB.ActiveX
                 string masterPort = rkey.GetValue("MasterPort", "").ToString();
                 PORT = masterPort;    //읽어 온 Port값으로 Setting
             }
+            else
+            {
+                PORT = IniSetting.Read("MasterPort");
+            }
 
             IPAddress = Request.Url.DnsSafeHost;
 

@@ -12,6 +12,7 @@ namespace NiwLib.Diagnostics
         _2 = 1,
         _3 = 2,
         _4 = 3,
-        _5 = 4
+        _5 = 4,
+        Info = _3
     };
 }

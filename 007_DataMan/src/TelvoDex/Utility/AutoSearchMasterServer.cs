@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Net.Sockets;
-using TelvoDex.EventArgs;
-using TelvoDex.Enumerations;
-using TelvoDex.InterfaceParams;
+using DataMan.EventArgs;
+using DataMan.Enumerations;
+using DataMan.InterfaceParams;
  
-namespace TelvoDex.Utility
+namespace DataMan.Utility
 {
     class AutoSearchMasterServer
     {
@@ -23,38 +23,38 @@ namespace TelvoDex.Utility
         private deleReceiveDataPacket DataPacketHandler;
         private byte[] abytDataBuffer;
 
-        private TelvoDex.DeviceEventSink ie;
-        public event TelvoDex.DeviceEventSink Event
+        private DataMan.DeviceEventSink ie;
+        public event DataMan.DeviceEventSink Event
         {
             add
             {
 
-                TelvoDex.DeviceEventSink device, comparand;
+                DataMan.DeviceEventSink device, comparand;
                 device = ie;
                 // Lock-free add: repeat the compare-exchange until no other thread has replaced
                 // the handler list between reading and swapping it, so no subscriber is lost.
                 do
                 {
                     comparand = device;
-                    device = System.Threading.Interlocked.CompareExchange<TelvoDex.DeviceEventSink>(
+                    device = System.Threading.Interlocked.CompareExchange<DataMan.DeviceEventSink>(
                     ref ie,
-                    ((TelvoDex.DeviceEventSink)(System.Delegate.Combine((System.Delegate)device, (System.Delegate)value))),
+                    ((DataMan.DeviceEventSink)(System.Delegate.Combine((System.Delegate)device, (System.Delegate)value))),
                     comparand);
                 }
                 while ((object)device != (object)comparand);
             }
             remove
             {
-                TelvoDex.DeviceEventSink device, comparand;
+                DataMan.DeviceEventSink device, comparand;
                 device = ie;
                 // Same retry loop for removal; Delegate.Remove gives null once the last handler is
                 // gone.
                 do
                 {
                     comparand = device;
-                    device = System.Threading.Interlocked.CompareExchange<TelvoDex.DeviceEventSink>(
+                    device = System.Threading.Interlocked.CompareExchange<DataMan.DeviceEventSink>(
                     ref ie,
-                    ((TelvoDex.DeviceEventSink)(System.Delegate.Remove((System.Delegate)device, (System.Delegate)value))),
+                    ((DataMan.DeviceEventSink)(System.Delegate.Remove((System.Delegate)device, (System.Delegate)value))),
                     comparand);
                 }
                 while ((object)device != (object)comparand);

@@ -1,0 +1,13 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="WEB_CLIENT_CC_WEB.Default" %>
+<!DOCTYPE html>
+<html>
+<head id="Head1" runat="server"><title>Web Viewer</title></head>
+<body>
+  <form id="form1" runat="server">
+    <object data="data:application/x-silverlight-2," type="application/x-silverlight-2" width="100%" height="100%">
+      <param name="source" value="ClientBin/Viewer_SL.xap?<%= BUILDTIME %>" />
+      <param name="initParams" value="<%= InitParams %>" />
+    </object>
+  </form>
+</body>
+</html>
