@@ -189,6 +189,31 @@ namespace CommonLib
         }
 
         /// <summary>
+        /// Network use of the adapter as a percentage of its link speed (bits per second sent and
+        /// received against Current BandWidth).
+        /// </summary>
+        public static void GetNetworkBandWidth(ref float fBandWidth)
+        {
+            fBandWidth = 0.0f;
+            if (bStartNetwork != 1 && szNetCardName != "")
+            {
+                try
+                {
+                    float fLinkSpeed = NetworkBandWidth.NextValue();
+                    float fBytes = NetworkTotal.NextValue();
+                    if (fLinkSpeed > 0.0f)
+                    {
+                        fBandWidth = fBytes * 8 * 100 / fLinkSpeed;
+                    }
+                }
+                catch (Exception e)
+                {
+                    Debug.WriteLine("Network Interface BandWidth Error : " + e.Message);
+                }
+            }
+        }
+
+        /// <summary>
         /// 네트웍 사용량
         /// </summary>
         /// <param name="ulTotal">전체사용량</param>

@@ -2,7 +2,6 @@ namespace CommonLib
 {
     using System;
     using System.Runtime.InteropServices;  
-    using Niw;
     using Microsoft.Win32;
     using System.Diagnostics;
 

@@ -17,7 +17,55 @@ namespace CommonLib
         LCD_MAN = 10,
         HEALTH_CHK_MAN = 11,
 		RTSP_MAN = 12,
-        NONE = 0
+        NONE = 0,
+        // Other spellings the parts use for the members above (same values).
+        SYS_MAN = SYSTEM_MAN,
+        MAN_SYS = SYSTEM_MAN,
+        UNIT_SYSCTRLMAN = SYSTEM_MAN,
+        SYSTEM = SYSTEM_MAN,
+        MAN_SYSTEM = SYSTEM_MAN,
+        SYS = SYSTEM_MAN,
+        MAN_TYPE_CONTROLLER = SYSTEM_MAN,
+        NVRDLL_MAN = REMOTE_MAN,
+        MAN_MSTR_REMOTE = REMOTE_MAN,
+        NVRCLIENT_MAN = CLIENT_MAN,
+        UNIT_MSTRCTRLMAN = CLIENT_MAN,
+        CLIENT = CLIENT_MAN,
+        MAN_DB = DB_MAN,
+        MAN_TYPE_DBMANAGER = DB_MAN,
+        MAN_LICENSE = LICENSE_MAN,
+        MAN_NTP = NTP_SERVER_MAN,
+        NTPSERVER = NTP_SERVER_MAN,
+        NVRLCD_MAN = LCD_MAN,
+        LCD = LCD_MAN,
+        MAN_HEALTH_CHK = HEALTH_CHK_MAN,
+        HEALTH_CHECK_MAN = HEALTH_CHK_MAN,
+        MAN_HEALTH_CHECK = HEALTH_CHK_MAN,
+        MAN_STORAGE_SYSTEM = SYSTEM_MAN,
+        STRG_SYSTEM = SYSTEM_MAN,
+        MAN_STORAGE = SYSTEM_MAN,
+        MAN_REMOTE_STORAGE = REMOTE_MAN,
+        STRG_CLIENT = CLIENT_MAN,
+        STORAGE_CLIENT = CLIENT_MAN,
+        MAN_CMA_NETWORK = SYSTEM_MAN,  // 024's sink toward 021 StrgClientMan, whose input carries MAN_TYPE.SYSTEM
+        MAN_STREAMING = SYSTEM_MAN,  // requestor of client streams in 024 (021 StrgClientMan, type SYSTEM)
+        MAN_DEVICE = MEDIA_MAN,
+        TCP_MAN = MEDIA_MAN,  // 024 MediaAgent closes main streams at the device (media) manager
+        RTP_MAN = MEDIA_MAN,  // 024 MediaAgent closes low-rate/audio streams at the device (media) manager
+        REC_MAN = RECORD_MAN,
+        MAN_RECORD = RECORD_MAN,
+        MAN_VIDEOREC = RECORD_MAN,
+        MAN_CONTROL_SYSTEM = RECORD_MAN,  // 024 sends recording requests (manual record, disk allocation) to the record manager under this name
+        MAN_MAIN_SERVICE = DB_MAN,  // 024's input toward the DB manager (023 fetches it as DB_MAN)
+        NTP_CLIENT = NTP_CLIENT_MAN,
+        MAN_NTPCLIENT = NTP_CLIENT_MAN,
+        MAN_BACKUP = NTP_CLIENT_MAN,  // 024 sends the NTP client settings to this input (023 fetches it as NTP_CLIENT)
+        MAN_RTSP = RTSP_MAN,
+        MAN_TYPE_RTSP = RTSP_MAN,
+        RTSP_SERVER = SYSTEM_MAN,  // 023 asks 038 for its input under this name; 038 offers it toward MAN_SYS
+        // Members the parts use that had no counterpart above.
+        CFG_MAN = 13,
+        WAS_MAN = 14,
     }
 
     public enum BASE_OBJ_TYPE
@@ -27,7 +75,13 @@ namespace CommonLib
         MEDIA = 3,
         UNIT = 4,
         CONTROL = 5,
-        NONE = 0
+        NONE = 0,
+        // Other spellings the parts use for the members above (same values).
+        BASE_UNIT = UNIT,
+        REQ_RES = REQUEST,
+        // Members the parts use that had no counterpart above.
+        IP_SERVER = 6,
+        STORAGE_MNGR = 7,
     }
 
     public enum DEVICE_PROTOCOL_TYPE
@@ -139,7 +193,160 @@ namespace CommonLib
         ISCSI_DISK_REMOVED = 76,
         ISCSI_DISK_ADDED = 77,
         DISK_FULL_MANUAL = 78,
-        NONE = 0
+        NONE = 0,
+        // Other spellings the parts use for the members above (same values).
+        CASE_CODEC_RECONNECT = CODEC_RECONNECT,
+        CONNECTED = DEVICE_CONNECT,
+        CONNECT_DEVICE = DEVICE_CONNECT,
+        CONNECT_STORAGE = STORAGE_CONNECT,
+        DEVICE_UPDATE = UPDATE_OBJECT,
+        DISCONNECTED = DEVICE_DISCONNECT,
+        DISCONNECT_DEVICE = DEVICE_DISCONNECT,
+        DISCONNECT_STORAGE = STORAGE_DISCONNECT,
+        EVENT_TYPE_ALARM_IN = ALARM_IN,
+        EVENT_TYPE_MOTION_DECT = MOTION_DETECT,
+        EVENT_TYPE_VIDEO_LOSS = VIDEO_LOSS,
+        EVENT_UNIT_UPDATED = UPDATE_OBJECT,
+        EVT_ALARMIN = ALARM_IN,
+        EVT_DELETED = DELETE_OBJECT,
+        EVT_DEVICE_ADDED = ADD_OBJECT,
+        EVT_DEVICE_DELETED = DELETE_OBJECT,
+        EVT_SERVICE_RESTART = SERVICE_RESTART,
+        EVT_SERVICE_START = SERVICE_START,
+        EVT_SERVICE_STOP = SERVICE_STOP,
+        EVT_STORAGE_LEAVE = STORAGE_LEAVE,
+        EVT_UPDATE_DEVICE = UPDATE_OBJECT,
+        EVT_UPDATE_DEVICE_DEL = DELETE_OBJECT,
+        OBJECT_UPDATE = UPDATE_OBJECT,
+        DEVICE_MD_CHANGED = MOTION_DETECT,
+        // Members the parts use that had no counterpart above.
+        EVT_DEVICE_CONNECTED = 79,  // not DEVICE_CONNECT: 024 lists both as separate cases
+        EVT_DEVICE_DISCONNECTED = 80,
+        BACKUP_MANUAL_RESPONSE = 81,
+        BACKUP_PROGRESS_END = 82,
+        BACKUP_PROGRESS_START = 83,
+        CAMERA_RECORD_DISK = 84,
+        CAMERA_RECORD_EVENT = 85,
+        CAMERA_RECORD_SCHEDULE_END = 86,
+        CAMERA_RECORD_SCHEDULE_START = 87,
+        CHANGED = 88,
+        COMP_SYNCHRONIZING = 89,
+        DEBUG_INFO = 90,
+        DEVICE_DISCOVERY = 91,
+        DEVICE_LICENSE_CHANGED = 92,
+        DEVICE_LICENSE_EXPIRED = 93,
+        DEVICE_MONITORING = 94,
+        DEVICE_OVERLOADED = 95,
+        DEVICE_RECONNECTING = 96,
+        DEVICE_UNDER_NORMAL = 97,
+        DEVICE_UNDISCOVERY = 98,
+        DISK_ISCSI_RECOVERED = 99,
+        DISK_REMOVE_RECOVERED = 100,
+        EVENT_DEVICE_CONNECT_FAIL = 101,
+        EVENT_SNMP_DISKINSERTED = 102,
+        EVENT_SNMP_DISKREMOVED = 103,
+        EVENT_TYPE_AID = 104,
+        EVENT_TYPE_ALARM_RELEASE = 105,
+        EVENT_TYPE_ANPR = 106,
+        EVENT_TYPE_SENSOR_TEMPERATURE = 107,
+        EVENT_TYPE_SENSOR_VFD = 108,
+        EVT_ALARM_IN_CONNECTION_CHANGED = 109,
+        EVT_BACKUP_SCHEDULE_CHANGED = 110,
+        EVT_CAMERA_AUDIO_OFF = 111,
+        EVT_CAMERA_AUDIO_ON = 112,
+        EVT_CAMERA_AUDIO_REC_OFF = 113,
+        EVT_CAMERA_AUDIO_REC_ON = 114,
+        EVT_CAMERA_BASIC_INFO_CHANGED = 115,
+        EVT_CAMERA_CONNECTION_INFO_CHANGED = 116,
+        EVT_CAMERA_COVERT_OFF = 117,
+        EVT_CAMERA_COVERT_ON = 118,
+        EVT_CAMERA_DDNS_CHANGED = 119,
+        EVT_CAMERA_IVS_INFO_CHANGED = 120,
+        EVT_CAMERA_NETWORK_INFO_CHANGED = 121,
+        EVT_CAMERA_OP_MODE_CHANGED = 122,
+        EVT_CAMERA_PTZ_STATUS_CHANGED = 123,
+        EVT_CAMERA_RECORDING_INFO_CHANGED = 124,
+        EVT_CAMERA_RECORD_SCHEDULE_UID_CHANGED = 125,
+        EVT_CAMERA_RELAY_OUT_INFO_CHANGED = 126,
+        EVT_CAMERA_SENSOR_MODE_CHANGED = 127,
+        EVT_CAMERA_TALK_INFO_CHANGED = 128,
+        EVT_CAMERA_VIDEOINFO = 129,
+        EVT_CAMERA_VIDEO_OFF = 130,
+        EVT_CAMERA_VIDEO_ON = 131,
+        EVT_CHANGE_CAMERA_STATUS = 132,
+        EVT_CHANGE_MANUALREC_STATUS = 133,
+        EVT_CHANGE_MEDIA_STATUS = 134,
+        EVT_CORE_UPGRADE = 135,
+        EVT_DEVICE_PERFORMANCE = 136,
+        EVT_DEVICE_RECVEVENT_CHANGED = 137,
+        EVT_DEVICE_REGISTRATION_CHANGED = 138,
+        EVT_DEVICE_UI_CHANGED = 139,
+        EVT_EMAIL_CAMERA_CHANGED = 140,
+        EVT_EMAIL_CC_CHANGED = 141,
+        EVT_EMAIL_GENERAL_CHANGED = 142,
+        EVT_EMAIL_RECEIVER_CHANGED = 143,
+        EVT_HEARTBEAT_ONLY = 144,
+        EVT_HOLIDAY_CHANGED = 145,
+        EVT_LOAD = 146,
+        EVT_MASTER_EVENT_SOUND_CHANGED = 147,
+        EVT_MASTER_NTP_CMD = 148,
+        EVT_MASTER_SCHEDULED_RESTART = 149,
+        EVT_MASTER_SCHEDULED_RESTART_OPTION = 150,
+        EVT_MASTER_SYSTEM_SETTING_CHANGED = 151,
+        EVT_MAX_ALARM_IN = 152,
+        EVT_MAX_CAMERA = 153,
+        EVT_MAX_DEVICE = 154,
+        EVT_MAX_HOLIDAY = 155,
+        EVT_MAX_SCHEDULE = 156,
+        EVT_MAX_SCHEDULE_REMOTE_BACKUP = 157,
+        EVT_MAX_STORAGE = 158,
+        EVT_MAX_USER_GROUP = 159,
+        EVT_MAX_VIDEO = 160,
+        EVT_NET_PERFORMANCE = 161,
+        EVT_NET_TRAFFIC = 162,
+        EVT_PROXY_CLOSED = 163,
+        EVT_SAVE_LOG_CHANGED = 164,
+        EVT_SAVE_STORAGECONFIG_FAIL = 165,
+        EVT_SCHEDULE_LINE_ADDED = 166,
+        EVT_SCHEDULE_LINE_CHANGED = 167,
+        EVT_SCHEDULE_LINE_DELETED = 168,
+        EVT_SCHEDULE_NAME_CHANGED = 169,
+        EVT_SCHEDULE_RELATION_CHANGED = 170,
+        EVT_STORAGE_NETWORK_CHANGED = 171,
+        EVT_STORAGE_PERFORMANCE = 172,
+        EVT_STORAGE_RECORDING_CHANGED = 173,
+        EVT_STORAGE_REMOTE_CLOSE_LOCALEVENT = 174,
+        EVT_SYSTEM_PERFORMANCE = 175,
+        EVT_UNLOAD = 176,
+        EVT_UPDATE_NETWORK = 177,
+        EVT_UPDATE_STORAGECONFIG = 178,
+        EVT_USER_CAMERA_CHANGED = 179,
+        EVT_USER_GROUP_CHANGED = 180,
+        EVT_USER_GROUP_PERMISSION_CHANGED = 181,
+        EVT_VIDEO_AUDIO_INFO_CHANGED = 182,
+        EVT_VIDEO_OTHER_INFO_CHANGED = 183,
+        EVT_VIDEO_PTZ_INFO_CHANGED = 184,
+        EVT_VIDEO_VIDEO_INFO_CHANGED = 185,
+        EV_UNIT_STATUS_CHANGED = 186,
+        FAILOVER_MASTER = 187,
+        PROGRAM_EXIT = 188,
+        PROGRAM_START = 189,
+        RECORD_BACKUP_START = 190,
+        RECORD_ERROR_INFO = 191,
+        RECORD_EVENTSEARCH_START = 192,
+        RECORD_REQUEST_BACKUP = 193,
+        RECORD_REQUEST_START = 194,
+        RECORD_REQUEST_STOP = 195,
+        RECORD_THUMBNAILSEARCH_START = 196,
+        RECORD_TIMESEARCH_START = 197,
+        RECORD_TIMESEARCH_STOP = 198,
+        SCREEN_CAPTURE_IMAGE = 199,
+        SCREEN_CAPTURE_PRINT = 200,
+        STORAGE_DISK_ALLOC = 201,
+        STORAGE_DRIVE_ADDED = 202,
+        STORAGE_DRIVE_REMOVED = 203,
+        SYNCHRONIZING = 204,
+        UPDATING = 205,
     }
 
     public enum LANGUAGE_TYPE
@@ -194,7 +401,15 @@ namespace CommonLib
         WEB_VIEWER = 4,
         UNAUTHORIZED = 5,
         MOBILE_VIEWER = 6,
-        NONE = 0
+        NONE = 0,
+        // Members the parts use that had no counterpart above.
+        CONTROL_CLIENT_TYPE = 7,
+        ADMIN_CLIENT_TYPE = 8,
+        MONITORING_CLIENT_TYPE = 9,
+        PLAYBACK_CLIENT_TYPE = 10,
+        EMAPMGR_CLIENT_TYPE = 11,
+        CAM_SETTING_CLIENT_TYPE = 12,
+        ABS_SETTING_CLIENT_TYPE = 13,
     }
 
     public enum LOGIN_MODE
@@ -204,7 +419,22 @@ namespace CommonLib
         WEB_SETUP = 3,
         WEB_VIEWER = 4,
         MOBILE = 5,
-        NONE = 0
+        NONE = 0,
+        // Other spellings the parts use for the members above (same values).
+        LOGIN_MODE_0 = NONE,
+        CLIENT = BRIBENEX,
+        SETUP_TOOL = NIW_SETUP,
+        // Members the parts use that had no counterpart above.
+        LOGIN_MODE_1 = 6,
+        LOGIN_MODE_2 = 7,
+        LOGIN_MODE_3 = 8,
+        LOGIN_MODE_4 = 9,
+        LOGIN_MODE_5 = 10,
+        CONTROL = 11,
+        MINI_CONTROL = 12,
+        CLIENT_TOOL = 13,
+        EXT_SDK = 14,
+        RTSP = 15,
     }
 
     public enum DDNS_TYPE
@@ -218,7 +448,13 @@ namespace CommonLib
         DYNDNS = 2,
         NOIP = 3,
         CHANGEIP = 4,
-        NONE = 0
+        NONE = 0,
+        // Other spellings the parts use for the members above (same values).
+        EIPOLIS = IPOLIS,
+        // Members the parts use that had no counterpart above.
+        DDNSFOXY = 6,
+        DYNIP = 7,
+        H323 = 8,
     }
 
     public enum LOG_TYPE
@@ -265,7 +501,51 @@ namespace CommonLib
         TEST_DB = 0x10000001,
         LOG_IN = 1,
         LOG_OUT = 2,
-        NONE = 0
+        NONE = 0,
+        // Other spellings the parts use for the members above (same values).
+        CONNECT_DEVICE = DEVICE_CONNECT,
+        LOGIN = LOG_IN,
+        LOG_NULL = NONE,
+        // Members the parts use that had no counterpart above.
+        LOG_MINOR_EVT = 0x20000001,  // bits 0-28 are all taken, so new types are 0x20000000 + n (as TEST_DB is 0x10000000 + 1)
+        LOG_INPUT_EVT = 0x20000002,
+        LOG_ROOT_CFG = 0x20000003,
+        LOG_ROOT_SYS = 0x20000004,
+        LOG_ROOT_HW = 0x20000005,
+        LOG_USR_CFG = 0x20000006,
+        LOG_USR_ERR = 0x20000007,
+        LOG_USR_SRCH = 0x20000008,
+        LOG_USR_EXP = 0x20000009,
+        LOG_USR_ALARM = 0x2000000A,
+        LOG_USR_LOGIN = 0x2000000B,
+        LOG_USR_SYS = 0x2000000C,
+        LOG_USR_STORAGE = 0x2000000D,
+        LOG_USR_PLGIN = 0x2000000E,
+        LOG_CON_SRV = 0x2000000F,
+        LOG_CON_CTN = 0x20000010,
+        LOG_CON_VC = 0x20000011,
+        LOG_CON_MEDIA = 0x20000012,
+        LOG_CON_IPFTR = 0x20000013,
+        LOG_CON_RECON = 0x20000014,
+        LOG_CON_PARSE = 0x20000015,
+        LOG_MOTN_CHG = 0x20000016,
+        LOG_INTR_DGT = 0x20000017,
+        DISK_RECOVERY_COMPLETELY = 0x20000018,
+        MASTER_FAILOVER = 0x20000019,
+        PLAYBACK_START = 0x2000001A,
+        PLAYBACK_STOP = 0x2000001B,
+        PROGRAM_EXIT = 0x2000001C,
+        PROGRAM_START = 0x2000001D,
+        RECORD_AUTO_BACKUP_START = 0x2000001E,
+        RECORD_BACKUP_START = 0x2000001F,
+        RECORD_REQUEST_START = 0x20000020,
+        RECORD_REQUEST_STOP = 0x20000021,
+        RECORD_SCHEDULE_START = 0x20000022,
+        RECORD_SCHEDULE_STOP = 0x20000023,
+        RECOVER_VIDEO_LOSS_ALLOCATED_DRIVE = 0x20000024,
+        SCREEN_IMAGE_CAPTURE = 0x20000025,
+        SCREEN_SNAPSHOT = 0x20000026,
+        VIDEO_LOSS_ALLOCATED_DRIVE = 0x20000027,
     }
 
     public enum LOG_FILTER_TYPE
@@ -285,7 +565,18 @@ namespace CommonLib
         RECORD = 0x00000200,
         IV = 0x00000100,
 		AUDIO = 0x00000400,
-        NONE = 0
+        NONE = 0,
+        // Other spellings the parts use for the members above (same values).
+        SYSTM_EVT = SYSTEM,
+        CONN_EVT = NETWORK,
+        MOTN_EVT = MOTION,
+        INPUT_EVT = ALARM,
+        USE_LOG = USER,
+        // Members the parts use that had no counterpart above.
+        MINOR_EVT = 0x1 << 11,
+        DEV_LOG = 0x1 << 12,
+        ROOT_LOG = 0x1 << 13,
+        ALL = 0x3FFF,
     }
 
     public enum TIME_ZONE_TYPE
@@ -318,7 +609,12 @@ namespace CommonLib
     public enum NTP_SET_MODE
     {
         ADDRESS = 1,
-        MANUAL = 2
+        MANUAL = 2,
+        // Other spellings the parts use for the members above (same values).
+        TIME_SERVER_AUTO = ADDRESS,
+        TIME_SERVER_MANUAL = MANUAL,
+        // Members the parts use that had no counterpart above.
+        NTP_SET_MODE_LOCAL = 3,
     }
 
     public enum NTP_SERVER_STATUS
@@ -365,13 +661,23 @@ namespace CommonLib
         VIDEO = 1,
         AUDIO = 2,
         BACKUP_END = 3,
-        NONE = 0
+        NONE = 0,
+        // Other spellings the parts use for the members above (same values).
+        MEDIA_TYPE_VIDEO = VIDEO,
+        MEDIA_TYPE_AUDIO = AUDIO,
     }
 
     public enum NIW_PROTOCOL_TYPE
     {
         WVNP = 0,
-        WXML = 1
+        WXML = 1,
+        // Other spellings the parts use for the members above (same values).
+        PTCL_XML = WXML,
+        // Members the parts use that had no counterpart above.
+        DXSLIM = 2,
+        CAMSET = 3,
+        NIW_PROTOCOL_IPv4 = 4,
+        NIW_PROTOCOL_IPv6 = 5,
     }
 
     public enum CLIENT_PROTOCOL_TYPE
@@ -380,7 +686,14 @@ namespace CommonLib
         UDP_UNICAST = 2,
         UDP_MULTICAST = 3,
         UDP_MOBILE = 4,
-        NONE = 0
+        NONE = 0,
+        // Other spellings the parts use for the members above (same values).
+        CLIENT_PTCL_TCP = TCP,
+        CLIENT_PTCL_UDP_MULTICAST = UDP_MULTICAST,
+        PTCL_MULTICAST = UDP_MULTICAST,
+        // Members the parts use that had no counterpart above.
+        PROTOCOL_RTSP = 5,
+        CLIENT_PROTOCOL_DRCABLE = 6,
 	}
 
 	public enum MEDIA_CLOSE_TYPE
@@ -418,7 +731,19 @@ namespace CommonLib
         G726_504X = 0x00001007,
         ADPCM_IMA = 0x00001008,
         G726_VER = 0x00001009,
-        NONE = 0
+        NONE = 0,
+        // Other spellings the parts use for the members above (same values).
+        CODEC_UNKNOWN = NONE,
+        CODEC_AUDIO_PCM = PCM,
+        CODEC_AUDIO_IMA_ADPCM = ADPCM_IMA,
+        CODEC_AUDIO_G711_PENTA = G711_PENTA,
+        CODEC_AUDIO_G711_IPCAM = G711_IPCAM,
+        CODEC_AUDIO_G723_SOLO = G723_SOLO,
+        CODEC_AUDIO_G726_4XXX = G726_4XXX,
+        CODEC_AUDIO_G726_504X = G726_504X,
+        CODEC_AUDIO_G726_VER = G726_VER,
+        // Members the parts use that had no counterpart above.
+        CODEC_AUDIO_DVI4_HISILICON = 0x100A,
     }
 
     public enum FRAME_TYPE
@@ -426,7 +751,11 @@ namespace CommonLib
         I_FRAME = 1,
         P_FRAME = 2,
         B_FRAME = 3,
-        NONE = 0
+        NONE = 0,
+        // Other spellings the parts use for the members above (same values).
+        FRAME_TYPE_I = I_FRAME,
+        I = I_FRAME,
+        FRAME_TYPE_P = P_FRAME,
     }
 
     public enum RESOLUTION_TYPE
@@ -466,7 +795,22 @@ namespace CommonLib
         BW_100M = 11,
         BW_1000M = 12,
         BW_UNLIMITED = 13,
-        NONE = 0
+        NONE = 0,
+        // Other spellings the parts use for the members above (same values).
+        BANDWIDTH_LINE128K = BW_128K,
+        BANDWIDTH_LINE256K = BW_256K,
+        BANDWIDTH_LINE512K = BW_512K,
+        BANDWIDTH_LINE1M = BW_1M,
+        BANDWIDTH_LINE2M = BW_2M,
+        BANDWIDTH_LINE100M = BW_100M,
+        BANDWIDTH_LINE1G = BW_1000M,
+        BANDWIDTH_DIRECT = BW_UNLIMITED,
+        // Members the parts use that had no counterpart above.
+        BANDWIDTH_LINE5M = 14,
+        BANDWIDTH_LINE10M = 15,
+        BANDWIDTH_LINE18M = 16,
+        BANDWIDTH_LINE40M = 17,
+        BANDWIDTH_LINE80M = 18,
     }
 
     public enum BITRATE_CONTROL_TYPE
@@ -510,6 +854,13 @@ namespace CommonLib
         COMPACT_DISC = 5,
         RAM_DISK = 6,
         FIXED = 7,
+        // Other spellings the parts use for the members above (same values).
+        LOCAL = LOCAL_DISK,
+        DRIVE_LOCAL = LOCAL_DISK,
+        REMOVABLE = REMOVABLE_DISK,
+        REMOTE = NETWORK_DRIVE,
+        // Members the parts use that had no counterpart above.
+        CAPTURE_DRIVE = 8,
     }
 
     public enum DRIVE_INDEX
@@ -544,7 +895,14 @@ namespace CommonLib
         W = 0x00400000,
         X = 0x00800000,
         Y = 0x01000000,
-        Z = 0x02000000
+        Z = 0x02000000,
+        // Other spellings the parts use for the members above (same values).
+        DRIVE_INDEX_NONE = NONE,
+        // Members the parts use that had no counterpart above.
+        INTERNAL = 0x1 << 26,
+        HDD0 = 0x1 << 27,
+        USB = 0x1 << 28,
+        DRIVE_INDEX_UNDEFINED = 0x1 << 29,
     }
 
     public enum FORMAT_STATUS
@@ -553,6 +911,10 @@ namespace CommonLib
         UNFORMATTED = 2,
         FORMATTING = 3,
         DISK_FORAMT_NONE = 0,
+        // Other spellings the parts use for the members above (same values).
+        DONE = FORMATTED,
+        FORMATED = FORMATTED,
+        FORMAT_COMPLETE = FORMATTED,
     }
 
     public enum DISK_STATUS
@@ -562,6 +924,17 @@ namespace CommonLib
         FREE = 3,
         SYSTEM = 4,
         DISK_STATUS_NONE = 0,
+        // Other spellings the parts use for the members above (same values).
+        DISK_STATUS_USING = ALLOCATE,
+        DISK_STS_RECORDING = ALLOCATE,
+        DISK_STS_MOUNT = RELEASE,
+        DISK_STATUS_RESERVED = FREE,
+        DISK_NORMAL = FREE,
+        E_READY = FREE,
+        // Members the parts use that had no counterpart above.
+        DISABLE = 5,
+        DIABLE = DISABLE,
+        REMOVED = 6,
     }
 
     public enum PLAY_CAP
@@ -633,7 +1006,9 @@ namespace CommonLib
         SET_POS = (1 << 22),
         GET_POS_SPEED = (1 << 23),
         SET_POS_SPEED = (1 << 24),
-        NONE = 0
+        NONE = 0,
+        // Other spellings the parts use for the members above (same values).
+        PTZ_NONE = NONE,
     }
 
     public enum AUDIO_TYPE
@@ -775,7 +1150,9 @@ namespace CommonLib
 		SYS_LOG_IV = 30031,
         MAN_BACK_MEDIA_USB_HDD = 30032,
         MAN_BACK_MEDIA_DVD = 30033,
-		MAN_BACK_MEDIA_FLASH = 30034
+		MAN_BACK_MEDIA_FLASH = 30034,
+        // Other spellings the parts use for the members above (same values).
+        NET_DDNS_QUAVILOR = NET_DDNS_SAMSUNG,
     }
 
 	public enum MODEL_CAP_VALUE
@@ -793,7 +1170,10 @@ namespace CommonLib
 	{
 		SNS_SF000 = 1,
         SRN_0000 = 2,
-		SNS_SB000 = 3
+		SNS_SB000 = 3,
+		// Members the parts use that had no counterpart above.
+		LITE_ARM = 4,
+		ULTRA = 5,
 	}
 
     public enum EVENT_SOUND_TYPE
@@ -811,7 +1191,9 @@ namespace CommonLib
         HDD_FAIL = 0x00000010,
         POWER_FAIL = 0x00000020,
 		AUDIO = 0x00000080,
-        DEVICE_DISCONNECT = 0x00000100
+        DEVICE_DISCONNECT = 0x00000100,
+        // Other spellings the parts use for the members above (same values).
+        EVENT_SOUND_TYPE_NONE = NONE,
     }
 
     public enum MODULE_INFO_TYPE
@@ -835,7 +1217,9 @@ namespace CommonLib
         EVENT = 0x00000004,
         BACKUP = 0x00000008,
         NETWORK = 0x00000010,
-        SYSTEM = 0x00000020
+        SYSTEM = 0x00000020,
+        // Members the parts use that had no counterpart above.
+        SITE_INFO = 0x1 << 6,
     }
 
 
@@ -843,6 +1227,9 @@ namespace CommonLib
     {
         NONE = 0,
         WARNING_WRITE_BANDWIDTH_EXCEED = 1,
+        // Other spellings the parts use for the members above (same values).
+        NORMAL = NONE,
+        WARNING = WARNING_WRITE_BANDWIDTH_EXCEED,
     }
 
 	public enum IV_EVENT_TYPE
@@ -980,7 +1367,11 @@ namespace CommonLib
         NORMAL = 3,
         HIGH = 4,
         VERY_HIGH = 5,
-		NONE = 0
+		NONE = 0,
+        // Other spellings the parts use for the members above (same values).
+        QUALITY_EXCELLENT = VERY_HIGH,
+        HIGH_COMPRESSION = LOW,
+        SUPER_HIGH_COMPRESSION = VERY_LOW,
     }
     public enum WANT_PORT_TYPE
     {
@@ -1099,7 +1490,12 @@ namespace CommonLib
 		D1 = 5,
 		SXGA = 6,
 		UXGA = 7,
-		QXGA = 8
+		QXGA = 8,
+		// Other spellings the parts use for the members above (same values).
+		_640x480 = VGA,
+		RESOLUTION_1280_1024 = SXGA,
+		// Members the parts use that had no counterpart above.
+		_320x240 = 9,
 	}
 
 	public enum DAY_NIGHT_MODE
@@ -1134,7 +1530,10 @@ namespace CommonLib
         DEBUG_TYPE_RELEASE = 0,
         DEBUG_TYPE_TRACE,
         DEBUG_TYPE_DEBUG,
-        DEBUG_TYPE_NONE
+        DEBUG_TYPE_NONE,
+        // Members the parts use that had no counterpart above.
+        ERROR = 4,
+        DEBUG_DEVICE_MSG = 5,
     }
 
     public enum BACKUP_NAS_PRECHECK_CODE
@@ -1178,6 +1577,9 @@ namespace CommonLib
         NONE = 0,
         USB_HDD = 0x00000001,
         NAS = 0x00000002,
+        // Other spellings the parts use for the members above (same values).
+        LOCAL = USB_HDD,
+        REMOTE = NAS,
     }
 
     public enum BACKUP_SCHEDULE_TARGET_DATA_TYPE
@@ -1192,6 +1594,9 @@ namespace CommonLib
         NONE = 0,
         COMPELETED = 0x00000001,
         NOT_COMPELETED = 0x00000002,
+        // Members the parts use that had no counterpart above.
+        START = 3,
+        END = 4,
     }
 
     public enum BACKUP_REMOTE_OPTION_TYPE

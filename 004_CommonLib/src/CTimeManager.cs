@@ -142,7 +142,11 @@ namespace CommonLib
         /// </summary>
         public CTimeManager()
 		{
-			m_szTimeServer = "time.windows.com";
+			// The server comes from the setting "NTPServer" (section Common); without one, the
+			// public Windows time server.
+			m_szTimeServer = NiwLib.NiwInfo.NiwInfoManager.IniReadValue(NiwLib.NiwInfo.NiwInfoManager.CommonSession, "NTPServer");
+			if (m_szTimeServer == "")
+				m_szTimeServer = "time.windows.com";
 			m_aryNTPData = new byte[48];
             m_lstTimeZone = new List<TimeZoneStruct>();
 		}

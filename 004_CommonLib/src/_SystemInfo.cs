@@ -916,56 +916,56 @@ namespace CommonLib
             // loss, face detection and device disconnect. The intelligent-video flags only add
             // body lines, so the label stays "INTELLIGENT_VIDEO" when they are the only ones set.
             szTemp = "INTELLIGENT_VIDEO";
-            if ((eMail.m_CameraEventType & CAMERA_EVENT_TYPE.MOTION) == CAMERA_EVENT_TYPE.MOTION)
+            if ((eMail.m_CameraEventType & Control.CAMERA_EVENT_TYPE.MOTION) == Control.CAMERA_EVENT_TYPE.MOTION)
             {
                 szStr1 += "     MOTION\r\n";
                 szTemp = "MOTION";
             }
-            if ((eMail.m_CameraEventType & CAMERA_EVENT_TYPE.AUDIO) == CAMERA_EVENT_TYPE.AUDIO)
+            if ((eMail.m_CameraEventType & Control.CAMERA_EVENT_TYPE.AUDIO) == Control.CAMERA_EVENT_TYPE.AUDIO)
             {
                 szStr1 += "     AUDIO_DETECTION\r\n";
                 szTemp = "AUDIO_DETECTION";
             }
-            if ((eMail.m_CameraEventType & CAMERA_EVENT_TYPE.ALARM) == CAMERA_EVENT_TYPE.ALARM)
+            if ((eMail.m_CameraEventType & Control.CAMERA_EVENT_TYPE.ALARM) == Control.CAMERA_EVENT_TYPE.ALARM)
             {
                 szStr1 += "     ALARM\r\n";
                 szTemp = "ALARM";
             }
-            if ((eMail.m_CameraEventType & CAMERA_EVENT_TYPE.VIDEOLOSS) == CAMERA_EVENT_TYPE.VIDEOLOSS)
+            if ((eMail.m_CameraEventType & Control.CAMERA_EVENT_TYPE.VIDEOLOSS) == Control.CAMERA_EVENT_TYPE.VIDEOLOSS)
             {
                 szStr1 += "     VIDEOLOSS\r\n";
                 szTemp = "VIDEOLOSS";
             }
-            if ((eMail.m_CameraEventType & CAMERA_EVENT_TYPE.IV_APPEARING) == CAMERA_EVENT_TYPE.IV_APPEARING)
+            if ((eMail.m_CameraEventType & Control.CAMERA_EVENT_TYPE.IV_APPEARING) == Control.CAMERA_EVENT_TYPE.IV_APPEARING)
             {
                 szStr1 += "     INTELLIGENT_VIDEO_APPEARING\r\n";
             }
-            if ((eMail.m_CameraEventType & CAMERA_EVENT_TYPE.IV_DISAPPEARING) == CAMERA_EVENT_TYPE.IV_DISAPPEARING)
+            if ((eMail.m_CameraEventType & Control.CAMERA_EVENT_TYPE.IV_DISAPPEARING) == Control.CAMERA_EVENT_TYPE.IV_DISAPPEARING)
             {
                 szStr1 += "     INTELLIGENT_VIDEO_DISAPPEARING\r\n";
             }
-            if ((eMail.m_CameraEventType & CAMERA_EVENT_TYPE.IV_ENTERING) == CAMERA_EVENT_TYPE.IV_ENTERING)
+            if ((eMail.m_CameraEventType & Control.CAMERA_EVENT_TYPE.IV_ENTERING) == Control.CAMERA_EVENT_TYPE.IV_ENTERING)
             {
                 szStr1 += "     INTELLIGENT_VIDEO_ENTERING\r\n";
             }
-            if ((eMail.m_CameraEventType & CAMERA_EVENT_TYPE.IV_EXITING) == CAMERA_EVENT_TYPE.IV_EXITING)
+            if ((eMail.m_CameraEventType & Control.CAMERA_EVENT_TYPE.IV_EXITING) == Control.CAMERA_EVENT_TYPE.IV_EXITING)
             {
                 szStr1 += "     INTELLIGENT_VIDEO_EXITING\r\n";
             }
-            if ((eMail.m_CameraEventType & CAMERA_EVENT_TYPE.IV_PASSING) == CAMERA_EVENT_TYPE.IV_PASSING)
+            if ((eMail.m_CameraEventType & Control.CAMERA_EVENT_TYPE.IV_PASSING) == Control.CAMERA_EVENT_TYPE.IV_PASSING)
             {
                 szStr1 += "     INTELLIGENT_VIDEO_PASSING\r\n";
             }
-            if ((eMail.m_CameraEventType & CAMERA_EVENT_TYPE.IV_SCENE_CHANGE) == CAMERA_EVENT_TYPE.IV_SCENE_CHANGE)
+            if ((eMail.m_CameraEventType & Control.CAMERA_EVENT_TYPE.IV_SCENE_CHANGE) == Control.CAMERA_EVENT_TYPE.IV_SCENE_CHANGE)
             {
                 szStr1 += "     INTELLIGENT_VIDEO_CHANGE\r\n";
             }
-			if ((eMail.m_CameraEventType & CAMERA_EVENT_TYPE.FACE_DETECTION) == CAMERA_EVENT_TYPE.FACE_DETECTION)
+			if ((eMail.m_CameraEventType & Control.CAMERA_EVENT_TYPE.FACE_DETECTION) == Control.CAMERA_EVENT_TYPE.FACE_DETECTION)
 			{
 				szStr1 += "     FACE_DETECTION\r\n";
 				szTemp = "FACE_DETECTION";
 			}
-            if ((eMail.m_CameraEventType & CAMERA_EVENT_TYPE.DEVICE_DISCONNECT) == CAMERA_EVENT_TYPE.DEVICE_DISCONNECT)
+            if ((eMail.m_CameraEventType & Control.CAMERA_EVENT_TYPE.DEVICE_DISCONNECT) == Control.CAMERA_EVENT_TYPE.DEVICE_DISCONNECT)
             {
                 szStr1 += "     DEVICE_DISCONNECT\r\n";
                 szTemp = "DEVICE_DISCONNECT";

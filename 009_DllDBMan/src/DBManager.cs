@@ -95,9 +95,9 @@ namespace DllDBMan
 
         override public int StopService()
         {
-            NVRUtil.OutputDebugString(REQ_TYPE.REQ_TYPE_MIN, this, String.Format("[Stop Service - Start]"));
+            NVRUtil.OutputDebugString(2, this, String.Format("[Stop Service - Start]"));
             m_sysCtrl.StopService();
-            NVRUtil.OutputDebugString(REQ_TYPE.REQ_TYPE_MIN, this, String.Format("[Stop Service - End]"));
+            NVRUtil.OutputDebugString(2, this, String.Format("[Stop Service - End]"));
 
             return (int)RET_TYPE.RET_SUCCESS;
         }

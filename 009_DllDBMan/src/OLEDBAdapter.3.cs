@@ -13,9 +13,6 @@ using CommonLib.Message;
 using CommonLib.Policy;
 
 using DllDBMan;
-using ADOMan;
-using NIWOLEDB;
-using OLEDB;
 
 namespace DllDBMan
 {

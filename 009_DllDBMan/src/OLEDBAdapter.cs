@@ -638,7 +638,7 @@ namespace DllDBMan
                         obj.m_nUID = (uint)reader.GetInt32(nPos++);
                         // The event type tells which camera event the e-mail entry applies to. It
                         // is cast without validation.
-                        obj.m_EmailEventType = (CAMERA_EVENT_TYPE)reader.GetInt32(nPos++);
+                        obj.m_EmailEventType = (CommonLib.Control.CAMERA_EVENT_TYPE)reader.GetInt32(nPos++);
 
                         aEmailCamera.Add(obj);
                     }

@@ -1,7 +1,6 @@
 using CommonLib;
 using CommonLib.Control;
 using CommonLib.Units;
-using SolralixLib;
 using System;
 using System.Data.OleDb;
 using System.Management;

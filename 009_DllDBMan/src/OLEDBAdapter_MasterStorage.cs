@@ -4,7 +4,6 @@ using System.Net.Sockets;
 using CommonLib;
 using CommonLib.Control;
 using CommonLib.Units;
-using SolralixLib;
 
 namespace DllDBMan
 {

@@ -7,7 +7,6 @@ using CommonLib;
 
 using CommonLib.Units;
 using CommonLib.EventManage;
-using CommonLib.Log;
 using CommonLib.Control;
 using CommonLib.Recoder;
 

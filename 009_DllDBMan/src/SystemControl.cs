@@ -5,6 +5,7 @@ using CommonLib;
 using CommonLib.Units;
 using CommonLib.Control;
 using NiwLib;
+using NiwLib.NiwInfo;
 
 namespace DllDBMan
 {
@@ -307,7 +308,7 @@ namespace DllDBMan
             // come back without disk info, and a failure loading disks is ignored.
             for (int i = 0; i < reqDBObj.m_lstData.Count; i++)
             {
-                if (reqDBObj.m_lstData[i].m_nType == UNIT_TYPE.UT_SERVER_NIO)
+                if ((reqDBObj.m_lstData[i] as Unit).m_nType == UNIT_TYPE.UT_SERVER_NIO)
                 {
                     SelectStorageServerDiskList(reqDBObj.m_lstData[i] as StorageServer);
                 }
@@ -340,7 +341,7 @@ namespace DllDBMan
             }
             for (int i = 0; i < reqDBObj.m_lstData.Count; i++)
             {
-                if (reqDBObj.m_lstData[i].m_nType == UNIT_TYPE.UT_SCHEDULE_RECORD)
+                if ((reqDBObj.m_lstData[i] as Unit).m_nType == UNIT_TYPE.UT_SCHEDULE_RECORD)
                 {
                     SelectScheduleLineList(reqDBObj.m_lstData[i] as ScheduleRecord);
                 }
@@ -381,7 +382,7 @@ namespace DllDBMan
             {
                 for (int i = 0; i < reqDBObj.m_lstData.Count; i++)
                 {
-                    if (reqDBObj.m_lstData[i].m_nType == UNIT_TYPE.UT_EMAIL)
+                    if ((reqDBObj.m_lstData[i] as Unit).m_nType == UNIT_TYPE.UT_EMAIL)
                     {
                         Email email = reqDBObj.m_lstData[i] as Email;
 
@@ -472,7 +473,7 @@ namespace DllDBMan
             {
                 for (int i = 0; i < reqDBObj.m_lstData.Count; i++)
                 {
-                    if (reqDBObj.m_lstData[i].m_nType == UNIT_TYPE.UT_BACKUP_SRHEDULE)
+                    if ((reqDBObj.m_lstData[i] as Unit).m_nType == UNIT_TYPE.UT_BACKUP_SRHEDULE)
                     {
                         BackupSchedule backUp = reqDBObj.m_lstData[i] as BackupSchedule;
 
@@ -506,7 +507,7 @@ namespace DllDBMan
 
                 for (int i = 0; i < reqDBObj.m_lstData.Count; i++)
                 {
-                    if (reqDBObj.m_lstData[i].m_nType == UNIT_TYPE.UT_CAMERA)
+                    if ((reqDBObj.m_lstData[i] as Unit).m_nType == UNIT_TYPE.UT_CAMERA)
                     {
                         Camera cam = reqDBObj.m_lstData[i] as Camera;
                         cam.m_lstLinkedAlarmInUID.Clear();
@@ -537,7 +538,7 @@ namespace DllDBMan
             {
                 for (int i = 0; i < reqDBObj.m_lstData.Count; i++)
                 {
-                    if (reqDBObj.m_lstData[i].m_nType == UNIT_TYPE.UT_USER_GROUP)
+                    if ((reqDBObj.m_lstData[i] as Unit).m_nType == UNIT_TYPE.UT_USER_GROUP)
                     {
                         User userGroup = reqDBObj.m_lstData[i] as User;
 
@@ -562,13 +563,13 @@ namespace DllDBMan
                 // group's list regardless of row order.
                 for (int i = 0; i < reqDBObj.m_lstData.Count; i++)
                 {
-                    if (reqDBObj.m_lstData[i].m_nType == UNIT_TYPE.UT_USER)
+                    if ((reqDBObj.m_lstData[i] as Unit).m_nType == UNIT_TYPE.UT_USER)
                     {
                         User user = reqDBObj.m_lstData[i] as User;
 
                         for (int j = 0; j < reqDBObj.m_lstData.Count; j++)
                         {
-                            if (reqDBObj.m_lstData[j].m_nUID == user.m_nParentLID)
+                            if ((reqDBObj.m_lstData[j] as Unit).m_nUID == user.m_nParentLID)
                             {
                                 User userGroup = reqDBObj.m_lstData[j] as User;
                                 // The user shares the same list instance as its group, so changing
@@ -608,7 +609,7 @@ namespace DllDBMan
             {
                 for (int i = 0; i < reqDBObj.m_lstData.Count; i++)
                 {
-                    if (reqDBObj.m_lstData[i].m_nType == UNIT_TYPE.UT_SCHEDULE_RECORD_REMOTE_BACKUP)
+                    if ((reqDBObj.m_lstData[i] as Unit).m_nType == UNIT_TYPE.UT_SCHEDULE_RECORD_REMOTE_BACKUP)
                     {
                         ScheduleRemoteBackup schedule = reqDBObj.m_lstData[i] as ScheduleRemoteBackup;
                         schedule.m_aScheduleLineList.Initialize();
@@ -769,7 +770,7 @@ namespace DllDBMan
         private void DeleteLogBackupFiles(BaseObj qryObj)
         {
             string logDirPath = NiwInfoManager.Path;
-            logDirPath += @"log\";
+            logDirPath += "Log" + System.IO.Path.DirectorySeparatorChar;
 
             // The query object is expected to be a SystemCfg carrying the retention period in
             // days.
@@ -994,7 +995,7 @@ namespace DllDBMan
                                     AlarmIn alarm = new AlarmIn();
                                     // The e-mail camera alarm row carries the camera's parent UID
                                     // in m_nParam alongside the camera and alarm UIDs.
-                                    alarm.m_nParam = cam.m_nParentLID;
+                                    alarm.m_nParam = (int)cam.m_nParentLID;
                                     (alarm as Unit).m_nParentLID = cam.m_nUID;
                                     (alarm as Unit).m_nUID = alarmInUid;
                                     BaseObj element2 = alarm as BaseObj;

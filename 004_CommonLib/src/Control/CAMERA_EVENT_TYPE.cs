@@ -18,6 +18,20 @@ namespace CommonLib.Control
         IV_SCENE_CHANGE = 0x0100,
         FACE_DETECTION = 0x0200,
         AUDIO = 0x0400,
-        DEVICE_DISCONNECT = 0x0800
+        DEVICE_DISCONNECT = 0x0800,
+        // Other spellings the parts use for the members above (same values).
+        EVENT_MOTION_DETECT = MOTION,
+        EVENT_VIDEO_LOSS = VIDEOLOSS,
+        EVENT_ALARM_IN = ALARM,
+        // Members the parts use that had no counterpart above.
+        EVENT_AID = 0x1 << 12,
+        EVENT_AID_DKA = 0x1 << 13,
+        EVENT_AID_LANE_CHANGE = 0x1 << 14,
+        EVENT_AID_OVER_SPEED = 0x1 << 15,
+        EVENT_AID_REVERSE = 0x1 << 16,
+        EVENT_AID_STOP = 0x1 << 17,
+        EVENT_ANPR = 0x1 << 18,
+        EVENT_TEMPERATURE = 0x1 << 19,
+        EVENT_VFD = 0x1 << 20,
     }
 }

@@ -18,6 +18,15 @@ namespace CommonLib.Units
 
         public EVENT_TYPE m_nEventType; //for unit selected info for event
 
+        public Unit()
+        {
+            // Marks the object as a unit for the m_nBaseType checks of the managers; the names
+            // start empty, as the database layer binds them as they are.
+            m_nBaseType = BASE_OBJ_TYPE.UNIT;
+            m_strName = "";
+            m_strDescription = "";
+        }
+
         public void SetUnitStatus(int status)
         {
             m_nStatus = status;
@@ -34,5 +43,12 @@ namespace CommonLib.Units
             // Clears only the given bits.
             m_nStatus &= ~status; //AND NOT .. to clear flag
         }
+
+        // Callers pass the status as UNIT_STATUS or uint; these hand it to the int forms.
+        public void SetUnitStatus(UNIT_STATUS status) { SetUnitStatus((int)status); }
+        public void AddUnitStatus(UNIT_STATUS status) { AddUnitStatus((int)status); }
+        public void AddUnitStatus(uint status) { AddUnitStatus((int)status); }
+        public void SubtractUnitStatus(UNIT_STATUS status) { SubtractUnitStatus((int)status); }
+        public void SubtractUnitStatus(uint status) { SubtractUnitStatus((int)status); }
     }
 }
