@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using NiwLib;
 using CommonLib;
 using CommonLib.Units;
-using CommonLib.Dac;
 using CommonLib.Control;
-using CommonUtil;
 
 
 namespace DllMstrSysMan
@@ -504,7 +502,7 @@ namespace DllMstrSysMan
 
             // The duplicate-name check runs before any field is copied, so a rejected request
             // changes nothing.
-            if (CheckDuplicateName(reqCamera) == RET_TYPE.FAIL)
+            if (CheckDuplicateName(reqCamera) == RET_TYPE.ERROR)
             {
                 reqObj.m_nResCode = RES_CODE.DUPLICATED_NAME;
                 return RET_TYPE.FAIL;
@@ -582,14 +580,14 @@ namespace DllMstrSysMan
                     // 녹화 주기/해상도/압축은 현장에서 요청으로 셋팅하는게 아니라 보통 압축일때로 고정
                     if (cameraReq.m_RecordVideoSource == VIDEO_SOURCE.BASE)
                     {
-                        cameraTmp.m_NormalCamResolution = CommonLib.CAMERA_RESOLUTION._320x240;
-                        cameraTmp.m_NormalCamQuality = CommonLib.CAMERA_QUALITY.SUPER_HIGH_COMPRESSION;
+                        cameraTmp.m_NormalCamResolution = (byte)CommonLib.CAMERA_RESOLUTION._320x240;
+                        cameraTmp.m_NormalCamQuality = (byte)CommonLib.CAMERA_QUALITY.SUPER_HIGH_COMPRESSION;
                         cameraTmp.m_NormalCamFrameRate = 1;
                     }
                     else if (cameraReq.m_RecordVideoSource == VIDEO_SOURCE.LIVE2)
                     {
-                        cameraTmp.m_NormalCamResolution = CommonLib.CAMERA_RESOLUTION._640x480;
-                        cameraTmp.m_NormalCamQuality = CommonLib.CAMERA_QUALITY.HIGH_COMPRESSION;
+                        cameraTmp.m_NormalCamResolution = (byte)CommonLib.CAMERA_RESOLUTION._640x480;
+                        cameraTmp.m_NormalCamQuality = (byte)CommonLib.CAMERA_QUALITY.HIGH_COMPRESSION;
                         cameraTmp.m_NormalCamFrameRate = 12;
                     }
 
@@ -751,12 +749,12 @@ namespace DllMstrSysMan
             // if: VideoOn이 0(꺼진 카메라면)
             // else: cameraStatus에 VideoOff를 때줌(켜진 카메라면)
             if (target.m_bVideoOn == 0)
-                target.SetUnitStatus(STATUS_TYPE.NONE);
+                target.SetUnitStatus((int)STATUS_TYPE.NONE);
             else
             {
                 Unit parentNVR = GetUnitFromObjlist(target.m_nParentPID);
                 if (parentNVR != null && parentNVR.m_nStatus != (int)STATUS_TYPE.NONE)
-                    target.AddUnitStatus(STATUS_TYPE.VIDEO_OFF);
+                    target.AddUnitStatus((int)STATUS_TYPE.VIDEO_OFF);
             }
 
             return RET_TYPE.SUCCESS;

@@ -8,7 +8,6 @@ using CommonLib.Control;
 using CommonLib.Units;
 using CommonLib.IPAutoScan;
 using CommonLib;
-using CABLib;
 
 namespace DllMstrSysMan
 {
@@ -132,7 +131,9 @@ namespace DllMstrSysMan
         {
             // The reply is broadcast to the client port, not sent to the sender, so clients on
             // other subnets can also receive it.
-            IPEndPoint iepSend = new IPEndPoint(IPAddress.Broadcast, AUTOSCAN.MASTER_TO_CLIENT);
+            // Running here: INI Common/AutoScanReplyIP (e.g. 127.0.0.1) replaces the LAN broadcast when set.
+            string strReplyIP = NiwLib.NiwInfo.NiwInfoManager.IniReadValue(NiwLib.NiwInfo.NiwInfoManager.CommonSession, "AutoScanReplyIP");
+            IPEndPoint iepSend = new IPEndPoint(strReplyIP == "" ? IPAddress.Broadcast : IPAddress.Parse(strReplyIP), AUTOSCAN.MASTER_TO_CLIENT);
             MasterServer ms = this.m_sysCtrl.GetMasterServerFromObjlist();
 
             string sMac = "";

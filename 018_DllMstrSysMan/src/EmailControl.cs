@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using CommonLib;
+using Control = CommonLib.Control;
 using CommonLib.Units;
 
 namespace DllMstrSysMan

@@ -4,7 +4,6 @@ using CommonLib.Control;
 using CommonLib.Units;
 using CommonLib.IManager;
 using CommonLib;
-using CABLib;
 
 namespace DllMstrSysMan
 {

@@ -4,7 +4,6 @@ using System.Linq;
 
 using CommonLib;
 using NiwLib;
-using CommonUtil;
 using CommonLib.Units;
 using CommonLib.Control;
 
@@ -61,12 +60,12 @@ namespace DllMstrSysMan
                         // all REC_* status flags are cleared.
                         if (cam.m_Record.m_nScheduleUID == 0)
                         {
-                            cam.SubtractUnitStatus(UNIT_STATUS.UNIT_STATUS_REC_PRE_EVENT);
-                            cam.SubtractUnitStatus(UNIT_STATUS.UNIT_STATUS_REC_PRE_SCHEDULE);
-                            cam.SubtractUnitStatus(UNIT_STATUS.UNIT_STATUS_REC_EVENT);
-                            cam.SubtractUnitStatus(UNIT_STATUS.UNIT_STATUS_REC_ALARM);
-                            cam.SubtractUnitStatus(UNIT_STATUS.UNIT_STATUS_REC_ARM);
-                            cam.SubtractUnitStatus(UNIT_STATUS.UNIT_STATUS_REC_SCHEDULE);
+                            cam.SubtractUnitStatus((int)UNIT_STATUS.UNIT_STATUS_REC_PRE_EVENT);
+                            cam.SubtractUnitStatus((int)UNIT_STATUS.UNIT_STATUS_REC_PRE_SCHEDULE);
+                            cam.SubtractUnitStatus((int)UNIT_STATUS.UNIT_STATUS_REC_EVENT);
+                            cam.SubtractUnitStatus((int)UNIT_STATUS.UNIT_STATUS_REC_ALARM);
+                            cam.SubtractUnitStatus((int)UNIT_STATUS.UNIT_STATUS_REC_ARM);
+                            cam.SubtractUnitStatus((int)UNIT_STATUS.UNIT_STATUS_REC_SCHEDULE);
                         }
 
                         lstUpdatedCam.Add(cam);
@@ -504,7 +503,7 @@ namespace DllMstrSysMan
 
                             cam.m_bActivated = 1;
                             cam.m_nActivationIndex = j + 1;
-                            cam.AddUnitStatus(UNIT_STATUS.UNIT_STATUS_ACTIVATED);
+                            cam.AddUnitStatus((int)UNIT_STATUS.UNIT_STATUS_ACTIVATED);
                         }
 
                         isActivated = true;

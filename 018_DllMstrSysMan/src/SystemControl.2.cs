@@ -9,12 +9,6 @@ using System.Net.Mail;
 using CommonLib;
 using CommonLib.Units;
 using CommonLib.Control;
-using CommonLib.Schedules;
-using CommonLib.PIP;
-using CommonLib.Wizard;
-using CommonLib.FBM;
-using CommonLib.EventPush;
-using NetLib;
 
 namespace DllMstrSysMan
 {
@@ -117,7 +111,7 @@ namespace DllMstrSysMan
                 (unit as StorageServer).m_RecordInfo.m_nMaxPreRec = GetMaxPreRecordTime(cameraCount);
                 // CONNECTED is added before the object-list update, so the stored copy is already
                 // marked connected.
-                unit.AddUnitStatus((uint)UNIT_STATUS.CONNECTED);
+                unit.AddUnitStatus((int)UNIT_STATUS.CONNECTED);
 
                 if (UpdateUnitToObjlist(unit) != RET_TYPE.RESULT_SUCCESS)
                     return RET_TYPE.RESULT_FAIL;
@@ -329,7 +323,7 @@ namespace DllMstrSysMan
                 Unit unit = lstUnitFamily[i];
                 // CONNECTED is removed from every family member before sending. Connect events add
                 // it back later.
-                unit.SubtractUnitStatus((uint)UNIT_STATUS.CONNECTED);
+                unit.SubtractUnitStatus((int)UNIT_STATUS.CONNECTED);
                 reqObj.m_lstData.Add(unit);
             }
             
@@ -392,7 +386,7 @@ namespace DllMstrSysMan
             if (pDevice == null)
                 return RET_TYPE.RESULT_FAIL;
 
-            pDevice.AddUnitStatus((uint)UNIT_STATUS.CONNECTED);
+            pDevice.AddUnitStatus((int)UNIT_STATUS.CONNECTED);
             WriteLogToFile(string.Format("OnEventConnectDevice [{0}]", pDevice.m_strName));
 
             // Index 0 is the device, already handled above. Alarm-ins keep their status. Cameras
@@ -403,7 +397,7 @@ namespace DllMstrSysMan
                 Unit pUnit = (Unit)eventObj.m_lstData[i];
                 if (pUnit.m_nType == UNIT_TYPE.CAMERA && pDevice.m_nType != UNIT_TYPE.ENCODER_PROMOTION)
                 {    
-                    pUnit.AddUnitStatus((uint)UNIT_STATUS.CONNECTED);
+                    pUnit.AddUnitStatus((int)UNIT_STATUS.CONNECTED);
                 }
                 else if (pUnit.m_nType == UNIT_TYPE.ALARM_IN)
                 {
@@ -412,7 +406,7 @@ namespace DllMstrSysMan
                 else
                 {
                     if(pUnit.m_nType != UNIT_TYPE.CAMERA || pDevice.m_nType != UNIT_TYPE.ENCODER_PROMOTION)
-                        pUnit.SetUnitStatus((uint)UNIT_STATUS.CONNECTED);
+                        pUnit.SetUnitStatus((int)UNIT_STATUS.CONNECTED);
                 }
             }
 
@@ -473,11 +467,11 @@ namespace DllMstrSysMan
             // notice lists all affected units.
             if (eventObj.m_lstData.Count > 1)   // Update objlist with event
             {
-                device.SetUnitStatus((uint)UNIT_STATUS.DISCONNECTED);
+                device.SetUnitStatus((int)UNIT_STATUS.DISCONNECTED);
                 for (int i = 1; i < eventObj.m_lstData.Count; i++)
                 {
                     Unit unit = (Unit)eventObj.m_lstData[i];
-                    unit.SetUnitStatus((uint)UNIT_STATUS.DISCONNECTED);
+                    unit.SetUnitStatus((int)UNIT_STATUS.DISCONNECTED);
                 }
                 
                 if (UpdateDeviceObjlistWithEvent(eventObj, false) != RET_TYPE.RESULT_SUCCESS)
@@ -490,7 +484,7 @@ namespace DllMstrSysMan
                 eventObj.m_lstData.Clear();
                 for (int i = 0; i < lstUnitFamily.Count; i++)
                 {
-                    lstUnitFamily[i].SetUnitStatus((uint)UNIT_STATUS.DISCONNECTED);
+                    lstUnitFamily[i].SetUnitStatus((int)UNIT_STATUS.DISCONNECTED);
                     // The lock is taken per unit, so other threads may run between updates. A
                     // failure returns early, leaving some units updated and sending no email.
                     lock (lockObjList)

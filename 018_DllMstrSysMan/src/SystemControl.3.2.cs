@@ -4,7 +4,6 @@ using System.Linq;
 using CommonLib;
 using CommonLib.Units;
 using CommonLib.Control;
-using CommonLib.Util;
 using System.Management;
 
 namespace DllMstrSysMan

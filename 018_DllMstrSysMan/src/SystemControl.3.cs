@@ -33,16 +33,16 @@ namespace DllMstrSysMan
             else if (m_ModelType == MODEL_TYPE.LITE_ARM)
             {
                 target.AddUnitStatus(source.m_nStatus);
-                target.SubtractUnitStatus(UNIT_STATUS.IDLE);
-                target.SubtractUnitStatus(UNIT_STATUS.FAILED);
+                target.SubtractUnitStatus((int)UNIT_STATUS.IDLE);
+                target.SubtractUnitStatus((int)UNIT_STATUS.FAILED);
             }
             else
-                target.SetUnitStatus(UNIT_STATUS.NONE);
+                target.SetUnitStatus((int)UNIT_STATUS.NONE);
 
             target.m_bVideoOn = source.m_bVideoOn;
 
             if (target.m_bVideoOn == Common_DEF.PICTURE_OFF)
-                target.SetUnitStatus(UNIT_STATUS.NONE);
+                target.SetUnitStatus((int)UNIT_STATUS.NONE);
 
             if ( (((int)target.m_nUnitCap) & ( (int)CAMERA_CAP.AUDIO_OUT) ) >= (int)CAMERA_CAP.AUDIO_OUT &&  
                 source.m_bAudioOn == Common_DEF.AUDIO_ON)
@@ -164,7 +164,7 @@ namespace DllMstrSysMan
                 return RET_TYPE.FAILURE;
             }
 
-            target.SetUnitStatus(UNIT_STATUS.NONE);
+            target.SetUnitStatus((int)UNIT_STATUS.NONE);
 
             if (reqObj.m_nCommand == REQ_TYPE.DISCONNECT_TO_UNIT)
                 reqObj.m_nSubCommand = SUB_REQ_TYPE.RESPONSE;
@@ -185,7 +185,7 @@ namespace DllMstrSysMan
             GetDeviceFamilyFromObjlist(ref lstUnit, ((Unit)reqObj.m_lstData[0]).m_nUID);
             for (int i = 0; i < lstUnit.Count; i++)
             {
-                lstUnit[i].SetUnitStatus(UNIT_STATUS.NONE);
+                lstUnit[i].SetUnitStatus((int)UNIT_STATUS.NONE);
                 lock (lockObjList)
                 {
                     if (UpdateUnitToObjlist(lstUnit[i]) != RET_TYPE.SUCCESS)
@@ -249,7 +249,8 @@ namespace DllMstrSysMan
 				ArrayList fileList = new ArrayList();
 				string fileName = cfgExport.m_strFileName.Substring(cfgExport.m_strFileName.LastIndexOf("\\") + 1);
 
-                string strConfigPath = "config\\export\\";
+                // Running on Linux: the folder is made with the system's separator (Mono creates "config\export\" literally).
+                string strConfigPath = "config\\export\\".Replace('\\', Path.DirectorySeparatorChar);
 				if (!Directory.Exists(strConfigPath))
 				{
 					Directory.CreateDirectory(strConfigPath);

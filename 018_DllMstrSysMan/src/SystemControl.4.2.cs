@@ -1,7 +1,6 @@
 using CommonLib;
 using CommonLib.Units;
 using CommonLib.Control;
-using CommonLib.Util;
 
 namespace DllMstrSysMan
 {

@@ -8,6 +8,7 @@ using CommonLib.Control;
 using CommonLib.Units;
 using NiwLib;
 using NiwLib.NiwInfo;
+using CabLib;
 
 
 namespace DllMstrSysMan

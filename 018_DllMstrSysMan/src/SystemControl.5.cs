@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 
 using NiwLib;
-using PipLibrary;
 
 using CommonLib;
 using CommonLib.Units;
 using CommonLib.Control;
 using NiwLib.NiwInfo;
 using System.IO.Compression;
-using CommonUtil;
-using CabLib.Util;
 using System.Security.Cryptography;
 
 namespace DllMstrSysMan

@@ -3,7 +3,6 @@ using System;
 using CommonLib;
 using CommonLib.Units;
 using CommonLib.Control;
-using CommonLib.Util;
 
 namespace DllMstrSysMan
 {

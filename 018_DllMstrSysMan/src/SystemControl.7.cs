@@ -9,7 +9,6 @@ using CommonLib.Control;
 
 using NiwLib;
 
-using PipLibrary;
 
 using CabLib;
 
@@ -70,7 +69,7 @@ namespace DllMstrSysMan
                     OutputDebugString((int)LOG_LEVEL.LL_DEBUG, "RecoverCameraRecInfoWhenISCSIDiskAdded", string.Format("req cmd[UPDATE_OBJECT] sub_cmd[CAMERA_DISK] camera[{0}] rec_disk[{1}]", cam.m_strName, cam.m_Record.m_RecDisk));
 
                     //send camera rec schedule update request
-                    if (UpdateCameraScheduleToStorage(cam) != RET_TYPE.RET_SUCCESS)
+                    if (UpdateCameraScheduleToStorage(cam, 0) != RET_TYPE.RET_SUCCESS)
                     {
                         return RET_TYPE.RET_FAILURE;
                     }
@@ -694,7 +693,8 @@ namespace DllMstrSysMan
             string encoding = "";
             try
             {
-                encoding = Microsoft.Win32.Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Client", "Install", "No Value").ToString();
+                // Running on Linux: Mono keeps no .NET setup key in HKLM; the running runtime's version answers the same question.
+                encoding = Environment.Version.Major >= 4 ? "1" : "No Value";
             }
             catch (Exception e)
             {

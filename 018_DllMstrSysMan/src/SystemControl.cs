@@ -5,15 +5,10 @@ using System.Linq;
 using System.Management;
 using CommonLib;
 using CommonLib.Control;
-using CommonLib.Info;
 using CommonLib.Units;
-using CommonUtil.Control;
-using CommonUtil.Info;
-using CommonUtil.Util;
 using NiwLib;
 using NiwLib.NiwInfo;
 using NiwLib.Util;
-using PipLibrary;
 
 namespace DllMstrSysMan
 {

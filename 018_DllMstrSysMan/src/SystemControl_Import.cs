@@ -5,14 +5,12 @@ using System.Linq;
 
 using CommonLib;
 using CommonLib.Control;
+using Control = CommonLib.Control;
 using CommonLib.Units;
 
 using NiwLib.NiwInfo;
 
-using DllMstrDB;
-using DllMstrConfigKeeper;
 
-using CDevice;
 using CabLib;
 
 namespace DllMstrSysMan
@@ -338,7 +336,7 @@ namespace DllMstrSysMan
                             // Only the database row is updated here, and the cached camera keeps
                             // its old link.
                             _cam = _RealCam.Copy();
-                            _cam.m_nScheduleRemoteBackupUID = ((ScheduleRemoteBackup)_SRB).m_nUID;
+                            _cam.m_nScheduleRemoteBackupUID = (int)((ScheduleRemoteBackup)_SRB).m_nUID;
                             if (UpdateUnitToDB(_cam) != RET_TYPE.RET_SUCCESS)
                             {
                                 return RET_TYPE.RET_FAIL;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Net.NetworkInformation;
 using System.Runtime.Remoting;
 using CommonLib;
-using CommonUtil;
 using CommonLib.Units;
 
 namespace DllMstrSysMan
@@ -334,8 +333,8 @@ namespace DllMstrSysMan
 
                 // Resolution, quality and frame rate are set to fixed values instead of being
                 // copied from the old camera.
-                newCamera.m_NormalCamResolution = CAMERA_RESOLUTION.RESOLUTION_1280_1024;
-                newCamera.m_NormalCamQuality = CAMERA_QUALITY.QUALITY_EXCELLENT;
+                newCamera.m_NormalCamResolution = (byte)CAMERA_RESOLUTION.RESOLUTION_1280_1024;
+                newCamera.m_NormalCamQuality = (byte)CAMERA_QUALITY.QUALITY_EXCELLENT;
                 newCamera.m_NormalCamFrameRate = 30;
 
                 newCamera.m_nEventDuration = oldCamera.m_nEventDuration;

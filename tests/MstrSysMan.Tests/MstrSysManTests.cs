@@ -1,0 +1,343 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using CommonLib;
+using CommonLib.Control;
+using CommonLib.IManager;
+using CommonLib.Units;
+using DllDBMan;
+using DllMstrSysMan;
+using NiwLib.NiwInfo;
+using Xunit;
+
+namespace MstrSysMan.Tests
+{
+    /// <summary>
+    /// The client manager's side of the wiring (017 hands MstrClientMan's input to the sys manager):
+    /// keeps what the sys manager answers and announces.
+    /// </summary>
+    public class ClientInput : IManInput
+    {
+        public List<RequestObj> Responses = new List<RequestObj>();
+        public List<EventObj> Events = new List<EventObj>();
+        public ClientInput() { m_nManType = MAN_TYPE.CLIENT_MAN; m_nDestManType = MAN_TYPE.SYSTEM_MAN; }
+        public override int OnResponse(RequestObj ResObj) { Responses.Add(ResObj); return 0; }
+        public override int OnEvent(EventObj EvtObj) { Events.Add(EvtObj); return 0; }
+    }
+
+    /// <summary>
+    /// The storage behind the (absent) remote manager: keeps the requests and, when told to, answers
+    /// them with success the way the remote manager hands a storage reply back.
+    /// </summary>
+    public class StorageSink : IManInputSink
+    {
+        public List<RequestObj> Requests = new List<RequestObj>();
+        public bool Answer;
+        public StorageSink() { m_nManType = MAN_TYPE.REMOTE_MAN; m_nDestManType = MAN_TYPE.SYSTEM_MAN; }
+        public override int Request(RequestObj ReqObj)
+        {
+            Requests.Add(ReqObj);
+            if (Answer)
+            {
+                MAN_TYPE man = 0;
+                uint seq = 0;
+                ReqObj.PopRequestor(ref man, ref seq);
+                ReqObj.m_nResCode = RES_CODE.SUCCESS;
+                OnResponse(ReqObj);
+            }
+            return 0;
+        }
+    }
+
+    public class Master : IDisposable
+    {
+        public MstrSysManager Sys = MstrSysManager.GetInstance();
+        public ClientInput Client = new ClientInput();
+        public StorageSink Storage = new StorageSink();
+        public string DbPath = Path.Combine(Path.GetTempPath(), "mstrsysman_" + Guid.NewGuid().ToString("N") + ".mdb");
+
+        private string m_strOldReplyIP = NiwInfoManager.IniReadValue(NiwInfoManager.CommonSession, "AutoScanReplyIP");
+
+        public Master()
+        {
+            // The service's working folder (config\export, config\import) is a fresh one.
+            Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "mstrsysman_" + Guid.NewGuid().ToString("N"))).FullName;
+            // Discovery answers go to 127.0.0.1 instead of the LAN broadcast.
+            NiwInfoManager.IniWriteValue(NiwInfoManager.CommonSession, "AutoScanReplyIP", "127.0.0.1");
+            // Wired as 017 wires them; the DB file is a fresh one for the tests.
+            DBManager.GetInstance().DBName = "NIW_DB";
+            DBManager.GetInstance().AcceptInput(Sys.GetInput(MAN_TYPE.DB_MAN));
+            Sys.AcceptInput(Client);
+            Storage.AcceptInput(Sys.GetInput(MAN_TYPE.REMOTE_MAN));
+            Assert.Equal(0, DBManager.GetInstance().StartServiceEx(DbPath));
+            Assert.Equal(0, Sys.StartService());
+        }
+
+        public RequestObj Request(REQ_TYPE cmd, SUB_REQ_TYPE sub, BaseObj data)
+        {
+            RequestObj req = new RequestObj();
+            req.m_nCommand = cmd;
+            req.m_nSubCommand = sub;
+            req.m_lSessionID = 7;
+            req.PushRequestor(MAN_TYPE.CLIENT_MAN, 1);
+            if (data != null) req.m_lstData.Add(data);
+            Client.Request(req);
+            return req;
+        }
+
+        public List<BaseObj> SelectFromDB(QUERY_MODE mode)
+        {
+            RequestDBObj req = new RequestDBObj();
+            req.m_nQryMode = mode;
+            Assert.Equal(0, DBManager.GetInstance().Request(req));
+            return req.m_lstData;
+        }
+
+        public void ConnectStorage()
+        {
+            StorageServer storage = ((StorageServer)ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID)).Copy();
+            using (EventObj evt = new EventObj())
+            {
+                evt.m_nCommand = EVENT_TYPE.CONNECT_STORAGE;
+                evt.m_nUID = storage.m_nUID;
+                evt.m_lstData.Add(storage);
+                Sys.OnEvent(evt);
+            }
+        }
+
+        public Unit ObjectInfo(uint uid)
+        {
+            Unit q = new Unit();
+            q.m_nUID = uid;
+            RequestObj res = Request(REQ_TYPE.REQ_OBJECT_INFO, 0, q);
+            return res.m_nResCode == RES_CODE.SUCCESS ? res.m_lstData[0] as Unit : null;
+        }
+
+        public void Dispose()
+        {
+            Sys.StopService();
+            DBManager.GetInstance().StopService();
+            NiwInfoManager.IniWriteValue(NiwInfoManager.CommonSession, "AutoScanReplyIP", m_strOldReplyIP);
+        }
+    }
+
+    [CollectionDefinition("master")]
+    public class MasterCollection : ICollectionFixture<Master> { }
+
+    [Collection("master")]
+    public class MstrSysManTests
+    {
+        private readonly Master m;
+        public MstrSysManTests(Master master) { m = master; }
+
+        private Camera NewCamera(string name)
+        {
+            Camera cam = new Camera();
+            cam.m_strName = name;
+            cam.m_nType = UNIT_TYPE.CAMERA;
+            cam.m_nParentPID = DEF_NETWORK.LOCAL_STORAGE_UID;
+            cam.m_byteOID = Guid.NewGuid().ToByteArray().Take(10).ToArray();
+            return cam;
+        }
+
+        private Camera CreateCamera(string name)
+        {
+            m.Storage.Answer = true;
+            RequestObj res = m.Request(REQ_TYPE.CREATE_OBJECT, SUB_REQ_TYPE.UNIT, NewCamera(name));
+            m.Storage.Answer = false;
+            Assert.Equal(RES_CODE.SUCCESS, res.m_nResCode);
+            return (Camera)res.m_lstData[0];
+        }
+
+        [Fact]
+        public void CameraCreateUpdateDeleteReachListAndDB()
+        {
+            Camera cam = CreateCamera("cam-crud");
+            Assert.NotNull(m.ObjectInfo(cam.m_nUID));
+            Assert.Contains(m.SelectFromDB(QUERY_MODE.QM_SELECT_CAMERA_LIST), o => ((Unit)o).m_nUID == cam.m_nUID);
+
+            Camera upd = cam.Copy();
+            upd.m_strName = "cam-renamed";
+            RequestObj res = m.Request(REQ_TYPE.REQ_UPDATE_UNIT, SUB_REQ_TYPE.SUB_RT_CAMERA_BASIC, upd);
+            Assert.Equal(RES_CODE.SUCCESS, res.m_nResCode);
+            Assert.Equal("cam-renamed", m.ObjectInfo(cam.m_nUID).m_strName);
+            Assert.Contains(m.SelectFromDB(QUERY_MODE.QM_SELECT_CAMERA_LIST), o => ((Unit)o).m_nUID == cam.m_nUID && ((Unit)o).m_strName == "cam-renamed");
+
+            m.Storage.Answer = true;
+            res = m.Request(REQ_TYPE.DELETE_OBJECT, SUB_REQ_TYPE.UNIT, m.ObjectInfo(cam.m_nUID));
+            m.Storage.Answer = false;
+            Assert.Null(m.ObjectInfo(cam.m_nUID));
+            Assert.DoesNotContain(m.SelectFromDB(QUERY_MODE.QM_SELECT_CAMERA_LIST), o => ((Unit)o).m_nUID == cam.m_nUID);
+        }
+
+        [Fact]
+        public void UnknownUnitAnswersNotFound()
+        {
+            Unit unknown = new Unit();
+            unknown.m_nUID = 987654;
+            RequestObj res = m.Request(REQ_TYPE.DISCONNECT_TO_UNIT, 0, unknown);
+            Assert.Equal(RES_CODE.NOT_FOUND, res.m_nResCode);
+        }
+
+        private RequestObj Login(string name, string password, int comVersion)
+        {
+            User user = new User();
+            user.m_strName = name;
+            user.m_strPassword = password;
+            user.m_loginMode = LOGIN_MODE.CONTROL;
+            user.m_strClientIPAddress = "127.0.0.1";
+            user.m_strIPAddress = "127.0.0.1";
+            RequestObj req = new RequestObj();
+            req.m_nCommand = REQ_TYPE.LOGIN;
+            req.m_nParam = comVersion;
+            req.m_lSessionID = 11;
+            req.m_lstData.Add(user);
+            m.Client.Request(req);
+            return req;
+        }
+
+        private void LicenceEvent(EVENT_TYPE type)
+        {
+            using (EventObj evt = new EventObj())
+            {
+                evt.m_nCommand = type;
+                evt.m_nParam = 16;
+                m.Sys.OnEvent(evt);
+            }
+        }
+
+        [Fact]
+        public void LoginNeedsLicenceThenRightPasswordAndVersion()
+        {
+            m.ConnectStorage();
+            User admin = (User)m.ObjectInfo(DEF_NETWORK.DEFAULT_ADMIN_UID);
+            ushort major = 0, minor = 0;
+            NVRUtil.GetComVersion(ref major, ref minor);
+
+            LicenceEvent(EVENT_TYPE.DEVICE_LICENSE_EXPIRED);
+            Assert.Equal(RES_CODE.INVALID_LICENSE, Login(admin.m_strName, admin.m_strPassword, major).m_nResCode);
+
+            LicenceEvent(EVENT_TYPE.DEVICE_LICENSE_CHANGED);
+            Assert.Equal(RES_CODE.SUCCESS, Login(admin.m_strName, admin.m_strPassword, major).m_nResCode);
+            Assert.Equal(RES_CODE.PASSWORD_NOT_MATCHED, Login(admin.m_strName, admin.m_strPassword + "x", major).m_nResCode);
+            Assert.Equal(RES_CODE.LOGIN_DIFF_COMVERSION, Login(admin.m_strName, admin.m_strPassword, major - 1).m_nResCode);
+        }
+
+        [Fact]
+        public void ConfigExportCabRestoresSettingOnImport()
+        {
+            StorageServer storage = (StorageServer)m.ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID);
+            int nOld = storage.m_SystemCfg.m_nLogDuration;
+
+            CfgExport export = new CfgExport();
+            export.m_strFileName = "mstrsysman_test.cab";
+            RequestObj res = m.Request(REQ_TYPE.REQ_CONFIG_EXPORT, 0, export);
+            Assert.Equal(RES_CODE.SUCCESS, res.m_nResCode);
+            byte[] cab = File.ReadAllBytes(export.m_strFileName2.Replace('\\', '/'));
+            Assert.Equal("MSCF", Encoding.ASCII.GetString(cab, 0, 4));
+            string text = Encoding.ASCII.GetString(cab);
+            Assert.Contains("System.ini", text);
+            Assert.Contains("Network.ini", text);
+
+            StorageServer changed = storage.Copy();
+            changed.m_SystemCfg.m_nLogDuration = nOld + 5;
+            Assert.Equal(RES_CODE.SUCCESS, m.Request(REQ_TYPE.REQ_UPDATE_UNIT, SUB_REQ_TYPE.SUB_RT_SYSLOG_RECORD, changed).m_nResCode);
+            Assert.Equal(nOld + 5, ((StorageServer)m.ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID)).m_SystemCfg.m_nLogDuration);
+
+            ConfgImport import = new ConfgImport();
+            import.m_strFileName = export.m_strFileName2;
+            import.m_CfgImportType = CFG_IMPORT_TYPE.SYSTEM;
+            Assert.Equal(RES_CODE.SUCCESS, m.Request(REQ_TYPE.REQ_CONFIG_IMPORT, 0, import).m_nResCode);
+            Assert.Equal(nOld, ((StorageServer)m.ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID)).m_SystemCfg.m_nLogDuration);
+        }
+
+        [Fact]
+        public void CameraEventMatchingEmailRuleSendsMail()
+        {
+            TcpListener smtp = new TcpListener(IPAddress.Loopback, 0);
+            smtp.Start();
+            int port = ((IPEndPoint)smtp.LocalEndpoint).Port;
+            List<string> received = new List<string>();
+            Thread server = new Thread(() => SmtpSession(smtp, received));
+            server.Start();
+
+            Camera cam = CreateCamera("cam-mail");
+            Email rule = new Email();
+            rule.m_nType = UNIT_TYPE.EMAIL;
+            rule.m_strName = "rule";
+            rule.m_strSenderAddr = "nvr@test.local";
+            rule.m_strSenderServer = "127.0.0.1";
+            rule.m_nSMTPPort = port;
+            rule.m_strSubject = "alarm";
+            EmailReceiver to = new EmailReceiver();
+            to.m_strAddress = "guard@test.local";
+            rule.m_lstReceiver.Add(to);
+            Camera ruleCam = cam.Copy();
+            ruleCam.m_EmailEventType = CommonLib.Control.CAMERA_EVENT_TYPE.EVENT_MOTION_DETECT;
+            rule.m_lstCamera.Add(ruleCam);
+            m.Storage.Answer = true;
+            Assert.Equal(RES_CODE.SUCCESS, m.Request(REQ_TYPE.CREATE_OBJECT, SUB_REQ_TYPE.UNIT, rule).m_nResCode);
+
+            m.Storage.Requests.Clear();
+            using (EventObj evt = new EventObj())
+            {
+                evt.m_nCommand = EVENT_TYPE.EVENT_TYPE_MOTION_DECT;
+                evt.m_nUID = cam.m_nUID;
+                evt.m_tEvent = DateTime.Now;
+                m.Sys.OnEvent(evt);
+            }
+            m.Storage.Answer = false;
+
+            // The storage that owns the camera sends the mail, as 024 does with the request it gets.
+            RequestObj send = m.Storage.Requests.Single(r => r.m_nCommand == REQ_TYPE.REQ_SEND_EMAIL);
+            Email mail = (Email)send.m_lstData[0];
+            Assert.Equal(cam.m_nUID, mail.m_Camera.m_nUID);
+            _SystemInfo.SendMail(ref mail, false);
+            server.Join();
+            smtp.Stop();
+            Assert.Contains(received, l => l.StartsWith("RCPT TO:") && l.Contains("guard@test.local"));
+        }
+
+        private static void SmtpSession(TcpListener listener, List<string> received)
+        {
+            using (TcpClient client = listener.AcceptTcpClient())
+            using (NetworkStream ns = client.GetStream())
+            using (StreamReader r = new StreamReader(ns))
+            using (StreamWriter w = new StreamWriter(ns) { NewLine = "\r\n", AutoFlush = true })
+            {
+                w.WriteLine("220 test");
+                string line;
+                bool data = false;
+                while ((line = r.ReadLine()) != null)
+                {
+                    received.Add(line);
+                    if (data) { if (line == ".") { data = false; w.WriteLine("250 ok"); } continue; }
+                    if (line.StartsWith("EHLO") || line.StartsWith("HELO")) w.WriteLine("250 test");
+                    else if (line == "DATA") { data = true; w.WriteLine("354 go"); }
+                    else if (line == "QUIT") { w.WriteLine("221 bye"); break; }
+                    else w.WriteLine("250 ok");
+                }
+            }
+        }
+
+        [Fact]
+        public void DiscoveryAnswersScanDatagram()
+        {
+            using (UdpClient listener = new UdpClient(new IPEndPoint(IPAddress.Loopback, 9045)))
+            using (UdpClient scanner = new UdpClient())
+            {
+                listener.Client.ReceiveTimeout = 10000;
+                scanner.Send(new byte[] { 1 }, 1, new IPEndPoint(IPAddress.Loopback, 9046));
+                IPEndPoint from = null;
+                byte[] reply = listener.Receive(ref from);
+                StorageServer storage = (StorageServer)m.ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID);
+                Assert.Contains(storage.m_strName, Encoding.Default.GetString(reply));
+            }
+        }
+    }
+}
