@@ -67,6 +67,13 @@ public abstract class BaseSession
         public abstract void OnSent(SendPacket packet);
         public abstract void OnBlockSendBuffer();
 
+        /// <summary>
+        /// Releases what a derived session holds; the socket itself is closed by DisConnect.
+        /// </summary>
+        public virtual void Dispose()
+        {
+        }
+
         private static uint GetNextSessionID()
         {
             uint uiNextSessionID = 0;

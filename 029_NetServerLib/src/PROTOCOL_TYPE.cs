@@ -9,5 +9,7 @@ namespace NetServerLib
         TCP,
         UDP,
         UDP_MULTICAST,
+        NIW = TCP,                  // the client control protocol (016), carried over TCP
+        MULTICAST = UDP_MULTICAST,
     }
 }

@@ -4,9 +4,7 @@ using System.Data.OleDb;
 using System.Text;
 
 using CommonLib;
-using CommonLib.Db;
 using CommonLib.Units;
-using CommonLib.Values;
 using CommonLib.Control;
 using NiwLib.OleDb;
 using NiwLib.Utility;

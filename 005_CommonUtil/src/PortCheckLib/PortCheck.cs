@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
+using CommonLib;
 using CommonLib.Control;
 
 namespace PortCheckLib
@@ -24,6 +25,28 @@ namespace PortCheckLib
             List<int> usedPortList = GetUdpPort();
 
             return usedPortList.Contains(port);
+        }
+
+        /// <summary>
+        /// True when none of the servers' TCP ports (master control, storage control, media,
+        /// remote, reserved) is taken, so the services can open them; each taken one is logged.
+        /// </summary>
+        public static bool CheckServicePort()
+        {
+            int[] ports = { DEF_NETWORK.DEFAULT_CONTROL_MASTER_PORT, DEF_NETWORK.DEFAULT_CONTROL_STORAGE_PORT,
+                            DEF_NETWORK.DEFAULT_MEDIA_STORAGE_PORT, DEF_NETWORK.DEFAULT_REMOTE_STORAGE_PORT,
+                            DEF_NETWORK.DEFAULT_RESERVED_PORT };
+            List<int> usedPortList = GetTcpPort();
+            bool bFree = true;
+            foreach (int port in ports)
+            {
+                if (usedPortList.Contains(port))
+                {
+                    NVRUtil.OutputDebugString(1, null, "Port in use : " + port.ToString());
+                    bFree = false;
+                }
+            }
+            return bFree;
         }
 
         /// <summary>
