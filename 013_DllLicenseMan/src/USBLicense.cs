@@ -17,6 +17,7 @@ using NiwLib.Param.NiwCore;
 using NiwLib.NiwInfo;
 using CommonLib;
 using CommonLib.Control;
+using DataMan.Utility;
 
 namespace DllLicenseMan
 {
@@ -615,15 +616,12 @@ namespace DllLicenseMan
         {
             try
             {
-                ManagementObjectSearcher mosearcher;
-                mosearcher = new ManagementObjectSearcher("SELECT * FROM Win32_USBHub");
-                ManagementObjectCollection moc = mosearcher.Get();
-
-                foreach (ManagementObject mo in moc)
+                // Linux: the USB devices' product names in sysfs stand for WMI's Win32_USBHub names.
+                foreach (string dev in Directory.GetDirectories("/sys/bus/usb/devices"))
                 {
                     try
                     {
-                        if (mo["Name"].ToString().Contains("HASP Key"))
+                        if (File.ReadAllText(dev + "/product").Contains("HASP"))
                             return true;
                     }
                     catch { }

@@ -547,13 +547,13 @@ namespace DllLogMan
         public static Boolean IsEnoughSpace()
         {
 
-            // Takes the drive prefix such as "C:" from the base path; a UNC path will not match
-            // any drive, giving false.
-            String systemDrive = NiwInfoManager.Path.Substring(0, 2);
+            // Takes the drive root such as "C:\" ("/" here) from the base path; a UNC path will not
+            // match any drive, giving false.
+            String systemDrive = Path.GetPathRoot(NiwInfoManager.Path);
 
             foreach (DriveInfo driveInfo in DriveInfo.GetDrives())
             {
-                String inputDrive = driveInfo.RootDirectory.Name.Substring(0, 2);
+                String inputDrive = driveInfo.RootDirectory.Name;
                 if (systemDrive.ToLower() == inputDrive.ToLower())
                 {
                     Int64 aFreeSpace = driveInfo.AvailableFreeSpace;
@@ -583,6 +583,8 @@ namespace DllLogMan
         {
             Action<StringBuilder, String> Quary2String = (sb, query) =>
             {
+                // Mono implements no WMI (NotImplementedException): the query is listed without rows.
+                try {
                 using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(query))
                 {
                     foreach (ManagementObject wmi_HD in searcher.Get())
@@ -596,6 +598,7 @@ namespace DllLogMan
                         }
                     }
                 }
+                } catch (NotImplementedException) { sb.AppendFormat("[{0}] - not available\r\n", query); }
             };
 
             StringBuilder infoBuilder = new StringBuilder();

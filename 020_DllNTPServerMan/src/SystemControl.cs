@@ -21,7 +21,7 @@ namespace DllNTPServerMan
 
         private const string strServerAddr = "Peers";
         private const string strType = "NTP";
-        private ServiceController m_Service;
+        private Stubs.W32Time.W32TimeService m_Service; // Linux: stand-in for ServiceController (stubs/w32time)
         /// <summary>
         /// Limits each wait loop to 5 refreshes with a 1000 ms sleep between them, so a wait lasts
         /// at most about 5 seconds.
@@ -43,7 +43,7 @@ namespace DllNTPServerMan
         {
             try
             {
-                m_Service = new ServiceController(m_strWinTimeServiceName);
+                m_Service = new Stubs.W32Time.W32TimeService(m_strWinTimeServiceName);
                 statusCount = 0;
             }
             catch (Exception e)

@@ -1,4 +1,4 @@
-using SolralixLib.SolralixInfo;
+using SolralixInfoManager = NiwLib.NiwInfo.NiwInfoManager;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -59,9 +59,46 @@ namespace LangLib
 	    IDS_NIW_ACTIVATED = 214,
 	    IDS_NIW_STOPPED = 212,
 	    IDS_NIW_STARTED = 213,
-        /// <summary>
-        /// This member has no trailing comma. Add one before appending another member.
-        /// </summary>
-        IDS_NIW_ONLYONE_PROCESS = 855
+        IDS_NIW_ONLYONE_PROCESS = 855,
+
+        // Names the service manager (032) uses for the same texts.
+        ServiceNameMain = IDS_NIW_SERVICE_PROPERTY,
+        Common_Q_APPLY = IDS_NIW_APPLY,
+        Common_Q_CLOSE = IDS_NIW_CLOSE,
+        MAIN_SERVICESSTARTUP = IDS_NIW_COMMENCE_SERVICE,
+        MAIN_SERVICESETTING = IDS_NIW_SETUP,
+        Tab_Product_Key = IDS_NIW_TAB3_KEY,
+        MAIN_SEVERVERSIONINFO = IDS_NIW_SW_VERSION,
+        MAIN_STARTSERVICE = IDS_NIW_START_NIWSERVICE,
+        MAIN_STOPSERVICE = IDS_NIW_STOP_NIWSERVICE,
+        MAIN_VIEWSERVICE = IDS_NIW_VIEW_PROPERTY,
+        MAIN_RUNSYSTEMSETUP = IDS_NIW_VIEW_SETUP,
+        MAIN_RUNUPDATER = IDS_NIW_START_UPDATER,
+        MAIN_EXIT = IDS_NIW_EXIT2,
+        MAIN_WATCHDOGSERVICE = IDS_NIW_WATCHDOG_SERVICE_STATUS,
+        MAIN_MASTERSERVICE = IDS_NIW_MASTER_SERVICE_STATUS,
+        MAIN_STORAGESERVICE = IDS_NIW_STORAGE_SERVICE_STATUS,
+        MAIN_LICENSING = IDS_NIW_LICENSING_STATUS,
+        Tab_lv_ProductKey = IDS_NIW_TAB3_KEYLIST,
+        TabPage3_lv_Channel = IDS_NIW_TAB3_CHANNELS,
+        Tab_Add_BTN = IDS_NIW_TAB3_ADD,
+        MAIN_SERVICE_REMOVE = IDS_NIW_TAB3_REMOVE,
+        MAIN_MODEL = IDS_NIW_MODEL,
+        MAIN_VERSION = IDS_NIW_VERSION,
+        Title_ServiceManager = IDS_NIW_SERVICE_MANAGER,
+        MAIN_RUNNING = IDS_NIW_STARTED,
+        MAIN_STOPPED = IDS_NIW_STOPPED,
+        MAIN_ACTIVATED = IDS_NIW_ACTIVATED,
+        MAIN_DEACTIVATED = IDS_NIW_INACTIVATED,
+        // Texts of the service manager with no IDS_NIW_ name.
+        MAIN_RUN_SERVICE_BOOTUP = 900,
+        MAIN_RUN_UPDATER_BOOTUP = 901,
+        Kill_The_Serice = 902,
+        Kill_The_Question = 903,
+        MsgLicenseRegistered = 904,
+        MsgKeyInformation = 905,
+        Licensed_Channels = 906,
+        MsgNotRemove = 907,
+        MsgUSBDisconnected = 908
     }
 }

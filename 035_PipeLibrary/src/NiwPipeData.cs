@@ -72,5 +72,6 @@ namespace PipeLibrary
         Exception,
         UnauthorizedAccessException,
         TimeoutException,
+        E_NOT_FOUND_PIPE = TimeoutException,
     }
 }

@@ -207,3 +207,57 @@ long WritePrivateProfileStringA(const char *s, const char *k, const char *v, con
 /* There are no top-level windows here: no window of that class/title is found. */
 void *FindWindow(const char *cls, const char *title) { (void)cls; (void)title; return NULL; }
 void *FindWindowA(const char *cls, const char *title) { return FindWindow(cls, title); }
+
+/* ---------------------------------------------------------------- user32: hooks (033 SyvaVik) */
+
+/* Windows hooks (SetWindowsHookEx): the hook is recorded and can be removed again, but no Windows
+ * window messages or dialogs exist here (Mono's forms and message boxes are its own), so nothing
+ * ever calls a hook procedure. */
+#define NIW_MAX_HOOKS 16
+static void *niw_hooks[NIW_MAX_HOOKS];
+
+int SetWindowsHookEx(int idHook, void *lpfn, void *hInstance, int threadId)
+{
+    int i;
+    (void)idHook; (void)hInstance; (void)threadId;
+    for (i = 0; i < NIW_MAX_HOOKS; i++)
+        if (!niw_hooks[i]) { niw_hooks[i] = lpfn; return i + 1; }
+    return 0;
+}
+
+int UnhookWindowsHookEx(int hhk)
+{
+    if (hhk < 1 || hhk > NIW_MAX_HOOKS || !niw_hooks[hhk - 1]) return 0;
+    niw_hooks[hhk - 1] = NULL;
+    return 1;
+}
+
+/* No further hook in the chain: the result of the chain is 0. */
+int CallNextHookEx(int hhk, int nCode, void *wParam, void *lParam)
+{
+    (void)hhk; (void)nCode; (void)wParam; (void)lParam;
+    return 0;
+}
+
+/* ---------------------------------------------------------------- services, devices, clock (031, 019) */
+
+/* The service control handler and device notifications (031 OnStart): registered, but no
+ * notification ever arrives here; the handles are dummies that report success. */
+void *RegisterServiceCtrlHandlerEx(const char *name, void *handler, void *context)
+{
+    (void)name; (void)handler; (void)context;
+    return (void *)1;
+}
+
+void *RegisterDeviceNotification(void *recipient, void *filter, int flags)
+{
+    (void)recipient; (void)filter; (void)flags;
+    return (void *)1;
+}
+
+void *UnregisterDeviceNotification(void *handle) { (void)handle; return (void *)1; }
+
+int CloseHandle(void *handle) { (void)handle; return 1; }
+
+/* Setting the clock (019's NTP client) never changes this machine's clock: it reports success. */
+int SetLocalTime(const void *systemTime) { (void)systemTime; return 1; }

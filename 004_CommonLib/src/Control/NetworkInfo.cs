@@ -11,7 +11,7 @@ namespace CommonLib.Control
     public class NetworkInfo : BaseObj
     {
         public int m_nNicUseCount;
-        public List<NicInfo> m_lstNicInfo;
+        public List<NicInfo> m_lstNicInfo = new List<NicInfo>();
         public int m_nStorageRemotePort;
         public int m_nMasterControlPort;
         public int m_nStorageControlPort;

@@ -103,13 +103,11 @@ namespace DllHealthChkMan.Contents
 		{
 			lock (lockObjectList)
 			{
-				PerformanceCounterCategory cat;
-
 				lstPDriveBandwidthInfo = new List<PDriveBandwidthInfo>();
-				cat = new PerformanceCounterCategory("PhysicalDisk");
 				try
 				{
-					foreach (string name in cat.GetInstanceNames())
+					// Linux: PhysicalDisk instances from DiskWriteCounter
+					foreach (string name in DiskWriteCounter.GetInstanceNames())
 					{
 						if (!name.Equals("_Total") && name.Length > 2)
 						{
@@ -290,10 +288,10 @@ namespace DllHealthChkMan.Contents
 		{
 			try
 			{
-				PerformanceCounterCategory cat = new PerformanceCounterCategory("PhysicalDisk");
 				bool[] avaiableArray;
 
-				string[] driveInfoInOS = cat.GetInstanceNames();
+				// Linux: PhysicalDisk instances from DiskWriteCounter
+				string[] driveInfoInOS = DiskWriteCounter.GetInstanceNames();
 
 				lock (lockObjectList)
 				{

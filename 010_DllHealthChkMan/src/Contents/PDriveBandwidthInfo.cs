@@ -11,7 +11,7 @@ namespace DllHealthChkMan.Contents
 	public sealed class PDriveBandwidthInfo
 	{
 		private string driveName;
-		private PerformanceCounter m_performanceCounter;
+		private DiskWriteCounter m_performanceCounter;
 		private IOAverageCalculator m_averageCalculator;
 
 		// 변경사항 - IniService.cs 에서 DLL ini 값이 갱신된 시점보다 Write 대역폭 드라이브정보 갱신된 시점이 늦는 경우("정상 대역폭 초과" 알림이 늦게 뜸) 처리 용도
@@ -35,7 +35,7 @@ namespace DllHealthChkMan.Contents
 			// Digits are trimmed from both ends, then leading spaces, so "0 C:" becomes "C:". The
 			// counter keeps the full untrimmed instance name.
 			this.driveName = name.Trim(new char[] { '0', '1', '2', '3', '4', '5', '6', '7', '8', '9' }).TrimStart();
-			m_performanceCounter = new PerformanceCounter("PhysicalDisk", "Disk Write Bytes/sec", name);
+			m_performanceCounter = new DiskWriteCounter(name); // Linux: PhysicalDisk counter
 			m_averageCalculator = new IOAverageCalculator(defaultCycle);
 			bWarningWriteBandwidthExceed = true;
 		}

@@ -27,7 +27,8 @@ namespace DllHealthChkMan.SystemControls
         public SystemControl()
         {
             m_IOBandwidth = new IOBandwidth();
-            m_WMMagager = new WMManager();
+            // Linux: no window (no display) and no WM_DEVICECHANGE; drive changes come only through OnDriveChange.
+            if (Environment.OSVersion.Platform != PlatformID.Unix) m_WMMagager = new WMManager();
             m_lstSCSIDrive = new List<string>();
             // Holds the logical names, such as "E:", of drives whose physical disk reports
             // interface type SCSI. The empty list assigned just above is overwritten here, and
@@ -38,7 +39,7 @@ namespace DllHealthChkMan.SystemControls
             // keeps the flag at true.
             m_IOBandwidth.RefreshDiskInfo(m_lstSCSIDrive);
 
-            m_WMMagager.Event += m_WMMagager_Event;
+            if (m_WMMagager != null) m_WMMagager.Event += m_WMMagager_Event;
         }
 
         /// <summary>

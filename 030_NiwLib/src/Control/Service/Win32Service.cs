@@ -121,6 +121,11 @@ namespace NiwLib.Control.Service
                         if (string.Equals(Path.GetFileName(arg.Replace('\\', '/')), processName, StringComparison.OrdinalIgnoreCase))
                         {
                             Process.GetProcessById(pid).Kill();
+                            // Killing is asynchronous: wait until the process is gone, so a start that
+                            // follows does not see it running.
+                            var watch = Stopwatch.StartNew();
+                            while (Directory.Exists(dir) && File.ReadAllText(dir + "/cmdline").Length > 0 && watch.ElapsedMilliseconds < WAIT_MS)
+                                Thread.Sleep(100);
                             break;
                         }
                     }
