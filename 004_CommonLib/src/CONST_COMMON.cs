@@ -434,7 +434,7 @@ namespace CommonLib
         MINI_CONTROL = 12,
         CLIENT_TOOL = 13,
         EXT_SDK = 14,
-        RTSP = 15,
+        RTSP = EXT_SDK,  // 038 RTSP logins carry the digest that 024 checks for EXT_SDK
     }
 
     public enum DDNS_TYPE

@@ -15,6 +15,11 @@ namespace CommonLib
         public int m_nWidth;
         public int m_nHeight;
         public int m_nSpeed;
+        public uint m_nUID;             // camera UID
+        public uint m_nSeqID;           // frame sequence
+        public DateTime m_tTime;        // frame time
+        public int m_nFrameRate;
+        public byte[] m_btData;         // frame bytes
 
         public MediaObj()
         {

@@ -6,7 +6,7 @@ namespace CommonLib.Control
     [Serializable]
     public class ExternalControlList : BaseObj
     {
-        public byte[] m_aOID;
+        public byte[] m_aOID = new byte[10];
         public UInt32 m_nUID;
         public byte[] m_aReserved;
         /// <summary>
@@ -20,7 +20,7 @@ namespace CommonLib.Control
     [Serializable]
     public class ExternalControlUnit : BaseObj
     {
-        public byte[] m_aOID;
+        public byte[] m_aOID = new byte[10];
         public UInt32 m_nUID;
         public EXTERNAL_CONTROL_TYPE m_nType;
         public EXTERNAL_AUX_STATUS m_nStatus;

@@ -30,7 +30,8 @@ namespace CommonLib.Control
         LIST_GET = 25,
         LIST_ADD = 26,
         LIST_DELETE = 27,
-        LIST_DELETE_ALL = 28
+        LIST_DELETE_ALL = 28,
+        PTZ_ACT_GOTO_PRESET_POS = MOVE      // 024 CheckAlarmPreset (with PTZ_CMD_PTZ_ACTION: go to a preset)
     }
 
     public enum PTZ_COMMAND
@@ -48,6 +49,7 @@ namespace CommonLib.Control
         SWING = 10,
         TOUR = 11,
         AREA_ZOOM_ABS = 12,
-        AUTORUN = 13
+        AUTORUN = 13,
+        PTZ_CMD_PTZ_ACTION = PRESET         // 024 CheckAlarmPreset
     }
 }

@@ -5,7 +5,7 @@ namespace CommonLib.Control
     [Serializable]
     public class PtzPos : BaseObj
     {
-        public byte[] m_aOID;
+        public byte[] m_aOID = new byte[10];
         public int m_nUID;
         /// <summary>
         /// Pan, tilt and zoom are read according to this mode.

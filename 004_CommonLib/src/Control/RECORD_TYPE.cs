@@ -16,6 +16,7 @@ namespace CommonLib.Control
         IV = 0x0080,
         FACE_DETECTION = 0x4000,
         AUDIO = 0x8000,
+        C_RECORD_REMOTE = 0x0100,   // 021: a client's manual (remote) record start/stop
         ALL = 0xFFFF
     }
 }
