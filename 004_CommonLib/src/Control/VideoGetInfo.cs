@@ -38,6 +38,7 @@ namespace CommonLib.Control
         public BITRATE_CONTROL_TYPE m_BitrateControl;
         public UInt32 m_Bitrate;
         public UInt16 m_GOPSize;
+        public UInt32 m_ProfileMode;
     }
 
     [Serializable]

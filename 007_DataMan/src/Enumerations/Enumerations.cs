@@ -518,10 +518,11 @@ namespace DataMan.Enumerations
     /// <summary>Media transport from MEDIA_INFO.protocol.</summary>
     public enum MediaProtocol
     {
-        VN_MEDIA_PROTOCOL_TCP = 0,
+        // The values of the storage's CLIENT_PROTOCOL_TYPE (021 sends it as MEDIA_INFO protocol).
+        VN_MEDIA_PROTOCOL_TCP = 1,
         VN_MEDIA_PROTOCOL_UNICAST = VN_MEDIA_PROTOCOL_TCP,
-        VN_MEDIA_PROTOCOL_UDP = 1,
-        VN_MEDIA_PROTOCOL_MULTICAST = 2
+        VN_MEDIA_PROTOCOL_UDP = 2,
+        VN_MEDIA_PROTOCOL_MULTICAST = 3
     }
 
     /// <summary>Result of a request as the client reports it (DeviceEventArgs.ResponseCode).</summary>

@@ -106,6 +106,6 @@ namespace DataMan.Structs
 
     public enum VNP_MREQ_PROTOCOL
     {
-        TCP = 0
+        TCP = 1     // MediaProtocol.VN_MEDIA_PROTOCOL_TCP
     }
 }

@@ -9,14 +9,15 @@ using CommonLib;
 using CommonLib.Control;
 using CommonLib.Units;
 using CommonUtil;
-using DataXmlHelper;
+using DataMan.Utility;
 using Microsoft.Win32;
 using NetServerLib;
 using NiwLib.Utility;
+using NiwLib.NiwInfo;
 
 namespace DllStrgClientMan
 {
-    public class ControlSession : NetServerLib.BaseSession, IDisposable
+    public partial class ControlSession : NetServerLib.BaseSession, IDisposable
     {
         static protected int HEADER_SIZE = (int)38;
         public User m_User;
@@ -907,8 +908,8 @@ namespace DllStrgClientMan
             strValue = "";
             try
             {
-                string registryPath = "HKEY_LOCAL_MACHINE\\SOFTWARE\\Quavilor\\VSS\\IV";
-                strValue = Registry.GetValue(registryPath, "PanoramaPath", "No Value").ToString();
+                // Setting [IV] PanoramaPath of NiwInfo.ini (the registry value of the Windows install).
+                strValue = NiwInfoManager.IniReadValue("IV", "PanoramaPath");
             }
             catch (Exception e)
             {
@@ -924,8 +925,8 @@ namespace DllStrgClientMan
             strValue = "";
             try
             {
-                string registryPath = "HKEY_LOCAL_MACHINE\\SOFTWARE\\Quavilor\\VSS\\IV";
-                strValue = Registry.GetValue(registryPath, "PTZ Path", "No Value").ToString();
+                // Setting [IV] PTZPath of NiwInfo.ini (the registry value of the Windows install).
+                strValue = NiwInfoManager.IniReadValue("IV", "PTZPath");
             }
             catch (Exception e)
             {

@@ -15,7 +15,7 @@ namespace DllStrgClientMan
     /// <summary>
     /// VSMStreamGW와의 연결 관리
     /// </summary>
-    public class MediaSession : BaseSession
+    public partial class MediaSession : BaseSession
     {        
         /// <summary>
         /// Collects push-to-talk audio packets into one growing buffer until the end-flagged packet
@@ -121,8 +121,8 @@ namespace DllStrgClientMan
         #region 핵심함수
 
         /// <summary>
-        /// Writes the 12-byte header: 'V','N','P', product code 0, the type at offset 4, 1 at
-        /// offset 6, 0 at offset 7, and an int 0 at offset 8. The caller must provide at least 12
+        /// Writes the 14-byte header: 'V','N','P', product code 0, the type at offset 4, 1 at
+        /// offset 6, 0 at offset 7, and 0 from offset 8 to 13. The caller must provide at least 14
         /// writable bytes.
         /// </summary>
         public static unsafe void MakeVnpHeader(vnp_header_tag* pHeader, ushort nType)
@@ -135,6 +135,7 @@ namespace DllStrgClientMan
             *(sbyte*)((byte*)pHeader + 6) = 1;
             *(sbyte*)((byte*)pHeader + 7) = 0;
             *(int*)((byte*)pHeader + 8) = 0;
+            *(ushort*)((byte*)pHeader + 12) = 0;   // top of the 14-byte header's CRC
         }
 
         /// <summary>
@@ -189,7 +190,7 @@ namespace DllStrgClientMan
 
         protected bool CheckMediaAuthority(MediaObj MedObj)
         {
-            return true;
+            return ControlSession.CheckMediaAuthority(m_User, MedObj.m_nUID);
         }
 
         /// <summary>

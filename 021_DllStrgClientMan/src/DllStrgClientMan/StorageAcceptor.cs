@@ -35,9 +35,9 @@ namespace DllStrgClientMan
                     bs = new MediaSession(Info.m_Sock, Info.m_nPtclType, Info.m_RemoteEP);
                     base.AddSession(bs);
                     bs.OnAccepted();
-                    // Over TCP the acceptor has already read the first packet, so it is handed to
+                    // Over UDP the acceptor has already read the first datagram, so it is handed to
                     // the session after OnAccepted.
-                    if (Info.m_nPtclType == PROTOCOL_TYPE.TCP)
+                    if (Info.m_nPtclType == PROTOCOL_TYPE.UDP)
                     {
                         bs.OnReceived(Info.m_RecvPacket);
                     }
