@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
-using SolralixLib;
-using SolralixLib.SolralixInfo;
+using NiwLib.NiwInfo;
 using UpdateCommon;
 
 
@@ -35,7 +34,7 @@ namespace SyvaVik
         {
             try
             {
-               AutoCheck = SolralixInfoManager.IniReadValue(SolralixInfoManager.UpdateSession, "AutoCheck");
+               AutoCheck = NiwInfoManager.IniReadValue(NiwInfoManager.UpdateSession, "AutoCheck");
                // Any AutoCheck value containing "Y" turns checking on.
                if (AutoCheck.Contains("Y"))
                {
@@ -46,7 +45,7 @@ namespace SyvaVik
                    this.checkBoxUse.Checked = false;
                }
 
-               CheckCycle = SolralixInfoManager.IniReadValue(SolralixInfoManager.UpdateSession, "CheckCycle");
+               CheckCycle = NiwInfoManager.IniReadValue(NiwInfoManager.UpdateSession, "CheckCycle");
                if (CheckCycle.Contains("3"))
                {
                    // Checking a radio button runs radioButtonCycle_CheckedChanged, which refills
@@ -64,7 +63,7 @@ namespace SyvaVik
                    this.radioButtonCycle1.Checked = true;
                }
 
-               nTime = int.Parse((SolralixInfoManager.IniReadValue(SolralixInfoManager.UpdateSession, "CheckValue2")));
+               nTime = int.Parse((NiwInfoManager.IniReadValue(NiwInfoManager.UpdateSession, "CheckValue2")));
 
                // CheckValue2 packs the time as HHmmss, so 143005 becomes 14:30:05. Only the time
                // part of this DateTime is used.
@@ -72,7 +71,7 @@ namespace SyvaVik
 
                if (!CheckCycle.Contains("1"))
                {
-                   nDay = int.Parse((SolralixInfoManager.IniReadValue(SolralixInfoManager.UpdateSession, "CheckValue1")));
+                   nDay = int.Parse((NiwInfoManager.IniReadValue(NiwInfoManager.UpdateSession, "CheckValue1")));
                    // CheckValue1 is stored 1-based (1-7 weekly, 1-31 monthly), while the combo
                    // index is 0-based.
                    this.comboBoxValue.SelectedIndex = nDay - 1;
@@ -97,21 +96,21 @@ namespace SyvaVik
 
         public void ButtonSave_Click(object sender, EventArgs e)
         {
-            SolralixLib.SolralixInfo.SolralixInfoManager.IniWriteValue(SolralixInfoManager.UpdateSession, "AutoCheck", (checkBoxUse.Checked == true) ? "Y" : "N");
-            SolralixLib.SolralixInfo.SolralixInfoManager.IniWriteValue(SolralixInfoManager.UpdateSession, "CheckCycle", m_nCycleIndex.ToString());
+            NiwInfoManager.IniWriteValue(NiwInfoManager.UpdateSession, "AutoCheck", (checkBoxUse.Checked == true) ? "Y" : "N");
+            NiwInfoManager.IniWriteValue(NiwInfoManager.UpdateSession, "CheckCycle", m_nCycleIndex.ToString());
 
             if (comboBoxValue.Text.Trim() != "")
             {
-               SolralixLib.SolralixInfo.SolralixInfoManager.IniWriteValue(SolralixInfoManager.UpdateSession, "CheckValue1", (comboBoxValue.SelectedIndex + 1).ToString());
+               NiwInfoManager.IniWriteValue(NiwInfoManager.UpdateSession, "CheckValue1", (comboBoxValue.SelectedIndex + 1).ToString());
             }
             else
             {
                 // With no day chosen (daily), CheckValue1 is written empty.
-                SolralixLib.SolralixInfo.SolralixInfoManager.IniWriteValue(SolralixInfoManager.UpdateSession, "CheckValue1", "");
+                NiwInfoManager.IniWriteValue(NiwInfoManager.UpdateSession, "CheckValue1", "");
             }
 
             // This is written in the same HHmmss form that readSetupregi parses.
-            SolralixLib.SolralixInfo.SolralixInfoManager.IniWriteValue(SolralixInfoManager.UpdateSession, "CheckValue2", dateTimeValue.Value.ToString("HHmmss"));
+            NiwInfoManager.IniWriteValue(NiwInfoManager.UpdateSession, "CheckValue2", dateTimeValue.Value.ToString("HHmmss"));
             
             this.Close();
         }

@@ -926,7 +926,9 @@ namespace SyvaVik
                 Application.DoEvents();
                 if (this.updateHTTP.CheckHTTPServer())
                 {
-                    SendMessage(m_nHandle.ToInt32(), UM_START_UPGRADE, 0, 0);
+                    // Running on Linux: Mono's windows take no user32 SendMessage; the message is handed to WndProc on the form's thread.
+                    Message msgUpgrade = Message.Create(m_nHandle, UM_START_UPGRADE, IntPtr.Zero, IntPtr.Zero);
+                    this.Invoke(new MethodInvoker(delegate { this.WndProc(ref msgUpgrade); }));
                 }
                 else
                 {

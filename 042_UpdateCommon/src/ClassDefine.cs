@@ -164,7 +164,8 @@ namespace UpdateCommon
 
         public static string GetMessage(int nLngIndex)
         {
-            return MultilingualOperation.GetText(nLngIndex);
+            // LangLib hands the text over as zero-terminated bytes (Encoding.Default).
+            return Encoding.Default.GetString(MultilingualOperation.GetText(nLngIndex)).TrimEnd('\0');
         }
 
         public static void AllocMessage()

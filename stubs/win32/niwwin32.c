@@ -261,3 +261,28 @@ int CloseHandle(void *handle) { (void)handle; return 1; }
 
 /* Setting the clock (019's NTP client) never changes this machine's clock: it reports success. */
 int SetLocalTime(const void *systemTime) { (void)systemTime; return 1; }
+
+/* ---------------------------------------------------------------- msvcrt: C runtime time zone */
+/* 016 ResponseManager (login answer): the local zone as the C runtime sees it. _timezone is the
+ * seconds west of UTC and _daylight 1 when the zone has a summer time, as on Windows (POSIX tzset
+ * fills the same two values). */
+
+static int niw_timezone;
+static int niw_daylight;
+
+void _tzset(void)
+{
+    tzset();
+    niw_timezone = (int)timezone;
+    niw_daylight = daylight ? 1 : 0;
+}
+
+int64_t _time64(int64_t *timer)
+{
+    int64_t now = (int64_t)time(NULL);
+    if (timer) *timer = now;
+    return now;
+}
+
+int *__p__timezone(void) { return &niw_timezone; }
+int *__p__daylight(void) { return &niw_daylight; }
