@@ -1885,9 +1885,17 @@ namespace DataMan
 
         }
 
+        /// <summary>
+        /// Asks the master of the group for the user's password (it travels, encrypted, with the
+        /// user in the object list): GetPassword_OK with the password as Data, or GetPassword_Failed
+        /// (also when the group is not logged in). port is not used: the group's connection is.
+        /// </summary>
         public void RequestMetadata(int serverGroupID, String userID, int port)
         {
-
+            ServerGroup serverGroup = ObjectByteArrayConverter.Find(_serverGroupList, item => item.ServerGroupID == serverGroupID);
+            if (serverGroup != null && serverGroup.RequestPassword(userID))
+                return;
+            OnResponse(serverGroupID, 0, new DeviceEventArgs { ResponseCode = ResponseCode.GetPassword_Failed });
         }
     }
 }

@@ -19,7 +19,7 @@ namespace DataMan
     sealed partial class MasterControlSession : ControlSession
     {
         /// <summary>
-        /// RES_LOGIN body: attributes of VNP_RES_LOGIN, a TIMEZONE_INFO child (VNP_RES_TIMEZONE_INFO)
+        /// RES_LOGIN body: attributes of VNP_RES_LOGIN, a TIMEZONE child (VNP_RES_TIMEZONE_INFO)
         /// and USER children (uid) with AUTH_CAMERA children (uid): the cameras each user may see.
         /// Data is { VNP_RES_LOGIN, VNP_RES_TIMEZONE_INFO }.
         /// </summary>
@@ -41,7 +41,7 @@ namespace DataMan
                     authCamera.Clear();
                     if (xml != null)
                     {
-                        XMLHelper tz = xml.GetXmlByNames("TIMEZONE_INFO");
+                        XMLHelper tz = xml.GetXmlByNames("TIMEZONE");
                         if (tz != null)
                             timezone = tz.XmlToObj<VNP_RES_TIMEZONE_INFO>();
 
@@ -93,9 +93,50 @@ namespace DataMan
             _socketConnection.Disconnect();
         }
 
+        /// <summary>Password queries waiting for their object list, by sequence.</summary>
+        private Dictionary<ushort, string> _passwordQueries = new Dictionary<ushort, string>();
+
+        /// <summary>The object list carries every user with its password (encrypted): asks for it.</summary>
+        public void RequestPassword(string userID, ushort seq)
+        {
+            lock (_thisLock)
+                _passwordQueries[seq] = userID;
+            RequestXml(VNPE_COMMAND_ID.CMD_GET_OBJECT, VNPE_SUB_COMMAND_ID.CMD_SUB_ALL_OBJ_LIST, seq);
+        }
+
+        /// <summary>A password query's object list: the user of that name, its password decrypted.</summary>
+        private bool OnResultToRequestPassword(Packet<VNP_CMD_HEADER> packet)
+        {
+            VNP_CMD_HEADER header = packet.PacketHeader;
+            string userID;
+            lock (_thisLock)
+            {
+                if (!_passwordQueries.TryGetValue(header.sequence, out userID))
+                    return false;
+                _passwordQueries.Remove(header.sequence);
+            }
+
+            VNP_USER user = null;
+            if (header.rescode == (uint)VNPE_RESPONSE_CODE.RES_SUCCESS)
+            {
+                List<VNP_BASE_UNIT> list = new List<VNP_BASE_UNIT>();
+                List<VideoInfo> videoInfoList = new List<VideoInfo>();
+                ParseList(ref list, ref videoInfoList, packet.PacketStream, Marshal.SizeOf(typeof(VNP_CMD_HEADER)), PayloadLength(packet));
+                user = list.Find(item => item is VNP_USER && ObjectByteArrayConverter.ByteArrayToString(item.name) == userID) as VNP_USER;
+            }
+
+            if (user != null)
+                FireResponse(new DeviceEventArgs { Seq = header.sequence, ResponseCode = ResponseCode.GetPassword_OK, Data = Encrypt.DecryptString(ObjectByteArrayConverter.ByteArrayToString(user.password)), Command = header.command, SubCommand = header.command_sub });
+            else
+                FireResponse(new DeviceEventArgs { Seq = header.sequence, ResponseCode = ResponseCode.GetPassword_Failed, Command = header.command, SubCommand = header.command_sub });
+            return true;
+        }
+
         private void OnResultToRequestObjectList(Packet<VNP_CMD_HEADER> packet)
         {
             VNP_CMD_HEADER header = packet.PacketHeader;
+            if (OnResultToRequestPassword(packet))
+                return;
             if (header.rescode == (uint)VNPE_RESPONSE_CODE.RES_SUCCESS)
             {
                 List<VNP_BASE_UNIT> itemList;

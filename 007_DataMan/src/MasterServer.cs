@@ -101,6 +101,13 @@ namespace DataMan
         }
 
         #region RequestXml methods
+        public bool RequestPassword(string userID)
+        {
+            if (!IsConnected)
+                return false;
+            _controlSession.RequestPassword(userID, Seq.Increment());
+            return true;
+        }
         public void RequestXml(VNPE_COMMAND_ID cmdID, ushort seq)
         {
             // Requests are dropped silently while IsConnected is false.

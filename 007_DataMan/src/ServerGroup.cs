@@ -513,6 +513,11 @@ namespace DataMan
                 return -1;
         }
 
+        /// <summary>False when the master is not logged in.</summary>
+        public bool RequestPassword(string userID)
+        {
+            return this.masterServer != null && this.masterServer.RequestPassword(userID);
+        }
         public void RequestMaster(VNPE_COMMAND_ID cmdID, UInt16 seq)
         {
             if (this.masterServer != null)

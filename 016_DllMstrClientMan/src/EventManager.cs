@@ -3,7 +3,7 @@ using System.Text;
 using System.Runtime.InteropServices;
 using CommonLib;
 using CommonLib.Units;
-using DataXmlHelper;
+using DataMan.Utility;
 using NiwLib.Utility;
 using CommonLib.Control;
 
@@ -176,7 +176,7 @@ namespace DllMstrClientMan
 
         byte GetSubEventType(EventObj evtObj)
         {
-            switch (evtObj.m_nSubCommand)
+            switch ((EVENT_TYPE)evtObj.m_nSubCommand)
             {
                 case EVENT_TYPE.EVT_DEVICE_REGISTRATION_CHANGED:    return VNP_SUB_EVENT_TYPE.DEVICE_SP_i_REG_CHANED;
                 case EVENT_TYPE.EVT_DEVICE_UI_CHANGED:              return VNP_SUB_EVENT_TYPE.DEVICE_UI_CHANGED;            
@@ -648,7 +648,7 @@ namespace DllMstrClientMan
                 xmlhelper.SetAttribute("address_type", vendor.m_strAddressType);
                 xmlhelper.SetAttribute("ip", vendor.m_strIP);
                 xmlhelper.SetAttribute("url", vendor.m_strURL);
-                xmlhelper.SetAttribute("samsung_ddns", vendor.m_strSamsungDDNS);
+                xmlhelper.SetAttribute("samsung_ddns", vendor.m_strQuavilorDDNS);
                 xmlhelper.SetAttribute("ipolis_ddns", vendor.m_striPOLiSDDNS);
                 xmlhelper.EndNode();
             }

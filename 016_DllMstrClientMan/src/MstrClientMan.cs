@@ -176,6 +176,30 @@ namespace DllMstrClientMan
             return 0;
         }
 
+        /// <summary>
+        /// The system manager's late answer to a session's request (a create or delete the storage
+        /// has confirmed): to the session that asked.
+        /// </summary>
+        public override int OnResponse(RequestObj ResObj)
+        {
+            // The master's address changed: listen on the new one.
+            if (ResObj.m_nCommand == REQ_TYPE.REQ_RT_MSTR_REG_IP)
+                return RestartListen();
+
+            ControlSession session = GetSession(ResObj.m_lSessionID) as ControlSession;
+            if (session == null)
+                return -1;
+            session.OnResponse(ResObj);
+            return 0;
+        }
+
+        /// <summary>The system manager's events: to every session but the one they came from.</summary>
+        public override int OnEvent(EventObj EvtObj)
+        {
+            SendEventToClientsWithoutRequestor(EvtObj);
+            return 0;
+        }
+
         #endregion
 
         /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.IO;
 using System.Runtime.InteropServices;
-using DataXmlHelper;
+using DataMan.Utility;
 using NiwLib.NiwInfo;
 using NiwLib.Utility;
 using CommonLib;
@@ -934,7 +934,7 @@ namespace DllMstrClientMan
         private void MakeStorageBasicWXML(XMLHelper xmlhelper, StorageServer storage)
         {
             xmlhelper.SetAttribute("oid", storage.m_byteOID);
-            xmlhelper.SetAttribute("server_mode", storage.m_nServerMode);
+            xmlhelper.SetAttribute("server_mode", (byte)storage.m_nServerMode);
             xmlhelper.SetAttribute("user_id", storage.m_strUserID);
             string password;
             string target = storage.m_strPassword;
@@ -1382,7 +1382,7 @@ namespace DllMstrClientMan
 
                         if (frameRateCap == (int)UNIT_CAP.EX_FRAMERATE)
                         {
-                            nMaxFps = codecInfo.m_lstResolutionInfo[li].m_nMaxFramerate;
+                            nMaxFps = (int)codecInfo.m_lstResolutionInfo[li].m_nMaxFramerate;
                             xmlhelper.SetAttribute("framerate_max", codecInfo.m_lstResolutionInfo[li].m_nMaxFramerate);
                         }
                         else
@@ -1916,7 +1916,7 @@ namespace DllMstrClientMan
                 xmlhelper.SetAttribute("resolution_width", camVideoInfo.m_Resolution.m_nWidth);
                 xmlhelper.SetAttribute("resolution_height", camVideoInfo.m_Resolution.m_nHeight);
                 xmlhelper.SetAttribute("gop_size", camVideoInfo.m_GOPSize);
-                xmlhelper.SetAttribute("bit_rate", camVideoInfo.m_BitRate);
+                xmlhelper.SetAttribute("bit_rate", camVideoInfo.m_Bitrate);
                 xmlhelper.SetAttribute("profile_mode", camVideoInfo.m_ProfileMode);
             }
             xmlhelper.EndNode();

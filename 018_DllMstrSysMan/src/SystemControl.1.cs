@@ -49,6 +49,7 @@ namespace DllMstrSysMan
         private bool bStartService = false;
         private bool bIsRemoteConnected = false;
         private bool m_bLicenseValid = false;
+        private Timer m_WatchdogTimer;              // heartbeat and licence state to the watchdog
         private bool m_bCfgInit = false;
         private bool m_bCfgImport = false;
 
@@ -123,6 +124,7 @@ namespace DllMstrSysMan
                 }
 
                 bStartService = true;
+                m_WatchdogTimer = new Timer(OnTimerWatchdog, null, 0, DEF_NETWORK.HEARTBEAT_TIME << 1);
             }
             return RET_TYPE.RET_SUCCESS;
         }
@@ -133,6 +135,11 @@ namespace DllMstrSysMan
             {
                 bStartService = false;
                 bIsRemoteConnected = false;
+                if (m_WatchdogTimer != null)
+                {
+                    m_WatchdogTimer.Dispose();
+                    m_WatchdogTimer = null;
+                }
                 if (m_AutoSearchServer != null)
                 {
                     m_AutoSearchServer.RequestStop();
@@ -245,6 +252,10 @@ namespace DllMstrSysMan
 
                     case REQ_TYPE.REQ_OBJECT_INFO:
                         nRet = GetObjectInfo(reqObj);
+                        break;
+
+                    case REQ_TYPE.GET:
+                        lock (lockObjList) { reqObj.m_lstData.Clear(); reqObj.m_lstData.AddRange(m_aObjectlist); }
                         break;
 
                     case REQ_TYPE.CREATE_OBJECT:
@@ -1512,6 +1523,24 @@ namespace DllMstrSysMan
                 m_bLicenseValid = false;
             }
             return RET_TYPE.RET_SUCCESS;
+        }
+
+        /// <summary>
+        /// The master's heartbeat and its licence state to the watchdog, as the storage sends its
+        /// heartbeat (pipe WatchDogU, else WatchDogA).
+        /// </summary>
+        private void OnTimerWatchdog(object state)
+        {
+            PipeLibrary.MasterHeartBeatUnit heartBeat = new PipeLibrary.MasterHeartBeatUnit();
+            heartBeat.time = NiwLib.Win32API.ExternClass.GetTickCount();
+            PipeLibrary.LicenseUnit license = new PipeLibrary.LicenseUnit();
+            license.IsActivated = m_bLicenseValid;
+            foreach (object unit in new object[] { heartBeat, license })
+            {
+                byte[] data = PipeLibrary.PipeUtility.ObjectManager.ObjectToBytes(unit);
+                if (PipeLibrary.NiwPipe.Send("WatchDogU", data) == PipeLibrary.PipeErrCode.E_NOT_FOUND_PIPE)
+                    PipeLibrary.NiwPipe.Send("WatchDogA", data);
+            }
         }
         #endregion
 

@@ -452,6 +452,8 @@ namespace DllMstrSysMan
             MasterServer masterServer = GetMasterServerFromObjlist();
             if (masterServer != null)
             {
+                // The client manager reads the answer at m_lstData[0], where it put an empty MasterServer.
+                reqObj.m_lstData.Clear();
                 reqObj.m_lstData.Add(masterServer);
                 return RET_TYPE.RET_SUCCESS;
             }

@@ -286,3 +286,104 @@ int64_t _time64(int64_t *timer)
 
 int *__p__timezone(void) { return &niw_timezone; }
 int *__p__daylight(void) { return &niw_daylight; }
+
+/* ---------------------------------------------------------------- iphlpapi: network adapters (004 _SystemInfo, 034) */
+/* GetAdaptersInfo: the machine's real network cards from getifaddrs (loopback left out, as
+ * Windows leaves it out): name, MAC, first IPv4 address and mask, default gateway from
+ * /proc/net/route. Ethernet-type cards get the Windows type 6. The record is laid out as
+ * 004's IP_ADAPTER_INFO marshals under 64-bit Mono (696 bytes). */
+#include <ifaddrs.h>
+#include <net/if.h>
+#include <netinet/in.h>
+#include <arpa/inet.h>
+#include <netpacket/packet.h>
+
+typedef struct niw_ip_addr_string {
+    struct niw_ip_addr_string *Next;
+    char IpAddress[16];
+    char IpMask[16];
+    int32_t Context;
+} niw_ip_addr_string;
+
+typedef struct niw_ip_adapter_info {
+    struct niw_ip_adapter_info *Next;
+    int32_t ComboIndex;
+    char AdapterName[260];
+    char Description[132];
+    uint32_t AddressLength;
+    uint8_t Address[8];
+    int32_t Index;
+    uint32_t Type;
+    uint32_t DhcpEnabled;
+    niw_ip_addr_string *CurrentIpAddress;
+    niw_ip_addr_string IpAddressList;
+    niw_ip_addr_string GatewayList;
+    niw_ip_addr_string DhcpServer;
+    int32_t HaveWins;
+    niw_ip_addr_string PrimaryWinsServer;
+    niw_ip_addr_string SecondaryWinsServer;
+    int32_t LeaseObtained;
+    int32_t LeaseExpires;
+} niw_ip_adapter_info;
+
+#define NIW_MAX_ADAPTERS 32
+
+static void niw_gateway(const char *ifname, char *out)
+{
+    FILE *f = fopen("/proc/net/route", "r");
+    char line[256], name[64];
+    unsigned long dest, gw;
+    strcpy(out, "0.0.0.0");
+    if (!f) return;
+    while (fgets(line, sizeof line, f))
+        if (sscanf(line, "%63s %lx %lx", name, &dest, &gw) == 3 && dest == 0 && strcmp(name, ifname) == 0) {
+            struct in_addr a; a.s_addr = (uint32_t)gw;
+            inet_ntop(AF_INET, &a, out, 16);
+            break;
+        }
+    fclose(f);
+}
+
+int GetAdaptersInfo(niw_ip_adapter_info *info, uint32_t *size)
+{
+    struct ifaddrs *list, *ifa;
+    niw_ip_adapter_info found[NIW_MAX_ADAPTERS];
+    int n = 0, i;
+    if (!size || getifaddrs(&list) != 0) return 87;          /* ERROR_INVALID_PARAMETER */
+    memset(found, 0, sizeof found);
+    for (ifa = list; ifa; ifa = ifa->ifa_next) {              /* one record per card, with its MAC */
+        if (!ifa->ifa_addr || ifa->ifa_addr->sa_family != AF_PACKET || (ifa->ifa_flags & IFF_LOOPBACK) || n == NIW_MAX_ADAPTERS)
+            continue;
+        struct sockaddr_ll *ll = (struct sockaddr_ll *)ifa->ifa_addr;
+        niw_ip_adapter_info *a = &found[n++];
+        snprintf(a->AdapterName, sizeof a->AdapterName, "%s", ifa->ifa_name);
+        snprintf(a->Description, sizeof a->Description, "%s", ifa->ifa_name);
+        a->AddressLength = ll->sll_halen > 8 ? 8 : ll->sll_halen;
+        memcpy(a->Address, ll->sll_addr, a->AddressLength);
+        a->Index = a->ComboIndex = (int32_t)if_nametoindex(ifa->ifa_name);
+        a->Type = ll->sll_hatype == 1 ? 6 : 1;                /* ARPHRD_ETHER -> MIB_IF_TYPE_ETHERNET */
+        strcpy(a->IpAddressList.IpAddress, "0.0.0.0");
+        strcpy(a->IpAddressList.IpMask, "0.0.0.0");
+        niw_gateway(ifa->ifa_name, a->GatewayList.IpAddress);
+    }
+    for (ifa = list; ifa; ifa = ifa->ifa_next) {              /* the first IPv4 address of each */
+        if (!ifa->ifa_addr || ifa->ifa_addr->sa_family != AF_INET) continue;
+        for (i = 0; i < n; i++)
+            if (strcmp(found[i].AdapterName, ifa->ifa_name) == 0 && strcmp(found[i].IpAddressList.IpAddress, "0.0.0.0") == 0) {
+                inet_ntop(AF_INET, &((struct sockaddr_in *)ifa->ifa_addr)->sin_addr, found[i].IpAddressList.IpAddress, 16);
+                if (ifa->ifa_netmask)
+                    inet_ntop(AF_INET, &((struct sockaddr_in *)ifa->ifa_netmask)->sin_addr, found[i].IpAddressList.IpMask, 16);
+            }
+    }
+    freeifaddrs(list);
+    if (n == 0) return 232;                                   /* ERROR_NO_DATA */
+    if (!info || *size < n * sizeof(niw_ip_adapter_info)) {
+        *size = (uint32_t)(n * sizeof(niw_ip_adapter_info));
+        return 111;                                           /* ERROR_BUFFER_OVERFLOW */
+    }
+    for (i = 0; i < n; i++) {
+        info[i] = found[i];
+        info[i].Next = i + 1 < n ? &info[i + 1] : NULL;
+    }
+    return 0;
+}

@@ -6,7 +6,7 @@ namespace CommonLib.Control
     [Serializable]
     public class ModelCap : BaseObj
     {
-        public Dictionary<MODEL_CAP, MODEL_CAP_VALUE> m_dicModelCap;
+        public Dictionary<MODEL_CAP, MODEL_CAP_VALUE> m_dicModelCap = new Dictionary<MODEL_CAP, MODEL_CAP_VALUE>();
 
         /// <summary>
         /// Clears the map and marks every listed capability SUPPORT. Add throws on a duplicate key,

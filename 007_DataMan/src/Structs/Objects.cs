@@ -223,6 +223,16 @@ namespace DataMan.Structs
     public class VNP_RES_TIMEZONE_INFO : VNP_BASE_UNIT
     {
         public int bias;
+        // The rule of the TIMEZONE(_INFO) body (002 CGIServer reads it).
+        public int standard_month;
+        public int standard_dayOfweek;
+        public int standard_day;
+        public int standard_hour;
+        public int daylight_month;
+        public int daylight_dayOfweek;
+        public int daylight_day;
+        public int daylight_hour;
+        public int daylight_bias;
     }
 
     public class VNP_SCHEDULE : VNP_BASE_UNIT
