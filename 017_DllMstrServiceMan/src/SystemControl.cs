@@ -121,22 +121,24 @@ namespace DllMstrServiceMan
 
         /// <summary>
         /// The database starts first and the system manager after it. A failure of either aborts
-        /// the remaining starts with RET_FAILURE. Return values of the other managers are not
-        /// checked.
+        /// the remaining starts with RET_FAILURE. The licence manager runs its check right after
+        /// the system manager is up, before clients are accepted. Return values of the other
+        /// managers are not checked.
         /// </summary>
         public RET_TYPE StartService()
         {
             CommonLib.IManager.BaseMan instance = DBManager.GetInstance();
-            if (instance.StartService() != RET_TYPE.RET_SUCCESS)
+            if ((RET_TYPE)instance.StartService() != RET_TYPE.RET_SUCCESS)
             {
                 return RET_TYPE.RET_FAILURE;
             }
             MstrRemoteMan.GetInstance().StartService();
             instance = (CommonLib.IManager.BaseMan) MstrSysManager.GetInstance();
-            if (instance.StartService() != RET_TYPE.RET_SUCCESS)
+            if ((RET_TYPE)instance.StartService() != RET_TYPE.RET_SUCCESS)
             {
                 return RET_TYPE.RET_FAILURE;
             }
+            LicenseMan.GetInstance().StartService();
             MstrClientMan.GetInstance().StartService();
             LCDMan.GetInstance().StartService();
             NTPServerManager.GetInstance().StartService();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Configuration.Install;
 using System.ServiceProcess;
 using System.ComponentModel;
-using CommonLibrary;
 
 namespace MasterService
 {
