@@ -32,13 +32,12 @@ namespace DllMediaMan
         {
             this.m_lstMedia = new List<MediaSession>();
             this.m_lstMediaObj = new Queue<MediaHeader>();            
+            // Set before the threads start, so both worker loops are entered.
+            m_bMediaThread = true;
             this.m_OnMediaThread = new Thread(new ThreadStart(this.SendMediaProc));
             this.m_OnMediaThread.Start();
             this.m_OnTimerThread = new Thread(new ThreadStart(this.OnTimer));
             this.m_OnTimerThread.Start();
-            // Set after the threads start; SendMediaProc may see false on its first check and
-            // return at once, leaving the queue undrained.
-            m_bMediaThread = true;
             m_tCurTimePre = 0;
         }
 

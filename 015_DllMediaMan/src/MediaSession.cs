@@ -5,7 +5,6 @@ using CommonLib;
 using CommonLib.SocketPacket;
 using CommonLib.Alarm;
 using CommonLib.Control;
-using CommonLib.Device;
 using CommonLib.Units;
 using NiwLib.Util;
 using CommonLib.Profile;

@@ -224,7 +224,7 @@ partial class DDNSRegisterURL : IDisposable
                 if (m_LocalEP != null)
                     mSocket.Bind(m_LocalEP);
                 
-                mSocket.Connect("ddns.vendor.example", 20003);
+                mSocket.Connect(DDNSHost("ddns.vendor.example"), 20003);
                 nLength = mSocket.Send(buffer);
                 if (nLength == 48)
                 {
@@ -305,7 +305,7 @@ partial class DDNSRegisterURL : IDisposable
 				if (m_LocalEP != null)
                     mSocket.Bind(m_LocalEP);
 
-                mSocket.Connect("members.dyndns.org", 80);
+                mSocket.Connect(DDNSHost("members.dyndns.org"), 80);
 
                 nLength = mSocket.Send(buffer, System.Text.Encoding.Default.GetByteCount(strHttpRequestMsg), SocketFlags.None);
 
@@ -422,7 +422,7 @@ partial class DDNSRegisterURL : IDisposable
                 if (this.m_LocalEP != null)
                     mSocket.Bind(this.m_LocalEP);
 
-                mSocket.Connect("dynupdate.no-ip.com", 80);
+                mSocket.Connect(DDNSHost("dynupdate.no-ip.com"), 80);
                 nLength = mSocket.Send(buffer, System.Text.Encoding.Default.GetByteCount(strHttpRequestMsg), SocketFlags.None);
 
                 if(nLength > 0)
@@ -554,7 +554,7 @@ partial class DDNSRegisterURL : IDisposable
                 if (m_LocalEP != null)
                     mSocket.Bind(m_LocalEP);
                 
-                mSocket.Connect("www.changeip.com", 80);
+                mSocket.Connect(DDNSHost("www.changeip.com"), 80);
                 nLength = mSocket.Send(buffer, System.Text.Encoding.Default.GetByteCount(strHttpRequestMsg), SocketFlags.None);
 
                 if(nLength > 0)
@@ -656,7 +656,7 @@ partial class DDNSRegisterURL : IDisposable
                 if (m_LocalEP != null)
                     mSocket.Bind(m_LocalEP);
                 
-                mSocket.Connect("directory.vendor.example", 7026);
+                mSocket.Connect(DDNSHost("directory.vendor.example"), 7026);
                 nLength = mSocket.Send(buffer, System.Text.Encoding.Default.GetByteCount(strHttpRequestMsg), SocketFlags.None);
 
                 if(nLength > 0)

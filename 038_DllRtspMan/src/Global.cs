@@ -5,7 +5,6 @@ using CommonLib;
 using CommonLib.IManager;
 using CommonLib.Network;
 using CommonLib.Control;
-using CommonLib.Unit;
 using NiwLib;
 using CommonLib.Units;
 using CommonUtil;

@@ -774,14 +774,14 @@ namespace DllRtspMan
             {
                 case STREAM_TYPE.STREAM_TYPE_LIVE:
                     {
-                        if ((user.m_nFuncPermission & (int)USER_CAP.CAP_LIVE_STREAM) == 0)
+                        if (((int)user.m_nFuncPermission & (int)USER_CAP.CAP_LIVE_STREAM) == 0)
                         {
                             NVRUtil.OutputDebugString(1, this, string.Format("[RTSP] CheckPermission Failed : user.m_nFuncPermission({0})", USER_CAP.CAP_LIVE_STREAM));
                             return false;
                         }
                         if (nCam.m_bCovert != 0)
                         {
-                            if ((user.m_nFuncPermission & (int)USER_CAP.CAP_COVERT) == 0)
+                            if (((int)user.m_nFuncPermission & (int)USER_CAP.CAP_COVERT) == 0)
                             {
                                 NVRUtil.OutputDebugString(1, this, string.Format("[RTSP] CheckPermission Failed : user.m_nFuncPermission({0})", USER_CAP.CAP_COVERT));
                                 return false;
@@ -792,14 +792,14 @@ namespace DllRtspMan
                 case STREAM_TYPE.STREAM_TYPE_PB:
                 case STREAM_TYPE.STREAM_TYPE_PB_DOWNLOAD:
                     {
-                        if ((user.m_nFuncPermission & (int)USER_CAP.CAP_PLAYBACK) == 0)
+                        if (((int)user.m_nFuncPermission & (int)USER_CAP.CAP_PLAYBACK) == 0)
                         {
                             NVRUtil.OutputDebugString(1, this, string.Format("[RTSP] CheckPermission Failed : user.m_nFuncPermission({0})", USER_CAP.CAP_PLAYBACK));
                             return false;
                         }
                         if (nCam.m_bCovert != 0)
                         {
-                            if ((user.m_nFuncPermission & (int)USER_CAP.CAP_COVERT_PB) == 0)
+                            if (((int)user.m_nFuncPermission & (int)USER_CAP.CAP_COVERT_PB) == 0)
                             {
                                 NVRUtil.OutputDebugString(1, this, string.Format("[RTSP] CheckPermission Failed : user.m_nFuncPermission({0})", USER_CAP.CAP_COVERT_PB));
                                 return false;
@@ -925,7 +925,7 @@ namespace DllRtspMan
                                     STREAM_TYPE nsType = GetParseStreamType(nmob_media.m_User.m_strUri);
                                     bool bCheckPermission = CheckPermission(nsType, nUser);
                                     string sMsg = resObj.m_nResCode.ToString();
-                                    if (!bCheckPermission)
+                                    if (!bCheckPermission && resObj.m_nResCode == RES_CODE.RES_OK)
                                     {
                                         sMsg = RES_CODE.RES_ERR_FORBIDDEN.ToString();
                                     }

@@ -1,7 +1,6 @@
 using CommonLib;
 using CommonLib.IManager;
 using CommonLib.Control;
-using CommonLib.Unit;
 using CommonLib.Network;
 using DllStrgClientMan;
 using CommonLib.Classes;

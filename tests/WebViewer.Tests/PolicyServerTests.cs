@@ -1,4 +1,6 @@
 using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
 using System.Text;
 using WebViewer;
 using Xunit;
@@ -28,6 +30,9 @@ namespace WebViewer.Tests
         {
             var server = new PolicyServer();
             Assert.True(server.Start());
+            // Stop aborts the server's worker thread; it must be gone before the test domain unloads
+            // (Mono can crash when an abort is still under way then).
+            var worker = (Thread)typeof(PolicyServer).GetField("worker", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
             try
             {
                 string policy = Ask("<policy-file-request/>");
@@ -37,6 +42,7 @@ namespace WebViewer.Tests
             finally
             {
                 server.Stop();
+                worker.Join();
             }
             Assert.Equal(PolicyStatus.Stop, server.Status);
         }

@@ -45,7 +45,7 @@ namespace DllStrgSystemMan
     /// Represents one media source shared by several client streams. m_lstToken is locked for every
     /// token access, and m_bMediaOpened tracks whether the underlying stream is open.
     /// </summary>
-    class MediaAgent : IDisposable
+    partial class MediaAgent : IDisposable
     {
         public byte[]       m_btUID;
         public uint         m_nUID;

@@ -49,11 +49,11 @@ namespace DllStrgSystemMan
 
             m_lstReqMediaOpen = new List<string>();
             m_lstMediaObj = new Queue<MediaObj>();
-            // The thread is started before m_bMediaThread is set to true. If SendMediaProc runs
-            // first and sees false, it returns at once and no frames are ever delivered.
+            // m_bMediaThread is set before the thread starts, so SendMediaProc always enters its
+            // loop.
+            m_bMediaThread = true;
             m_OnMediaThread = new Thread(SendMediaProc);
             m_OnMediaThread.Start();
-            m_bMediaThread = true;
             m_nMediaObjSize = 0;
 
             m_objLock = new object();

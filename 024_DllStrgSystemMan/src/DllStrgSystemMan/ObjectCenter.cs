@@ -131,7 +131,7 @@ namespace DllStrgSystemMan
 
                         u.nNicUseCount = info.m_nNicUseCount;
 
-                        SolralixPipe.Send("WatchDogU", ObjectManager.ObjectToBytes(u));
+                        NiwPipe.Send("WatchDogU", ObjectManager.ObjectToBytes(u));
                     }
                     else if (Obj.GetType() == typeof(Camera))
                     {

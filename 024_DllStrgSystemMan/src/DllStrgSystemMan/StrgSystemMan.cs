@@ -19,6 +19,7 @@ using CommonUtil;
 using NiwLib.Control.Account;
 using NiwLib.NiwInfo;
 using PipeLibrary;
+using PipeUtility = PipeLibrary.PipeUtility;
 
 
 namespace DllStrgSystemMan
