@@ -1347,7 +1347,6 @@ namespace CommonLib
         // Other spellings the parts use for the members above (same values).
         CONNECTED = CONNECT,
         UNIT_STATUS_CONNECT = CONNECT,
-        UNIT_STATUS_NORMAL_CONNECTED = CONNECT,
         DISCONNECTED = NONE,
         DUP_NONE = NONE,
         ERROR_UNAUTH = UNAUTHORIZED,
@@ -1372,6 +1371,7 @@ namespace CommonLib
         UNIT_STATUS_SERVICE_CONNECTED = 0x1 << 24,
         UNIT_STATUS_SHUTDOWN = 0x1 << 25,
         UNIT_STATUS_UNKNOWN = 0x1 << 26,
+        UNIT_STATUS_NORMAL_CONNECTED = 0x1 << 27,  // 038 CheckCamera: a state of its own (live refused for bandwidth), not CONNECT, which every connected camera carries
     }
     /// <summary>
     /// Sequential codes, not flags, despite the hex notation; OR-ing two of them yields another

@@ -132,27 +132,30 @@ public class Client : IDisposable
     public void Dispose() { if (Media != null) Media.Close(); Ctrl.Close(); }
 }
 
-public class LiveTests : IDisposable
+/// <summary>The storage's client manager, started once for the tests and stopped after them.</summary>
+public class StorageClientFixture : IDisposable
 {
-    static TestSystem s_Sys;
-    static readonly object s_Lock = new object();
+    public readonly TestSystem Sys;
 
-    public LiveTests()
+    public StorageClientFixture()
     {
-        Monitor.Enter(s_Lock);
-        if (s_Sys == null)
-        {
-            s_Sys = new TestSystem();
-            StrgClientMan.GetInstance().StartService();
-            EventObj evt = new EventObj { m_nCommand = EVENT_TYPE.EVT_UPDATE_DEVICE };
-            evt.m_lstData.Add(new Camera { m_nUID = 100, m_nParentPID = 10, m_byteOID = new byte[] { 1, 0, 0, 0, 0, 0, 0, 0, 0, 100 } });
-            evt.m_lstData.Add(new Camera { m_nUID = 101, m_nParentPID = 10, m_byteOID = new byte[] { 1, 0, 0, 0, 0, 0, 0, 0, 0, 101 } });
-            evt.m_lstData.Add(TestSystem.Viewer);
-            StrgClientMan.GetInstance().OnEvent(evt);
-        }
+        Sys = new TestSystem();
+        StrgClientMan.GetInstance().StartService();
+        EventObj evt = new EventObj { m_nCommand = EVENT_TYPE.EVT_UPDATE_DEVICE };
+        evt.m_lstData.Add(new Camera { m_nUID = 100, m_nParentPID = 10, m_byteOID = new byte[] { 1, 0, 0, 0, 0, 0, 0, 0, 0, 100 } });
+        evt.m_lstData.Add(new Camera { m_nUID = 101, m_nParentPID = 10, m_byteOID = new byte[] { 1, 0, 0, 0, 0, 0, 0, 0, 0, 101 } });
+        evt.m_lstData.Add(TestSystem.Viewer);
+        StrgClientMan.GetInstance().OnEvent(evt);
     }
 
-    public void Dispose() { Monitor.Exit(s_Lock); }
+    public void Dispose() { StrgClientMan.GetInstance().StopService(); }
+}
+
+public class LiveTests : IClassFixture<StorageClientFixture>
+{
+    readonly TestSystem s_Sys;
+
+    public LiveTests(StorageClientFixture fixture) { s_Sys = fixture.Sys; }
 
     const int CTRL = 4506, MEDIA = 4507;
 
