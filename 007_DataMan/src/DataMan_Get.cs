@@ -1887,15 +1887,17 @@ namespace DataMan
 
         /// <summary>
         /// Asks the master of the group for the user's password (it travels, encrypted, with the
-        /// user in the object list): GetPassword_OK with the password as Data, or GetPassword_Failed
-        /// (also when the group is not logged in). port is not used: the group's connection is.
+        /// user in the object list): GetPassword_OK with the password as Data, or GetPassword_Failed.
+        /// A group not logged in asks the master of this machine (127.0.0.1:port) on a connection
+        /// of its own (CMD_GET_PASSWORD, answered before a login to local programs only).
         /// </summary>
         public void RequestMetadata(int serverGroupID, String userID, int port)
         {
             ServerGroup serverGroup = ObjectByteArrayConverter.Find(_serverGroupList, item => item.ServerGroupID == serverGroupID);
             if (serverGroup != null && serverGroup.RequestPassword(userID))
                 return;
-            OnResponse(serverGroupID, 0, new DeviceEventArgs { ResponseCode = ResponseCode.GetPassword_Failed });
+            string password = MasterControlSession.QueryPassword("127.0.0.1", port, userID);
+            OnResponse(serverGroupID, 0, new DeviceEventArgs { ResponseCode = password != null ? ResponseCode.GetPassword_OK : ResponseCode.GetPassword_Failed, Data = password });
         }
     }
 }

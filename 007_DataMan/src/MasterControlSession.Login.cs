@@ -132,6 +132,62 @@ namespace DataMan
             return true;
         }
 
+        /// <summary>
+        /// The password query of a program not logged in: REQ_PASSWORD id= on a connection of its own to the master
+        /// at address:port; the answer's PASSWORD password= (encrypted) decrypted, or null.
+        /// </summary>
+        public static string QueryPassword(string address, int port, string userID)
+        {
+            try
+            {
+                using (System.Net.Sockets.TcpClient client = new System.Net.Sockets.TcpClient())
+                {
+                    client.SendTimeout = client.ReceiveTimeout = 20000;
+                    client.Connect(address, port);
+                    System.Net.Sockets.NetworkStream stream = client.GetStream();
+
+                    XMLHelper xml = new XMLHelper("REQ_PASSWORD");
+                    xml.SetAttribute("id", userID);
+                    byte[] body = xml.XmlToArray();
+                    VNP_CMD_HEADER request = new VNP_CMD_HEADER();
+                    request.command = (byte)VNPE_COMMAND_ID.CMD_GET_PASSWORD;
+                    request.sequence = Seq.Increment();
+                    request.length = (uint)body.Length;
+                    request.reserved2 = (byte)VNPE_INTERFACE_TYPE.VNPE_MASTERCONTROL_IF;
+                    byte[] header = new byte[Marshal.SizeOf(typeof(VNP_CMD_HEADER))];
+                    request.ObjectToByteArray(ref header);
+                    stream.Write(header, 0, header.Length);
+                    stream.Write(body, 0, body.Length);
+
+                    byte[] resHeader = ReadExactly(stream, header.Length);
+                    VNP_CMD_HEADER response = (VNP_CMD_HEADER)resHeader.ByteArrayToObject(typeof(VNP_CMD_HEADER));
+                    byte[] resBody = ReadExactly(stream, (int)response.length);
+                    if (response.rescode != (uint)VNPE_RESPONSE_CODE.RES_SUCCESS || resBody.Length == 0)
+                        return null;
+                    string password = new XMLHelper(resBody, 0).GetAttribute("password");
+                    return password == null ? null : Encrypt.DecryptString(password);
+                }
+            }
+            catch (Exception ex)
+            {
+                SolralixDebug.WriteLine(string.Format("QueryPassword : {0}", ex.Message));
+                return null;
+            }
+        }
+
+        private static byte[] ReadExactly(System.Net.Sockets.NetworkStream stream, int count)
+        {
+            byte[] buffer = new byte[count];
+            for (int read = 0; read < count; )
+            {
+                int n = stream.Read(buffer, read, count - read);
+                if (n <= 0)
+                    throw new System.IO.EndOfStreamException();
+                read += n;
+            }
+            return buffer;
+        }
+
         private void OnResultToRequestObjectList(Packet<VNP_CMD_HEADER> packet)
         {
             VNP_CMD_HEADER header = packet.PacketHeader;

@@ -29,6 +29,7 @@ namespace DllMstrClientMan
         // Command codes after the last one of VNPE_COMMAND_ID (the clients number them on).
         private const byte CMD_RET_SETUP_AUTH = 0x43;
         private const byte CMD_GET_SETUP_AUTH = 0x45;
+        private const byte CMD_GET_PASSWORD = 0x50;
 
         /// <summary>Headers of requests answered later (through OnResponse), by sequence.</summary>
         private Dictionary<ushort, byte[]> m_dicPendingHeader = new Dictionary<ushort, byte[]>();
@@ -101,6 +102,10 @@ namespace DllMstrClientMan
                             xmlHelper.SetAttribute("result", reqObj.m_nResCode == RES_CODE.SUCCESS ? 1 : 0);
                             SendResponse(header, m_ResMan.GetResCode(reqObj.m_nResCode), xmlHelper.XmlToArray());
                         }
+                        break;
+
+                    case CMD_GET_PASSWORD:
+                        ReceivePasswordQuery(header, body);
                         break;
 
                     case CMD_RET_SETUP_AUTH:
@@ -176,6 +181,41 @@ namespace DllMstrClientMan
 
             SetCurrentUserGroup((User)reqObj.m_lstData[0]);
             SendResponse(header, VNP_RES_CODE.SUCCESS, m_ResMan.ConvertResObjToWXMLPacket(reqObj));
+        }
+
+        /// <summary>
+        /// REQ_PASSWORD id: the password of that user (encrypted, as the object list carries it) for a program of this
+        /// machine that has no login yet (the CGI server's DataMan); refused to other hosts.
+        /// </summary>
+        private void ReceivePasswordQuery(byte[] header, XElement body)
+        {
+            if (!System.Net.IPAddress.IsLoopback(GetRemoteIPEndPoint().Address))
+            {
+                SendResponse(header, VNP_RES_CODE.DO_NOT_HAVE_AUTHORITY, null);
+                return;
+            }
+
+            RequestObj reqObj = new RequestObj();
+            reqObj.m_lSessionID = (ushort)nSessID;
+            reqObj.m_nSeqID = BitConverter.ToUInt16(header, 16);
+            reqObj.m_nCommand = REQ_TYPE.GET;
+            reqObj.m_nSubCommand = SUB_REQ_TYPE.UNIT;
+            reqObj.m_bSyncResponse = true;
+            MstrClientMan.GetInstance().RequestToSysMan(reqObj);
+
+            string id = XMLHelper.GetAttribute(body, "id");
+            foreach (BaseObj obj in reqObj.m_lstData)
+            {
+                User user = obj as User;
+                if (user != null && user.m_nType == UNIT_TYPE.USER && user.m_strName == id)
+                {
+                    XMLHelper xmlHelper = new XMLHelper("PASSWORD");
+                    xmlHelper.SetAttribute("password", Encrypt.EncryptString(user.m_strPassword));
+                    SendResponse(header, VNP_RES_CODE.SUCCESS, xmlHelper.XmlToArray());
+                    return;
+                }
+            }
+            SendResponse(header, VNP_RES_CODE.USERNOFOUND, null);
         }
 
         private void ReceiveRequest(byte[] header, XElement body)

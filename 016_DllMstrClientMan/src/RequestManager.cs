@@ -14,6 +14,9 @@ namespace DllMstrClientMan
     /// </summary>
     class RequestManager
     {
+        // Command code after the last one of VNPE_COMMAND_ID (the clients number them on).
+        private const byte CMD_GET_TIMEZONE_INFO = 0x44;
+
         /// <summary>
         /// Builds the RequestObj for the command of the header and sends it to the system manager.
         /// Returns null for a command the master does not serve. The system manager answers in the
@@ -30,6 +33,11 @@ namespace DllMstrClientMan
                 case VNPE_COMMAND_ID.CMD_GET_OBJECT:
                     reqObj.m_nCommand = REQ_TYPE.GET;
                     reqObj.m_nSubCommand = SUB_REQ_TYPE.UNIT;
+                    reqObj.m_bSyncResponse = true;
+                    break;
+
+                case (VNPE_COMMAND_ID)CMD_GET_TIMEZONE_INFO:
+                    reqObj.m_nCommand = REQ_TYPE.GET_TIMEZONE_INFO;
                     reqObj.m_bSyncResponse = true;
                     break;
 

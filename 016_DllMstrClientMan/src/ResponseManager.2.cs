@@ -23,6 +23,9 @@ namespace DllMstrClientMan
                 case REQ_TYPE.LOGIN:
                     return ConvertLoginObjToWXMLPacket(reqObj);
 
+                case REQ_TYPE.GET_TIMEZONE_INFO:
+                    return ConvertTimeZoneInfoToWXMLPacket(reqObj);
+
                 case REQ_TYPE.GET:
                 case REQ_TYPE.CREATE_OBJECT:
                 case REQ_TYPE.DELETE_OBJECT:

@@ -258,6 +258,10 @@ namespace DllMstrSysMan
                         lock (lockObjList) { reqObj.m_lstData.Clear(); reqObj.m_lstData.AddRange(m_aObjectlist); }
                         break;
 
+                    case REQ_TYPE.GET_TIMEZONE_INFO:
+                        GetTimeZoneInfo(reqObj);
+                        break;
+
                     case REQ_TYPE.CREATE_OBJECT:
                     case REQ_TYPE.DELETE_OBJECT:
                         nRet = RequestUnitToStorage(reqObj);

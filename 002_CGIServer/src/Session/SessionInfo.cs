@@ -686,7 +686,7 @@ namespace CGIServer.Session
                 {
                     return 0;
                 }
-                return ((VNP_OVERLAP_TRACK)_overlapTrack).m_nTrack;
+                return (uint)((VNP_OVERLAP_TRACK)_overlapTrack).m_nTrack;
             }
             return 0;
         }
@@ -1168,7 +1168,7 @@ namespace CGIServer.Session
                         {
                             switch (obj.type)
                             {
-                                case (ushort)DataMan.Enumerations.VNPE_BASE_TYPE.T_NVR: //32
+                                case (int)DataMan.Enumerations.VNPE_BASE_TYPE.T_NVR: //32
                                     {
                                         VNP_NVR nvr = (VNP_NVR)obj;
                                         string version = System.Text.Encoding.UTF8.GetString(nvr.version);

@@ -98,7 +98,8 @@ namespace DataMan.Enumerations
         CMD_PTZ_GET_POS_SPEED = 0x4C,
         CMD_PTZ_SET_POS_SPEED = 0x4D,
         CMD_OVERLAP_TRACK_NUM = 0x4E,
-        CMD_PING_REQ = 0x4F
+        CMD_PING_REQ = 0x4F,
+        CMD_GET_PASSWORD = 0x50
     }
 
     public enum VNPE_DEVICE_TYPE
