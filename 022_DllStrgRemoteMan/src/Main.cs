@@ -229,7 +229,9 @@ namespace DllStrgRemoteMan
 
             // Any request not returned above is forwarded to the storage manager, including
             // connect or register requests whose first item is not a StorageServer. The caller
-            // always gets 0, whatever the forward returns.
+            // always gets 0, whatever the forward returns. This manager is pushed as requestor,
+            // so that the answer comes back here and on to the master.
+            ReqObj.PushRequestor(m_nManType, GetNextSeqID());
             RequestEx(ReqObj, MAN_TYPE.MAN_STORAGE);
             return 0;
 		}

@@ -101,6 +101,8 @@ namespace DllStrgSystemMan
                     return Req2_StorageNTPClientInfo(ReqObj);
                 case REQ_TYPE.REQ_SET:
                 case REQ_TYPE.REQ_UPD_STORAGE:
+                case REQ_TYPE.UPDATE_OBJECT:        // the master's unit changes (018)
+                case REQ_TYPE.REQ_UPDATE_UNIT:
                     return Req2_UpdateObject(ReqObj);
                 case REQ_TYPE.REQ_MEDIA_PTZ_CTL:
                 case REQ_TYPE.C_REQ_TYPE_ALARM_OUT:

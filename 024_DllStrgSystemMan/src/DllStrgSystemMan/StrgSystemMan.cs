@@ -402,7 +402,12 @@ namespace DllStrgSystemMan
             List<DiskInfo> diskInfo = null;
             diskInfo = new List<DiskInfo>();
 
-            _SystemInfo.GetLocalDiskInfo(ref diskInfo);
+            // Linux: DriveInfo in place of _SystemInfo.GetLocalDiskInfo (WMI): the ready removable and
+            // fixed disks (DriveType has WMI's values), the root file system as the system disk.
+            foreach (System.IO.DriveInfo drive in System.IO.DriveInfo.GetDrives().Where(d => d.IsReady && (d.DriveType == System.IO.DriveType.Removable || d.DriveType == System.IO.DriveType.Fixed)))
+                diskInfo.Add(new DiskInfo { m_strName = drive.Name, m_nDriveType = (DRIVE_TYPE)drive.DriveType, m_strVolumeName = drive.VolumeLabel,
+                    m_nFreeSpace = (UInt64)drive.TotalFreeSpace, m_nTotalSpace = (UInt64)drive.TotalSize, m_nUsedSpace = (UInt64)(drive.TotalSize - drive.TotalFreeSpace),
+                    m_nDiskStatus = drive.Name == "/" ? DISK_STATUS.SYSTEM : default(DISK_STATUS) });
 
             foreach (DiskInfo disk in diskInfo)
             {
