@@ -105,6 +105,9 @@ namespace DllMediaMan
                     return Req_MediaOpen(ReqObj);
                 case REQ_TYPE.REQ_MEDIA_CLOSE:
                     return Req_MediaClose(ReqObj);
+                case REQ_TYPE.REQ_MEDIA_PTZ_CTL:
+                case REQ_TYPE.CTL_MD_TALK:
+                    return Req_CameraControl(ReqObj);
                 case REQ_TYPE.REQ_SERVICE_STOP:
                     MediaCenter.GetInstance().DeleteAllMediaSession();
                     DisconnectAll();
@@ -243,6 +246,31 @@ namespace DllMediaMan
                 m_lstDevice.Clear();
             lock (m_dicChannel)
                 m_dicChannel.Clear();
+        }
+
+        /// <summary>
+        /// A PTZ move (PtzCtrl) or talk audio (MediaTalkCtrl) goes through the camera SDK to the
+        /// camera's channel on its device.
+        /// </summary>
+        int Req_CameraControl(RequestObj ReqObj)
+        {
+            BaseCtrl Ctrl = ReqObj.m_lstData.Count > 0 ? ReqObj.m_lstData[0] as BaseCtrl : null;
+            Unit Cam = Ctrl != null ? GetUnitWithUID(Ctrl.m_nUID) : null;
+            XnsClient Client = null;
+            if (Cam != null)
+            {
+                lock (m_dicClient)
+                    m_dicClient.TryGetValue(Cam.m_nParentPID, out Client);
+            }
+
+            bool bSent = false;
+            if (Client != null && Ctrl is PtzCtrl)
+                bSent = Client.Ptz(GetChannel(Cam), (int)((PtzCtrl)Ctrl).m_nAction, ((PtzCtrl)Ctrl).m_nParam);
+            else if (Client != null && Ctrl is MediaTalkCtrl && ((MediaTalkCtrl)Ctrl).m_btFrameData != null)
+                bSent = Client.SendTalkAudio(GetChannel(Cam), ((MediaTalkCtrl)Ctrl).m_btFrameData);
+
+            ReqObj.m_nResCode = bSent ? RES_CODE.RES_OK : RES_CODE.NOT_FOUND_DEV_RES;
+            return MediaMan.GetInstance().OnResponseEx(ReqObj);
         }
 
         /// <summary>

@@ -50,6 +50,7 @@ namespace DllMstrSysMan
         private bool bIsRemoteConnected = false;
         private bool m_bLicenseValid = false;
         private Timer m_WatchdogTimer;              // heartbeat and licence state to the watchdog
+        private bool m_bWatchdogLicenseTurn;
         private bool m_bCfgInit = false;
         private bool m_bCfgImport = false;
 
@@ -1531,20 +1532,27 @@ namespace DllMstrSysMan
 
         /// <summary>
         /// The master's heartbeat and its licence state to the watchdog, as the storage sends its
-        /// heartbeat (pipe WatchDogU, else WatchDogA).
+        /// heartbeat (pipe WatchDogU, else WatchDogA); one unit a tick, in turn, since the
+        /// watchdog's pipe takes one message at a time and drops one sent right behind another.
         /// </summary>
         private void OnTimerWatchdog(object state)
         {
-            PipeLibrary.MasterHeartBeatUnit heartBeat = new PipeLibrary.MasterHeartBeatUnit();
-            heartBeat.time = NiwLib.Win32API.ExternClass.GetTickCount();
-            PipeLibrary.LicenseUnit license = new PipeLibrary.LicenseUnit();
-            license.IsActivated = m_bLicenseValid;
-            foreach (object unit in new object[] { heartBeat, license })
+            object unit;
+            if (m_bWatchdogLicenseTurn = !m_bWatchdogLicenseTurn)
             {
-                byte[] data = PipeLibrary.PipeUtility.ObjectManager.ObjectToBytes(unit);
-                if (PipeLibrary.NiwPipe.Send("WatchDogU", data) == PipeLibrary.PipeErrCode.E_NOT_FOUND_PIPE)
-                    PipeLibrary.NiwPipe.Send("WatchDogA", data);
+                PipeLibrary.LicenseUnit license = new PipeLibrary.LicenseUnit();
+                license.IsActivated = m_bLicenseValid;
+                unit = license;
             }
+            else
+            {
+                PipeLibrary.MasterHeartBeatUnit heartBeat = new PipeLibrary.MasterHeartBeatUnit();
+                heartBeat.time = NiwLib.Win32API.ExternClass.GetTickCount();
+                unit = heartBeat;
+            }
+            byte[] data = PipeLibrary.PipeUtility.ObjectManager.ObjectToBytes(unit);
+            if (PipeLibrary.NiwPipe.Send("WatchDogU", data) == PipeLibrary.PipeErrCode.E_NOT_FOUND_PIPE)
+                PipeLibrary.NiwPipe.Send("WatchDogA", data);
         }
         #endregion
 

@@ -18,6 +18,7 @@ using PipeLibrary;
 using PipeLibrary.PipeUtility;
 using CommonLib.Control;
 using CommonLib;
+using PortCheckLib;
 
 
 namespace WatchDogService
@@ -377,7 +378,7 @@ namespace WatchDogService
 
                 if ((status = CheckServiceStatus()) >= 0)
                 {
-                    string strLicenseLogPath = "c:\\licencing_inactivated.log";
+                    string strLicenseLogPath = NiwInfoManager.Path + "licencing_inactivated.log"; // Linux: the install root for c:\
                     switch (status)
                     {
                         case 0:

@@ -4,6 +4,7 @@ namespace WebViewer{
     /// </summary>
     public enum PolicyStatus{
         Stop,
-        Start
+        Start,
+        Policy_Stopped = Stop
     }
 }

@@ -1,5 +1,5 @@
 using System.Threading;
-using ServerCheck.EventArgs;
+using DataMan.EventArgs;
 
 namespace ServerCheck
 {

@@ -2,8 +2,10 @@
 // A StubCamera listens on a TCP port (127.0.0.1 in tests) and, for each channel opened on it,
 // sends a plain stream of video frames (an I frame every GOP, P frames between) and audio frames,
 // each as an xns_video_header2_tag / xns_audio_header2_tag followed by the frame bytes, plus its
-// events as xns_event_tag. XnsClient is the SDK side: it connects to a camera, opens and closes
-// channels and hands every frame and event to callbacks.
+// events as xns_event_tag. It takes PTZ moves and talk audio for a channel and keeps them (PtzMoves,
+// TalkAudio) as a camera would act on them. XnsClient is the SDK side: it connects to a camera,
+// opens and closes channels, sends PTZ moves and talk audio, and hands every frame and event to
+// callbacks.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -79,6 +81,9 @@ public static class XnsPacket
 {
     public const int VIDEO = 1, AUDIO = 2, EVENT = 3;
     public const int CMD_OPEN = 1, CMD_CLOSE = 2;
+    // A PTZ move (then action and parameter, 4 bytes each) and talk audio to the camera's
+    // speaker (then the length, 4 bytes, and the audio bytes).
+    public const int CMD_PTZ = 3, CMD_TALK = 4;
 
     public static byte[] ToBytes<T>(T value) where T : struct
     {
@@ -121,6 +126,11 @@ public class StubCamera : IDisposable
     public ushort Width = 320, Height = 240;
     public int Port { get { return ((IPEndPoint)m_Listener.LocalEndpoint).Port; } }
 
+    /// <summary>PTZ moves received, in order: channel, action, parameter.</summary>
+    public readonly List<int[]> PtzMoves = new List<int[]>();
+    /// <summary>Talk audio received, in order: the channel and the audio bytes.</summary>
+    public readonly List<KeyValuePair<uint, byte[]>> TalkAudio = new List<KeyValuePair<uint, byte[]>>();
+
     private readonly TcpListener m_Listener;
     private readonly List<Link> m_lstLink = new List<Link>();
     private volatile bool m_bRun = true;
@@ -161,6 +171,19 @@ public class StubCamera : IDisposable
                 byte[] cmd = XnsPacket.ReadExact(link.Stream, 8);
                 int nCmd = BitConverter.ToInt32(cmd, 0);
                 uint nChannel = BitConverter.ToUInt32(cmd, 4);
+                if (nCmd == XnsPacket.CMD_PTZ)
+                {
+                    byte[] move = XnsPacket.ReadExact(link.Stream, 8);
+                    lock (PtzMoves) PtzMoves.Add(new[] { (int)nChannel, BitConverter.ToInt32(move, 0), BitConverter.ToInt32(move, 4) });
+                    continue;
+                }
+                if (nCmd == XnsPacket.CMD_TALK)
+                {
+                    int nLength = BitConverter.ToInt32(XnsPacket.ReadExact(link.Stream, 4), 0);
+                    byte[] audio = XnsPacket.ReadExact(link.Stream, nLength);
+                    lock (TalkAudio) TalkAudio.Add(new KeyValuePair<uint, byte[]>(nChannel, audio));
+                    continue;
+                }
                 lock (link.Channels)
                 {
                     if (nCmd == XnsPacket.CMD_OPEN && !link.Channels.ContainsKey(nChannel))
@@ -310,17 +333,36 @@ public class XnsClient : IDisposable
         return true;
     }
 
-    public bool OpenChannel(uint nChannel) { return Command(XnsPacket.CMD_OPEN, nChannel); }
-    public bool CloseChannel(uint nChannel) { return Command(XnsPacket.CMD_CLOSE, nChannel); }
+    public bool OpenChannel(uint nChannel) { return Command(XnsPacket.CMD_OPEN, nChannel, null); }
+    public bool CloseChannel(uint nChannel) { return Command(XnsPacket.CMD_CLOSE, nChannel, null); }
 
-    bool Command(int nCmd, uint nChannel)
+    /// <summary>A PTZ move of the channel's camera (action and its parameter, e.g. the speed).</summary>
+    public bool Ptz(uint nChannel, int nAction, int nParam)
+    {
+        byte[] move = new byte[8];
+        BitConverter.GetBytes(nAction).CopyTo(move, 0);
+        BitConverter.GetBytes(nParam).CopyTo(move, 4);
+        return Command(XnsPacket.CMD_PTZ, nChannel, move);
+    }
+
+    /// <summary>Talk audio for the speaker of the channel's camera.</summary>
+    public bool SendTalkAudio(uint nChannel, byte[] audio)
+    {
+        byte[] data = new byte[4 + audio.Length];
+        BitConverter.GetBytes(audio.Length).CopyTo(data, 0);
+        audio.CopyTo(data, 4);
+        return Command(XnsPacket.CMD_TALK, nChannel, data);
+    }
+
+    bool Command(int nCmd, uint nChannel, byte[] data)
     {
         try
         {
-            byte[] buf = new byte[8];
+            byte[] buf = new byte[8 + (data == null ? 0 : data.Length)];
             BitConverter.GetBytes(nCmd).CopyTo(buf, 0);
             BitConverter.GetBytes(nChannel).CopyTo(buf, 4);
-            lock (this) m_Stream.Write(buf, 0, 8);
+            if (data != null) data.CopyTo(buf, 8);
+            lock (this) m_Stream.Write(buf, 0, buf.Length);
             return true;
         }
         catch (Exception)

@@ -1,7 +1,6 @@
-// Live view through the storage's client manager (021) on 127.0.0.1: a client logs in on the
-// control port, links its media connection, opens a camera and receives its frames. The system
-// manager side is a test fixture that answers as the storage's system manager does and feeds
-// frames; the client speaks the VNP wire format (38-byte command header + XML body).
+// Live view through the storage's client manager (021) on 127.0.0.1, by the real DataMan that
+// finds the storage through the master's object list; and one raw VNP client (38-byte command
+// header + XML body) for a login the DataMan cannot send (a password the master would refuse).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,60 +9,16 @@ using System.Text;
 using System.Threading;
 using CommonLib;
 using CommonLib.Control;
-using CommonLib.IManager;
 using CommonLib.Units;
+using DataMan.Enumerations;
+using DataMan.EventArgs;
 using DllStrgClientMan;
+using StrgClient.Tests;
 using Xunit;
-
-public class TestSystem : BaseMan
-{
-    class Sink : IManInputSink
-    {
-        TestSystem m_Sys;
-        public Sink(TestSystem sys) { m_Sys = sys; m_nDestManType = MAN_TYPE.MAN_CMA_NETWORK; }
-        public override int Request(RequestObj ReqObj) { return m_Sys.Request(ReqObj); }
-    }
-
-    Sink m_Sink;
-    public List<RequestObj> m_lstReq = new List<RequestObj>();
-    public static User Viewer = new User { m_nUID = 50, m_strName = "viewer", m_strPassword = "pw", m_lstAuthCameraUID = new List<uint> { 100 } };
-
-    public TestSystem()
-    {
-        m_Sink = new Sink(this);
-        m_Sink.AcceptInput(StrgClientMan.GetInstance().GetInput(MAN_TYPE.STRG_SYSTEM));
-    }
-
-    public override int Request(RequestObj ReqObj)
-    {
-        lock (m_lstReq) m_lstReq.Add(ReqObj);
-        MAN_TYPE t = MAN_TYPE.NONE; uint s = 0;
-        ReqObj.PopRequestor(ref t, ref s);
-        switch (ReqObj.m_nCommand)
-        {
-            case REQ_TYPE.C_REQ_TYPE_CHECK_ID:
-                User u = (User)ReqObj.m_lstData[0];
-                ReqObj.m_nResCode = (u.m_strName == Viewer.m_strName && u.m_strPassword == Viewer.m_strPassword) ? RES_CODE.RES_OK : RES_CODE.INVALID_PWD_RES;
-                if (ReqObj.m_nResCode == RES_CODE.RES_OK) u.m_nUID = Viewer.m_nUID;
-                break;
-            default:
-                ReqObj.m_nResCode = RES_CODE.RES_OK;
-                break;
-        }
-        return m_Sink.OnResponse(ReqObj);
-    }
-
-    public void SendFrame(uint nMediaID, uint nCamera, uint nSeq)
-    {
-        MediaObj m = new MediaObj { m_nMediaID = nMediaID, m_nUID = nCamera, m_nMediaType = MEDIA_TYPE.MEDIA_TYPE_VIDEO, m_nSeqID = nSeq,
-                                    m_tTime = DateTime.UtcNow, m_nWidth = 320, m_nHeight = 240, m_btData = BitConverter.GetBytes(nSeq) };
-        m_Sink.OnMedia(m);
-    }
-}
 
 public class Client : IDisposable
 {
-    public TcpClient Ctrl, Media;
+    public TcpClient Ctrl;
     public uint Session;
     ushort m_nSeq = 1;
 
@@ -108,101 +63,59 @@ public class Client : IDisposable
         return BitConverter.ToUInt32(h, 26);
     }
 
-    public uint Link(int port)
-    {
-        Media = new TcpClient("127.0.0.1", port); Media.ReceiveTimeout = 10000;
-        Stream s = Media.GetStream();
-        s.Write(Header(1, 0x1C, 0, 1, Session, 1), 0, 38);
-        s.WriteByte(1);
-        return BitConverter.ToUInt32(Read(s, 38), 26);
-    }
-
-    /// <summary>Next media packet: (media session, frame sequence, payload after the 19-byte frame header).</summary>
-    public uint ReadFrame(out uint mediaSession, out ushort frameSeq)
-    {
-        Stream s = Media.GetStream();
-        byte[] h = Read(s, 28);
-        Assert.Equal(4, BitConverter.ToUInt16(h, 4));
-        mediaSession = BitConverter.ToUInt32(h, 14);
-        frameSeq = BitConverter.ToUInt16(h, 19);
-        byte[] data = Read(s, (int)BitConverter.ToUInt32(h, 23));
-        return BitConverter.ToUInt32(data, 19);
-    }
-
-    public void Dispose() { if (Media != null) Media.Close(); Ctrl.Close(); }
+    public void Dispose() { Ctrl.Close(); }
 }
 
-/// <summary>The storage's client manager, started once for the tests and stopped after them.</summary>
-public class StorageClientFixture : IDisposable
+
+[Collection("storage")]
+public class LiveTests
 {
-    public readonly TestSystem Sys;
+    readonly StorageFixture m_Storage;
 
-    public StorageClientFixture()
-    {
-        Sys = new TestSystem();
-        StrgClientMan.GetInstance().StartService();
-        EventObj evt = new EventObj { m_nCommand = EVENT_TYPE.EVT_UPDATE_DEVICE };
-        evt.m_lstData.Add(new Camera { m_nUID = 100, m_nParentPID = 10, m_byteOID = new byte[] { 1, 0, 0, 0, 0, 0, 0, 0, 0, 100 } });
-        evt.m_lstData.Add(new Camera { m_nUID = 101, m_nParentPID = 10, m_byteOID = new byte[] { 1, 0, 0, 0, 0, 0, 0, 0, 0, 101 } });
-        evt.m_lstData.Add(TestSystem.Viewer);
-        StrgClientMan.GetInstance().OnEvent(evt);
-    }
+    public LiveTests(StorageFixture storage) { m_Storage = storage; }
 
-    public void Dispose() { StrgClientMan.GetInstance().StopService(); }
-}
-
-public class LiveTests : IClassFixture<StorageClientFixture>
-{
-    readonly TestSystem s_Sys;
-
-    public LiveTests(StorageClientFixture fixture) { s_Sys = fixture.Sys; }
-
-    const int CTRL = 4506, MEDIA = 4507;
+    const int CTRL = 4506;
+    // The stand-in camera's frame bytes carry its sequence number at offset 5, after the 19-byte frame header.
+    const int SEQ_OFFSET = 19 + 5;
 
     [Fact]
     public void LiveVideoArrivesInOrderAndStopsOnClose()
     {
-        using (Client c = new Client(CTRL))
+        using (Viewer v = new Viewer(m_Storage, StorageFixture.UserName, StorageFixture.Password))
         {
-            Assert.Equal(0u, c.Login("viewer", "pw"));
-            Assert.Equal(0u, c.Link(MEDIA));
-            uint mid = (c.Session << 16) + 3;
-            string body;
-            byte[] h = c.Call(0x0D, 0, "<CMD_MEDIA_REQUEST uid=\"100\" media_session_id=\"" + mid + "\" mtype=\"1\" protocol=\"1\" cmd=\"1\" />", out body);
-            Assert.Equal(0u, BitConverter.ToUInt32(h, 26));
-            Assert.Contains("_cameraID=\"100\"", body);
+            const int tile = 3;
+            Assert.Equal(-1, v.Dm.RequestMediaOpen(tile, v.Group, m_Storage.Camera.m_nUID, 0, (int)XNSE_MTYPE.XNSE_MTYPE_LIVE_VIDEO, 0, 0, 0, 0, false, 0, global::DataMan.Seq.Increment()));
+            Assert.Equal(ResponseCode.MediaOpen_OK, v.Wait(e => e.ResponseCode == ResponseCode.MediaOpen_OK || e.ResponseCode == ResponseCode.MediaOpen_Failed).ResponseCode);
 
-            for (uint i = 1; i <= 5; i++)
-                s_Sys.SendFrame(mid, 100, i);
-            for (uint i = 1; i <= 5; i++)
+            uint last = 0;
+            for (int i = 0; i < 10; i++)
             {
-                uint ms; ushort fs;
-                Assert.Equal(i, c.ReadFrame(out ms, out fs));
-                Assert.Equal(mid, ms);
-                Assert.Equal((ushort)(i - 1), fs);
+                byte[] frame = v.NextVideoFrame(tile);
+                Assert.NotNull(frame);
+                uint seq = BitConverter.ToUInt32(frame, SEQ_OFFSET);
+                if (i > 0)
+                    Assert.True(seq > last, string.Format("frame {0} after {1}", seq, last));
+                last = seq;
             }
 
-            h = c.Call(0x0D, 0, "<CMD_MEDIA_REQUEST uid=\"100\" media_session_id=\"" + mid + "\" mtype=\"1\" cmd=\"2\" />", out body);
-            Assert.Equal(0u, BitConverter.ToUInt32(h, 26));
+            uint mid = v.Dm.GetTile(tile).MediaID;
+            Assert.NotNull(MediaCenter.GetInstance().GetMediaRequest(mid));
+            v.Dm.RequestMediaClose(tile, global::DataMan.Seq.Increment());
+            Assert.NotNull(v.Wait(e => e.ResponseCode == ResponseCode.MediaClose_OK));
             Assert.Null(MediaCenter.GetInstance().GetMediaRequest(mid));
-            s_Sys.SendFrame(mid, 100, 6);
-            c.Media.ReceiveTimeout = 500;
-            Assert.ThrowsAny<IOException>(() => { uint ms; ushort fs; c.ReadFrame(out ms, out fs); });
         }
     }
 
     [Fact]
     public void CameraOutsideTheUsersListIsRefused()
     {
-        using (Client c = new Client(CTRL))
+        using (Viewer v = new Viewer(m_Storage, StorageFixture.UserName, StorageFixture.Password))
         {
-            Assert.Equal(0u, c.Login("viewer", "pw"));
-            int before;
-            lock (s_Sys.m_lstReq) before = s_Sys.m_lstReq.Count;
-            string body;
-            byte[] h = c.Call(0x0D, 0, "<CMD_MEDIA_REQUEST uid=\"101\" media_session_id=\"" + ((c.Session << 16) + 1) + "\" mtype=\"1\" cmd=\"1\" />", out body);
-            Assert.NotEqual(0u, BitConverter.ToUInt32(h, 26));
-            lock (s_Sys.m_lstReq) Assert.Equal(before, s_Sys.m_lstReq.Count);
+            const int tile = 4;
+            Assert.Equal(-1, v.Dm.RequestMediaOpen(tile, v.Group, m_Storage.OtherCamera.m_nUID, 0, (int)XNSE_MTYPE.XNSE_MTYPE_LIVE_VIDEO, 0, 0, 0, 0, false, 0, global::DataMan.Seq.Increment()));
+            DeviceEventArgs e = v.Wait(r => r.ResponseCode == ResponseCode.MediaOpen_OK || r.ResponseCode == ResponseCode.MediaOpen_Failed);
+            Assert.Equal(ResponseCode.MediaOpen_Failed, e.ResponseCode);
+            Assert.Null(v.NextVideoFrame(tile));
         }
     }
 
@@ -210,6 +123,32 @@ public class LiveTests : IClassFixture<StorageClientFixture>
     public void WrongPasswordIsRefused()
     {
         using (Client c = new Client(CTRL))
-            Assert.Equal(0x1102u, c.Login("viewer", "bad"));
+            Assert.Equal(0x1102u, c.Login(StorageFixture.UserName, "bad"));
+    }
+}
+
+[Collection("storage")]
+public class RtspStartTests
+{
+    public RtspStartTests(StorageFixture storage) { }
+
+    /// <summary>The storage service started as its host starts it serves RTSP on its setting (the storage row's RTSPPort, 1554).</summary>
+    [Fact]
+    public void RtspPortListensWhileTheServiceRuns()
+    {
+        bool bListening = false;
+        for (int i = 0; i < 100 && !bListening; i++)
+        {
+            try
+            {
+                new TcpClient("127.0.0.1", 1554).Close();
+                bListening = true;
+            }
+            catch (SocketException)
+            {
+                Thread.Sleep(100);
+            }
+        }
+        Assert.True(bListening);
     }
 }

@@ -325,7 +325,13 @@ namespace DllStrgClientMan
 
             request.m_nCommand = REQ_TYPE.REQ_MEDIA_OPEN;
             request.m_lstData.Add(req);
-            return StrgClientMan.GetInstance().Request(request);
+            // Registered before the request goes out: a playback sends its first (I) frame before
+            // its answer comes back. A refused open drops it again.
+            AddMediaRequest(req);
+            int nRet = StrgClientMan.GetInstance().Request(request);
+            if (nRet < 0)
+                MediaCenter.GetInstance().DeleteMediaRequest(mid, true);
+            return nRet;
         }
 
         /// <summary>A camera is in the user's camera list; "admin" skips the list (as the RTSP side does).</summary>
@@ -492,6 +498,8 @@ namespace DllStrgClientMan
                 case REQ_TYPE.REQ_MEDIA_OPEN:
                     if (bOK && ResObj.m_lstData.Count > 0 && ResObj.m_lstData[0] is MediaReq)
                         xmlBody = AddMediaRequest((MediaReq)ResObj.m_lstData[0]);
+                    else if (ResObj.m_lstData.Count > 0 && ResObj.m_lstData[0] is MediaReq)
+                        MediaCenter.GetInstance().DeleteMediaRequest(((MediaReq)ResObj.m_lstData[0]).m_nMediaID, true);
                     break;
 
                 case REQ_TYPE.SEARCH_CALENDAR:
@@ -565,17 +573,20 @@ namespace DllStrgClientMan
 
         protected XMLHelper AddMediaRequest(MediaReq req)
         {
-            MediaReqData ReqData = new MediaReqData();
-            ReqData.m_nCommand = REQ_TYPE.REQ_MEDIA_OPEN;
-            ReqData.m_nSessID = m_nSessID;
-            ReqData.m_nUID = req.m_nUID;
-            ReqData.m_nMediaID = req.m_nMediaID;
-            ReqData.m_nStreamType = req.m_nStreamType;
-            if (req.m_aOID != null)
-                Buffer.BlockCopy(req.m_aOID, 0, ReqData.m_aOID, 0, Math.Min(10, req.m_aOID.Length));
-            ReqData.m_bMediaOpen = true;
-            ReqData.m_MediaSess = StrgClientMan.GetInstance().GetSessionWithParentSessID(m_nSessID, STREAM_TYPE.MEDIA_STREAM_VIDEO) as MediaSession;
-            MediaCenter.GetInstance().AddMediaRequest(ReqData);
+            if (MediaCenter.GetInstance().GetMediaRequest(req.m_nMediaID) == null)
+            {
+                MediaReqData ReqData = new MediaReqData();
+                ReqData.m_nCommand = REQ_TYPE.REQ_MEDIA_OPEN;
+                ReqData.m_nSessID = m_nSessID;
+                ReqData.m_nUID = req.m_nUID;
+                ReqData.m_nMediaID = req.m_nMediaID;
+                ReqData.m_nStreamType = req.m_nStreamType;
+                if (req.m_aOID != null)
+                    Buffer.BlockCopy(req.m_aOID, 0, ReqData.m_aOID, 0, Math.Min(10, req.m_aOID.Length));
+                ReqData.m_bMediaOpen = true;
+                ReqData.m_MediaSess = StrgClientMan.GetInstance().GetSessionWithParentSessID(m_nSessID, STREAM_TYPE.MEDIA_STREAM_VIDEO) as MediaSession;
+                MediaCenter.GetInstance().AddMediaRequest(ReqData);
+            }
             if (req.m_nPtclType == CLIENT_PROTOCOL_TYPE.PTCL_MULTICAST && req.m_strMulticastIP != null)
                 MediaCenter.GetInstance().AddMulticastMemberShip(req);
 

@@ -72,6 +72,8 @@ namespace DllStrgClientMan
                             AddAcceptors();
                             m_SessCenter.StartListen(null);
                         }
+                        // The RTSP server (re)starts on the storage's network settings (its RTSP port).
+                        RequestRtsp(REQ_TYPE.REQ_EVENTLOG_REGISTER_POLICY, m_NetworkInfo);
                     }
                     break;
             }
@@ -95,6 +97,19 @@ namespace DllStrgClientMan
             if (session == null || !session.IsConnected)
                 return -1;
             return session.SendMedia(ReqData, MedObj);
+        }
+
+        /// <summary>Starts (REGISTER, with the network settings) or stops (UNREGISTER) the RTSP manager's server.</summary>
+        protected void RequestRtsp(REQ_TYPE nCommand, NetworkInfo networkInfo)
+        {
+            IManInput input = GetInput(MAN_TYPE.STRG_CLIENT);
+            if (input == null)
+                return;
+            RequestObj ReqObj = new RequestObj();
+            ReqObj.m_nCommand = nCommand;
+            if (networkInfo != null)
+                ReqObj.m_lstData.Add(networkInfo);
+            input.Request(ReqObj);
         }
 
         /// <summary>Sessions of a changed user take the new copy (camera list, rights), keeping the name they logged in with.</summary>

@@ -69,7 +69,8 @@ namespace DllStrgClientMan
 
         public CLIENT_PROTOCOL_TYPE nProtocolType
         {
-            get { return m_NetworkInfo == null ? CLIENT_PROTOCOL_TYPE.CLIENT_PTCL_TCP : m_NetworkInfo.m_nProtocolType; }
+            // No setting (NONE, as a storage row without ProtocolType reads) means TCP.
+            get { return (m_NetworkInfo == null || m_NetworkInfo.m_nProtocolType == CLIENT_PROTOCOL_TYPE.NONE) ? CLIENT_PROTOCOL_TYPE.CLIENT_PTCL_TCP : m_NetworkInfo.m_nProtocolType; }
         }
 
         public int nMediaPort
@@ -126,6 +127,7 @@ namespace DllStrgClientMan
             m_SessCenter.StopListen();
             m_SessCenter.DeleteSessionAll();
             m_SessCenter.StopService();
+            RequestRtsp(REQ_TYPE.REQ_EVENTLOG_UNREGISTER_POLICY, null);
             return 0;
         }
 

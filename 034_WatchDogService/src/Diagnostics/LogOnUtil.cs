@@ -4,6 +4,7 @@ using System.Security.Principal;
 using CommonUtil;
 using NiwLib.Control.DB;
 using NiwLib.NiwInfo;
+using OLEDBAdapter = NiwLib.Control.DB.OLEDBAdapter;
 
 namespace WatchDogService.Diagnostics
 {

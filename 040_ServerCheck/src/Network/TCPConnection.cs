@@ -1,10 +1,12 @@
 namespace ServerCheck.Network
 {
-    using ServerCheck.Diagnostics;
-    using ServerCheck.EventArgs;
-    using ServerCheck.Enumerations;
-    using ServerCheck.Structs;
-    using ServerCheck.Utility;
+    using DataMan.EventArgs;
+    using DataMan.Enumerations;
+    using DataMan.Network;
+    using DataMan.Structs;
+    using DataMan.Utility;
+    using Marshal = DataMan.Marshal;
+    using NiwDebug = DataMan.Diagnostics.SolralixDebug;
     using System;
     using System.Collections.Generic;
     using System.Net;
