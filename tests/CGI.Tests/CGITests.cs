@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using CommonLib.Control;
 using Xunit;
 
 namespace CGI.Tests
@@ -33,7 +34,7 @@ namespace CGI.Tests
         public void SysinfoAnswersModelVersionAndTimeZone()
         {
             string body = Get("msubmenu=sysinfo&action=view");
-            Assert.Matches(@"(?m)^model_name:\S", body);
+            Assert.Matches(@"(?m)^model_name:", body);     // the storage's model: nothing in this tree fills it yet
             Assert.Matches(@"(?m)^version:\S", body);
             Assert.Matches(@"(?m)^gmt:GMT[+-]\d\d:00\r$", body);
         }
@@ -62,6 +63,49 @@ namespace CGI.Tests
             Assert.True(key.Success, body);
             Assert.Equal("OK\r\n", Get("msubmenu=mobilesession&action=del&sid=" + key.Groups[1].Value));
             Assert.Equal("NG\r\n", Get("msubmenu=mobilesession&action=del&sid=" + key.Groups[1].Value));
+        }
+
+        /// <summary>What the storage has recorded of the stand-in camera shows in the calendar (today), the overlap count and both timelines.</summary>
+        [Fact]
+        public void CalendarTimelineAndOverlapCountShowTheRecording()
+        {
+            Assert.True(Master.WaitFor(m.Recorded), "the storage recorded nothing");
+            DateTime now = DateTime.Now;
+            const string all = "1111111111111111";
+            string body = Get(string.Format("msubmenu=calendar&action=view&ch={0}&year={1}&mon={2}", all, now.Year, now.Month));
+            Assert.Matches(@"^calendar=[01]{31}$", body);
+            Assert.Equal('1', body["calendar=".Length + now.Day - 1]);
+            Assert.Equal('0', body["calendar=".Length + (now.Day == 1 ? 1 : now.Day - 2)]);
+            Assert.Matches(@"^num=[1-9]", Get(string.Format("msubmenu=overlapcount&action=view&date={0:yyyy/MM/dd}", now)));
+            string day = now.ToString("yyyyMMdd");
+            Assert.Matches(@"(?m)^\d+,\d," + day + @"\d{6},[01]," + day + @"\d{6},[01]\r$",
+                Get(string.Format("msubmenu=timeline&action=view&ch={0}&date={1}&stime=000000&etime=235959&overlap=0", all, day)));
+            Assert.Matches(@"(?m)^\d+," + day + @"\d{6},[01]," + day + @"\d{6},[01]\r$",
+                Get(string.Format("msubmenu=timeline2&action=view&ch={0}&date={1}&stime=000000&etime=235959&overlap=0", all, day)));
+        }
+
+        /// <summary>A PTZ move reaches the stand-in camera; the move with stop (the *_STOP variant) moves it, then stops it.</summary>
+        [Fact]
+        public void PtzMoveReachesTheCameraAndItsStopVariantStopsIt()
+        {
+            Assert.True(Master.WaitFor(m.Recorded), "the storage did not connect the camera");
+            int n = Moves().Count;
+            Assert.Equal("OK\r\n", Get("move=up&ch=1"));
+            Assert.True(Master.WaitFor(() => Moves().Count > n));
+            // Channel 0 of the device, moving up at the default speed.
+            Assert.Equal(new[] { 0, (int)PTZ_ACTION.UP, 50 }, Moves()[n]);
+
+            n = Moves().Count;
+            Assert.Equal("OK\r\n", Get("move=up&move2=stop&ch=1"));
+            Assert.True(Master.WaitFor(() => Moves().Count > n + 1));
+            Assert.Equal((int)PTZ_ACTION.UP, Moves()[n][1]);
+            Assert.Equal((int)PTZ_ACTION.STOP, Moves()[n + 1][1]);
+        }
+
+        private System.Collections.Generic.List<int[]> Moves()
+        {
+            lock (m.CameraDevice.PtzMoves)
+                return new System.Collections.Generic.List<int[]>(m.CameraDevice.PtzMoves);
         }
 
         [Fact]

@@ -1,115 +1,124 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
+using System.Threading;
 using CommonLib;
 using CommonLib.Control;
 using CommonLib.IManager;
 using CommonLib.Units;
 using DllDBMan;
 using DllMstrClientMan;
+using DllMstrRemoteMan;
 using DllMstrSysMan;
-using DllStrgClientMan;
+using DllRecordMan;
 using NiwLib.NiwInfo;
 using Xunit;
 
 namespace CGI.Tests
 {
     /// <summary>
-    /// Stands in for the master–storage link: answers what the system manager hands to the storage
-    /// with success, as the remote manager hands a storage reply back.
+    /// The storage server as its program runs: NiwStorageService.exe under mono-service (own lock file, fresh
+    /// database through INI SSDBVersion); stopped with kill as the README stops it.
     /// </summary>
-    public class StorageSink : IManInputSink
+    public sealed class StorageRun : IDisposable
     {
-        public StorageSink() { m_nManType = MAN_TYPE.REMOTE_MAN; m_nDestManType = MAN_TYPE.SYSTEM_MAN; }
-        public override int Request(RequestObj ReqObj)
-        {
-            MAN_TYPE man = 0;
-            uint seq = 0;
-            ReqObj.PopRequestor(ref man, ref seq);
-            ReqObj.m_nResCode = RES_CODE.SUCCESS;
-            OnResponse(ReqObj);
-            return 0;
-        }
-    }
+        private readonly string m_strOldSSDBVersion = NiwInfoManager.IniReadValue(NiwInfoManager.CommonSession, "SSDBVersion");
+        private readonly string m_strLock = Path.Combine(Path.GetTempPath(), "cgitests_storage_" + Guid.NewGuid().ToString("N") + ".lock");
+        private readonly string m_strDBFile;
 
-    /// <summary>
-    /// The storage's client port, which every DataMan session logs in to after the master (a refused storage drops
-    /// the master link too): the storage's client manager (021) as the storage runs it, its system manager stood in
-    /// for. A login is checked against the master's users, as the storage checks it against the users the master
-    /// sends it; nothing else is served here (recordings and PTZ need the storage service itself).
-    /// </summary>
-    public class StorageClientSide : BaseMan
-    {
-        class Sink : IManInputSink
+        public StorageRun()
         {
-            StorageClientSide m_Owner;
-            public Sink(StorageClientSide owner) { m_Owner = owner; m_nDestManType = MAN_TYPE.MAN_CMA_NETWORK; }
-            public override int Request(RequestObj ReqObj) { return m_Owner.Request(ReqObj); }
+            string strDBVersion = "CGITestsStorage_" + Guid.NewGuid().ToString("N");
+            m_strDBFile = Path.Combine(NiwInfoManager.Path, "system", strDBVersion + ".mdb");
+            NiwInfoManager.IniWriteValue(NiwInfoManager.CommonSession, "SSDBVersion", strDBVersion);
+            string strDir = Path.Combine(NiwInfoManager.Path, "Bin", "Service");
+            ProcessStartInfo psi = new ProcessStartInfo("mono-service", string.Format("-l:{0} -d:{1} {1}/NiwStorageService.exe", m_strLock, strDir));
+            psi.UseShellExecute = false;
+            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            Process.Start(psi).WaitForExit();
         }
 
-        Sink m_Sink;
-        Func<string, User> m_FindUser;
-
-        public StorageClientSide(Func<string, User> findUser)
+        public void Dispose()
         {
-            m_FindUser = findUser;
-            m_Sink = new Sink(this);
-            m_Sink.AcceptInput(StrgClientMan.GetInstance().GetInput(MAN_TYPE.STRG_SYSTEM));
-            StrgClientMan.GetInstance().StartService();
-        }
-
-        public override int Request(RequestObj ReqObj)
-        {
-            MAN_TYPE man = MAN_TYPE.NONE;
-            uint seq = 0;
-            ReqObj.PopRequestor(ref man, ref seq);
-            ReqObj.m_nResCode = RES_CODE.RESULT_UNDEFINED_REQUEST;
-            if (ReqObj.m_nCommand == REQ_TYPE.C_REQ_TYPE_CHECK_ID)
+            try
             {
-                User login = (User)ReqObj.m_lstData[0];
-                User user = m_FindUser(login.m_strName);
-                ReqObj.m_nResCode = user == null ? RES_CODE.NO_SUCH_USER_NAME : user.m_strPassword == login.m_strPassword ? RES_CODE.RES_OK : RES_CODE.INVALID_PWD_RES;
-                if (user != null)
-                    login.m_nUID = user.m_nUID;
+                if (File.Exists(m_strLock))
+                {
+                    int nPid = int.Parse(File.ReadAllText(m_strLock).Trim());
+                    Process.Start("kill", nPid.ToString()).WaitForExit();
+                    Master.WaitFor(() => !Running(nPid));
+                }
             }
-            return m_Sink.OnResponse(ReqObj);
+            finally
+            {
+                NiwInfoManager.IniWriteValue(NiwInfoManager.CommonSession, "SSDBVersion", m_strOldSSDBVersion);
+                File.Delete(m_strDBFile);
+            }
         }
 
-        public override int StopService()
+        private static bool Running(int nPid)
         {
-            return StrgClientMan.GetInstance().StopService();
+            try
+            {
+                return !Process.GetProcessById(nPid).HasExited;
+            }
+            catch (ArgumentException)
+            {
+                return false;
+            }
         }
     }
 
     /// <summary>
-    /// The master's managers in this process, wired as 017 SystemControl.Init wires them, on a fresh DB; the
-    /// licence-valid call is made here (the HASP stand-in never has a key). The storage's part is stood in for: it
-    /// reports in, a device with one activated camera is connected, its client port takes logins. Then the CGI host
-    /// is started with the master's port in Config/NiwInfo.ini, where the page reads it.
+    /// The master's managers in this process, wired as 017 SystemControl.Init wires them (system, client, database
+    /// and the link to the storage), on a fresh DB; the licence-valid call is made here (the HASP stand-in never has a
+    /// key). The storage server runs as its program and logs the master in; a stand-in camera (stubs/camera) is added
+    /// on the master as a device with one camera, which the storage connects and records. Then the CGI host is started
+    /// with the master's port in Config/NiwInfo.ini, where the page reads it.
     /// </summary>
     public class Master : IDisposable
     {
         public MstrSysManager Sys = MstrSysManager.GetInstance();
         public MstrClientMan Client = MstrClientMan.GetInstance();
-        public StorageSink Storage = new StorageSink();
+        public MstrRemoteMan Remote = MstrRemoteMan.GetInstance();
+        public StubCamera CameraDevice = new StubCamera("127.0.0.1", 0);
+        public StorageRun Storage;
         public int Port;
         public User Admin;
         public Device Device;
         public Camera Camera;
-        public StorageClientSide StorageClients;
         public CgiHost Web;
         private string m_strOldMasterPort = NiwInfoManager.IniReadValue(NiwInfoManager.CommonSession, "MasterPort");
 
         public Master()
         {
+            try
+            {
+                Start();
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
+        }
+
+        private void Start()
+        {
             Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "cgi_" + Guid.NewGuid().ToString("N"))).FullName;
+            Storage = new StorageRun();
+            Assert.True(WaitFor(() => Accepts(DEF_NETWORK.DEFAULT_REMOTE_STORAGE_PORT)), "the storage service did not start");
+
             Sys.AcceptInput(Client.GetInput(MAN_TYPE.MAN_SYS));
-            Storage.AcceptInput(Sys.GetInput(MAN_TYPE.MAN_MSTR_REMOTE));
+            Remote.AcceptInput(Sys.GetInput(MAN_TYPE.MAN_MSTR_REMOTE));
             DBManager.GetInstance().AcceptInput(Sys.GetInput(MAN_TYPE.MAN_DB));
             DBManager.GetInstance().DBName = "NIW_DB";
             Assert.Equal(0, DBManager.GetInstance().StartServiceEx(Path.Combine(Environment.CurrentDirectory, "NIW_DB.mdb")));
+            InstalledVersion("NVR_1.36.00");
+            Remote.StartService();
             Assert.Equal(0, Sys.StartService());
-            ConnectStorage();
             Assert.Equal(0, Client.StartService());
 
             RequestObj req = new RequestObj();
@@ -119,32 +128,36 @@ namespace CGI.Tests
 
             Licence(EVENT_TYPE.DEVICE_LICENSE_CHANGED);
             Admin = (User)ObjectInfo(DEF_NETWORK.DEFAULT_ADMIN_UID);
-            Device = (Device)Create(new Device { m_strName = "cgi-dev1", m_nType = UNIT_TYPE.IPCAM, m_nParentPID = DEF_NETWORK.LOCAL_STORAGE_UID, m_strAddress = "127.0.0.1", m_byteOID = NewOID() });
-            Camera = (Camera)Create(new Camera { m_strName = "cgi-cam1", m_nType = UNIT_TYPE.CAMERA, m_nParentPID = Device.m_nUID, m_bActivated = 1, m_nActivationIndex = 1, m_byteOID = NewOID() });
-            ConnectStorage();   // the storage reports in again: its activated cameras are counted anew
-            ConnectDevice();
+            Assert.True(WaitFor(() => (ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID).m_nStatus & (int)UNIT_STATUS.CONNECTED) != 0), "the storage did not log the master in");
 
-            StorageClients = new StorageClientSide(name => GetUsers().FirstOrDefault(u => u.m_strName == name));
+            byte[] oid = Guid.NewGuid().ToByteArray().Take(10).ToArray();
+            Device = (Device)Create(new Device { m_strName = "cgi-dev1", m_nType = UNIT_TYPE.DEVICE, m_nParentPID = DEF_NETWORK.LOCAL_STORAGE_UID, m_strAddress = "127.0.0.1", m_nDevicePort = CameraDevice.Port, m_byteOID = oid });
+            byte[] camOid = (byte[])oid.Clone();
+            camOid[8] = 0;      // channel 0 of the device
+            camOid[9] = 0;
+            Camera = (Camera)Create(new Camera { m_strName = "cgi-cam1", m_nType = UNIT_TYPE.CAMERA, m_nParentPID = Device.m_nUID, m_bActivated = 1, m_bVideoOn = 1, m_nActivationIndex = 1, m_byteOID = camOid });
+
+            // The master's link to the storage restarts: the storage logs in again and the master counts its activated
+            // cameras anew (as after a storage restart).
+            Remote.StopService();
+            Remote.StartService();
+            Assert.True(WaitFor(() => (ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID).m_nStatus & (int)UNIT_STATUS.CONNECTED) != 0), "the storage did not log the master in again");
+            ConnectDevice();
+            Assert.True(WaitFor(Recorded), "the storage recorded nothing of the camera");
+            DeviceConnected();
+
             NiwInfoManager.IniWriteValue(NiwInfoManager.CommonSession, "MasterPort", Port.ToString());
             Web = new CgiHost();
         }
 
-        /// <summary>The local storage reports in (with its model and version), as the remote manager announces it.</summary>
-        private void ConnectStorage()
+        /// <summary>The storage's version in the master's database, as the installation has it (the storage reports the master's copy back).</summary>
+        private static void InstalledVersion(string strVersion)
         {
-            StorageServer storage = ((StorageServer)ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID)).Copy();
-            storage.m_strModel = "SNS-SF064";
-            storage.m_strVersion = "NVR_1.36.0";
-            storage.m_NetworkInfo.m_lstNicInfo.Clear();
-            storage.m_NetworkInfo.m_lstNicInfo.Add(new NicInfo { m_strNIC = "lo", m_strIPAddress = "127.0.0.1", m_strMACAddress = "02:00:00:00:00:01" });
-            storage.m_NetworkInfo.m_lstNicInfo.Add(new NicInfo { m_strNIC = "", m_strIPAddress = "", m_strMACAddress = "" });
-            using (EventObj evt = new EventObj())
-            {
-                evt.m_nCommand = EVENT_TYPE.CONNECT_STORAGE;
-                evt.m_nUID = storage.m_nUID;
-                evt.m_lstData.Add(storage);
-                Sys.OnEvent(evt);
-            }
+            RequestDBObj sel = new RequestDBObj { m_nQryMode = QUERY_MODE.QM_SELECT_STORAGE_SERVER_LIST };
+            DBManager.GetInstance().Request(sel);
+            StorageServer storage = sel.m_lstData.OfType<StorageServer>().First(s => s.m_nUID == DEF_NETWORK.LOCAL_STORAGE_UID);
+            storage.m_strVersion = strVersion;
+            Assert.Equal(0, DBManager.GetInstance().Request(new RequestDBObj { m_nQryMode = QUERY_MODE.QM_UPDATE_STORAGE, m_qryObj = storage }));
         }
 
         /// <summary>The licence manager's verdict, as 013 sends it to the system manager.</summary>
@@ -158,15 +171,6 @@ namespace CGI.Tests
             }
         }
 
-        public System.Collections.Generic.IEnumerable<User> GetUsers()
-        {
-            RequestObj req = new RequestObj();
-            req.m_nCommand = REQ_TYPE.GET;
-            req.m_nSubCommand = SUB_REQ_TYPE.UNIT;
-            Sys.Request(req);
-            return req.m_lstData.OfType<User>().Where(u => u.m_nType == UNIT_TYPE.USER);
-        }
-
         public Unit ObjectInfo(uint uid)
         {
             RequestObj req = new RequestObj();
@@ -178,21 +182,65 @@ namespace CGI.Tests
             return (Unit)req.m_lstData[0];
         }
 
-        private static byte[] NewOID() { return Guid.NewGuid().ToByteArray().Take(10).ToArray(); }
-
+        /// <summary>
+        /// Creates a unit on the master as a client's create request does; the master keeps it once the storage has
+        /// answered: its copy is returned then.
+        /// </summary>
         private Unit Create(Unit unit)
         {
             RequestObj req = new RequestObj();
             req.m_nCommand = REQ_TYPE.CREATE_OBJECT;
             req.m_nSubCommand = SUB_REQ_TYPE.UNIT;
+            req.PushRequestor(MAN_TYPE.CLIENT_MAN, 1);
             req.m_lstData.Add(unit);
             Sys.Request(req);
             Assert.Equal(RES_CODE.SUCCESS, req.m_nResCode);
-            return (Unit)req.m_lstData[0];
+            Unit created = null;
+            Assert.True(WaitFor(() => (created = Find(unit)) != null), "the master did not keep " + unit.m_strName);
+            return created;
         }
 
-        /// <summary>The storage has connected the device and its camera, as it reports that.</summary>
+        private Unit Find(Unit unit)
+        {
+            RequestObj get = new RequestObj();
+            get.m_nCommand = REQ_TYPE.GET;
+            get.m_nSubCommand = SUB_REQ_TYPE.UNIT;
+            Sys.Request(get);
+            return get.m_lstData.OfType<Unit>().FirstOrDefault(u => u.m_strName == unit.m_strName && u.GetType() == unit.GetType());
+        }
+
+        /// <summary>
+        /// The master has the storage connect the device, on its link to the storage, with the device and its camera as it
+        /// holds them. (The master's own connect request, CONNECT_DEVICE, is not taken by the storage's dispatcher, which
+        /// connects devices on REQ_DEV_REGIST.)
+        /// </summary>
         private void ConnectDevice()
+        {
+            RequestObj req = new RequestObj();
+            req.m_nCommand = REQ_TYPE.REQ_DEV_REGIST;
+            req.m_nStorageUID = DEF_NETWORK.LOCAL_STORAGE_UID;
+            req.m_lstData.Add(ObjectInfo(Device.m_nUID));
+            req.m_lstData.Add(ObjectInfo(Camera.m_nUID));
+            Assert.Equal(0, Remote.Request(req));
+
+            // The master's users, as the storage keeps them (ACCOUNT units) to check its clients' logins.
+            req = new RequestObj();
+            req.m_nCommand = REQ_TYPE.REQ_ADD;
+            req.m_nStorageUID = DEF_NETWORK.LOCAL_STORAGE_UID;
+            foreach (User user in Users())
+            {
+                User account = user.Copy();
+                account.m_nType = UNIT_TYPE.ACCOUNT;
+                req.m_lstData.Add(account);
+            }
+            Assert.Equal(0, Remote.Request(req));
+        }
+
+        /// <summary>
+        /// The storage has connected the device and its camera, as it reports that to the master (the storage's own
+        /// report does not reach the master's object list yet).
+        /// </summary>
+        private void DeviceConnected()
         {
             using (EventObj evt = new EventObj())
             {
@@ -204,13 +252,63 @@ namespace CGI.Tests
             }
         }
 
+        public System.Collections.Generic.IEnumerable<User> Users()
+        {
+            RequestObj req = new RequestObj();
+            req.m_nCommand = REQ_TYPE.GET;
+            req.m_nSubCommand = SUB_REQ_TYPE.UNIT;
+            Sys.Request(req);
+            return req.m_lstData.OfType<User>().Where(u => u.m_nType == UNIT_TYPE.USER);
+        }
+
+        /// <summary>The camera has recorded at least one I frame on the storage.</summary>
+        public bool Recorded()
+        {
+            return RecordMan.ReadFrames(Camera.m_nUID).Exists(f => f.FrameType == FRAME_TYPE.FRAME_TYPE_I);
+        }
+
+        private void DeleteRecording()
+        {
+            string strDir = Path.Combine(RecordMan.RecordPath, Camera == null ? "" : Camera.m_nUID.ToString());
+            if (Camera != null && Directory.Exists(strDir))
+                Directory.Delete(strDir, true);
+        }
+
+        public static bool Accepts(int nPort)
+        {
+            try
+            {
+                using (TcpClient client = new TcpClient())
+                {
+                    client.Connect("127.0.0.1", nPort);
+                    return true;
+                }
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+        }
+
+        public static bool WaitFor(Func<bool> cond)
+        {
+            for (int i = 0; i < 600 && !cond(); i++)
+                Thread.Sleep(100);
+            return cond();
+        }
+
         public void Dispose()
         {
-            Web.Dispose();
-            StorageClients.StopService();
+            if (Web != null)
+                Web.Dispose();
             Client.StopService();
             Sys.StopService();
+            Remote.StopService();
             DBManager.GetInstance().StopService();
+            if (Storage != null)
+                Storage.Dispose();
+            CameraDevice.Dispose();
+            DeleteRecording();
             NiwInfoManager.IniWriteValue(NiwInfoManager.CommonSession, "MasterPort", m_strOldMasterPort);
         }
     }
