@@ -52,6 +52,7 @@ namespace DllMstrSysMan
 					break;
 
 				case EVENT_TYPE.CONNECT_DEVICE:
+				case EVENT_TYPE.EVT_DEVICE_CONNECTED:      // the storage's report (015, through 022)
 					{
 						lock (lockActivateCamObj)
 						{
@@ -89,6 +90,7 @@ namespace DllMstrSysMan
 						return RET_TYPE.SUCCESS;
 					}
 				case EVENT_TYPE.DISCONNECT_DEVICE:
+				case EVENT_TYPE.EVT_DEVICE_DISCONNECTED:
 					{
 						eventObj.m_nParam = (int)EVENT_TYPE.DISCONNECT_DEVICE;
 						nRet = OnEventDisconnectDevice(eventObj);

@@ -116,7 +116,6 @@ namespace CGI.Tests
             DBManager.GetInstance().AcceptInput(Sys.GetInput(MAN_TYPE.MAN_DB));
             DBManager.GetInstance().DBName = "NIW_DB";
             Assert.Equal(0, DBManager.GetInstance().StartServiceEx(Path.Combine(Environment.CurrentDirectory, "NIW_DB.mdb")));
-            InstalledVersion("NVR_1.36.00");
             Remote.StartService();
             Assert.Equal(0, Sys.StartService());
             Assert.Equal(0, Client.StartService());
@@ -143,21 +142,12 @@ namespace CGI.Tests
             Remote.StartService();
             Assert.True(WaitFor(() => (ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID).m_nStatus & (int)UNIT_STATUS.CONNECTED) != 0), "the storage did not log the master in again");
             ConnectDevice();
+            UsersToStorage();
             Assert.True(WaitFor(Recorded), "the storage recorded nothing of the camera");
-            DeviceConnected();
+            Assert.True(WaitFor(() => (ObjectInfo(Camera.m_nUID).m_nStatus & (int)UNIT_STATUS.CONNECTED) != 0), "the storage's device-connected report did not reach the master");
 
             NiwInfoManager.IniWriteValue(NiwInfoManager.CommonSession, "MasterPort", Port.ToString());
             Web = new CgiHost();
-        }
-
-        /// <summary>The storage's version in the master's database, as the installation has it (the storage reports the master's copy back).</summary>
-        private static void InstalledVersion(string strVersion)
-        {
-            RequestDBObj sel = new RequestDBObj { m_nQryMode = QUERY_MODE.QM_SELECT_STORAGE_SERVER_LIST };
-            DBManager.GetInstance().Request(sel);
-            StorageServer storage = sel.m_lstData.OfType<StorageServer>().First(s => s.m_nUID == DEF_NETWORK.LOCAL_STORAGE_UID);
-            storage.m_strVersion = strVersion;
-            Assert.Equal(0, DBManager.GetInstance().Request(new RequestDBObj { m_nQryMode = QUERY_MODE.QM_UPDATE_STORAGE, m_qryObj = storage }));
         }
 
         /// <summary>The licence manager's verdict, as 013 sends it to the system manager.</summary>
@@ -210,21 +200,25 @@ namespace CGI.Tests
         }
 
         /// <summary>
-        /// The master has the storage connect the device, on its link to the storage, with the device and its camera as it
-        /// holds them. (The master's own connect request, CONNECT_DEVICE, is not taken by the storage's dispatcher, which
-        /// connects devices on REQ_DEV_REGIST.)
+        /// The device is connected through the master's own connect request (CONNECT_DEVICE, which the master
+        /// otherwise sends on a storage login only for devices with a counted activated camera).
         /// </summary>
         private void ConnectDevice()
         {
             RequestObj req = new RequestObj();
-            req.m_nCommand = REQ_TYPE.REQ_DEV_REGIST;
-            req.m_nStorageUID = DEF_NETWORK.LOCAL_STORAGE_UID;
-            req.m_lstData.Add(ObjectInfo(Device.m_nUID));
-            req.m_lstData.Add(ObjectInfo(Camera.m_nUID));
-            Assert.Equal(0, Remote.Request(req));
+            req.m_nCommand = REQ_TYPE.CONNECT_DEVICE;
+            req.m_lstData.Add(Device);
+            Sys.Request(req);
+            Assert.Equal(RES_CODE.SUCCESS, req.m_nResCode);
+        }
 
-            // The master's users, as the storage keeps them (ACCOUNT units) to check its clients' logins.
-            req = new RequestObj();
+        /// <summary>
+        /// The master's users, as the storage keeps them (ACCOUNT units) to check its clients' logins (the master
+        /// sends none of its own: its users go to the storage only on a user update, as USER units).
+        /// </summary>
+        private void UsersToStorage()
+        {
+            RequestObj req = new RequestObj();
             req.m_nCommand = REQ_TYPE.REQ_ADD;
             req.m_nStorageUID = DEF_NETWORK.LOCAL_STORAGE_UID;
             foreach (User user in Users())
@@ -234,22 +228,6 @@ namespace CGI.Tests
                 req.m_lstData.Add(account);
             }
             Assert.Equal(0, Remote.Request(req));
-        }
-
-        /// <summary>
-        /// The storage has connected the device and its camera, as it reports that to the master (the storage's own
-        /// report does not reach the master's object list yet).
-        /// </summary>
-        private void DeviceConnected()
-        {
-            using (EventObj evt = new EventObj())
-            {
-                evt.m_nCommand = EVENT_TYPE.CONNECT_DEVICE;
-                evt.m_nUID = Device.m_nUID;
-                evt.m_lstData.Add(((Device)ObjectInfo(Device.m_nUID)).Copy());
-                evt.m_lstData.Add(((Camera)ObjectInfo(Camera.m_nUID)).Copy());
-                Sys.OnEvent(evt);
-            }
         }
 
         public System.Collections.Generic.IEnumerable<User> Users()

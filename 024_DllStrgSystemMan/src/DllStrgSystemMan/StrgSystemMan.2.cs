@@ -33,6 +33,9 @@ namespace DllStrgSystemMan
                 case REQ_TYPE.REQ_STORAGE_CONNECT:
                 case REQ_TYPE.REQ_REGISTER_STORAGE:
                     return Req_StorageConnect(ReqObj);
+                case REQ_TYPE.CONNECT_DEVICE:       // the master's device connect (018) registers the device here
+                    ReqObj.m_nCommand = REQ_TYPE.REQ_DEV_REGIST;
+                    return Req_DeviceConnect(ReqObj);
                 case REQ_TYPE.REQ_DEV_REGIST:
                 case REQ_TYPE.REQ_DEV_AUTO_REGIST:
                 case REQ_TYPE.REQ_DEV_UPDATE:
@@ -265,7 +268,7 @@ namespace DllStrgSystemMan
 
         /// <summary>
         /// Fills in what this machine knows of itself: network settings (defaults when the
-        /// storage has none yet) and the NIC list of the operating system.
+        /// storage has none yet), the NIC list of the operating system, its model and version.
         /// </summary>
         public int GetSystemInfo(ref StorageServer storage)
         {
@@ -277,6 +280,8 @@ namespace DllStrgSystemMan
             List<NicInfo> lstNicInfo = new List<NicInfo>();
             _SystemInfo.GetNicInfoList(ref lstNicInfo);
             storage.m_SystemCfg.m_lstNicInfo = lstNicInfo;
+            storage.m_strModel = NVRUtil.GetModelName();
+            storage.m_strVersion = NVRUtil.GetVersion().Substring(10);     // without "Version : "
 
             return (int)NVR_ERR.NV_S_OK;
         }
