@@ -34,7 +34,7 @@ namespace CGI.Tests
         public void SysinfoAnswersModelVersionAndTimeZone()
         {
             string body = Get("msubmenu=sysinfo&action=view");
-            Assert.Matches(@"(?m)^model_name:", body);     // the storage's model: nothing in this tree fills it yet
+            Assert.Matches(@"(?m)^model_name:", body);     // the storage's model: Common/Model, empty here
             Assert.Matches(@"(?m)^version:\S", body);
             Assert.Matches(@"(?m)^gmt:GMT[+-]\d\d:00\r$", body);
         }
