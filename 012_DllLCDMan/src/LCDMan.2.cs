@@ -222,7 +222,8 @@ namespace DllLCDMan
         /// <summary>
         /// IP setting after a field is confirmed: depth 4-6 read the next field (subnet, gateway,
         /// DNS) into the edit line and edit it, 7 asks to save, 8 sends the change to the system
-        /// manager and returns to the network menu.
+        /// manager, shows whether it was saved and returns to the network menu (the result stays
+        /// on the panel until the next key).
         /// </summary>
         public static unsafe int ProcessIPSetting(int radix, byte select)
         {
@@ -235,9 +236,8 @@ namespace DllLCDMan
                     m_pLCDMenu->m_nEditMode = 1;
                     break;
                 case 8:
-                    SetPortInfo(0);
                     m_pLCDMenu->m_nDepth = 3;
-                    break;
+                    return ProcessSaveResultTitle(SetPortInfo(0));
             }
             WriteLCDPannel();
             return 0;
@@ -245,7 +245,8 @@ namespace DllLCDMan
 
         /// <summary>
         /// DDNS setting: depth 4 starts a fresh change and edits the host name, 5 the password,
-        /// 6 asks to save, 7 sends it to the system manager and returns to the network menu.
+        /// 6 asks to save, 7 sends it to the system manager, shows the result (as IP setting does)
+        /// and returns to the network menu.
         /// </summary>
         public static unsafe int ProcessDDNSSetting(int radix, byte select)
         {
@@ -261,9 +262,8 @@ namespace DllLCDMan
                     m_pLCDMenu->m_nEditMode = 2;
                     break;
                 case 7:
-                    SetDDNSInfo(0);
                     m_pLCDMenu->m_nDepth = 3;
-                    break;
+                    return ProcessSaveResultTitle(SetDDNSInfo(0));
             }
             WriteLCDPannel();
             return 0;
@@ -278,6 +278,23 @@ namespace DllLCDMan
                 m_pVersion = Marshal.StringToHGlobalAnsi("Ver " + program.GetName().Version);
             }
             return (sbyte*)m_pVersion.ToPointer();
+        }
+
+        /// <summary>The result of a save (0 saved, else refused by the system manager).</summary>
+        public static unsafe int ProcessSaveResultTitle(int ret)
+        {
+            IntPtr row1 = Marshal.StringToHGlobalAnsi((ret == 0 ? "Settings Saved" : "Not Saved").PadRight(20));
+            IntPtr row2 = Marshal.StringToHGlobalAnsi((ret == 0 ? "" : "Change Refused").PadRight(20));
+            try
+            {
+                WriteLCDPannel((sbyte*)row1.ToPointer(), (sbyte*)row2.ToPointer());
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(row1);
+                Marshal.FreeHGlobal(row2);
+            }
+            return 0;
         }
 
         /// <summary>Shows what is about to happen: 0 reboot, 1 shutdown.</summary>

@@ -428,6 +428,11 @@ namespace DllLCDMan
             reqObj.m_lstData.Add(info);
             NVRUtil.OutputDebugString(string.Format("[BRINEMEX] SetPortInfo IP({0}) Gateway({1}) Subnet({2}) DNS({3}) Nic({4}) Mac({5})",  m_modifiedNicInfo.m_strIPAddress, m_modifiedNicInfo.m_strGateway, m_modifiedNicInfo.m_strSubnetMask, m_modifiedNicInfo.m_strFirstDNS, m_modifiedNicInfo.m_strNIC, m_modifiedNicInfo.m_strMACAddress));
             GetInstance().RequestToSysMan(reqObj);
+            // 1: the system manager did not save the change.
+            if (reqObj.m_nResCode != RES_CODE.SUCCESS)
+            {
+                CurFunVal = 1;
+            }
 
             int NextLCD = CurFunVal;
             return NextLCD;
@@ -501,6 +506,10 @@ namespace DllLCDMan
 
             NVRUtil.OutputDebugString(string.Format("[BRINEMEX] SetDDNSInfo HostName({0}) Password({1})", m_modfiedDDNSInfo.m_strHostName, "****"));
             GetInstance().RequestToSysMan(reqObj);
+            if (reqObj.m_nResCode != RES_CODE.SUCCESS)
+            {
+                CurFunVal = 1;
+            }
             int NextLCD = CurFunVal;
             return NextLCD;
         }

@@ -33,7 +33,8 @@ namespace DllLCDMan
     /// Firmware Version, Factory Reset, System Reboot, System Shutdown, System Update; depth 3 the
     /// network menu (level 3 item, +6): IP Setting, DDNS Setting. IP setting walks the fields
     /// IP (depth 3), subnet (4), gateway (5), DNS (6), asks to save (7) and saves (8); DDNS setting
-    /// walks host name (4), password (5), asks to save (6) and saves (7). ENTER goes in or on, ESC
+    /// walks host name (4), password (5), asks to save (6) and saves (7); LCDMan shows the result
+    /// of a save. ENTER goes in or on, ESC
     /// goes back, TOP/BOTTOM choose an item or change the character under the cursor, LEFT/RIGHT
     /// move the cursor in an edit line.
     /// </summary>
@@ -245,7 +246,8 @@ namespace DllLCDMan
             {
                 return row == 1 ? "Save Settings?" : "ENTER:Yes ESC:No";
             }
-            return row == 1 ? "Settings Saved" : "";
+            // Saving: LCDMan shows the result once the system manager has answered.
+            return row == 1 ? "Saving..." : "";
         }
 
         private static byte Step(byte select, int key, int count)

@@ -25,6 +25,7 @@ namespace DllMstrSysMan
         private IManInput m_IRemoteMan;             // Remote Man (Storage)
         private IManInput m_IDBMan;                 // DB Man
         private IManInput m_INTPServerMan;          // NTP Server Man
+        private IManInput m_IHealthChkMan;          // Health Check Man
         private IManInputSink m_IClientMan;         // Client Man (sink of accepted input)
         private IManInputSink m_ILCDMan;            // LCD Man (sink of accepted input)
 
@@ -76,6 +77,7 @@ namespace DllMstrSysMan
             m_IRemoteMan = sysManager.GetInput(MAN_TYPE.REMOTE_MAN);
             m_IDBMan = sysManager.GetInput(MAN_TYPE.DB_MAN);
             m_INTPServerMan = sysManager.GetInput(MAN_TYPE.NTP_SERVER_MAN);
+            m_IHealthChkMan = sysManager.GetInput(MAN_TYPE.HEALTH_CHECK_MAN);
             m_IClientMan = sysManager.GetInputSink(MAN_TYPE.CLIENT_MAN);
             m_ILCDMan = sysManager.GetInputSink(MAN_TYPE.LCD_MAN);
             m_EmailControl.SysCtrl = this;
@@ -237,6 +239,45 @@ namespace DllMstrSysMan
                         break;
 
                     case REQ_TYPE.GET_SYS_INIT_INFO:
+                        // 2: the front panel is fitted (INI Common "LCDPort" names its serial line).
+                        reqObj.m_nParam = NiwInfoManager.IniReadValue(NiwInfoManager.CommonSession, "LCDPort") != "" ? 2 : 0;
+                        break;
+
+                    case REQ_TYPE.GET_CHANNEL_INFO:
+                    case REQ_TYPE.POST_CHANNEL_INFO:
+                    case REQ_TYPE.POST_DYNIP_INFO:
+                        nRet = ChannelInfoFromLCD(reqObj);
+                        break;
+
+                    case REQ_TYPE.FACTORY_RESET:
+                        {
+                            SystemInitialize sysInit = new SystemInitialize();
+                            sysInit.m_InitType = SYSTEM_INIT_TYPE.HARDWARE | SYSTEM_INIT_TYPE.RECORDING | SYSTEM_INIT_TYPE.EVENT
+                                               | SYSTEM_INIT_TYPE.BACKUP | SYSTEM_INIT_TYPE.NETWORK | SYSTEM_INIT_TYPE.SYSTEM;
+                            reqObj.m_lstData.Add(sysInit);
+                            nRet = SystemInitEx(reqObj);
+                        }
+                        break;
+
+                    case REQ_TYPE.POWER_REBOOT:
+                    case REQ_TYPE.POWER_SHUTDOWN:
+                        // The local storage runs on this machine: it restarts or shuts it down.
+                        reqObj.m_nStorageUID = DEF_NETWORK.LOCAL_STORAGE_UID;
+                        nRet = RequestToRemoting(reqObj);
+                        break;
+
+                    case REQ_TYPE.REQ_GETIOBANDWIDTHTINFO:
+                        if (m_IHealthChkMan.Request(reqObj) != (int)RET_TYPE.RET_SUCCESS)
+                            nRet = RET_TYPE.RET_FAILURE;
+                        break;
+
+                    case REQ_TYPE.SERVASSIGN:
+                    case REQ_TYPE.SERVASSIGN_OPERATION:
+                    case REQ_TYPE.SERVCEASE:
+                    case REQ_TYPE.SERVCEASE_OPERATION:
+                        m_INTPServerMan.Request(reqObj);
+                        if (reqObj.m_nResCode != RES_CODE.SUCCESS)
+                            nRet = RET_TYPE.RET_FAILURE;
                         break;
 
                     case REQ_TYPE.LOGIN:
@@ -366,6 +407,68 @@ namespace DllMstrSysMan
             reqObj.m_lstData.Clear();
             reqObj.m_lstData.Add(unit);
             return RET_TYPE.RET_SUCCESS;
+        }
+
+        /// <summary>
+        /// The front panel's network and DDNS settings are those of the local storage, which runs on
+        /// this machine and applies them. A change is saved (DB, object list, clients told) and handed
+        /// on to the storage as a client's network or DDNS change is; an IP address or subnet mask
+        /// that is not one is refused. Saved is what the panel reports, connected storage or not.
+        /// </summary>
+        private RET_TYPE ChannelInfoFromLCD(RequestObj reqObj)
+        {
+            StorageServer storage = GetUnitFromObjlist(DEF_NETWORK.LOCAL_STORAGE_UID) as StorageServer;
+            if (storage == null)
+            {
+                reqObj.m_nResCode = RES_CODE.NOT_FOUND;
+                return RET_TYPE.RET_FAILURE;
+            }
+            if (reqObj.m_nCommand == REQ_TYPE.GET_CHANNEL_INFO)
+            {
+                reqObj.m_lstData.Clear();
+                reqObj.m_lstData.Add(storage.m_NetworkInfo);
+                return RET_TYPE.RET_SUCCESS;
+            }
+
+            RequestObj updReq = new RequestObj();
+            updReq.m_nCommand = REQ_TYPE.REQ_UPDATE_UNIT;
+            updReq.m_nResCode = RES_CODE.SUCCESS;
+            updReq.m_bSyncResponse = true;
+            updReq.m_lstData.Add(storage);
+            if (reqObj.m_nCommand == REQ_TYPE.POST_CHANNEL_INFO)
+            {
+                NicInfo nic = ((NetworkInfo)reqObj.m_lstData[0]).m_lstNicInfo[0];
+                System.Net.IPAddress addr;
+                if (nic.m_strIPAddress.Split('.').Length != 4 || !System.Net.IPAddress.TryParse(nic.m_strIPAddress, out addr)
+                    || nic.m_strSubnetMask.Split('.').Length != 4 || !System.Net.IPAddress.TryParse(nic.m_strSubnetMask, out addr))
+                {
+                    reqObj.m_nResCode = RES_CODE.E_INVALID_PARAMETER;
+                    return RET_TYPE.RET_FAILURE;
+                }
+                NicInfo storageNic = storage.m_NetworkInfo.m_lstNicInfo[0];
+                storageNic.m_strIPAddress = nic.m_strIPAddress;
+                storageNic.m_strSubnetMask = nic.m_strSubnetMask;
+                storageNic.m_strGateway = nic.m_strGateway;
+                storageNic.m_strFirstDNS = nic.m_strFirstDNS;
+                updReq.m_nSubCommand = SUB_REQ_TYPE.SUB_RT_STORAGE_ETC;
+            }
+            else
+            {
+                DDNSInfo ddns = (DDNSInfo)reqObj.m_lstData[0];
+                storage.m_DDNSInfo.m_nUseDDNS = ddns.m_nUseDDNS;
+                storage.m_DDNSInfo.m_nDDNSType = ddns.m_nDDNSType;
+                storage.m_DDNSInfo.m_strHostName = ddns.m_strHostName;
+                storage.m_DDNSInfo.m_strPassword = ddns.m_strPassword;
+                updReq.m_nSubCommand = SUB_REQ_TYPE.SUB_RT_STORAGE_DDNS;
+            }
+            RET_TYPE ret = OnUpdateSimpleUnit(updReq);
+            reqObj.m_nResCode = updReq.m_nResCode;
+            if (ret == RET_TYPE.RET_SUCCESS)
+            {
+                updReq.m_nStorageUID = DEF_NETWORK.LOCAL_STORAGE_UID;
+                RequestToRemoting(updReq);
+            }
+            return ret;
         }
 
         /// <summary>
@@ -770,6 +873,12 @@ namespace DllMstrSysMan
                 log.m_strWhat = unit.m_strName;
             if (nParam != 0)
                 log.m_strDescription = nParam.ToString();
+            // The log table takes no empty (null) text: what the row does not tell is "".
+            log.m_strDescription = log.m_strDescription ?? "";
+            log.m_strUser = log.m_strUser ?? "";
+            log.m_strWhat = log.m_strWhat ?? "";
+            log.m_strBefore = log.m_strBefore ?? "";
+            log.m_strAfter = log.m_strAfter ?? "";
 
             RequestDBObj reqDBObj = null;
             return RequestToDB(QUERY_MODE.QM_CREATE_LOG, log, ref reqDBObj);
@@ -1299,8 +1408,9 @@ namespace DllMstrSysMan
                 storage.m_arrActivatedCamUID[i] = 0;
             foreach (Camera cam in lstCamera)
             {
-                if (cam.m_nActivationIndex >= 0 && cam.m_nActivationIndex < storage.m_arrActivatedCamUID.Length)
-                    storage.m_arrActivatedCamUID[cam.m_nActivationIndex] = cam.m_nUID;
+                // Activation index N (1-based) is slot N-1, as everywhere else.
+                if (cam.m_nActivationIndex >= 1 && cam.m_nActivationIndex <= storage.m_arrActivatedCamUID.Length)
+                    storage.m_arrActivatedCamUID[cam.m_nActivationIndex - 1] = cam.m_nUID;
                 nCount++;
             }
             return nCount;
@@ -1437,7 +1547,34 @@ namespace DllMstrSysMan
         {
             NIWTimeZoneInfo tzInfo = new NIWTimeZoneInfo();
             tzInfo.m_Bias = (int)-TimeZoneInfo.Local.BaseUtcOffset.TotalMinutes;
+            // Summer time as Windows' TIME_ZONE_INFORMATION holds it, from the machine's rule in
+            // force now or next: month, day of week, week of the month (5 = last), hour.
+            TimeZoneInfo.AdjustmentRule rule = TimeZoneInfo.Local.GetAdjustmentRules()
+                .FirstOrDefault(r => r.DaylightDelta != TimeSpan.Zero && r.DateEnd >= DateTime.Today);
+            if (rule != null)
+            {
+                tzInfo.m_DaylightBias = (int)-rule.DaylightDelta.TotalMinutes;
+                GetTransitionRule(rule.DaylightTransitionStart, rule.DateStart.Year, out tzInfo.m_DaylightMonth, out tzInfo.m_DaylightDayOfweek, out tzInfo.m_DaylightDay, out tzInfo.m_DaylightHour);
+                GetTransitionRule(rule.DaylightTransitionEnd, rule.DateEnd.Year, out tzInfo.m_StandardMonth, out tzInfo.m_StandardDayOfweek, out tzInfo.m_StandardDay, out tzInfo.m_StandardHour);
+            }
             reqObj.m_lstData.Add(tzInfo);
+        }
+
+        /// <summary>
+        /// A fixed-date transition (Mono's rules from the zone file, one per year) as the weekday
+        /// rule of that month; the hour is rounded (Mono ends summer time at 02:59:59).
+        /// </summary>
+        private void GetTransitionRule(TimeZoneInfo.TransitionTime time, int nYear, out int nMonth, out int nDayOfWeek, out int nWeek, out int nHour)
+        {
+            nMonth = time.Month;
+            nDayOfWeek = (int)time.DayOfWeek;
+            nWeek = time.Week;
+            if (time.IsFixedDateRule)
+            {
+                nDayOfWeek = (int)new DateTime(nYear, time.Month, time.Day).DayOfWeek;
+                nWeek = time.Day + 7 > DateTime.DaysInMonth(nYear, time.Month) ? 5 : (time.Day - 1) / 7 + 1;
+            }
+            nHour = (int)Math.Round(time.TimeOfDay.TimeOfDay.TotalHours);
         }
         #endregion
 
@@ -1627,7 +1764,6 @@ namespace DllMstrSysMan
             try { File.Delete(strConfigPath + "Recording.ini"); }
             catch (Exception ex) { OutputDebugString(1, "ExportRecordingCfg", ex.Message); }
             IniFile ini = new IniFile(strConfigPath + "Recording.ini");
-            fileList.Add(new string[] { strConfigPath + "Recording.ini", "Recording.ini" });
 
             List<Unit> lstSchedule = new List<Unit>();
             GetUnitListFromObjlist(ref lstSchedule, UNIT_TYPE.SCHEDULE);
@@ -1701,6 +1837,10 @@ namespace DllMstrSysMan
                 ini.IniWriteValue(strSec, "AutoRemoveDay", cam.m_Record.m_nAutoRemoveDay.ToString());
                 ini.IniWriteValue(strSec, "RecDisk", ((int)cam.m_Record.m_RecDisk).ToString());
             }
+            // Written only per schedule, holiday or camera: without any there is no file to pack
+            // (the import skips a file the cab lacks).
+            if (File.Exists(strConfigPath + "Recording.ini"))
+                fileList.Add(new string[] { strConfigPath + "Recording.ini", "Recording.ini" });
             return RET_TYPE.RET_SUCCESS;
         }
 
@@ -1709,7 +1849,6 @@ namespace DllMstrSysMan
             try { File.Delete(strConfigPath + "Event.ini"); }
             catch (Exception ex) { OutputDebugString(1, "ExportEventCfg", ex.Message); }
             IniFile ini = new IniFile(strConfigPath + "Event.ini");
-            fileList.Add(new string[] { strConfigPath + "Event.ini", "Event.ini" });
             string strOID = "";
 
             List<Unit> lstCamera = new List<Unit>();
@@ -1768,6 +1907,9 @@ namespace DllMstrSysMan
                     ini.IniWriteValue(strCamSec, "EmailEventType", ((int)cam.m_EmailEventType).ToString());
                 }
             }
+            // Written only per camera, alarm input or e-mail rule, as Recording.ini.
+            if (File.Exists(strConfigPath + "Event.ini"))
+                fileList.Add(new string[] { strConfigPath + "Event.ini", "Event.ini" });
             return RET_TYPE.RET_SUCCESS;
         }
 

@@ -2,14 +2,16 @@
 // ServiceController, which Mono does not implement (its Status throws NotImplementedException).
 // It holds only the members the NTP server manager calls. It keeps the service's state in
 // memory and changes nothing on this machine: Start and Continue make it Running, Stop makes
-// it Stopped. It starts Stopped, as a service that is not running.
+// it Stopped. It starts Stopped, as a service that is not running. As with ServiceController,
+// every instance for the same service name sees the one service's state.
+using System.Collections.Generic;
 using System.ServiceProcess;
 
 namespace Stubs.W32Time
 {
     public class W32TimeService
     {
-        private ServiceControllerStatus m_status = ServiceControllerStatus.Stopped;
+        private static readonly Dictionary<string, ServiceControllerStatus> s_status = new Dictionary<string, ServiceControllerStatus>();
 
         private readonly string m_strName;
 
@@ -20,7 +22,12 @@ namespace Stubs.W32Time
 
         public ServiceControllerStatus Status
         {
-            get { return m_status; }
+            get { lock (s_status) { ServiceControllerStatus status; return s_status.TryGetValue(m_strName, out status) ? status : ServiceControllerStatus.Stopped; } }
+        }
+
+        private ServiceControllerStatus m_status
+        {
+            set { lock (s_status) { s_status[m_strName] = value; } }
         }
 
         public void Start()

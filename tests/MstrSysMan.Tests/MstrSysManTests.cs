@@ -192,6 +192,7 @@ namespace MstrSysMan.Tests
             user.m_loginMode = LOGIN_MODE.CONTROL;
             user.m_strClientIPAddress = "127.0.0.1";
             user.m_strIPAddress = "127.0.0.1";
+            user.m_bSaveLoginLog = true;
             RequestObj req = new RequestObj();
             req.m_nCommand = REQ_TYPE.LOGIN;
             req.m_nParam = comVersion;
@@ -211,8 +212,12 @@ namespace MstrSysMan.Tests
             }
         }
 
+        /// <summary>
+        /// Refused without a licence, then by password and version; a login that passes writes a
+        /// log row that the log search finds.
+        /// </summary>
         [Fact]
-        public void LoginNeedsLicenceThenRightPasswordAndVersion()
+        public void LoginNeedsLicenceThenRightPasswordAndVersionAndIsLogged()
         {
             m.ConnectStorage();
             User admin = (User)m.ObjectInfo(DEF_NETWORK.DEFAULT_ADMIN_UID);
@@ -226,6 +231,77 @@ namespace MstrSysMan.Tests
             Assert.Equal(RES_CODE.SUCCESS, Login(admin.m_strName, admin.m_strPassword, major).m_nResCode);
             Assert.Equal(RES_CODE.PASSWORD_NOT_MATCHED, Login(admin.m_strName, admin.m_strPassword + "x", major).m_nResCode);
             Assert.Equal(RES_CODE.LOGIN_DIFF_COMVERSION, Login(admin.m_strName, admin.m_strPassword, major - 1).m_nResCode);
+
+            SystemLog search = new SystemLog();
+            search.m_LogFilter = LOG_FILTER_TYPE.ALL;
+            search.m_tStart = DateTime.UtcNow.AddHours(-1);
+            search.m_tEnd = DateTime.UtcNow.AddHours(1);
+            RequestObj res = m.Request(REQ_TYPE.REQ_LOG_GET, 0, search);
+            Assert.Equal(RES_CODE.SUCCESS, res.m_nResCode);
+            Assert.Contains(res.m_lstData, o => ((Log)o).m_nType == LOG_TYPE.LOGIN && ((Log)o).m_strUser == admin.m_strName);
+        }
+
+        /// <summary>
+        /// Activation index N is the storage's channel slot N-1: the cameras activated in the first
+        /// two slots keep them, with the indexes 1 and 2.
+        /// </summary>
+        [Fact]
+        public void ActivatedCamerasKeepTheirChannelSlots()
+        {
+            m.ConnectStorage();
+            Device device = new Device();
+            device.m_nType = UNIT_TYPE.DEVICE;
+            device.m_strName = "dev-channels";
+            device.m_nParentPID = DEF_NETWORK.LOCAL_STORAGE_UID;
+            device.m_byteOID = Guid.NewGuid().ToByteArray().Take(10).ToArray();
+            m.Storage.Answer = true;
+            uint deviceUID = ((Unit)m.Request(REQ_TYPE.CREATE_OBJECT, SUB_REQ_TYPE.UNIT, device).m_lstData[0]).m_nUID;
+            m.Storage.Answer = false;
+            Camera[] cams = new Camera[2];
+            for (int i = 0; i < 2; i++)
+            {
+                Camera cam = NewCamera("cam-ch" + (i + 1));
+                cam.m_nParentPID = deviceUID;
+                m.Storage.Answer = true;
+                cams[i] = (Camera)m.Request(REQ_TYPE.CREATE_OBJECT, SUB_REQ_TYPE.UNIT, cam).m_lstData[0];
+                m.Storage.Answer = false;
+            }
+
+            StorageServer storage = ((StorageServer)m.ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID)).Copy();
+            storage.m_arrActivatedCamUID = new uint[128];
+            storage.m_arrActivatedCamUID[0] = cams[0].m_nUID;
+            storage.m_arrActivatedCamUID[1] = cams[1].m_nUID;
+            Assert.Equal(RES_CODE.SUCCESS, m.Request(REQ_TYPE.REQ_UPDATE_UNIT, SUB_REQ_TYPE.SUB_RT_CAMERA_ACTIVATE, storage).m_nResCode);
+
+            uint[] slots = ((StorageServer)m.ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID)).m_arrActivatedCamUID;
+            Assert.Equal(new uint[] { cams[0].m_nUID, cams[1].m_nUID, 0 }, slots.Take(3).ToArray());
+            Assert.Equal(1, ((Camera)m.ObjectInfo(cams[0].m_nUID)).m_nActivationIndex);
+            Assert.Equal(2, ((Camera)m.ObjectInfo(cams[1].m_nUID)).m_nActivationIndex);
+        }
+
+        /// <summary>
+        /// In a zone with summer time the time-zone answer carries its rule as Windows gives it
+        /// (Europe/Berlin: from the last Sunday of March, 02:00, to the last Sunday of October, 03:00,
+        /// an hour ahead of the standard bias).
+        /// </summary>
+        [Fact]
+        public void TimeZoneInfoCarriesSummerTime()
+        {
+            string oldTZ = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Europe/Berlin");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                NIWTimeZoneInfo tz = (NIWTimeZoneInfo)m.Request(REQ_TYPE.GET_TIMEZONE_INFO, 0, null).m_lstData[0];
+                Assert.Equal(new[] { -60, 3, 0, 5, 2, -60, 10, 0, 5, 3, 0 }, new[] { tz.m_Bias,
+                    tz.m_DaylightMonth, tz.m_DaylightDayOfweek, tz.m_DaylightDay, tz.m_DaylightHour, tz.m_DaylightBias,
+                    tz.m_StandardMonth, tz.m_StandardDayOfweek, tz.m_StandardDay, tz.m_StandardHour, tz.m_StandardBias });
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", oldTZ);
+                TimeZoneInfo.ClearCachedData();
+            }
         }
 
         [Fact]

@@ -111,6 +111,13 @@ namespace DllHealthChkMan.SystemControls
         {
             List<string> lstSCSIDrive = new List<string>();
 
+            // Running on Linux: no WMI; the fixed drives (DriveInfo, mount points such as "/") stand
+            // for the drives on SCSI disks, as 018 takes its disk list from DriveInfo.
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                return System.IO.DriveInfo.GetDrives().Where(d => d.DriveType == System.IO.DriveType.Fixed).Select(d => d.Name).ToList();
+            }
+
             /*
             * Win32_Diskdrive 목록 조회 -> SCSI만 남김 (내장 드라이브는 InterfaceType이 IDE임)
             * Win32_DiskDriveToDiskPartition 목록 조회 
