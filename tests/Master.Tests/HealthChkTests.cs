@@ -1,7 +1,7 @@
 using System.IO;
 using CommonLib;
 using CommonLib.Control;
-using DllHealthChkMan;
+using DllMstrClientMan;
 using Xunit;
 
 namespace Master.Tests
@@ -17,13 +17,16 @@ namespace Master.Tests
         }
 
         /// <summary>
-        /// The root file system's disk is found, and once data has been written to it the
-        /// disk's write bandwidth comes back above zero.
+        /// A client's bandwidth request to the master reaches the health check: the root file
+        /// system's disk is found, not flagged, and once data has been written to it the disk's
+        /// write bandwidth comes back above zero. An unknown drive is an error.
         /// </summary>
         [Fact]
         public void BandwidthRequestFillsTheDiskFigures()
         {
-            string file = Path.Combine(Path.GetTempPath(), "healthchk-" + System.Guid.NewGuid() + ".bin");
+            // On the disk of the install tree (the test's /tmp is a memory file system).
+            string file = Path.Combine(NiwLib.NiwInfo.NiwInfoManager.Path, "healthchk-" + System.Guid.NewGuid() + ".bin");
+            using (MasterRun master = new MasterRun())
             try
             {
                 DiskInfo disk = null;
@@ -35,25 +38,22 @@ namespace Master.Tests
                         fs.Flush(true);
                     }
                     RequestObj req = BandwidthRequest("/");
-                    Assert.Equal((int)RET_TYPE.RET_SUCCESS, HealthChkManager.GetInstance().Request(req));
+                    Assert.Equal((int)RET_TYPE.RET_SUCCESS, MstrClientMan.GetInstance().RequestToSysMan(req));
                     Assert.Equal(RES_CODE.ACK, req.m_nResCode);
                     disk = (DiskInfo)req.m_lstData[0];
                     System.Threading.Thread.Sleep(500);
                 }
                 Assert.True(disk.m_nWriteBandwidth > 0);
+                Assert.Equal(DISPLAY_OPTION.NORMAL, disk.m_nDisplayOption);
+
+                RequestObj unknown = BandwidthRequest("no-such-drive:");
+                Assert.NotEqual((int)RET_TYPE.RET_SUCCESS, MstrClientMan.GetInstance().RequestToSysMan(unknown));
+                Assert.Equal(0u, ((DiskInfo)unknown.m_lstData[0]).m_nWriteBandwidth);
             }
             finally
             {
                 File.Delete(file);
             }
-        }
-
-        [Fact]
-        public void UnknownDriveIsAnError()
-        {
-            RequestObj req = BandwidthRequest("no-such-drive:");
-            Assert.Equal((int)RET_TYPE.RET_ERROR, HealthChkManager.GetInstance().Request(req));
-            Assert.Equal(0u, ((DiskInfo)req.m_lstData[0]).m_nWriteBandwidth);
         }
     }
 }

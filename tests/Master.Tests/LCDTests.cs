@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using CommonLib;
 using CommonLib.Control;
-using CommonLib.IManager;
+using CommonLib.Units;
+using DllDBMan;
 using DllLCDMan;
 using NiwLib.NiwInfo;
 using Xunit;
@@ -15,37 +17,6 @@ namespace Master.Tests
 {
     public class LCDTests
     {
-        /// <summary>
-        /// The system manager's end of the LCD manager's input, as MstrSysManager accepts it: it
-        /// answers the panel's requests and keeps them.
-        /// </summary>
-        private sealed class SysSink : IManInputSink
-        {
-            public readonly List<RequestObj> Requests = new List<RequestObj>();
-
-            public override int Request(RequestObj req)
-            {
-                lock (Requests) Requests.Add(req);
-                switch (req.m_nCommand)
-                {
-                    case REQ_TYPE.GET_SYS_INIT_INFO:
-                        req.m_nParam = 2;
-                        break;
-                    case REQ_TYPE.GET_CHANNEL_INFO:
-                        NetworkInfo info = new NetworkInfo { m_lstNicInfo = new List<NicInfo>() };
-                        info.m_lstNicInfo.Add(new NicInfo { m_strMACAddress = "02:00:00:00:00:01", m_strIPAddress = "10.0.0.1", m_strSubnetMask = "255.255.255.0", m_strGateway = "10.0.0.254", m_strFirstDNS = "10.0.0.53" });
-                        req.m_lstData.Add(info);
-                        break;
-                }
-                return 0;
-            }
-
-            public RequestObj Find(REQ_TYPE command)
-            {
-                lock (Requests) return Requests.Find(r => r.m_nCommand == command);
-            }
-        }
-
         private static byte[] Key(KEYCODE key)
         {
             return new byte[] { 0xD0, 0x00, 0x04, (byte)key, 0x01, 0x00, 0x00, 0xFF, 0xDF, 0x00 };
@@ -53,13 +24,44 @@ namespace Master.Tests
 
         private enum KEYCODE { TOP = 1, RIGHT = 2, ENTER = 3, LEFT = 4, BOTTOM = 5, ESC = 6 }
 
+        /// <summary>Keys that write text into a blank edit line (characters "0123456789. ", blank first).</summary>
+        private static IEnumerable<KEYCODE> Type(string text)
+        {
+            foreach (char c in text)
+            {
+                int steps = ("0123456789. ".IndexOf(c) + 1) % 12;
+                for (int i = 0; i < steps; i++) yield return KEYCODE.TOP;
+                yield return KEYCODE.RIGHT;
+            }
+        }
+
+        private static string LocalStorageIP()
+        {
+            RequestObj res = MasterRun.SysRequest(REQ_TYPE.GET_CHANNEL_INFO, null);
+            return ((NetworkInfo)res.m_lstData[0]).m_lstNicInfo[0].m_strIPAddress;
+        }
+
+        private static bool WaitForText(Pty panel, string text, int nCount)
+        {
+            return MasterRun.WaitFor(() => CountOf(Encoding.ASCII.GetString(panel.Received), text) >= nCount);
+        }
+
+        private static int CountOf(string s, string text)
+        {
+            int n = 0;
+            for (int i = s.IndexOf(text); i >= 0; i = s.IndexOf(text, i + 1)) n++;
+            return n;
+        }
+
         /// <summary>
-        /// Keys from the panel walk Menu > Network Setup > IP Setting, change the last digit of
-        /// the IP address, confirm subnet, gateway and DNS as they are, and save: the system
-        /// manager receives the changed network settings.
+        /// The master with LCDPort set opens the panel. Its keys walk Menu > Network Setup > IP
+        /// Setting, change the last digit of the IP address, type a subnet mask and save: the
+        /// master's IP setting (the local storage's first NIC) reads back changed, in the object
+        /// list and the DB, and the panel says "Settings Saved". An address that is none is refused
+        /// and the panel says so.
         /// </summary>
         [Fact]
-        public void KeysOnTheSerialLineChangeTheIPAddress()
+        public void KeysOnTheSerialLineChangeTheIPSetting()
         {
             // The stand-in serial line is a pseudo-terminal; Mono opens it only with the
             // stubs/ptyserial library preloaded, so the test runs itself again in such a process.
@@ -67,7 +69,7 @@ namespace Master.Tests
             if (Environment.GetEnvironmentVariable("LD_PRELOAD") != preload)
             {
                 ProcessStartInfo psi = new ProcessStartInfo("mono", string.Format("\"{0}\" \"{1}\" -method {2}.{3}",
-                    Environment.GetCommandLineArgs()[0], typeof(LCDTests).Assembly.Location, typeof(LCDTests).FullName, nameof(KeysOnTheSerialLineChangeTheIPAddress)));
+                    Environment.GetCommandLineArgs()[0], typeof(LCDTests).Assembly.Location, typeof(LCDTests).FullName, nameof(KeysOnTheSerialLineChangeTheIPSetting)));
                 psi.UseShellExecute = false;
                 psi.RedirectStandardOutput = true;
                 psi.EnvironmentVariables["LD_PRELOAD"] = preload;
@@ -80,8 +82,6 @@ namespace Master.Tests
                 return;
             }
 
-            SysSink sys = new SysSink();
-            sys.AcceptInput(LCDMan.GetInstance().GetInput(MAN_TYPE.SYSTEM));
             using (Pty panel = new Pty())
             {
                 NiwInfoManager.IniWriteValue(NiwInfoManager.CommonSession, "LCDPort", panel.SlavePath);
@@ -90,35 +90,40 @@ namespace Master.Tests
                 LCDMan.m_serialPort.Handshake = System.IO.Ports.Handshake.RequestToSend;
                 try
                 {
-                    LCDMan.GetInstance().StartService();
-                    Assert.NotNull(sys.Find(REQ_TYPE.GET_SYS_INIT_INFO));
-
-                    List<KEYCODE> keys = new List<KEYCODE> { KEYCODE.ENTER, KEYCODE.ENTER, KEYCODE.ENTER };
-                    for (int i = 0; i < 7; i++) keys.Add(KEYCODE.RIGHT);   // to the last digit of 10.0.0.1
-                    keys.Add(KEYCODE.TOP);                                   // 1 -> 2
-                    keys.AddRange(new[] { KEYCODE.ENTER, KEYCODE.ENTER, KEYCODE.ENTER, KEYCODE.ENTER, KEYCODE.ENTER });
-                    foreach (KEYCODE key in keys) panel.Write(Key(key));
-
-                    RequestObj post = null;
-                    for (int i = 0; i < 100 && post == null; i++)
+                    using (MasterRun master = new MasterRun())
                     {
-                        Thread.Sleep(100);
-                        post = sys.Find(REQ_TYPE.POST_CHANNEL_INFO);
-                    }
-                    Assert.NotNull(post);
-                    NicInfo nic = ((NetworkInfo)post.m_lstData[0]).m_lstNicInfo[0];
-                    Assert.Equal("10.0.0.2", nic.m_strIPAddress);
-                    Assert.Equal("255.255.255.0", nic.m_strSubnetMask);
-                    Assert.Equal("10.0.0.254", nic.m_strGateway);
-                    Assert.Equal("10.0.0.53", nic.m_strFirstDNS);
-                    Assert.Equal("02:00:00:00:00:01", nic.m_strMACAddress);
+                        Assert.True(WaitForText(panel, "Front Panel", 1));
+                        Assert.Equal("127.0.0.1", LocalStorageIP());
 
-                    for (int i = 0; i < 50 && !Encoding.ASCII.GetString(panel.Received).Contains("Settings Saved"); i++) Thread.Sleep(100);
-                    Assert.Contains("Settings Saved", Encoding.ASCII.GetString(panel.Received));
+                        List<KEYCODE> keys = new List<KEYCODE> { KEYCODE.ENTER, KEYCODE.ENTER, KEYCODE.ENTER };
+                        keys.AddRange(Enumerable.Repeat(KEYCODE.RIGHT, 8));      // to the last digit of 127.0.0.1
+                        keys.Add(KEYCODE.TOP);                                    // 1 -> 2
+                        keys.Add(KEYCODE.ENTER);                                  // subnet mask (blank)
+                        keys.AddRange(Type("255.0.0.0"));
+                        keys.AddRange(Enumerable.Repeat(KEYCODE.ENTER, 4));      // gateway, DNS, save?, save
+                        foreach (KEYCODE key in keys) panel.Write(Key(key));
+
+                        Assert.True(WaitForText(panel, "Settings Saved", 1), Encoding.ASCII.GetString(panel.Received));
+                        Assert.Equal("127.0.0.2", LocalStorageIP());
+                        RequestDBObj sel = new RequestDBObj { m_nQryMode = QUERY_MODE.QM_SELECT_STORAGE_SERVER_LIST };
+                        DBManager.GetInstance().Request(sel);
+                        Assert.Equal("127.0.0.2", sel.m_lstData.OfType<StorageServer>().First(s => s.m_nUID == DEF_NETWORK.LOCAL_STORAGE_UID).m_NetworkInfo.m_lstNicInfo[0].m_strIPAddress);
+
+                        // Back to the main menu and into IP Setting again; the last digit 2 becomes
+                        // '.', which makes no address.
+                        keys = new List<KEYCODE> { KEYCODE.ESC, KEYCODE.ENTER, KEYCODE.ENTER };
+                        keys.AddRange(Enumerable.Repeat(KEYCODE.RIGHT, 8));
+                        keys.AddRange(Enumerable.Repeat(KEYCODE.BOTTOM, 4));     // 2 -> 1 -> 0 -> ' ' -> '.'
+                        keys.AddRange(Enumerable.Repeat(KEYCODE.ENTER, 5));
+                        foreach (KEYCODE key in keys) panel.Write(Key(key));
+
+                        Assert.True(WaitForText(panel, "Change Refused", 1), Encoding.ASCII.GetString(panel.Received));
+                        Assert.Equal(1, CountOf(Encoding.ASCII.GetString(panel.Received), "Settings Saved"));
+                        Assert.Equal("127.0.0.2", LocalStorageIP());
+                    }
                 }
                 finally
                 {
-                    LCDMan.GetInstance().StopService();
                     NiwInfoManager.IniWriteValue(NiwInfoManager.CommonSession, "LCDPort", "");
                 }
             }

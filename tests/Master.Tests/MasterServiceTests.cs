@@ -4,11 +4,13 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
 using CommonLib;
+using CommonLib.Control;
 using CommonLib.Units;
 using DllLicenseMan;
 using DllDBMan;
 using DllLCDMan;
 using DllMstrRemoteMan;
+using DllMstrClientMan;
 using DllMstrServiceMan;
 using DllMstrSysMan;
 using NiwLib.NiwInfo;
@@ -78,15 +80,15 @@ namespace Master.Tests
             return SysRequest(cmd, 0, data);
         }
 
+        /// <summary>A request to the system manager as the client manager hands it on.</summary>
         public static RequestObj SysRequest(REQ_TYPE cmd, SUB_REQ_TYPE sub, BaseObj data)
         {
             RequestObj req = new RequestObj();
             req.m_nCommand = cmd;
             req.m_nSubCommand = sub;
-            req.PushRequestor(MAN_TYPE.CLIENT_MAN, 1);
             if (data != null)
                 req.m_lstData.Add(data);
-            MstrSysManager.GetInstance().Request(req);
+            MstrClientMan.GetInstance().RequestToSysMan(req);
             return req;
         }
 
@@ -168,6 +170,40 @@ namespace Master.Tests
                 Assert.Equal(RES_CODE.SERVER_NOT_STARTED, MasterRun.SysRequest(REQ_TYPE.REQ_OBJECT_INFO, new Unit { m_nUID = DEF_NETWORK.LOCAL_STORAGE_UID }).m_nResCode);
                 Assert.Equal(SERVICE_STATUS.STOPPED, MstrRemoteMan.GetInstance().m_nStatus);
                 Assert.Equal(SERVICE_STATUS.STOPPING, LCDMan.GetInstance().m_nStatus);
+            }
+        }
+
+        /// <summary>
+        /// A client's NTP server start and stop reach the NTP server manager, which starts and stops
+        /// the time service (the stubs/w32time stand-in).
+        /// </summary>
+        [Fact]
+        public void NtpServerStartAndStopDriveTheTimeService()
+        {
+            Stubs.W32Time.W32TimeService timeService = new Stubs.W32Time.W32TimeService("Windows Time");
+            using (MasterRun master = new MasterRun())
+            {
+                Assert.Equal(RES_CODE.SUCCESS, MasterRun.SysRequest(REQ_TYPE.SERVASSIGN, null).m_nResCode);
+                Assert.Equal(System.ServiceProcess.ServiceControllerStatus.Running, timeService.Status);
+                Assert.Equal(RES_CODE.SUCCESS, MasterRun.SysRequest(REQ_TYPE.SERVCEASE, null).m_nResCode);
+                Assert.Equal(System.ServiceProcess.ServiceControllerStatus.Stopped, timeService.Status);
+            }
+        }
+
+        /// <summary>
+        /// On a fresh system (no camera, schedule or holiday) the configuration exports to a cab
+        /// that imports back.
+        /// </summary>
+        [Fact]
+        public void FreshSystemExportsACabThatImportsBack()
+        {
+            using (MasterRun master = new MasterRun())
+            {
+                CfgExport export = new CfgExport { m_strFileName = "fresh.cab" };
+                Assert.Equal(RES_CODE.SUCCESS, MasterRun.SysRequest(REQ_TYPE.REQ_CONFIG_EXPORT, export).m_nResCode);
+                Assert.Contains("System.ini", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(export.m_strFileName2)));
+                ConfgImport import = new ConfgImport { m_strFileName = export.m_strFileName2 };
+                Assert.Equal(RES_CODE.SUCCESS, MasterRun.SysRequest(REQ_TYPE.REQ_CONFIG_IMPORT, import).m_nResCode);
             }
         }
     }
