@@ -34,9 +34,8 @@ namespace DllLCDMan
     /// network menu (level 3 item, +6): IP Setting, DDNS Setting. IP setting walks the fields
     /// IP (depth 3), subnet (4), gateway (5), DNS (6), asks to save (7) and saves (8); DDNS setting
     /// walks host name (4), password (5), asks to save (6) and saves (7); LCDMan shows the result
-    /// of a save. ENTER goes in or on, ESC
-    /// goes back, TOP/BOTTOM choose an item or change the character under the cursor, LEFT/RIGHT
-    /// move the cursor in an edit line.
+    /// of a save. ENTER goes in or on, ESC goes back, TOP/BOTTOM choose an item or change the
+    /// character under the cursor, LEFT/RIGHT move the cursor in an edit line.
     /// </summary>
     internal static unsafe class NativeMethods
     {

@@ -565,9 +565,10 @@ namespace CGIServer.Session
                 }
             }
 
-            if ((nvr != null) && (nvr.camera_activate != null) && (nvr.camera_activate[ch] != 0))
+            // ch counts from 1 (ch1 is activation slot 0, as the profile and camera lists number them).
+            if ((nvr != null) && (nvr.camera_activate != null) && (nvr.camera_activate[ch - 1] != 0))
             {
-                camera_uid = nvr.camera_activate[ch];
+                camera_uid = nvr.camera_activate[ch - 1];
             }
 
             if (camera_uid == 0)
