@@ -201,11 +201,19 @@ namespace DataMan
                 return -1;
         }
 
+        // one thread raises the events one at a time, in order, as Silverlight's one UI dispatcher did
+        private static readonly System.Collections.Concurrent.BlockingCollection<Action> _eventQueue = new System.Collections.Concurrent.BlockingCollection<Action>();
+
+        static DataMan()
+        {
+            new System.Threading.Thread(() => { foreach (Action fire in _eventQueue.GetConsumingEnumerable()) fire(); }) { IsBackground = true }.Start();
+        }
+
         private void BeginFireDeviceEvent(DeviceEventSink dels, int serverGroupID, uint serverID, EventArgs.DeviceEventArgs e)
         {
             try
             {
-                System.Threading.ThreadPool.QueueUserWorkItem(_ => dels(serverGroupID, serverID, e));
+                _eventQueue.Add(() => dels(serverGroupID, serverID, e));
             }
             catch (Exception ex)
             {

@@ -365,6 +365,7 @@ namespace DllMstrClientMan
                     return (byte)VnpManager.PT_STORAGE_SERVER;
                 case UNIT_TYPE.SENSOR:
                     return (byte)VnpManager.PT_SENSOR;
+                case UNIT_TYPE.VIDEO:
                 case UNIT_TYPE.VIDEO_INPUT:
                     return (byte)VnpManager.PT_VIDEO;
                 case UNIT_TYPE.EMAIL:

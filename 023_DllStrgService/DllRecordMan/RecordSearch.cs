@@ -193,20 +193,22 @@ namespace DllRecordMan
         }
 
         /// <summary>
-        /// Calendar: m_aCalendar[d] is 1 when a camera of m_lstUID recorded on day d (1..31) of
-        /// m_tStart's month (UTC), from m_tStart's day up to m_tEnd.
+        /// Calendar: m_aCalendar[d] is 1 when a camera of m_lstUID recorded on local day d (1..31) of
+        /// m_tStart's local month, from m_tStart's local day up to m_tEnd (the client asks for its
+        /// local month in UTC).
         /// </summary>
         int Req_SearchDay(RequestObj ReqObj)
         {
             SearchTime Search = (SearchTime)ReqObj.m_lstData[0];
             Search.m_aCalendar = new byte[32];
+            DateTime tFirst = Search.m_tStart.ToLocalTime();
             foreach (uint nUID in Search.m_lstUID)
             {
                 foreach (SearchTime.RecordTime Time in GetRecordTimes(nUID))
                 {
-                    for (DateTime tDay = Search.m_tStart.Date; tDay <= Search.m_tEnd && tDay.Month == Search.m_tStart.Month; tDay = tDay.AddDays(1))
+                    for (DateTime tDay = tFirst.Date; tDay <= Search.m_tEnd.ToLocalTime() && tDay.Month == tFirst.Month; tDay = tDay.AddDays(1))
                     {
-                        if (Overlaps(Time, tDay, tDay.AddDays(1).AddTicks(-1)))
+                        if (Overlaps(Time, tDay.ToUniversalTime(), tDay.AddDays(1).ToUniversalTime().AddTicks(-1)))
                             Search.m_aCalendar[tDay.Day] = 1;
                     }
                 }

@@ -10,7 +10,8 @@
  *     the URL), answered with what RTSP_OnResponse gives;
  *   TEARDOWN (and a closed connection): the event callback with the serverMID (038 closes the media).
  * URL: rtsp://127.0.0.1:<port>/<cameraIndex>[.<profile>][/playback][?overlap=<n>][/trackID=<n>].
- * RTSP_ReturnMediaID sends one frame to the client playing that serverMID as RTP packets (payload at most
+ * RTSP_ReturnMediaID sends one frame to the client playing that serverMID (a frame given between PLAY's media open
+ * and its reply waits for the reply) as RTP packets (payload at most
  * 1400 bytes, marker bit on the last packet of a frame; video payload type 96, 90 kHz; audio G.711 mu-law,
  * payload type 0, 8 kHz) interleaved on the RTSP connection ('$', channel, 16-bit length). The frame
  * bytes are split as they are (no codec-specific packetization). Returns 038's RTSP_CODE: 0 sent,
@@ -328,13 +329,16 @@ static void do_play(conn_t *c, const char *req, const char *url, const char *cse
     } else {
         snprintf(param, sizeof(param), "MEDIA_OPEN,%s,%s,%s,%s,LIVE", suffix, c->mid, c->session, cseq);
     }
+    pthread_mutex_lock(&g_lock);
     c->media_open = 1;
+    pthread_mutex_unlock(&g_lock);
     if (!request_and_wait(c, cseq, param)) { reply(c, 503, cseq, NULL, NULL); return; }
     if (!is_ok(c->resp_msg)) { reply(c, fail_status(c->resp_msg, 0), cseq, NULL, NULL); return; }
     snprintf(extra, sizeof(extra), "Session: %s\r\nRange: npt=0.000-\r\n", c->session);
     reply(c, 200, cseq, extra, NULL);
     pthread_mutex_lock(&g_lock);
     c->playing = 1;
+    pthread_cond_broadcast(&g_cond);
     pthread_mutex_unlock(&g_lock);
 }
 
@@ -551,11 +555,18 @@ int RTSP_ReturnMediaID(const uint8_t *pStream, int nSize, const char *sServerMID
 
     pthread_mutex_lock(&g_lock);
     for (i = 0; i < MAX_CONN; i++)
-        if (g_conn[i].used && !g_conn[i].closing && g_conn[i].playing && strcmp(g_conn[i].mid, sServerMID) == 0) {
+        if (g_conn[i].used && !g_conn[i].closing && g_conn[i].media_open && strcmp(g_conn[i].mid, sServerMID) == 0) {
             c = &g_conn[i];
             c->refs++;
             break;
         }
+    /* frames 038 gives between the media open and the PLAY reply wait for the reply (the first I frame with them) */
+    while (c && !c->playing && c->media_open && !c->closing) pthread_cond_wait(&g_cond, &g_lock);
+    if (c && !c->playing) {
+        c->refs--;
+        pthread_cond_broadcast(&g_cond);
+        c = NULL;
+    }
     pthread_mutex_unlock(&g_lock);
     if (!c) return ERR_NO_FRAME;
 

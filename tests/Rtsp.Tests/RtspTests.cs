@@ -188,7 +188,7 @@ namespace Rtsp.Tests
                 int nChannel;
                 byte[] frame = client.ReadFrame(out nChannel);
                 Assert.Equal(0, nChannel);
-                Assert.NotEmpty(frame);
+                Assert.Equal(0x65, frame[4]);       // the interval's first frame, an I frame (stubs/camera's pattern)
                 Assert.Equal(200, client.Send("TEARDOWN", strUrl).Status);
             }
         }

@@ -53,7 +53,8 @@ namespace WebClient.Tests
             {
                 string page;
                 Assert.Equal(HttpStatusCode.OK, host.Get("About.aspx?ver=1.0", out page));
-                Assert.Contains("Version 1.0 (", page);
+                // the build date: the day the page's assembly was built
+                Assert.Contains(string.Format("Version 1.0 ({0:yyyyMMdd})", File.GetLastWriteTime(Path.Combine(WebHost.Service, "../../Web/WEBCLIENTCCWEB/bin/WEB_CLIENT_CC_WEB.dll"))), page);
                 foreach (string url in new[] { "ActiveX/Live.aspx", "ActiveX/Search.aspx", "ActiveX/Login.aspx", "ActiveX/index.aspx", "ActiveX/CheckTrustZone.aspx" })
                     Assert.Equal(HttpStatusCode.OK, host.Get(url, out page));
                 host.Get("ActiveX/Live.aspx", out page);

@@ -42,6 +42,7 @@ namespace CGIServer.Session
         public ManualResetEvent manualResetEventtoDaySearch = new ManualResetEvent(true);
         public ManualResetEvent manualResetEventtoTimeSearch = new ManualResetEvent(true);
         public ManualResetEvent manualResetEventtoTimezoneInformation = new ManualResetEvent(true);
+        public ManualResetEvent manualResetEventToMediaReady = new ManualResetEvent(false);
 
         public bool _isObjectListOk = false;
         public bool _isConnect = false;
@@ -103,6 +104,8 @@ namespace CGIServer.Session
                 systemInfo.timezoneInfomation = null;
                 _dataman.RequestGetTimeZoneInformation(_serverGroupID);
                 WaitForManualResetEvent(manualResetEventtoTimezoneInformation, 20000);
+                // the page's searches go to the storage: wait for DataMan's link to it (MediaReadyEvent); it drops requests until then
+                WaitForManualResetEvent(manualResetEventToMediaReady, 20000);
             }
 
             #endregion
@@ -1797,6 +1800,8 @@ namespace CGIServer.Session
 
         private void dm_Event(int serverGroupID, uint serverID, DataMan.EventArgs.DeviceEventArgs e)
         {
+            if (e.EventCode == DataMan.Enumerations.EventCode.MediaReadyEvent)
+                manualResetEventToMediaReady.Set();
             if (OnEvent != null)
                 OnEvent(e);
         }
