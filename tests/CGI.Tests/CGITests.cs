@@ -1,6 +1,9 @@
 using System;
 using System.Net;
+using System.Collections.Generic;
+using System.Threading;
 using CommonLib.Control;
+using DataMan.Enumerations;
 using Xunit;
 
 namespace CGI.Tests
@@ -12,11 +15,39 @@ namespace CGI.Tests
         private readonly Master m;
         public CGITests(Master master) { m = master; }
 
-        private string Get(string query)
+        private string Get(string query, CgiHost web = null)
         {
             string body;
-            Assert.Equal(HttpStatusCode.OK, m.Web.Get(query, m.Admin.m_strName, m.Admin.m_strPassword, out body));
+            Assert.Equal(HttpStatusCode.OK, (web ?? m.Web).Get(query, m.Admin.m_strName, m.Admin.m_strPassword, out body));
             return body;
+        }
+
+        /// <summary>DataMan raises its events one at a time, in order, as Silverlight's one dispatcher did: a slow handler is never entered twice at once.</summary>
+        [Fact]
+        public void DataManRaisesResponsesOneAtATimeInOrder()
+        {
+            var dm = new DataMan.DataMan();
+            var codes = new List<ResponseCode>();
+            int inside = 0, most = 0;
+            dm.Response += (g, s, e) =>
+            {
+                most = Math.Max(most, Interlocked.Increment(ref inside));
+                Thread.Sleep(200);
+                lock (codes) codes.Add(e.ResponseCode);
+                Interlocked.Decrement(ref inside);
+            };
+            dm.Connect(7, "127.0.0.1", m.Port, m.Admin.m_strName, m.Admin.m_strPassword, VNPE_MODE.CLIENT_LIVE_PLAYBACK_MODE, ConnectType.TCP);
+            try
+            {
+                Assert.True(Master.WaitFor(() => { lock (codes) return codes.Contains(ResponseCode.Authenticate_OK); }));
+                Assert.Equal(1, most);
+                lock (codes)
+                    Assert.True(codes.IndexOf(ResponseCode.Connect_OK) >= 0 && codes.IndexOf(ResponseCode.Connect_OK) < codes.IndexOf(ResponseCode.Authenticate_OK), string.Join(",", codes));
+            }
+            finally
+            {
+                dm.Disconnect(7);
+            }
         }
 
         [Fact]
@@ -45,7 +76,8 @@ namespace CGI.Tests
             string body = Get("msubmenu=camera&action=view&ch=all");
             Assert.Contains("_name:" + m.Camera.m_strName + "\r\n", body);
             body = Get("msubmenu=profile&action=view&ch=all");
-            Assert.Matches(@"(?m)^ch\d+_ptz:\d\r$", body);
+            // the camera's live video as created (Master): H.264 (2), 640x480, 15 fps, 2048 kbps
+            Assert.Matches(@"(?m)^ch(\d+)_codec:2\r\nch\1_resolution:640x480\r\nch\1_quality:\d*\r\nch\1_ptz:\d\r\nch\1_framerate:15\r\nch\1_bitrate:2048\r$", body);
         }
 
         [Fact]
@@ -65,14 +97,19 @@ namespace CGI.Tests
             Assert.Equal("NG\r\n", Get("msubmenu=mobilesession&action=del&sid=" + key.Groups[1].Value));
         }
 
-        /// <summary>What the storage has recorded of the stand-in camera shows in the calendar (today), the overlap count and both timelines.</summary>
+        /// <summary>
+        /// What the storage has recorded of the stand-in camera shows in the calendar (today, a local day), the overlap count
+        /// and both timelines; the calendar is a new host's first request (its session must reach the storage first).
+        /// </summary>
         [Fact]
         public void CalendarTimelineAndOverlapCountShowTheRecording()
         {
             Assert.True(Master.WaitFor(m.Recorded), "the storage recorded nothing");
             DateTime now = DateTime.Now;
             const string all = "1111111111111111";
-            string body = Get(string.Format("msubmenu=calendar&action=view&ch={0}&year={1}&mon={2}", all, now.Year, now.Month));
+            string body;
+            using (var web = new CgiHost())
+                body = Get(string.Format("msubmenu=calendar&action=view&ch={0}&year={1}&mon={2}", all, now.Year, now.Month), web);
             Assert.Matches(@"^calendar=[01]{31}$", body);
             Assert.Equal('1', body["calendar=".Length + now.Day - 1]);
             Assert.Equal('0', body["calendar=".Length + (now.Day == 1 ? 1 : now.Day - 2)]);

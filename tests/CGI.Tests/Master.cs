@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Collections.Generic;
 using System.Net.Sockets;
 using System.Threading;
 using CommonLib;
@@ -134,7 +135,14 @@ namespace CGI.Tests
             byte[] camOid = (byte[])oid.Clone();
             camOid[8] = 0;      // channel 0 of the device
             camOid[9] = 0;
-            Camera = (Camera)Create(new Camera { m_strName = "cgi-cam1", m_nType = UNIT_TYPE.CAMERA, m_nParentPID = Device.m_nUID, m_bActivated = 1, m_bVideoOn = 1, m_nActivationIndex = 1, m_byteOID = camOid });
+            Camera = (Camera)Create(new Camera { m_strName = "cgi-cam1", m_nType = UNIT_TYPE.CAMERA, m_nParentPID = Device.m_nUID, m_bActivated = 1, m_bVideoOn = 1, m_nActivationIndex = 1, m_byteOID = camOid, m_LiveVideoSource = VIDEO_SOURCE.VIDEO_1 });
+            // its live stream (video 1) as a client creates it: H.264 640x480, 15 fps, 2048 kbps
+            byte[] videoOid = (byte[])camOid.Clone();
+            videoOid[8] = 1;
+            CodecInfo codec = new CodecInfo { m_nCodecID = 1, m_CodecType = CODEC_TYPE.H264, m_nFrameRateCount = 1, m_nFrameRateValue = 1, m_lstFrameRateInfo = new List<ushort> { 15 },
+                m_nResolutionCount = 1, m_nResolutionValue = 1, m_lstResolutionInfo = new List<CameraResolution> { new CameraResolution { m_nWidth = 640, m_nHeight = 480 } }, m_nBitrateValue = 2048 };
+            Create(new Video { m_strName = "cgi-video1", m_nType = UNIT_TYPE.VIDEO, m_nParentPID = Camera.m_nUID, m_byteOID = videoOid,
+                m_VideoGetInfo = new VideoGetInfo { m_nCodecCount = 1, m_nCurrentCodecID = 1, m_lstCodecInfo = new List<CodecInfo> { codec }, m_strProfileToken = "" } });
 
             // The master's link to the storage restarts: the storage logs in again and the master counts its activated
             // cameras anew (as after a storage restart).

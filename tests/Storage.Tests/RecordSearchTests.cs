@@ -147,13 +147,14 @@ namespace Storage.Tests
             DllStrgService.StorageService.GetInstance();      // the managers as the service wires them
             ClientInput input = new ClientInput(MAN_TYPE.HEALTH_CHK_MAN);
             StrgSystemMan.GetInstance().AcceptInput(input);
-            DateTime t0 = new DateTime(2021, 3, 10, 8, 0, 0, DateTimeKind.Utc);
+            DateTime t0 = new DateTime(2021, 3, 10, 23, 59, 30, DateTimeKind.Local).ToUniversalTime();     // late on local day 10
             WriteRecording(CAMERA_UID, t0, 20);
 
+            // The calendar asks for the local month in UTC and marks local days.
             SearchTime day = new SearchTime();
             day.m_lstUID.Add(CAMERA_UID);
-            day.m_tStart = new DateTime(2021, 3, 1, 0, 0, 0, DateTimeKind.Utc);
-            day.m_tEnd = new DateTime(2021, 3, 31, 23, 59, 59, DateTimeKind.Utc);
+            day.m_tStart = new DateTime(2021, 3, 1, 0, 0, 0, DateTimeKind.Local).ToUniversalTime();
+            day.m_tEnd = new DateTime(2021, 3, 31, 23, 59, 59, DateTimeKind.Local).ToUniversalTime();
             day = Search(input, REQ_TYPE.SEARCH_CALENDAR, day);
             Assert.Equal(1, day.m_aCalendar[10]);
             Assert.Equal(1, day.m_aCalendar[1] + day.m_aCalendar[9] + day.m_aCalendar[10] + day.m_aCalendar[11]);
