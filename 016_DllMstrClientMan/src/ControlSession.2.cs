@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Xml.Linq;
@@ -29,6 +30,7 @@ namespace DllMstrClientMan
         // Command codes after the last one of VNPE_COMMAND_ID (the clients number them on).
         private const byte CMD_RET_SETUP_AUTH = 0x43;
         private const byte CMD_GET_SETUP_AUTH = 0x45;
+        private const byte CMD_GET_ABS_SETUP_AUTH = 0x46;
         private const byte CMD_GET_PASSWORD = 0x50;
 
         /// <summary>Headers of requests answered later (through OnResponse), by sequence.</summary>
@@ -68,11 +70,16 @@ namespace DllMstrClientMan
             ushort sequence = BitConverter.ToUInt16(header, 16);
 
             XElement body = null;
+            byte[] data = null;
             if (packet.PacketLength > CMD_HEADER_SIZE)
             {
+                data = new byte[packet.PacketLength - CMD_HEADER_SIZE];
+                Buffer.BlockCopy(packet.Buffer, CMD_HEADER_SIZE, data, 0, data.Length);
                 XMLHelper xmlHelper = new XMLHelper(packet.Buffer, CMD_HEADER_SIZE);
                 if (xmlHelper.HasDoc)
                     body = xmlHelper.GetRootElement();
+                if (body == null)
+                    body = GetLeadingXml(data);
             }
 
             try
@@ -104,6 +111,22 @@ namespace DllMstrClientMan
                         }
                         break;
 
+                    case CMD_GET_ABS_SETUP_AUTH:
+                        {
+                            // The system manager decides with the client types of all sessions.
+                            RequestObj reqObj = new RequestObj();
+                            reqObj.m_lSessionID = (ushort)nSessID;
+                            reqObj.m_nSeqID = sequence;
+                            reqObj.m_nCommand = REQ_TYPE.GET_ABS_SETUP_AUTH;
+                            lock (m_dicPendingHeader)
+                            {
+                                m_dicPendingHeader[sequence] = header;
+                            }
+                            ManageSetupABSAuthentication(reqObj);
+                            AnswerUnlessLater(sequence, reqObj);
+                        }
+                        break;
+
                     case CMD_GET_PASSWORD:
                         ReceivePasswordQuery(header, body);
                         break;
@@ -119,14 +142,14 @@ namespace DllMstrClientMan
                             SendResponse(header, VNP_RES_CODE.DO_NOT_HAVE_AUTHORITY, null);
                             break;
                         }
-                        ReceiveRequest(header, body);
+                        ReceiveRequest(header, body, data);
                         break;
                 }
             }
             catch (Exception ex)
             {
                 OutputDebugString(1, string.Format("[ControlSession.OnReceived][EXCEPTION] sid[{0}] cmd[{1}] {2}", nSessID, command, ex));
-                SendResponse(header, VNP_RES_CODE.OBJ_FAIL_TO_SEND, null);
+                SendResponse(header, VNP_RES_CODE.OBJ_FAIL_TO_SEND, m_ResMan.ConvertFailToWXMLPacket(command));
             }
         }
 
@@ -218,7 +241,24 @@ namespace DllMstrClientMan
             SendResponse(header, VNP_RES_CODE.USERNOFOUND, null);
         }
 
-        private void ReceiveRequest(byte[] header, XElement body)
+        /// <summary>
+        /// The XML in front of other data (a config import's file): up to the end of its root,
+        /// which has no children (null when there is none).
+        /// </summary>
+        private static XElement GetLeadingXml(byte[] data)
+        {
+            for (int i = 0; i + 1 < data.Length; i++)
+            {
+                if (data[i] == (byte)'/' && data[i + 1] == (byte)'>')
+                {
+                    XMLHelper xmlHelper = new XMLHelper(data.Take(i + 2).ToArray(), 0);
+                    return xmlHelper.HasDoc ? xmlHelper.GetRootElement() : null;
+                }
+            }
+            return null;
+        }
+
+        private void ReceiveRequest(byte[] header, XElement body, byte[] data)
         {
             ushort sequence = BitConverter.ToUInt16(header, 16);
 
@@ -227,17 +267,23 @@ namespace DllMstrClientMan
                 m_dicPendingHeader[sequence] = header;
             }
 
-            RequestObj reqObj = m_ReqMan.RequestToSysMan((ushort)nSessID, header[14], header[15], sequence, body);
+            RequestObj reqObj = m_ReqMan.RequestToSysMan((ushort)nSessID, header[14], header[15], sequence, body, data);
             if (reqObj == null)
             {
                 TakePendingHeader(sequence);
-                SendResponse(header, VNP_RES_CODE.PARAM_INVALID, null);
+                SendResponse(header, VNP_RES_CODE.PARAM_INVALID, m_ResMan.ConvertFailToWXMLPacket(header[14]));
                 return;
             }
 
-            // Creates and deletes are answered when the storage has answered (OnResponse), unless
-            // the system manager refused them at once.
-            bool bAnswerLater = (reqObj.m_nCommand == REQ_TYPE.CREATE_OBJECT || reqObj.m_nCommand == REQ_TYPE.DELETE_OBJECT)
+            // What the system manager handed to the storage (its requestor is still on the request)
+            // is answered when the storage has answered (OnResponse), and so is a config import;
+            // unless the system manager refused it at once.
+            AnswerUnlessLater(sequence, reqObj);
+        }
+
+        private void AnswerUnlessLater(ushort sequence, RequestObj reqObj)
+        {
+            bool bAnswerLater = (reqObj.m_Requestor.Count > 1 || reqObj.m_nCommand == REQ_TYPE.REQ_CONFIG_IMPORT)
                 && reqObj.m_nResCode == RES_CODE.SUCCESS;
             if (!bAnswerLater)
             {
@@ -277,9 +323,12 @@ namespace DllMstrClientMan
 
         private void SendAnswer(byte[] header, RequestObj reqObj)
         {
+            // A failure carries the empty body the client parses all the same.
             byte[] body = null;
             if (reqObj.m_nResCode == RES_CODE.SUCCESS)
                 body = m_ResMan.ConvertResObjToWXMLPacket(reqObj);
+            if (reqObj.m_nResCode != RES_CODE.SUCCESS)
+                body = m_ResMan.ConvertFailToWXMLPacket(header[14]);
             SendResponse(header, m_ResMan.GetResCode(reqObj.m_nResCode), body);
         }
 

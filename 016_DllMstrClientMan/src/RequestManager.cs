@@ -1,10 +1,14 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Xml.Linq;
 
 using CommonLib;
 using CommonLib.Units;
+using CommonLib.Control;
 using CommonLib.Network;
 using DataMan.Utility;
+using VNPE_SUB_COMMAND_ID = DataMan.Enumerations.VNPE_SUB_COMMAND_ID;
 
 namespace DllMstrClientMan
 {
@@ -14,25 +18,53 @@ namespace DllMstrClientMan
     /// </summary>
     class RequestManager
     {
-        // Command code after the last one of VNPE_COMMAND_ID (the clients number them on).
+        // Command codes after the last one of VNPE_COMMAND_ID (the clients number them on).
+        private const byte CMD_NTP_SERVER_START = 0x3A;
+        private const byte CMD_NTP_SERVER_STOP = 0x3B;
+        private const byte CMD_DEVICE_POWER_RESTART = 0x3C;
+        private const byte CMD_PANORAMA_GET = 0x3F;
+        private const byte CMD_PANORAMA_CREATE = 0x40;
+        private const byte CMD_PTZ_IMAGE_GET = 0x42;
         private const byte CMD_GET_TIMEZONE_INFO = 0x44;
+        private const byte CMD_GET_EXTERNAL_CONTROL_INFO = 0x47;
+        private const byte CMD_EXTERNAL_CONTROL = 0x48;
+        private const byte CMD_PTZ_GET_POS = 0x4A;
+        private const byte CMD_PTZ_SET_POS = 0x4B;
+        private const byte CMD_PTZ_GET_POS_SPEED = 0x4C;
+        private const byte CMD_PTZ_SET_POS_SPEED = 0x4D;
 
         /// <summary>
         /// Builds the RequestObj for the command of the header and sends it to the system manager.
         /// Returns null for a command the master does not serve. The system manager answers in the
-        /// RequestObj itself, except for creates and deletes, which it answers later (OnResponse).
+        /// RequestObj itself, except for what it hands to the storage, which it answers later
+        /// (OnResponse). data is the whole body (a config import carries its file after the XML).
         /// </summary>
-        public RequestObj RequestToSysMan(ushort sessionID, byte command, byte commandSub, ushort sequence, XElement body)
+        public RequestObj RequestToSysMan(ushort sessionID, byte command, byte commandSub, ushort sequence, XElement body, byte[] data)
         {
             RequestObj reqObj = new RequestObj();
             reqObj.m_lSessionID = sessionID;
             reqObj.m_nSeqID = sequence;
+            SystemLog sysLog = null;
 
             switch ((VNPE_COMMAND_ID)command)
             {
                 case VNPE_COMMAND_ID.CMD_GET_OBJECT:
-                    reqObj.m_nCommand = REQ_TYPE.GET;
-                    reqObj.m_nSubCommand = SUB_REQ_TYPE.UNIT;
+                    switch ((VNPE_SUB_COMMAND_ID)commandSub)
+                    {
+                        // The storage's disks and the hours its cameras can record: the storage unit
+                        // of the master's list.
+                        case VNPE_SUB_COMMAND_ID.CMD_SUB_NVR_DISK_ALLOC:
+                        case VNPE_SUB_COMMAND_ID.CMD_SUB_CAMERA_REC_EXP_HOUR:
+                            reqObj.m_nCommand = REQ_TYPE.REQ_OBJECT_INFO;
+                            reqObj.m_nSubCommand = commandSub == (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_NVR_DISK_ALLOC
+                                ? SUB_REQ_TYPE.STORAGE_DISK_ALLOC : SUB_REQ_TYPE.CAMERA_REC_EXP_HOUR;
+                            reqObj.m_lstData.Add(new Unit { m_nUID = XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "uid")) });
+                            break;
+                        default:
+                            reqObj.m_nCommand = REQ_TYPE.GET;
+                            reqObj.m_nSubCommand = SUB_REQ_TYPE.UNIT;
+                            break;
+                    }
                     reqObj.m_bSyncResponse = true;
                     break;
 
@@ -43,13 +75,13 @@ namespace DllMstrClientMan
 
                 case VNPE_COMMAND_ID.CMD_ADD_OBJECT:
                     {
-                        Unit unit = ConvertXmlToUnit(body);
-                        if (unit == null)
+                        List<Unit> lstUnit = ConvertXmlToUnitList(body, false);
+                        if (lstUnit.Count == 0)
                             return null;
                         reqObj.m_nCommand = REQ_TYPE.CREATE_OBJECT;
                         reqObj.m_nSubCommand = SUB_REQ_TYPE.UNIT;
-                        reqObj.m_nStorageUID = unit.m_nParentPID;
-                        reqObj.m_lstData.Add(unit);
+                        reqObj.m_nStorageUID = lstUnit[0].m_nParentPID;
+                        reqObj.m_lstData.AddRange(lstUnit);
                     }
                     break;
 
@@ -63,19 +95,341 @@ namespace DllMstrClientMan
                     }
                     break;
 
+                case VNPE_COMMAND_ID.CMD_UPDATE_OBJECT:
+                    {
+                        // The client sends the fields it has: they go onto a copy of the unit the
+                        // master holds.
+                        List<Unit> lstUnit = ConvertXmlToUnitList(body, true);
+                        if (lstUnit.Count == 0)
+                            return null;
+                        reqObj.m_nCommand = REQ_TYPE.UPDATE_OBJECT;
+                        reqObj.m_nSubCommand = GetUpdateSubType(commandSub);
+                        reqObj.m_nStorageUID = DEF_NETWORK.LOCAL_STORAGE_UID;
+                        reqObj.m_lstData.AddRange(lstUnit);
+                    }
+                    break;
+
+                case VNPE_COMMAND_ID.CMD_CONFIG_EXPORT:
+                    {
+                        CfgExport cfgExport = new CfgExport();
+                        cfgExport.m_nUnitType = UNIT_TYPE.STORAGE_SERVER;
+                        cfgExport.m_strFileName = XMLHelper.GetAttribute(body, "file_name");
+                        reqObj.m_nCommand = REQ_TYPE.REQ_CONFIG_EXPORT;
+                        reqObj.m_lstData.Add(cfgExport);
+                        reqObj.m_bSyncResponse = true;
+                    }
+                    break;
+
+                case VNPE_COMMAND_ID.CMD_CONFIG_IMPORT:
+                    {
+                        // The file follows the XML: the last file_size bytes of the body. It is
+                        // kept where the export puts its files.
+                        ConfgImport cfgImport = new ConfgImport();
+                        cfgImport.m_byteOID = ConvertHexToOID(XMLHelper.GetAttribute(body, "oid"));
+                        cfgImport.m_nFileSize = (int)XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "file_size"));
+                        cfgImport.m_CfgImportType = (CFG_IMPORT_TYPE)XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "item"));
+                        string fileName = XMLHelper.GetAttribute(body, "file_name").Replace('\\', '/');
+                        if (data == null || cfgImport.m_nFileSize <= 0 || cfgImport.m_nFileSize > data.Length)
+                            return null;
+                        string strConfigPath = Path.Combine("config", "export");
+                        Directory.CreateDirectory(strConfigPath);
+                        cfgImport.m_strFileName = Path.Combine(strConfigPath, fileName.Substring(fileName.LastIndexOf('/') + 1));
+                        byte[] file = new byte[cfgImport.m_nFileSize];
+                        Buffer.BlockCopy(data, data.Length - file.Length, file, 0, file.Length);
+                        File.WriteAllBytes(cfgImport.m_strFileName, file);
+                        reqObj.m_nCommand = REQ_TYPE.REQ_CONFIG_IMPORT;
+                        reqObj.m_nSubCommand = SUB_REQ_TYPE.IMPORT_CFG;
+                        reqObj.m_lstData.Add(cfgImport);
+                    }
+                    break;
+
+                case VNPE_COMMAND_ID.CMD_SYSTEM_INIT:
+                    {
+                        SystemInitialize sysInit = new SystemInitialize();
+                        sysInit.m_InitType = (SYSTEM_INIT_TYPE)XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "initialize_item"));
+                        reqObj.m_nCommand = REQ_TYPE.REQ_SYSTEM_INIT;
+                        reqObj.m_nSubCommand = SUB_REQ_TYPE.SYSTEM_INITIALIZE;
+                        reqObj.m_lstData.Add(sysInit);
+                    }
+                    break;
+
+                case VNPE_COMMAND_ID.CMD_LOG_SEARCH:
+                case VNPE_COMMAND_ID.CMD_LOG_DELETE:
+                    {
+                        sysLog = new SystemLog();
+                        sysLog.m_nStorageUID = XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "storage_uid"));
+                        sysLog.m_tStart = NVRUtil.ConvertTimeTToDateTime((int)XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "start_time")));
+                        sysLog.m_tEnd = NVRUtil.ConvertTimeTToDateTime((int)XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "end_time")));
+                        sysLog.m_LogFilter = (LOG_FILTER_TYPE)XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "log_filter"));
+                        reqObj.m_nCommand = command == (byte)VNPE_COMMAND_ID.CMD_LOG_SEARCH ? REQ_TYPE.REQ_LOG_GET : REQ_TYPE.LOG_DELETE;
+                        reqObj.m_nSubCommand = SUB_REQ_TYPE.SYSTEM_LOG;
+                        reqObj.m_nStorageUID = sysLog.m_nStorageUID;
+                        reqObj.m_lstData.Add(sysLog);
+                        reqObj.m_bSyncResponse = true;
+                    }
+                    break;
+
+                case VNPE_COMMAND_ID.CMD_AUTO_SCAN:
+                    if ((VNPE_SUB_COMMAND_ID)commandSub == VNPE_SUB_COMMAND_ID.CMD_SUB_NVR)
+                    {
+                        reqObj.m_nCommand = REQ_TYPE.STORAGE_AUTOSCAN;
+                        reqObj.m_nSubCommand = SUB_REQ_TYPE.STORAGE;
+                    }
+                    else
+                    {
+                        reqObj.m_nCommand = REQ_TYPE.DEVICE_AUTOSCAN;
+                        reqObj.m_nSubCommand = SUB_REQ_TYPE.DEVICE;
+                        reqObj.m_nParam = (int)XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "scan_waittime"));
+                    }
+                    reqObj.m_nStorageUID = DEF_NETWORK.LOCAL_STORAGE_UID;
+                    break;
+
+                case VNPE_COMMAND_ID.CMD_IP_INSTALL:
+                    {
+                        Device device = new Device();
+                        device.m_strVendorName = XMLHelper.GetAttribute(body, "vendor_name");
+                        device.m_strModelName = XMLHelper.GetAttribute(body, "model_name");
+                        device.m_strName = XMLHelper.GetAttribute(body, "device_name");
+                        device.m_strMACAddress = XMLHelper.GetAttribute(body, "mac_addr");
+                        device.m_strAddress = XMLHelper.GetAttribute(body, "ip_addr");
+                        device.m_nDevicePort = (int)XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "port"));
+                        device.m_nHttpPort = (int)XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "http_port"));
+                        device.m_strPassword = Encrypt.DecryptString(XMLHelper.GetAttribute(body, "password"));
+                        reqObj.m_nCommand = REQ_TYPE.DEVICE_IPINSTALL;
+                        reqObj.m_nSubCommand = SUB_REQ_TYPE.DEVICE;
+                        reqObj.m_nStorageUID = DEF_NETWORK.LOCAL_STORAGE_UID;
+                        reqObj.m_lstData.Add(device);
+                    }
+                    break;
+
+                case VNPE_COMMAND_ID.CMD_BACKUP_CALCULATE:
+                case VNPE_COMMAND_ID.CMD_BACKUP_MANUAL:
+                    {
+                        BackupManual backupManual = new BackupManual();
+                        backupManual.m_tRangeStartTime = NVRUtil.ConvertTimeTToDateTime((int)XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "range_start_time")));
+                        backupManual.m_tRangeEndTime = NVRUtil.ConvertTimeTToDateTime((int)XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "range_end_time")));
+                        backupManual.m_nFileFormat = (BACKUP_FILE_TYPE)XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "file_format"));
+                        backupManual.m_nDeviceType = (BACKUP_DEVICE_TYPE)XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "device"));
+                        backupManual.m_strPath = XMLHelper.GetAttribute(body, "path");
+                        if (backupManual.m_lstCameraUID == null)
+                            backupManual.m_lstCameraUID = new List<uint>();
+                        foreach (XElement cam in body.Elements("CAMERA"))
+                            backupManual.m_lstCameraUID.Add(XMLHelper.ToUInt32(XMLHelper.GetAttribute(cam, "uid")));
+                        reqObj.m_nCommand = command == (byte)VNPE_COMMAND_ID.CMD_BACKUP_MANUAL ? REQ_TYPE.BACKUP_MANUAL : REQ_TYPE.BACKUP_CALCULATE;
+                        reqObj.m_nStorageUID = DEF_NETWORK.LOCAL_STORAGE_UID;
+                        reqObj.m_lstData.Add(backupManual);
+                    }
+                    break;
+
+                case VNPE_COMMAND_ID.CMD_DELETE_RECORD_DATA:
+                case VNPE_COMMAND_ID.CMD_DEVICE_CONNECT:
+                case VNPE_COMMAND_ID.CMD_DEVICE_RECONNECT:
+                    {
+                        // The device (or camera) the master holds.
+                        Unit unit = GetUnitCopy(XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "uid")));
+                        if (unit == null)
+                            return null;
+                        switch ((VNPE_COMMAND_ID)command)
+                        {
+                            case VNPE_COMMAND_ID.CMD_DELETE_RECORD_DATA: reqObj.m_nCommand = REQ_TYPE.RECORD_DELETE; break;
+                            case VNPE_COMMAND_ID.CMD_DEVICE_CONNECT: reqObj.m_nCommand = REQ_TYPE.CONNECT_DEVICE; reqObj.m_nSubCommand = SUB_REQ_TYPE.DEVICE_CONNECT; break;
+                            default: reqObj.m_nCommand = REQ_TYPE.RECONNECT_DEVICE; break;
+                        }
+                        reqObj.m_nStorageUID = DEF_NETWORK.LOCAL_STORAGE_UID;
+                        reqObj.m_lstData.Add(unit);
+                    }
+                    break;
+
+                case VNPE_COMMAND_ID.CMD_EMAIL_TEST:
+                    {
+                        Unit email = ConvertXmlToUnit(body, null);
+                        if (email == null)
+                            return null;
+                        reqObj.m_nCommand = REQ_TYPE.EMAIL_TEST;
+                        reqObj.m_nSubCommand = SUB_REQ_TYPE.EMAIL;
+                        reqObj.m_nStorageUID = DEF_NETWORK.LOCAL_STORAGE_UID;
+                        reqObj.m_lstData.Add(email);
+                    }
+                    break;
+
+                case VNPE_COMMAND_ID.CMD_DDNS_TEST:
+                    {
+                        // NVR uid/oid, then DDNS_INFO with the settings to try.
+                        XElement ddns = body == null ? null : body.Element("DDNS_INFO");
+                        DDNSInfo ddnsInfo = new DDNSInfo();
+                        ddnsInfo.m_nUseDDNS = (int)XMLHelper.ToUInt32(XMLHelper.GetAttribute(ddns, "use_ddns"));
+                        reqObj.m_nCommand = REQ_TYPE.DDNS_TEST;
+                        reqObj.m_nSubCommand = SUB_REQ_TYPE.STORAGE_DDNS;
+                        reqObj.m_nStorageUID = XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "uid", DEF_NETWORK.LOCAL_STORAGE_UID.ToString()));
+                        reqObj.m_lstData.Add(ddnsInfo);
+                    }
+                    break;
+
+                case VNPE_COMMAND_ID.CMD_AUTO_DISK_DIST:
+                    reqObj.m_nCommand = REQ_TYPE.AUTO_DISK_DISTRIBUTE;
+                    reqObj.m_nSubCommand = SUB_REQ_TYPE.CAMERA_DISK;
+                    reqObj.m_nStorageUID = DEF_NETWORK.LOCAL_STORAGE_UID;
+                    break;
+
+                // Answered by the master itself (NTP server) or handed to the storage by the
+                // system manager; they carry no body.
+                case (VNPE_COMMAND_ID)CMD_NTP_SERVER_START: reqObj.m_nCommand = REQ_TYPE.NTP_SERVER_START; reqObj.m_nSubCommand = SUB_REQ_TYPE.NTP; break;
+                case (VNPE_COMMAND_ID)CMD_NTP_SERVER_STOP: reqObj.m_nCommand = REQ_TYPE.NTP_SERVER_STOP; reqObj.m_nSubCommand = SUB_REQ_TYPE.NTP; break;
+                case VNPE_COMMAND_ID.CMD_BACKUP_CANCEL: reqObj.m_nCommand = REQ_TYPE.BACKUP_CANCEL; break;
+                case VNPE_COMMAND_ID.CMD_GET_INTERNET_TIME: reqObj.m_nCommand = REQ_TYPE.GET_INTERNET_TIME; break;
+                case VNPE_COMMAND_ID.CMD_SYSTEM_SHUT_DOWN: reqObj.m_nCommand = REQ_TYPE.SYSTEM_SHUT_DOWN; break;
+                case VNPE_COMMAND_ID.CMD_SERVICE_RESTART: reqObj.m_nCommand = REQ_TYPE.SERVICE_RESTART; break;
+                case VNPE_COMMAND_ID.CMD_BACKUP_FTP_TEST: reqObj.m_nCommand = REQ_TYPE.BACKUP_FTP_TEST; break;
+                case VNPE_COMMAND_ID.CMD_WINDOWS_LOGON: reqObj.m_nCommand = REQ_TYPE.WINDOWS_LOGON; break;
+                case VNPE_COMMAND_ID.CMD_GET_IV_RULE: reqObj.m_nCommand = REQ_TYPE.IV_RULE_INFO; break;
+                case VNPE_COMMAND_ID.CMD_SW_UPGRADE: reqObj.m_nCommand = REQ_TYPE.SW_UPLOAD; break;
+                case VNPE_COMMAND_ID.CMD_OBJECT_LIST: reqObj.m_nCommand = REQ_TYPE.OBJECT_LIST; break;
+                case VNPE_COMMAND_ID.CMD_GET_CAPACITY: reqObj.m_nCommand = REQ_TYPE.CALC_ALL_AVAILABLE; break;
+                case VNPE_COMMAND_ID.CMD_PTZ_AREA_ZOOM:
+                case VNPE_COMMAND_ID.CMD_PTZ_ZOOM_1x:
+                case VNPE_COMMAND_ID.CMD_AREA_ZOOM_HISTORY: reqObj.m_nCommand = REQ_TYPE.PTZ_CONTROL; break;
+                case (VNPE_COMMAND_ID)CMD_DEVICE_POWER_RESTART: reqObj.m_nCommand = REQ_TYPE.DEVICE_POWER_RESTART; break;
+                case (VNPE_COMMAND_ID)CMD_PANORAMA_GET: reqObj.m_nCommand = REQ_TYPE.PANORAMA_GET; break;
+                case (VNPE_COMMAND_ID)CMD_PANORAMA_CREATE: reqObj.m_nCommand = REQ_TYPE.PANORAMA_CREATE; break;
+                case (VNPE_COMMAND_ID)CMD_PTZ_IMAGE_GET: reqObj.m_nCommand = REQ_TYPE.PTZ_IMAGE_GET; break;
+                case (VNPE_COMMAND_ID)CMD_GET_EXTERNAL_CONTROL_INFO: reqObj.m_nCommand = REQ_TYPE.GET_EXTERNAL_CONTROL_INFO; break;
+                case (VNPE_COMMAND_ID)CMD_EXTERNAL_CONTROL: reqObj.m_nCommand = REQ_TYPE.EXTERNAL_CONTROL; break;
+                case (VNPE_COMMAND_ID)CMD_PTZ_GET_POS: reqObj.m_nCommand = REQ_TYPE.PTZ_GET_POS; break;
+                case (VNPE_COMMAND_ID)CMD_PTZ_SET_POS: reqObj.m_nCommand = REQ_TYPE.PTZ_SET_POS; break;
+                case (VNPE_COMMAND_ID)CMD_PTZ_GET_POS_SPEED: reqObj.m_nCommand = REQ_TYPE.PTZ_GET_POS_SPEED; break;
+                case (VNPE_COMMAND_ID)CMD_PTZ_SET_POS_SPEED: reqObj.m_nCommand = REQ_TYPE.PTZ_SET_POS_SPEED; break;
+
                 default:
                     return null;
             }
 
             MstrClientMan.GetInstance().RequestToSysMan(reqObj);
+
+            // The system manager answers a log search with the rows alone; the answer's LOG_LIST
+            // starts with the search and the number of rows.
+            if (reqObj.m_nCommand == REQ_TYPE.REQ_LOG_GET && reqObj.m_nResCode == RES_CODE.SUCCESS
+                && (reqObj.m_lstData.Count == 0 || !(reqObj.m_lstData[0] is SystemLog)))
+            {
+                reqObj.m_nParam = reqObj.m_lstData.Count;
+                reqObj.m_lstData.Insert(0, sysLog);
+            }
             return reqObj;
         }
 
+        /// <summary>The update's sub-command as the system manager names it.</summary>
+        private SUB_REQ_TYPE GetUpdateSubType(byte commandSub)
+        {
+            switch ((VNPE_SUB_COMMAND_ID)commandSub)
+            {
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_NVR_REGISTER: return SUB_REQ_TYPE.SUB_RT_STORAGE_REG;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_NVR_RECORD: return SUB_REQ_TYPE.SUB_RT_STORAGE_RECORD;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_NVR_NETWORK: return SUB_REQ_TYPE.SUB_RT_STORAGE_ETC;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_NVR_DDNS: return SUB_REQ_TYPE.SUB_RT_STORAGE_DDNS;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_NVR_DISK_ALLOC:
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_DISK_CHANGED: return SUB_REQ_TYPE.SUB_RT_STORAGE_DISK;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_DEVICE:
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_DEVICE_REGISTER: return SUB_REQ_TYPE.SUB_RT_CAMERA_DEVICE;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_CAMERA: return SUB_REQ_TYPE.SUB_RT_CAMERA_BASIC;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_CAMERA_ACTIVATE: return SUB_REQ_TYPE.SUB_RT_CAMERA_ACTIVATE;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_CAMERA_AV: return SUB_REQ_TYPE.SUB_RT_CAMERA_AV;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_CAMERA_REC_EVENT: return SUB_REQ_TYPE.SUB_RT_CAMERA_REC_EVENT;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_CAMERA_SCHEDULE: return SUB_REQ_TYPE.SUB_RT_CAMERA_SCHEDULE;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_CAMERA_EVENT: return SUB_REQ_TYPE.SUB_RT_CAMERA_EVENT;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_CAMERA_RECORD: return SUB_REQ_TYPE.SUB_RT_CAMERA_RECORD;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_CAMERA_DISK: return SUB_REQ_TYPE.SUB_RT_CAMERA_DISK;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_VIDEO_INFO: return SUB_REQ_TYPE.SUB_RT_VIDEOINFO;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_EVENT_ALARM_PRESET: return SUB_REQ_TYPE.SUB_RT_ALARM_PRESET;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_SCHEDULE: return SUB_REQ_TYPE.SCHEDULE;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_HOLIDAY: return SUB_REQ_TYPE.HOLIDAY;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_EMAIL: return SUB_REQ_TYPE.EMAIL;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_BACKUP_SCHEDULE: return SUB_REQ_TYPE.SUB_RT_E_BACKUP_SCHEDULE;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_BACKUP_COMMON: return SUB_REQ_TYPE.SUB_RT_E_BACKUP_COMMON;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_SCHEDULE_REMOTE_BACKUP: return SUB_REQ_TYPE.SUB_RT_E_BACKUP_SCHEDULE_CAMERA;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_EVENT_SOUND: return SUB_REQ_TYPE.SUB_RT_STORAGE_EVENT;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_USERGROUP: return SUB_REQ_TYPE.SUB_RT_USERGROUP;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_USER: return SUB_REQ_TYPE.SUB_RT_USER;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_SYSTEM_SETTING: return SUB_REQ_TYPE.SUB_RT_SYSTEM_SETTING;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_SYSTEM_LOG: return SUB_REQ_TYPE.SUB_RT_SYSLOG_RECORD;
+                case VNPE_SUB_COMMAND_ID.CMD_SUB_SYSTEM_NTP: return SUB_REQ_TYPE.SUB_RT_TIMEZONE;
+                default: return SUB_REQ_TYPE.NONE;
+            }
+        }
+
         /// <summary>
-        /// A new object as the client describes it (the attributes of its VNP_* object); only the
-        /// kinds a client creates on the master: cameras.
+        /// The objects of a body: the root, or each CAMERA of a CAMERA_LIST (VIDEO_INFO and
+        /// ALARM_PRESET: their one child). An update starts from a copy of the unit the master holds.
         /// </summary>
-        private Unit ConvertXmlToUnit(XElement body)
+        private List<Unit> ConvertXmlToUnitList(XElement body, bool bUpdate)
+        {
+            List<Unit> lstUnit = new List<Unit>();
+            if (body == null)
+                return lstUnit;
+
+            List<XElement> lstElement = new List<XElement>();
+            switch (body.Name.LocalName)
+            {
+                case "CAMERA_LIST":
+                case "VIDEO_INFO":
+                case "ALARM_PRESET":
+                    lstElement.AddRange(body.Elements());
+                    break;
+                default:
+                    lstElement.Add(body);
+                    break;
+            }
+
+            foreach (XElement element in lstElement)
+            {
+                Unit baseUnit = null;
+                if (bUpdate)
+                {
+                    baseUnit = GetUnitCopy(XMLHelper.ToUInt32(XMLHelper.GetAttribute(element, "uid")));
+                    if (baseUnit == null)
+                        continue;
+                }
+                Unit unit = ConvertXmlToUnit(element, baseUnit);
+                if (unit != null)
+                    lstUnit.Add(unit);
+            }
+            return lstUnit;
+        }
+
+        /// <summary>
+        /// A copy of the unit of the master's object list (null when it holds none), so that an
+        /// update changes nothing before the system manager takes it.
+        /// </summary>
+        private Unit GetUnitCopy(uint uid)
+        {
+            RequestObj reqObj = new RequestObj();
+            reqObj.m_nCommand = REQ_TYPE.REQ_OBJECT_INFO;
+            reqObj.m_bSyncResponse = true;
+            reqObj.m_lstData.Add(new Unit { m_nUID = uid });
+            MstrClientMan.GetInstance().RequestToSysMan(reqObj);
+            if (reqObj.m_nResCode != RES_CODE.SUCCESS || reqObj.m_lstData.Count == 0)
+                return null;
+
+            Unit unit = reqObj.m_lstData[0] as Unit;
+            if (unit is Camera) return ((Camera)unit).Copy();
+            if (unit is Device) return ((Device)unit).Copy();
+            if (unit is User) return ((User)unit).Copy();
+            if (unit is AlarmIn) return ((AlarmIn)unit).Copy();
+            if (unit is StorageServer) return ((StorageServer)unit).Copy();
+            if (unit is MasterServer) return ((MasterServer)unit).Copy();
+            // Kinds without a copy start anew from what identifies them.
+            Unit fresh = (Unit)Activator.CreateInstance(unit.GetType());
+            fresh.m_nUID = unit.m_nUID;
+            fresh.m_nType = unit.m_nType;
+            fresh.m_strName = unit.m_strName;
+            fresh.m_nParentLID = unit.m_nParentLID;
+            fresh.m_nParentPID = unit.m_nParentPID;
+            return fresh;
+        }
+
+        /// <summary>
+        /// An object as the client describes it (the attributes of its VNP_* object, by element
+        /// name): the attributes it carries are set on unit (a new unit when null).
+        /// </summary>
+        private Unit ConvertXmlToUnit(XElement body, Unit unit)
         {
             if (body == null)
                 return null;
@@ -84,20 +438,160 @@ namespace DllMstrClientMan
             {
                 case "CAMERA":
                     {
-                        Camera camera = new Camera();
+                        Camera camera = unit as Camera ?? new Camera();
                         camera.m_nType = UNIT_TYPE.CAMERA;
-                        camera.m_nUID = XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "uid"));
-                        camera.m_strName = XMLHelper.GetAttribute(body, "name");
-                        camera.m_nParentPID = XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "parent_p_uid"));
-                        camera.m_nParentLID = XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "parent_l_uid"));
-                        camera.m_byteOID = ConvertHexToOID(XMLHelper.GetAttribute(body, "oid"));
-                        camera.m_bVideoOn = (int)XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "video_on"));
-                        camera.m_bAudioOn = (int)XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "audio_on"));
-                        camera.m_bCovert = (int)XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "covert_on"));
+                        SetBaseUnit(body, camera);
+                        camera.m_byteOID = GetOID(body, camera.m_byteOID);
+                        camera.m_bVideoOn = GetInt(body, "video_on", camera.m_bVideoOn);
+                        camera.m_bAudioOn = GetInt(body, "audio_on", camera.m_bAudioOn);
+                        camera.m_bCovert = GetInt(body, "covert_on", camera.m_bCovert);
                         return camera;
                     }
+                case "DEVICE":
+                    {
+                        // The client's device kinds (DVR 1, encoder 2, IP dome 3) are the unit types.
+                        Device device = unit as Device ?? new Device();
+                        device.m_nType = GetUnitType(XMLHelper.GetAttribute(body, "type"), device.m_nType);
+                        SetBaseUnit(body, device);
+                        device.m_byteOID = GetOID(body, device.m_byteOID);
+                        device.m_bReconnect = GetInt(body, "reconnect", device.m_bReconnect ? 1 : 0) != 0;
+                        return device;
+                    }
+                case "USER_GROUP":
+                case "USER":
+                    {
+                        User user = unit as User ?? new User();
+                        user.m_nType = GetUnitType(XMLHelper.GetAttribute(body, "type"), user.m_nType);
+                        SetBaseUnit(body, user);
+                        string password = XMLHelper.GetAttribute(body, "password", null);
+                        if (password != null)
+                            user.m_strPassword = Encrypt.DecryptString(password);
+                        user.m_strPhone = XMLHelper.GetAttribute(body, "phone", user.m_strPhone);
+                        user.m_strEmail = XMLHelper.GetAttribute(body, "email", user.m_strEmail);
+                        user.m_nFuncPermission = (USER_CAP)GetInt(body, "func_permission", (int)user.m_nFuncPermission);
+                        user.m_nDepthL = GetInt(body, "depth_l", user.m_nDepthL);
+                        if (body.Element("CAMERA") != null)
+                        {
+                            user.m_lstAuthCameraUID.Clear();
+                            foreach (XElement cam in body.Elements("CAMERA"))
+                                user.m_lstAuthCameraUID.Add(XMLHelper.ToUInt32(XMLHelper.GetAttribute(cam, "uid")));
+                        }
+                        return user;
+                    }
+                case "SCHEDULE":
+                    {
+                        ScheduleRecord schedule = unit as ScheduleRecord ?? new ScheduleRecord();
+                        schedule.m_nType = UNIT_TYPE.SCHEDULE;
+                        SetBaseUnit(body, schedule);
+                        foreach (XElement line in body.Elements("SCHEDULE_LINE"))
+                        {
+                            ScheduleLine scheduleLine = new ScheduleLine();
+                            scheduleLine.m_nType = UNIT_TYPE.SCHEDULE_LINE;
+                            scheduleLine.m_nParentLID = schedule.m_nUID;
+                            scheduleLine.m_nDayOfWeek = GetInt(line, "dayofweek", 0);
+                            scheduleLine.m_nStartHour = GetInt(line, "start_hour", 0);
+                            scheduleLine.m_nStartMin = GetInt(line, "start_minute", 0);
+                            scheduleLine.m_nEndHour = GetInt(line, "end_hour", 0);
+                            scheduleLine.m_nEndMin = GetInt(line, "end_minute", 0);
+                            scheduleLine.m_ScheduleType = (SCHEDULE_TYPE)GetInt(line, "rec_type", 0);
+                            if (scheduleLine.m_nDayOfWeek >= 0 && scheduleLine.m_nDayOfWeek < schedule.m_aScheduleLineList.Length)
+                                schedule.m_aScheduleLineList[scheduleLine.m_nDayOfWeek].Add(scheduleLine);
+                        }
+                        return schedule;
+                    }
+                case "HOLIDAY":
+                    {
+                        Holiday holiday = unit as Holiday ?? new Holiday();
+                        holiday.m_nType = UNIT_TYPE.HOLIDAY;
+                        SetBaseUnit(body, holiday);
+                        return holiday;
+                    }
+                case "EMAIL":
+                    {
+                        Email email = unit as Email ?? new Email();
+                        email.m_nType = UNIT_TYPE.EMAIL;
+                        SetBaseUnit(body, email);
+                        email.m_strSubject = XMLHelper.GetAttribute(body, "subject", email.m_strSubject);
+                        email.m_strSenderName = XMLHelper.GetAttribute(body, "sender_name", email.m_strSenderName);
+                        email.m_strSenderAddr = XMLHelper.GetAttribute(body, "sender_address", email.m_strSenderAddr);
+                        email.m_strSenderServer = XMLHelper.GetAttribute(body, "sender_server", email.m_strSenderServer);
+                        email.m_nSMTPPort = GetInt(body, "smtp_port", email.m_nSMTPPort);
+                        foreach (XElement receiver in body.Elements("RECEIVER"))
+                            email.m_lstReceiver.Add(new EmailReceiver { m_nUID = XMLHelper.ToUInt32(XMLHelper.GetAttribute(receiver, "uid")), m_strName = XMLHelper.GetAttribute(receiver, "name"), m_strAddress = XMLHelper.GetAttribute(receiver, "name") });
+                        foreach (XElement cc in body.Elements("CC"))
+                            email.m_lstCC.Add(new EmailCC { m_nUID = XMLHelper.ToUInt32(XMLHelper.GetAttribute(cc, "uid")), m_strName = XMLHelper.GetAttribute(cc, "name"), m_strAddress = XMLHelper.GetAttribute(cc, "name") });
+                        foreach (XElement cam in body.Elements("CAMERA"))
+                            email.m_lstCamera.Add(new Camera { m_nType = UNIT_TYPE.CAMERA, m_nUID = XMLHelper.ToUInt32(XMLHelper.GetAttribute(cam, "camera_uid")) });
+                        return email;
+                    }
+                case "BACKUP_SCHEDULE":
+                    {
+                        BackupSchedule backupSchedule = unit as BackupSchedule ?? new BackupSchedule();
+                        backupSchedule.m_nType = UNIT_TYPE.BACKUP_SCHEDULE;
+                        SetBaseUnit(body, backupSchedule);
+                        if (body.Element("CAMERA") != null)
+                        {
+                            backupSchedule.m_lstCameraUID.Clear();
+                            foreach (XElement cam in body.Elements("CAMERA"))
+                                backupSchedule.m_lstCameraUID.Add(XMLHelper.ToUInt32(XMLHelper.GetAttribute(cam, "uid")));
+                        }
+                        return backupSchedule;
+                    }
+                case "ALARM_IN":
+                case "ALARM":
+                    {
+                        AlarmIn alarmIn = unit as AlarmIn ?? new AlarmIn();
+                        alarmIn.m_nType = UNIT_TYPE.ALARM_IN;
+                        SetBaseUnit(body, alarmIn);
+                        alarmIn.m_byteOID = GetOID(body, alarmIn.m_byteOID);
+                        return alarmIn;
+                    }
+                case "NVR":
+                    {
+                        StorageServer storage = unit as StorageServer ?? new StorageServer();
+                        storage.m_nType = UNIT_TYPE.STORAGE_SERVER;
+                        SetBaseUnit(body, storage);
+                        return storage;
+                    }
                 default:
-                    return null;
+                    // VIDEO_SETTING and the storage's sub-settings have no unit of their own here.
+                    return unit;
+            }
+        }
+
+        /// <summary>uid, name, description and the two parents of every VNP_* object.</summary>
+        private void SetBaseUnit(XElement body, Unit unit)
+        {
+            unit.m_nUID = XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "uid", unit.m_nUID.ToString()));
+            unit.m_strName = XMLHelper.GetAttribute(body, "name", unit.m_strName);
+            unit.m_strDescription = XMLHelper.GetAttribute(body, "description", unit.m_strDescription);
+            unit.m_nParentLID = XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "parent_l_uid", unit.m_nParentLID.ToString()));
+            unit.m_nParentPID = XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "parent_p_uid", unit.m_nParentPID.ToString()));
+        }
+
+        private int GetInt(XElement body, string name, int current)
+        {
+            return (int)XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, name, current.ToString()));
+        }
+
+        private byte[] GetOID(XElement body, byte[] current)
+        {
+            string hex = XMLHelper.GetAttribute(body, "oid", null);
+            return hex == null ? current : ConvertHexToOID(hex);
+        }
+
+        /// <summary>The client's object type (VNPE_DEVICE_TYPE) as the master's unit type.</summary>
+        private UNIT_TYPE GetUnitType(string type, UNIT_TYPE current)
+        {
+            switch (XMLHelper.ToUInt32(type))
+            {
+                case 0x01: return UNIT_TYPE.DVR;
+                case 0x02: return UNIT_TYPE.ENCODER;
+                case 0x03: return UNIT_TYPE.IPCAM;
+                case 0x21: return UNIT_TYPE.USER;
+                case 0x22: return UNIT_TYPE.USER_GROUP;
+                case 0x41: return UNIT_TYPE.NIW;
+                default: return current;
             }
         }
 

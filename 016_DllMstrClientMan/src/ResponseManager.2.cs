@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 
 using CommonLib;
 using CommonLib.Units;
@@ -15,6 +16,9 @@ namespace DllMstrClientMan
     /// </summary>
     partial class ResponseManager
     {
+        /// <summary>event_type written on the objects of the answer being converted.</summary>
+        byte m_nObjEventType = VNP_EVENT_TYPE.LOAD;
+
         /// <summary>Body of the answer to reqObj (null when the answer has none).</summary>
         public byte[] ConvertResObjToWXMLPacket(RequestObj reqObj)
         {
@@ -31,6 +35,9 @@ namespace DllMstrClientMan
                 case REQ_TYPE.DELETE_OBJECT:
                 case REQ_TYPE.UPDATE_OBJECT:
                     {
+                        // The caller's list takes deleted and changed objects as such.
+                        m_nObjEventType = reqObj.m_nCommand == REQ_TYPE.DELETE_OBJECT ? VNP_EVENT_TYPE.DELETED
+                            : reqObj.m_nCommand == REQ_TYPE.UPDATE_OBJECT ? VNP_EVENT_TYPE.CHANGED : VNP_EVENT_TYPE.LOAD;
                         XMLHelper xmlHelper = new XMLHelper("OBJECT_LIST");
                         foreach (BaseObj obj in reqObj.m_lstData)
                         {
@@ -38,12 +45,65 @@ namespace DllMstrClientMan
                             if (unit != null)
                                 ConvertUnitToWXML(xmlHelper, unit, reqObj.m_nCommand);
                         }
+                        m_nObjEventType = VNP_EVENT_TYPE.LOAD;
+                        return xmlHelper.XmlToArray();
+                    }
+
+                case REQ_TYPE.REQ_OBJECT_INFO:
+                    if (reqObj.m_nSubCommand == SUB_REQ_TYPE.STORAGE_DISK_ALLOC)
+                        return ConvertDiskListToWXMLPacket(reqObj);
+                    if (reqObj.m_nSubCommand == SUB_REQ_TYPE.CAMERA_REC_EXP_HOUR)
+                        return ConvertCameraRecHourListToWXMLPacket(reqObj);
+                    return null;
+
+                case REQ_TYPE.REQ_CONFIG_EXPORT:
+                    {
+                        // The XML, a line end (where the client looks for the end of the XML), then
+                        // the file.
+                        CfgExport cfgExport = (CfgExport)reqObj.m_lstData[0];
+                        cfgExport.m_nFileSize = (uint)new FileInfo(cfgExport.m_strFileName2).Length;
+                        return XMLHelper.SumArray(new byte[][] { ConvertCfgExportToWXMLPacket(reqObj), new byte[] { 0x0D, 0x0A }, ConvertCfgExportFileToPacket(reqObj) });
+                    }
+
+                case REQ_TYPE.REQ_CONFIG_IMPORT:
+                    return ConvertCfgImportToWXMLPacket(reqObj);
+
+                case REQ_TYPE.REQ_LOG_GET:
+                    return ConvertLogListToWXMLPacket(reqObj);
+
+                case REQ_TYPE.BACKUP_CALCULATE:
+                    return ConvertBackupCalcToWXMLPacket(reqObj);
+
+                case REQ_TYPE.BACKUP_MANUAL:
+                    return ConvertBackupManualToWXMLPacket(reqObj);
+
+                case REQ_TYPE.GET_ABS_SETUP_AUTH:
+                    {
+                        XMLHelper xmlHelper = new XMLHelper("SETUP_AUTH");
+                        xmlHelper.SetAttribute("result", 1);
                         return xmlHelper.XmlToArray();
                     }
 
                 default:
                     return null;
             }
+        }
+
+        /// <summary>
+        /// Body of a failure answer: the empty root of the answer's body, which the client parses
+        /// as it parses a successful one.
+        /// </summary>
+        public byte[] ConvertFailToWXMLPacket(byte command)
+        {
+            string root;
+            switch ((VNPE_COMMAND_ID)command)
+            {
+                case VNPE_COMMAND_ID.CMD_CONFIG_EXPORT: root = "CONFIG_EXPORT"; break;
+                case VNPE_COMMAND_ID.CMD_CONFIG_IMPORT: root = "CONFIG_IMPORT"; break;
+                case VNPE_COMMAND_ID.CMD_LOG_SEARCH: root = "LOG_LIST"; break;
+                default: root = "OBJECT_LIST"; break;
+            }
+            return new XMLHelper(root).XmlToArray();
         }
 
         /// <summary>The client's command code of a request kind (for answers that come late).</summary>
@@ -56,6 +116,8 @@ namespace DllMstrClientMan
                 case REQ_TYPE.UPDATE_OBJECT: return (byte)VNPE_COMMAND_ID.CMD_UPDATE_OBJECT;
                 case REQ_TYPE.GET: return (byte)VNPE_COMMAND_ID.CMD_GET_OBJECT;
                 case REQ_TYPE.LOGIN: return (byte)VNPE_COMMAND_ID.CMD_LOGIN;
+                case REQ_TYPE.REQ_CONFIG_IMPORT: return (byte)VNPE_COMMAND_ID.CMD_CONFIG_IMPORT;
+                case REQ_TYPE.REQ_SYSTEM_INIT: return (byte)VNPE_COMMAND_ID.CMD_SYSTEM_INIT;
                 default: return (byte)VNPE_COMMAND_ID.CMD_NONE;
             }
         }
@@ -94,7 +156,7 @@ namespace DllMstrClientMan
             xmlhelper.SetAttribute("type", unit.m_nType == UNIT_TYPE.USER ? VNP_OBJ_TYPE.USER : GetVNPObjType(unit.m_nType));
             xmlhelper.SetAttributeEx("name", unit.m_strName);
             xmlhelper.SetAttribute("status", (ushort)unit.m_nStatus);
-            xmlhelper.SetAttribute("event_type", VNP_EVENT_TYPE.LOAD);
+            xmlhelper.SetAttribute("event_type", m_nObjEventType);
             xmlhelper.SetAttribute("parent_l_uid", unit.m_nParentLID);
             xmlhelper.SetAttribute("parent_p_uid", unit.m_nParentPID);
         }

@@ -370,15 +370,21 @@ namespace DllMstrSysMan
 
         /// <summary>
         /// Create and delete go to the storage first; its answer (OnResponse) changes the object
-        /// list and the DB. A delete of a unit the list does not hold is refused here.
+        /// list and the DB. A delete of a unit the list does not hold is refused here; a delete
+        /// names only the uid, and the storage gets the unit the list holds.
         /// </summary>
         private RET_TYPE RequestUnitToStorage(RequestObj reqObj)
         {
             Unit unit = reqObj.m_lstData[0] as Unit;
-            if (reqObj.m_nCommand == REQ_TYPE.DELETE_OBJECT && GetUnitFromObjlist(unit.m_nUID) == null)
+            if (reqObj.m_nCommand == REQ_TYPE.DELETE_OBJECT)
             {
-                reqObj.m_nResCode = RES_CODE.NOT_FOUND;
-                return RET_TYPE.RET_FAILURE;
+                unit = GetUnitFromObjlist(unit.m_nUID);
+                if (unit == null)
+                {
+                    reqObj.m_nResCode = RES_CODE.NOT_FOUND;
+                    return RET_TYPE.RET_FAILURE;
+                }
+                reqObj.m_lstData[0] = unit;
             }
             if (reqObj.m_nStorageUID == 0)
                 reqObj.m_nStorageUID = DEF_NETWORK.LOCAL_STORAGE_UID;

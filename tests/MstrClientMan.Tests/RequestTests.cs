@@ -1,0 +1,240 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using CommonLib;
+using CommonLib.Units;
+using DataMan.Enumerations;
+using DataMan.EventArgs;
+using DataMan.Structs;
+using DllDBMan;
+using Xunit;
+
+namespace MstrClientMan.Tests
+{
+    /// <summary>The requests DataMan sends the master, through the client manager's RequestManager.</summary>
+    [Collection("master")]
+    public class RequestTests
+    {
+        private readonly Master m;
+        public RequestTests(Master master) { m = master; }
+
+        /// <summary>Answers of one DataMan client, each taken once.</summary>
+        private class Answers
+        {
+            private readonly List<DeviceEventArgs> m_lst = new List<DeviceEventArgs>();
+            public readonly Client C;
+
+            public Answers(Client c)
+            {
+                C = c;
+                c.Dm.Response += (g, s, e) => { if (g == c.Group) lock (m_lst) { m_lst.Add(e); Monitor.PulseAll(m_lst); } };
+            }
+
+            public DeviceEventArgs Take(Func<DeviceEventArgs, bool> match, int seconds = 30)
+            {
+                DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+                lock (m_lst)
+                {
+                    while (true)
+                    {
+                        DeviceEventArgs e = m_lst.FirstOrDefault(match);
+                        if (e != null)
+                        {
+                            m_lst.Remove(e);
+                            return e;
+                        }
+                        TimeSpan left = end - DateTime.UtcNow;
+                        if (left <= TimeSpan.Zero)
+                            return null;
+                        Monitor.Wait(m_lst, left);
+                    }
+                }
+            }
+
+            /// <summary>
+            /// Once DataMan has the object list it connects the storage, and while it finds none it
+            /// drops its master session now and then: a request lost with the session is sent again.
+            /// </summary>
+            public DeviceEventArgs Ask(Action<Client> send, Func<DeviceEventArgs, bool> match)
+            {
+                for (int i = 0; i < 8; i++)
+                {
+                    send(C);
+                    DeviceEventArgs e = Take(match, 10);
+                    if (e != null)
+                        return e;
+                }
+                return null;
+            }
+        }
+
+        /// <summary>A client logged in behind the licence (a licence change drops the sessions: once per test).</summary>
+        private Answers LoggedIn(bool licence = true)
+        {
+            if (licence)
+                m.Licence(EVENT_TYPE.DEVICE_LICENSE_CHANGED);
+            User admin = m.Admin();
+            Client c = new Client();
+            Answers a = new Answers(c);
+            Assert.Equal(ResponseCode.Authenticate_OK, c.Connect(admin.m_strName, admin.m_strPassword).ResponseCode);
+            return a;
+        }
+
+        /// <summary>A client with the object list (the storage unit the config and disk requests name).</summary>
+        private Answers WithObjectList()
+        {
+            Answers a = LoggedIn();
+            Assert.NotNull(a.Ask(c => c.Dm.RequestObjectList(c.Group, global::DataMan.Seq.Increment()), e => e.ResponseCode == ResponseCode.ObjectList_OK));
+            return a;
+        }
+
+        private static string Name(VNP_BASE_UNIT o) { return Encoding.UTF8.GetString(o.name).TrimEnd('\0'); }
+
+        private static List<Unit> Db(QUERY_MODE mode)
+        {
+            RequestDBObj req = new RequestDBObj();
+            req.m_nQryMode = mode;
+            DBManager.GetInstance().Request(req);
+            return req.m_lstData.OfType<Unit>().ToList();
+        }
+
+        private static Func<DeviceEventArgs, bool> Is(ResponseCode ok, ResponseCode failed, string name = null)
+        {
+            return e => (e.ResponseCode == ok || e.ResponseCode == failed)
+                && (name == null || e.Data is List<VNP_BASE_UNIT> && ((List<VNP_BASE_UNIT>)e.Data).Any(o => Name(o) == name));
+        }
+
+        /// <summary>
+        /// Create, modify and delete of one object kind by client a: a gets each _OK, the DB holds
+        /// the change, b's object list follows through the events.
+        /// </summary>
+        private void CreateModifyDelete(Answers a, Client b, VNP_BASE_UNIT obj, byte sub, QUERY_MODE dbMode)
+        {
+            string name = Name(obj);
+            a.C.Dm.RequestCreateObject(a.C.Group, obj, sub);
+            DeviceEventArgs created = a.Take(Is(ResponseCode.CreateObject_OK, ResponseCode.CreateObject_Failed, name));
+            Assert.Equal(ResponseCode.CreateObject_OK, created.ResponseCode);
+            uint uid = ((List<VNP_BASE_UNIT>)created.Data).First(o => Name(o) == name).uid;
+            Assert.Contains(Db(dbMode), u => u.m_nUID == uid && u.m_strName == name);
+            Assert.NotNull(b.WaitEvent(e => b.Dm.GetAllObjects(b.Group).Any(o => o.uid == uid && o.type == obj.type && Name(o) == name)));
+
+            obj.uid = uid;
+            obj.name = Encoding.UTF8.GetBytes(name + "-2");
+            a.C.Dm.RequestChangeObject(a.C.Group, obj, sub);
+            Assert.Equal(ResponseCode.ChangeObject_OK, a.Take(Is(ResponseCode.ChangeObject_OK, ResponseCode.ChangeObject_Failed)).ResponseCode);
+            Assert.Contains(Db(dbMode), u => u.m_nUID == uid && u.m_strName == name + "-2");
+            Assert.NotNull(b.WaitEvent(e => b.Dm.GetAllObjects(b.Group).Any(o => o.uid == uid && Name(o) == name + "-2")));
+
+            a.C.Dm.RequestDeleteObject(a.C.Group, obj, sub);
+            Assert.Equal(ResponseCode.DeleteObject_OK, a.Take(Is(ResponseCode.DeleteObject_OK, ResponseCode.DeleteObject_Failed)).ResponseCode);
+            Assert.DoesNotContain(Db(dbMode), u => u.m_nUID == uid);
+            Assert.NotNull(b.WaitEvent(e => !b.Dm.GetAllObjects(b.Group).Any(o => o.uid == uid && o.type == obj.type)));
+        }
+
+        [Fact]
+        public void DeviceAndCameraCreatedChangedAndDeleted()
+        {
+            Answers a = LoggedIn();
+            using (a.C)
+            using (Client b = LoggedIn(false).C)
+            {
+                VNP_DEVICE device = new VNP_DEVICE();
+                device.type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_ENCODER;
+                device.name = Encoding.UTF8.GetBytes("dev-crud");
+                device.parent_p_uid = DEF_NETWORK.LOCAL_STORAGE_UID;
+                CreateModifyDelete(a, b, device, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_DEVICE, QUERY_MODE.QM_SELECT_EVENT_SERVER_LIST);
+
+                VNP_CAMERA cam = new VNP_CAMERA();
+                cam.type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_CAMERA;
+                cam.name = Encoding.UTF8.GetBytes("cam-crud");
+                cam.parent_p_uid = DEF_NETWORK.LOCAL_STORAGE_UID;
+                cam.oid = Guid.NewGuid().ToByteArray().Take(10).ToArray();
+                CreateModifyDelete(a, b, cam, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_CAMERA, QUERY_MODE.QM_SELECT_CAMERA_LIST);
+            }
+        }
+
+        [Fact]
+        public void UserAndGroupCreatedChangedAndDeleted()
+        {
+            Answers a = LoggedIn();
+            using (a.C)
+            using (Client b = LoggedIn(false).C)
+            {
+                VNP_USER group = new VNP_USER { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_USER_GROUP, name = Encoding.UTF8.GetBytes("group-crud"), email = "", phone = "" };
+                CreateModifyDelete(a, b, group, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_USERGROUP, QUERY_MODE.QM_SELECT_USER_GROUP_LIST_and_USER_LIST);
+
+                VNP_USER user = new VNP_USER { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_USER, name = Encoding.UTF8.GetBytes("user-crud"), email = "", phone = "",
+                    password = Encoding.UTF8.GetBytes("pw-1"), parent_l_uid = DEF_NETWORK.DEFAULT_ADMIN_GROUP_UID };
+                CreateModifyDelete(a, b, user, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_USERGROUP, QUERY_MODE.QM_SELECT_USER_GROUP_LIST_and_USER_LIST);
+            }
+        }
+
+        [Fact]
+        public void UnknownUidFailsAndBothSessionsStayUp()
+        {
+            Answers a = LoggedIn();
+            Answers b = LoggedIn(false);
+            using (a.C)
+            using (b.C)
+            {
+                VNP_CAMERA unknown = new VNP_CAMERA { uid = 987654, type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_CAMERA };
+                a.C.Dm.RequestDeleteObject(a.C.Group, unknown, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_CAMERA);
+                Assert.Equal(ResponseCode.DeleteObject_Failed, a.Take(Is(ResponseCode.DeleteObject_OK, ResponseCode.DeleteObject_Failed)).ResponseCode);
+                a.C.Dm.RequestChangeObject(a.C.Group, unknown, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_CAMERA);
+                Assert.Equal(ResponseCode.ChangeObject_Failed, a.Take(Is(ResponseCode.ChangeObject_OK, ResponseCode.ChangeObject_Failed)).ResponseCode);
+
+                foreach (Answers c in new[] { a, b })
+                {
+                    c.C.Dm.RequestGetTimeZoneInformation(c.C.Group);
+                    Assert.NotNull(c.Take(e => e.ResponseCode == ResponseCode.TimezoneInfo_OK));
+                }
+                Assert.Null(a.Take(e => e.ResponseCode == ResponseCode.Disconnect_OK, 0));
+            }
+        }
+
+        [Fact]
+        public void ConfigExportedThenImported()
+        {
+            Answers a = WithObjectList();
+            using (a.C)
+            {
+                // The file name as a Windows client writes it; the master keeps the export under its own folder.
+                string name = "C:\\Config\\export_" + Guid.NewGuid().ToString("N") + ".cab";
+                DeviceEventArgs exported = a.Ask(c => c.Dm.RequestConfigExport(c.Group, DEF_NETWORK.LOCAL_STORAGE_UID, Encoding.UTF8.GetBytes(name)),
+                    Is(ResponseCode.ConfigExport_OK, ResponseCode.ConfigExport_Failed));
+                Assert.Equal(ResponseCode.ConfigExport_OK, exported.ResponseCode);
+                byte[] cab = (byte[])exported.Data;
+                Assert.Equal("MSCF", Encoding.ASCII.GetString(cab, 0, 4));
+                string path = Path.Combine(Path.GetTempPath(), "import_" + Guid.NewGuid().ToString("N") + ".cab");
+                File.WriteAllBytes(path, cab);
+
+                DeviceEventArgs imported = a.Ask(c => c.Dm.RequestConfigImport(c.Group, DEF_NETWORK.LOCAL_STORAGE_UID, (uint)CFG_IMPORT_TYPE.SYSTEM, Encoding.UTF8.GetBytes(name), File.OpenRead(path)),
+                    Is(ResponseCode.ConfigImport_OK, ResponseCode.ConfigImport_Failed));
+                Assert.Equal(ResponseCode.ConfigImport_OK, imported.ResponseCode);
+            }
+        }
+
+        [Fact]
+        public void LogSearchCapacityQueryAndNtpServer()
+        {
+            Answers a = WithObjectList();
+            using (a.C)
+            {
+                int now = (int)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
+                DeviceEventArgs logs = a.Ask(c => c.Dm.RequestLogSearch(c.Group, DEF_NETWORK.LOCAL_STORAGE_UID, now - 86400, now + 86400, (int)LOG_FILTER_TYPE.ALL),
+                    Is(ResponseCode.LogSearch_OK, ResponseCode.LogSearch_Failed));
+                Assert.Equal(ResponseCode.LogSearch_OK, logs.ResponseCode);
+                Assert.IsType<List<VNP_LOG_ITEM>>(logs.Data);
+
+                Assert.Equal(ResponseCode.DiskInfoList_OK, a.Ask(c => c.Dm.RequestDiskInfoList(c.Group, DEF_NETWORK.LOCAL_STORAGE_UID),
+                    Is(ResponseCode.DiskInfoList_OK, ResponseCode.DiskInfoList_Failed)).ResponseCode);
+
+                Assert.Equal(ResponseCode.SyncSystemTime_OK, a.Ask(c => c.Dm.RequestNtpServerStart(c.Group), Is(ResponseCode.SyncSystemTime_OK, ResponseCode.SyncSystemTime_Failed)).ResponseCode);
+                Assert.Equal(ResponseCode.SyncSystemTime_OK, a.Ask(c => c.Dm.RequestNtpServerStop(c.Group), Is(ResponseCode.SyncSystemTime_OK, ResponseCode.SyncSystemTime_Failed)).ResponseCode);
+            }
+        }
+    }
+}
