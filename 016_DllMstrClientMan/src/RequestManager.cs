@@ -554,8 +554,8 @@ namespace DllMstrClientMan
                         return storage;
                     }
                 default:
-                    // VIDEO_SETTING and the storage's sub-settings have no unit of their own here.
-                    return unit;
+                    // VIDEO_SETTING carries no settings of its own: not served.
+                    return null;
             }
         }
 
