@@ -327,7 +327,7 @@ namespace DllMstrClientMan
             byte[] body = null;
             if (reqObj.m_nResCode == RES_CODE.SUCCESS)
                 body = m_ResMan.ConvertResObjToWXMLPacket(reqObj);
-            if (reqObj.m_nResCode != RES_CODE.SUCCESS)
+            else
                 body = m_ResMan.ConvertFailToWXMLPacket(header[14]);
             SendResponse(header, m_ResMan.GetResCode(reqObj.m_nResCode), body);
         }

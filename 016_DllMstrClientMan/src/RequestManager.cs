@@ -211,8 +211,7 @@ namespace DllMstrClientMan
                         backupManual.m_nFileFormat = (BACKUP_FILE_TYPE)XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "file_format"));
                         backupManual.m_nDeviceType = (BACKUP_DEVICE_TYPE)XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "device"));
                         backupManual.m_strPath = XMLHelper.GetAttribute(body, "path");
-                        if (backupManual.m_lstCameraUID == null)
-                            backupManual.m_lstCameraUID = new List<uint>();
+                        backupManual.m_lstCameraUID = new List<uint>();
                         foreach (XElement cam in body.Elements("CAMERA"))
                             backupManual.m_lstCameraUID.Add(XMLHelper.ToUInt32(XMLHelper.GetAttribute(cam, "uid")));
                         reqObj.m_nCommand = command == (byte)VNPE_COMMAND_ID.CMD_BACKUP_MANUAL ? REQ_TYPE.BACKUP_MANUAL : REQ_TYPE.BACKUP_CALCULATE;

@@ -218,7 +218,7 @@ namespace MstrClientMan.Tests
         }
 
         [Fact]
-        public void LogSearchCapacityQueryAndNtpServer()
+        public void LogSearchCapacityQueryNtpServerAndEmailTest()
         {
             Answers a = WithObjectList();
             using (a.C)
@@ -234,6 +234,10 @@ namespace MstrClientMan.Tests
 
                 Assert.Equal(ResponseCode.SyncSystemTime_OK, a.Ask(c => c.Dm.RequestNtpServerStart(c.Group), Is(ResponseCode.SyncSystemTime_OK, ResponseCode.SyncSystemTime_Failed)).ResponseCode);
                 Assert.Equal(ResponseCode.SyncSystemTime_OK, a.Ask(c => c.Dm.RequestNtpServerStop(c.Group), Is(ResponseCode.SyncSystemTime_OK, ResponseCode.SyncSystemTime_Failed)).ResponseCode);
+
+                // Answered by the storage: the answer reaches the caller, whichever it is.
+                VNP_EMAIL email = new VNP_EMAIL { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_EMAIL, name = Encoding.UTF8.GetBytes("mail-test") };
+                Assert.NotNull(a.Ask(c => c.Dm.RequestTestEmail(c.Group, new List<VNP_BASE_UNIT> { email }), Is(ResponseCode.TestEmail_OK, ResponseCode.TestEmail_Failed)));
             }
         }
     }
