@@ -276,14 +276,15 @@ namespace DllMstrClientMan
             }
 
             // What the system manager handed to the storage (its requestor is still on the request)
-            // is answered when the storage has answered (OnResponse), and so is a config import;
-            // unless the system manager refused it at once.
+            // is answered when the storage has answered (OnResponse), and so are a config import and
+            // a system init; unless the system manager refused it at once.
             AnswerUnlessLater(sequence, reqObj);
         }
 
         private void AnswerUnlessLater(ushort sequence, RequestObj reqObj)
         {
-            bool bAnswerLater = (reqObj.m_Requestor.Count > 1 || reqObj.m_nCommand == REQ_TYPE.REQ_CONFIG_IMPORT)
+            bool bAnswerLater = (reqObj.m_Requestor.Count > 1 || reqObj.m_nCommand == REQ_TYPE.REQ_CONFIG_IMPORT
+                || reqObj.m_nCommand == REQ_TYPE.REQ_SYSTEM_INIT)
                 && reqObj.m_nResCode == RES_CODE.SUCCESS;
             if (!bAnswerLater)
             {
