@@ -199,9 +199,20 @@ namespace DllMstrRemoteMan
                 session.OnTimer();
         }
 
+        /// <summary>
+        /// A storage's answer: the requestor entry the asking manager pushed (RequestToRemoting)
+        /// is taken off, and the answer goes back to that manager, as 024's OnResponseEx does.
+        /// </summary>
         public void OnStorageResponse(RequestObj ResObj)
         {
-            m_ISysManSink.OnResponse(ResObj);
+            MAN_TYPE nManType = MAN_TYPE.NONE;
+            uint nSeqID = 0;
+            if (ResObj.PopRequestor(ref nManType, ref nSeqID) < 0)
+                return;
+
+            IManInputSink InputSink = GetInputSink(nManType);
+            if (InputSink != null)
+                InputSink.OnResponse(ResObj);
         }
 
         public void OnStorageEvent(EventObj EvtObj)

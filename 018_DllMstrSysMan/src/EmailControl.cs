@@ -100,12 +100,12 @@ namespace DllMstrSysMan
             // by the search can be overwritten by another event in the meantime.
             foreach (var email in aEmailListToSend)
             {
-                // The mail is addressed by two steps up the tree: the camera's parent unit, then
-                // that unit's own parent PID.
+                // The mail goes to the storage that owns the camera: the camera's parent when it
+                // is a storage, else that device's own parent PID.
                 parentUnit = m_sysCtrl.GetUnitFromObjlist(email.m_Camera.m_nParentPID);
                 if (parentUnit != null)
                 {
-                    m_sysCtrl.SendEmail(email, parentUnit.m_nParentPID);
+                    m_sysCtrl.SendEmail(email, parentUnit is StorageServer ? parentUnit.m_nUID : parentUnit.m_nParentPID);
                 }
             }
             return RET_TYPE.RET_SUCCESS;

@@ -909,6 +909,10 @@ namespace DllMstrSysMan
             }
             resObj.m_lstData.Clear();
             resObj.m_lstData.AddRange(lstCreated);
+            // A new user becomes the storage's account once it has its UID.
+            List<Unit> lstUser = lstCreated.OfType<User>().Where(u => u.m_nType == UNIT_TYPE.USER).Cast<Unit>().ToList();
+            if (lstUser.Count > 0)
+                SendUsersToStorage(lstUser, resObj.m_nStorageUID);
             return SendObjectListEvent(lstCreated, EVENT_TYPE.ADD_OBJECT, 0, SUB_EVENT_TYPE.EV_NONE);
         }
 
@@ -1923,7 +1927,10 @@ namespace DllMstrSysMan
             m_bCfgInit = false;
             bStartService = true;
             if (!bFail)
+            {
                 LoadObjlistFromDB();
+                SendUnitsToStorageAgain();
+            }
             if (m_InitReqObject != null)
             {
                 m_InitReqObject.m_nResCode = bFail ? RES_CODE.DB_UPDATE_FAILED : RES_CODE.SUCCESS;
@@ -1935,6 +1942,8 @@ namespace DllMstrSysMan
         private void OnImportCfgFromStorage(bool bFail)
         {
             m_bCfgImport = false;
+            if (!bFail)
+                SendUnitsToStorageAgain();
             if (m_ImportReqObject != null)
             {
                 m_ImportReqObject.m_nResCode = bFail ? RES_CODE.DB_UPDATE_FAILED : RES_CODE.SUCCESS;

@@ -258,7 +258,45 @@ namespace DllMstrSysMan
                 if (RequestToRemoting(dvaRequest) != RET_TYPE.RESULT_SUCCESS)
                     return RET_TYPE.RESULT_FAIL;
             }
+
+            // Send User List: the storage's accounts
+            List<Unit> lstUser = new List<Unit>();
+            GetUnitListFromObjlist(ref lstUser, UNIT_TYPE.USER);
+            if (lstUser.Count > 0 && SendUsersToStorage(lstUser, unit.m_nUID) != RET_TYPE.RESULT_SUCCESS)
+                return RET_TYPE.RESULT_FAIL;
             return RET_TYPE.RESULT_SUCCESS;
+        }
+
+        /// <summary>
+        /// After an init or a config import the storage has started over with its own unit only:
+        /// the lists, the users and the devices go to it again, as after its login.
+        /// </summary>
+        private void SendUnitsToStorageAgain()
+        {
+            Unit storage = GetUnitFromObjlist(DEF_NETWORK.LOCAL_STORAGE_UID);
+            if (storage != null && SendUnitListInfoToStorage(storage, false) == RET_TYPE.RESULT_SUCCESS)
+                ConnectToDevices(storage.m_nUID);
+        }
+
+        /// <summary>
+        /// The master's users are the storage's accounts (024 LoginClient takes ACCOUNT units
+        /// only): copies typed ACCOUNT go as a user update (UPD_USER), which the storage adds to
+        /// its users.
+        /// </summary>
+        private RET_TYPE SendUsersToStorage(List<Unit> lstUser, uint nStorageUID)
+        {
+            RequestObj request = new RequestObj();
+            request.m_nSeqID = m_MstrSysManager.GetNextSeqID();
+            request.m_nCommand = REQ_TYPE.REQ_UPDATE_UNIT;
+            request.m_nSubCommand = SUB_REQ_TYPE.UPD_USER;
+            request.m_nStorageUID = nStorageUID;
+            foreach (User user in lstUser)
+            {
+                User account = user.Copy();
+                account.m_nType = UNIT_TYPE.ACCOUNT;
+                request.m_lstData.Add(account);
+            }
+            return RequestToRemoting(request);
         }
 
         

@@ -236,6 +236,9 @@ namespace DllMstrSysMan
                     reqObjSend.m_nCommand = REQ_TYPE.REQ_UPDATE_UNIT;
                     reqObjSend.m_nSubCommand = SUB_REQ_TYPE.UPD_USER;
                     reqObjSend.m_nStorageUID = storage.m_nUID;
+                    // A changed user is also the storage's account (sent with its own parent).
+                    if (unit.m_nType == UNIT_TYPE.USER && SendUsersToStorage(new List<Unit> { unit }, storage.m_nUID) != RET_TYPE.SUCCESS)
+                        return RET_TYPE.ERROR;
                     // The parent PID is pointed at each storage server only while its request is
                     // built, then reset to 0. If a request fails, the method returns before the
                     // reset, and the unit keeps that storage UID.

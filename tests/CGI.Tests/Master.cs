@@ -74,9 +74,9 @@ namespace CGI.Tests
     /// <summary>
     /// The master's managers in this process, wired as 017 SystemControl.Init wires them (system, client, database
     /// and the link to the storage), on a fresh DB; the licence-valid call is made here (the HASP stand-in never has a
-    /// key). The storage server runs as its program and logs the master in; a stand-in camera (stubs/camera) is added
-    /// on the master as a device with one camera, which the storage connects and records. Then the CGI host is started
-    /// with the master's port in Config/NiwInfo.ini, where the page reads it.
+    /// key). The storage server runs as its program and logs the master in (the master's users become its accounts); a
+    /// stand-in camera (stubs/camera) is added on the master as a device with one camera, which the storage connects
+    /// and records. Then the CGI host is started with the master's port in Config/NiwInfo.ini, where the page reads it.
     /// </summary>
     public class Master : IDisposable
     {
@@ -142,7 +142,6 @@ namespace CGI.Tests
             Remote.StartService();
             Assert.True(WaitFor(() => (ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID).m_nStatus & (int)UNIT_STATUS.CONNECTED) != 0), "the storage did not log the master in again");
             ConnectDevice();
-            UsersToStorage();
             Assert.True(WaitFor(Recorded), "the storage recorded nothing of the camera");
             Assert.True(WaitFor(() => (ObjectInfo(Camera.m_nUID).m_nStatus & (int)UNIT_STATUS.CONNECTED) != 0), "the storage's device-connected report did not reach the master");
 
@@ -210,33 +209,6 @@ namespace CGI.Tests
             req.m_lstData.Add(Device);
             Sys.Request(req);
             Assert.Equal(RES_CODE.SUCCESS, req.m_nResCode);
-        }
-
-        /// <summary>
-        /// The master's users, as the storage keeps them (ACCOUNT units) to check its clients' logins (the master
-        /// sends none of its own: its users go to the storage only on a user update, as USER units).
-        /// </summary>
-        private void UsersToStorage()
-        {
-            RequestObj req = new RequestObj();
-            req.m_nCommand = REQ_TYPE.REQ_ADD;
-            req.m_nStorageUID = DEF_NETWORK.LOCAL_STORAGE_UID;
-            foreach (User user in Users())
-            {
-                User account = user.Copy();
-                account.m_nType = UNIT_TYPE.ACCOUNT;
-                req.m_lstData.Add(account);
-            }
-            Assert.Equal(0, Remote.Request(req));
-        }
-
-        public System.Collections.Generic.IEnumerable<User> Users()
-        {
-            RequestObj req = new RequestObj();
-            req.m_nCommand = REQ_TYPE.GET;
-            req.m_nSubCommand = SUB_REQ_TYPE.UNIT;
-            Sys.Request(req);
-            return req.m_lstData.OfType<User>().Where(u => u.m_nType == UNIT_TYPE.USER);
         }
 
         /// <summary>The camera has recorded at least one I frame on the storage.</summary>

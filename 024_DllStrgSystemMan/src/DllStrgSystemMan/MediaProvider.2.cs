@@ -95,6 +95,28 @@ namespace DllStrgSystemMan
             else
                 Agent.m_tLastMediaReceivedAudio = nTick;
 
+            // A mail waiting for this camera (Req_SendEmail) goes now, a JPEG frame as its picture.
+            RequestObj EmailReqObj = null;
+            if (MedObj.m_nMediaType == MEDIA_TYPE.MEDIA_TYPE_VIDEO)
+            {
+                lock (m_dicEmail)
+                {
+                    if (m_dicEmail.TryGetValue(Agent.m_nAgentMID, out EmailReqObj))
+                        m_dicEmail.Remove(Agent.m_nAgentMID);
+                }
+            }
+            if (EmailReqObj != null)
+            {
+                Email email = (Email)EmailReqObj.m_lstData[0];
+                if (MedObj.m_nCodecType == CODEC_TYPE.JPEG || MedObj.m_nCodecType == CODEC_TYPE.MJPEG)
+                {
+                    email.m_btEventImage = MedObj.m_btData;
+                    email.m_nWidth = MedObj.m_nWidth;
+                    email.m_nHeight = MedObj.m_nHeight;
+                }
+                StrgSystemMan.GetInstance().OnResponse(EmailReqObj);
+            }
+
             MediaToken[] Tokens;
             lock (Agent.m_lstToken)
             {

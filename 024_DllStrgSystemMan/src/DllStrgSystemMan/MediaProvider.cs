@@ -366,6 +366,7 @@ namespace DllStrgSystemMan
 
                     if (MedAgent != null)
                     {
+                        // The mail waits for the camera's next video frame (OnMedia).
                         lock (m_dicEmail)
                         {
                             if (m_dicEmail.ContainsKey(MedAgent.m_nAgentMID) == false)
@@ -373,11 +374,13 @@ namespace DllStrgSystemMan
                                 m_dicEmail[MedAgent.m_nAgentMID] = ReqObj;
                             }
                         }
+                        return 0;
                     }
                 }
             }
 
-            return 0;
+            // No stream of the camera to wait for: the mail goes without a picture.
+            return StrgSystemMan.GetInstance().OnResponse(ReqObj);
         }
 
         /******************************************************************************/

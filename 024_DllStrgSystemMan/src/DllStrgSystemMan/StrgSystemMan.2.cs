@@ -30,6 +30,8 @@ namespace DllStrgSystemMan
                     return Req_SystemShutDown(ReqObj);
                 case REQ_TYPE.REQ_SYSTEM_INIT:
                     return Req_SystemInit(ReqObj);
+                case REQ_TYPE.RITS_INIT_CFG_WITH_RESPONSE:  // the master's system init (018) waits for this answer
+                    return OnResponseEx(ReqObj);
                 case REQ_TYPE.REQ_STORAGE_CONNECT:
                 case REQ_TYPE.REQ_REGISTER_STORAGE:
                     return Req_StorageConnect(ReqObj);
@@ -87,6 +89,7 @@ namespace DllStrgSystemMan
                 case REQ_TYPE.REQ_SW_UPLOAD:
                     return Req_SwUpload(ReqObj);
                 case REQ_TYPE.REQ_CONFIG_IMPORT:
+                case REQ_TYPE.RITS_IMPORT_CFG:      // the master's imported settings (018)
                     return Req_ConfigImport(ReqObj);
                 case REQ_TYPE.REQ_CONFIG_EXPORT:
                     return Req_ConfigExport(ReqObj);
@@ -154,6 +157,10 @@ namespace DllStrgSystemMan
                     return Req2_VideoInfo(ReqObj);
                 case SUB_REQ_TYPE.NTP_BAK:
                 case SUB_REQ_TYPE.REMOTE_DO_NTP_SEVRER:
+                    return Req2_StorageNTPClientInfo(ReqObj);
+                case SUB_REQ_TYPE.SUB_RT_TIMEZONE:  // the master's time setting (018): the NTP client's setting
+                    ReqObj.m_nCommand = REQ_TYPE.NETWORK_SET;
+                    ReqObj.m_nSubCommand = SUB_REQ_TYPE.REMOTE_DO_NTP_SEVRER;
                     return Req2_StorageNTPClientInfo(ReqObj);
             }
 

@@ -1419,6 +1419,13 @@ namespace DllStrgSystemMan
 
             ReqObj.m_lstData.CopyTo(arrReqs);
 
+            // A user deleted on the master is no longer an account here.
+            for (idx = 0; idx < arrReqs.Length; idx++)
+            {
+                if (arrReqs[idx] is User)
+                    m_ClientUser.DeleteObject(((User)arrReqs[idx]).m_nUID);
+            }
+
             // ConfigSetting Action
             foreach (IManInput input in m_lstInput)
             {
