@@ -15,38 +15,25 @@ using DataMan.EventArgs;
 using DataMan.Structs;
 using DllDBMan;
 using DllMstrClientMan;
+using DllMstrRemoteMan;
 using DllMstrSysMan;
 using NiwLib.NiwInfo;
+using Tests.Shared;
 using Xunit;
 
 namespace MstrClientMan.Tests
 {
     /// <summary>
-    /// Stands in for the master–storage link (MstrRemoteMan and the storage behind it, issue 9):
-    /// answers what the system manager hands to the storage with success, as the remote manager
-    /// hands a storage reply back.
+    /// The master's managers wired as 017 SystemControl.Init wires them (with the link to the storage), on a fresh
+    /// DB; the storage runs as its program and logs the master in.
     /// </summary>
-    public class StorageSink : IManInputSink
-    {
-        public StorageSink() { m_nManType = MAN_TYPE.REMOTE_MAN; m_nDestManType = MAN_TYPE.SYSTEM_MAN; }
-        public override int Request(RequestObj ReqObj)
-        {
-            MAN_TYPE man = 0;
-            uint seq = 0;
-            ReqObj.PopRequestor(ref man, ref seq);
-            ReqObj.m_nResCode = RES_CODE.SUCCESS;
-            OnResponse(ReqObj);
-            return 0;
-        }
-    }
-
-    /// <summary>The master's managers wired as 017 SystemControl.Init wires them, on a fresh DB.</summary>
     public class Master : IDisposable
     {
         public static int Port;
         public MstrSysManager Sys = MstrSysManager.GetInstance();
         public DllMstrClientMan.MstrClientMan Client = DllMstrClientMan.MstrClientMan.GetInstance();
-        public StorageSink Storage = new StorageSink();
+        public MstrRemoteMan Remote = MstrRemoteMan.GetInstance();
+        public StorageRun Storage = new StorageRun();
         private string m_strOldMasterPort = NiwInfoManager.IniReadValue(NiwInfoManager.CommonSession, "MasterPort");
         public string DbPath = Path.Combine(Path.GetTempPath(), "mstrclientman_" + Guid.NewGuid().ToString("N") + ".mdb");
 
@@ -54,40 +41,29 @@ namespace MstrClientMan.Tests
         {
             Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "mstrclientman_" + Guid.NewGuid().ToString("N"))).FullName;
             Sys.AcceptInput(Client.GetInput(MAN_TYPE.MAN_SYS));
-            Storage.AcceptInput(Sys.GetInput(MAN_TYPE.MAN_MSTR_REMOTE));
+            Remote.AcceptInput(Sys.GetInput(MAN_TYPE.MAN_MSTR_REMOTE));
             DBManager.GetInstance().AcceptInput(Sys.GetInput(MAN_TYPE.MAN_DB));
             DBManager.GetInstance().DBName = "NIW_DB";
             Assert.Equal(0, DBManager.GetInstance().StartServiceEx(DbPath));
+            Remote.StartService();
             Assert.Equal(0, Sys.StartService());
-            ConnectStorage();
             Assert.Equal(0, Client.StartService());
             RequestObj req = new RequestObj();
             req.m_nCommand = REQ_TYPE.MYINFO;
             Sys.Request(req);
             Port = ((MasterServer)req.m_lstData[0]).m_NetworkInfo.m_nMasterControlPort;
+            Assert.True(StorageRun.WaitFor(() => (ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID).m_nStatus & (int)UNIT_STATUS.CONNECTED) != 0), "the storage did not log the master in");
         }
 
-        /// <summary>The local storage reports in, as the remote manager announces it.</summary>
-        private void ConnectStorage()
+        public Unit ObjectInfo(uint uid)
         {
             RequestObj req = new RequestObj();
             req.m_nCommand = REQ_TYPE.REQ_OBJECT_INFO;
             Unit q = new Unit();
-            q.m_nUID = DEF_NETWORK.LOCAL_STORAGE_UID;
+            q.m_nUID = uid;
             req.m_lstData.Add(q);
             Sys.Request(req);
-            StorageServer storage = ((StorageServer)req.m_lstData[0]).Copy();
-            // Its two NICs as the storage reports them: the master answers on the first one.
-            storage.m_NetworkInfo.m_lstNicInfo.Clear();
-            storage.m_NetworkInfo.m_lstNicInfo.Add(new NicInfo { m_strNIC = "lo", m_strIPAddress = "127.0.0.1", m_strMACAddress = "02:00:00:00:00:01" });
-            storage.m_NetworkInfo.m_lstNicInfo.Add(new NicInfo { m_strNIC = "", m_strIPAddress = "", m_strMACAddress = "" });
-            using (EventObj evt = new EventObj())
-            {
-                evt.m_nCommand = EVENT_TYPE.CONNECT_STORAGE;
-                evt.m_nUID = storage.m_nUID;
-                evt.m_lstData.Add(storage);
-                Sys.OnEvent(evt);
-            }
+            return (Unit)req.m_lstData[0];
         }
 
         /// <summary>The licence manager's verdict, as 013 sends it to the system manager.</summary>
@@ -103,20 +79,16 @@ namespace MstrClientMan.Tests
 
         public User Admin()
         {
-            RequestObj req = new RequestObj();
-            req.m_nCommand = REQ_TYPE.REQ_OBJECT_INFO;
-            Unit q = new Unit();
-            q.m_nUID = DEF_NETWORK.DEFAULT_ADMIN_UID;
-            req.m_lstData.Add(q);
-            Sys.Request(req);
-            return (User)req.m_lstData[0];
+            return (User)ObjectInfo(DEF_NETWORK.DEFAULT_ADMIN_UID);
         }
 
         public void Dispose()
         {
             Client.StopService();
             Sys.StopService();
+            Remote.StopService();
             DBManager.GetInstance().StopService();
+            Storage.Dispose();
             NiwInfoManager.IniWriteValue(NiwInfoManager.CommonSession, "MasterPort", m_strOldMasterPort);
         }
     }
@@ -231,7 +203,7 @@ namespace MstrClientMan.Tests
         }
 
         [Fact]
-        public void CameraCreatedByOneClientReachesAnother()
+        public void CameraCreatedByOneClientIsAnsweredAndReachesAnother()
         {
             using (Client a = LoggedIn())
             using (Client b = LoggedIn())
@@ -243,6 +215,8 @@ namespace MstrClientMan.Tests
                 cam.oid = Guid.NewGuid().ToByteArray().Take(10).ToArray();
                 a.Dm.RequestCreateObject(a.Group, cam, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_CAMERA);
 
+                // The storage took it first; its answer reaches the creator.
+                Assert.NotNull(a.WaitResponse(e => e.ResponseCode == ResponseCode.CreateObject_OK));
                 Assert.NotNull(b.WaitEvent(e => e.EventCode == EventCode.ObjectEvent
                     && ((List<VNP_BASE_UNIT>)e.Data).Any(o => o is VNP_CAMERA && Encoding.UTF8.GetString(o.name) == "cam-from-client")));
                 Assert.Contains(b.Dm.GetAllCameras(b.Group), o => Encoding.UTF8.GetString(o.name) == "cam-from-client");
