@@ -11,8 +11,10 @@ using CommonLib.Control;
 using CommonLib.IManager;
 using CommonLib.Units;
 using DllDBMan;
+using DllMstrRemoteMan;
 using DllMstrSysMan;
 using NiwLib.NiwInfo;
+using Tests.Shared;
 using Xunit;
 
 namespace MstrSysMan.Tests
@@ -26,39 +28,28 @@ namespace MstrSysMan.Tests
         public List<RequestObj> Responses = new List<RequestObj>();
         public List<EventObj> Events = new List<EventObj>();
         public ClientInput() { m_nManType = MAN_TYPE.CLIENT_MAN; m_nDestManType = MAN_TYPE.SYSTEM_MAN; }
-        public override int OnResponse(RequestObj ResObj) { Responses.Add(ResObj); return 0; }
-        public override int OnEvent(EventObj EvtObj) { Events.Add(EvtObj); return 0; }
-    }
+        public override int OnResponse(RequestObj ResObj) { lock (Responses) Responses.Add(ResObj); return 0; }
+        public override int OnEvent(EventObj EvtObj) { lock (Responses) Events.Add(EvtObj); return 0; }
 
-    /// <summary>
-    /// The storage behind the (absent) remote manager: keeps the requests and, when told to, answers
-    /// them with success the way the remote manager hands a storage reply back.
-    /// </summary>
-    public class StorageSink : IManInputSink
-    {
-        public List<RequestObj> Requests = new List<RequestObj>();
-        public bool Answer;
-        public StorageSink() { m_nManType = MAN_TYPE.REMOTE_MAN; m_nDestManType = MAN_TYPE.SYSTEM_MAN; }
-        public override int Request(RequestObj ReqObj)
+        /// <summary>The answer that came back (through the storage) for the command, or null.</summary>
+        public RequestObj WaitResponse(REQ_TYPE cmd, Func<RequestObj, bool> match = null)
         {
-            Requests.Add(ReqObj);
-            if (Answer)
-            {
-                MAN_TYPE man = 0;
-                uint seq = 0;
-                ReqObj.PopRequestor(ref man, ref seq);
-                ReqObj.m_nResCode = RES_CODE.SUCCESS;
-                OnResponse(ReqObj);
-            }
-            return 0;
+            RequestObj res = null;
+            StorageRun.WaitFor(() => { lock (Responses) return (res = Responses.LastOrDefault(r => r.m_nCommand == cmd && (match == null || match(r)))) != null; });
+            return res;
         }
     }
 
+    /// <summary>
+    /// The master's system manager and DB wired as 017 wires them, with the link to the storage (017 MstrRemoteMan);
+    /// the storage runs as its program and logs the master in.
+    /// </summary>
     public class Master : IDisposable
     {
         public MstrSysManager Sys = MstrSysManager.GetInstance();
         public ClientInput Client = new ClientInput();
-        public StorageSink Storage = new StorageSink();
+        public MstrRemoteMan Remote = MstrRemoteMan.GetInstance();
+        public StorageRun Storage = new StorageRun();
         public string DbPath = Path.Combine(Path.GetTempPath(), "mstrsysman_" + Guid.NewGuid().ToString("N") + ".mdb");
 
         private string m_strOldReplyIP = NiwInfoManager.IniReadValue(NiwInfoManager.CommonSession, "AutoScanReplyIP");
@@ -73,9 +64,11 @@ namespace MstrSysMan.Tests
             DBManager.GetInstance().DBName = "NIW_DB";
             DBManager.GetInstance().AcceptInput(Sys.GetInput(MAN_TYPE.DB_MAN));
             Sys.AcceptInput(Client);
-            Storage.AcceptInput(Sys.GetInput(MAN_TYPE.REMOTE_MAN));
+            Remote.AcceptInput(Sys.GetInput(MAN_TYPE.REMOTE_MAN));
             Assert.Equal(0, DBManager.GetInstance().StartServiceEx(DbPath));
+            Remote.StartService();
             Assert.Equal(0, Sys.StartService());
+            Assert.True(StorageRun.WaitFor(() => (ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID).m_nStatus & (int)UNIT_STATUS.CONNECTED) != 0), "the storage did not log the master in");
         }
 
         public RequestObj Request(REQ_TYPE cmd, SUB_REQ_TYPE sub, BaseObj data)
@@ -98,18 +91,6 @@ namespace MstrSysMan.Tests
             return req.m_lstData;
         }
 
-        public void ConnectStorage()
-        {
-            StorageServer storage = ((StorageServer)ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID)).Copy();
-            using (EventObj evt = new EventObj())
-            {
-                evt.m_nCommand = EVENT_TYPE.CONNECT_STORAGE;
-                evt.m_nUID = storage.m_nUID;
-                evt.m_lstData.Add(storage);
-                Sys.OnEvent(evt);
-            }
-        }
-
         public Unit ObjectInfo(uint uid)
         {
             Unit q = new Unit();
@@ -121,7 +102,9 @@ namespace MstrSysMan.Tests
         public void Dispose()
         {
             Sys.StopService();
+            Remote.StopService();
             DBManager.GetInstance().StopService();
+            Storage.Dispose();
             NiwInfoManager.IniWriteValue(NiwInfoManager.CommonSession, "AutoScanReplyIP", m_strOldReplyIP);
         }
     }
@@ -147,9 +130,8 @@ namespace MstrSysMan.Tests
 
         private Camera CreateCamera(string name)
         {
-            m.Storage.Answer = true;
-            RequestObj res = m.Request(REQ_TYPE.CREATE_OBJECT, SUB_REQ_TYPE.UNIT, NewCamera(name));
-            m.Storage.Answer = false;
+            Assert.Equal(RES_CODE.SUCCESS, m.Request(REQ_TYPE.CREATE_OBJECT, SUB_REQ_TYPE.UNIT, NewCamera(name)).m_nResCode);
+            RequestObj res = m.Client.WaitResponse(REQ_TYPE.CREATE_OBJECT, r => r.m_lstData.OfType<Camera>().Any(c => c.m_strName == name));
             Assert.Equal(RES_CODE.SUCCESS, res.m_nResCode);
             return (Camera)res.m_lstData[0];
         }
@@ -168,10 +150,8 @@ namespace MstrSysMan.Tests
             Assert.Equal("cam-renamed", m.ObjectInfo(cam.m_nUID).m_strName);
             Assert.Contains(m.SelectFromDB(QUERY_MODE.QM_SELECT_CAMERA_LIST), o => ((Unit)o).m_nUID == cam.m_nUID && ((Unit)o).m_strName == "cam-renamed");
 
-            m.Storage.Answer = true;
-            res = m.Request(REQ_TYPE.DELETE_OBJECT, SUB_REQ_TYPE.UNIT, m.ObjectInfo(cam.m_nUID));
-            m.Storage.Answer = false;
-            Assert.Null(m.ObjectInfo(cam.m_nUID));
+            m.Request(REQ_TYPE.DELETE_OBJECT, SUB_REQ_TYPE.UNIT, m.ObjectInfo(cam.m_nUID));
+            Assert.True(StorageRun.WaitFor(() => m.ObjectInfo(cam.m_nUID) == null));
             Assert.DoesNotContain(m.SelectFromDB(QUERY_MODE.QM_SELECT_CAMERA_LIST), o => ((Unit)o).m_nUID == cam.m_nUID);
         }
 
@@ -214,7 +194,6 @@ namespace MstrSysMan.Tests
         [Fact]
         public void LoginNeedsLicenceThenRightPasswordAndVersion()
         {
-            m.ConnectStorage();
             User admin = (User)m.ObjectInfo(DEF_NETWORK.DEFAULT_ADMIN_UID);
             ushort major = 0, minor = 0;
             NVRUtil.GetComVersion(ref major, ref minor);
@@ -254,6 +233,44 @@ namespace MstrSysMan.Tests
             import.m_CfgImportType = CFG_IMPORT_TYPE.SYSTEM;
             Assert.Equal(RES_CODE.SUCCESS, m.Request(REQ_TYPE.REQ_CONFIG_IMPORT, 0, import).m_nResCode);
             Assert.Equal(nOld, ((StorageServer)m.ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID)).m_SystemCfg.m_nLogDuration);
+            // The storage took the imported settings; its answer ends the import.
+            Assert.Equal(RES_CODE.SUCCESS, m.Client.WaitResponse(REQ_TYPE.REQ_CONFIG_IMPORT).m_nResCode);
+        }
+
+        /// <summary>
+        /// A system init waits for the storage's answer; with it the init is answered and the master serves again.
+        /// </summary>
+        [Fact]
+        public void SystemInitIsAnsweredThroughTheStorageAndTheMasterServesAgain()
+        {
+            SystemInitialize init = new SystemInitialize { m_InitType = SYSTEM_INIT_TYPE.SYSTEM_INIT_TYPE_BACKUP };
+            Assert.Equal(RES_CODE.SUCCESS, m.Request(REQ_TYPE.REQ_SYSTEM_INIT, 0, init).m_nResCode);
+            Assert.Equal(RES_CODE.SUCCESS, m.Client.WaitResponse(REQ_TYPE.REQ_SYSTEM_INIT).m_nResCode);
+            Assert.NotNull(m.ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID));
+        }
+
+        /// <summary>A new time server setting makes the storage's NTP client (019) query it.</summary>
+        [Fact]
+        public void NtpSettingMakesTheStorageQueryTheTimeServer()
+        {
+            using (UdpClient ntp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 123)))
+            {
+                ntp.Client.ReceiveTimeout = 60000;
+                StorageServer storage = ((StorageServer)m.ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID)).Copy();
+                storage.m_NTPInfo.m_nSetMode = NTP_SET_MODE.TIME_SERVER_AUTO;
+                storage.m_NTPInfo.m_strAddress = "127.0.0.1";
+                Assert.Equal(RES_CODE.SUCCESS, m.Request(REQ_TYPE.REQ_UPDATE_UNIT, SUB_REQ_TYPE.SUB_RT_TIMEZONE, storage).m_nResCode);
+                IPEndPoint from = null;
+                Assert.Equal(3, ntp.Receive(ref from)[0] & 7);     // an SNTP client's request
+            }
+        }
+
+        [Fact]
+        public void TheStoragesVersionIsInTheMastersDB()
+        {
+            StorageServer storage = m.SelectFromDB(QUERY_MODE.QM_SELECT_STORAGE_SERVER_LIST).OfType<StorageServer>().Single(u => u.m_nUID == DEF_NETWORK.LOCAL_STORAGE_UID);
+            Assert.Equal(NVRUtil.GetVersion().Substring(10), storage.m_strVersion);
+            Assert.StartsWith("1.23.", storage.m_strVersion);
         }
 
         [Fact]
@@ -263,7 +280,7 @@ namespace MstrSysMan.Tests
             smtp.Start();
             int port = ((IPEndPoint)smtp.LocalEndpoint).Port;
             List<string> received = new List<string>();
-            Thread server = new Thread(() => SmtpSession(smtp, received));
+            Thread server = new Thread(() => { try { SmtpSession(smtp, received); } catch (SocketException) { } });
             server.Start();
 
             Camera cam = CreateCamera("cam-mail");
@@ -280,10 +297,9 @@ namespace MstrSysMan.Tests
             Camera ruleCam = cam.Copy();
             ruleCam.m_EmailEventType = CommonLib.Control.CAMERA_EVENT_TYPE.EVENT_MOTION_DETECT;
             rule.m_lstCamera.Add(ruleCam);
-            m.Storage.Answer = true;
             Assert.Equal(RES_CODE.SUCCESS, m.Request(REQ_TYPE.CREATE_OBJECT, SUB_REQ_TYPE.UNIT, rule).m_nResCode);
+            Assert.Equal(RES_CODE.SUCCESS, m.Client.WaitResponse(REQ_TYPE.CREATE_OBJECT, r => r.m_lstData.OfType<Email>().Any()).m_nResCode);
 
-            m.Storage.Requests.Clear();
             using (EventObj evt = new EventObj())
             {
                 evt.m_nCommand = EVENT_TYPE.EVENT_TYPE_MOTION_DECT;
@@ -291,15 +307,11 @@ namespace MstrSysMan.Tests
                 evt.m_tEvent = DateTime.Now;
                 m.Sys.OnEvent(evt);
             }
-            m.Storage.Answer = false;
 
-            // The storage that owns the camera sends the mail, as 024 does with the request it gets.
-            RequestObj send = m.Storage.Requests.Single(r => r.m_nCommand == REQ_TYPE.REQ_SEND_EMAIL);
-            Email mail = (Email)send.m_lstData[0];
-            Assert.Equal(cam.m_nUID, mail.m_Camera.m_nUID);
-            _SystemInfo.SendMail(ref mail, false);
-            server.Join();
+            // The storage that owns the camera (its parent) sends the mail.
+            bool bSent = server.Join(60000);
             smtp.Stop();
+            Assert.True(bSent);
             Assert.Contains(received, l => l.StartsWith("RCPT TO:") && l.Contains("guard@test.local"));
         }
 
