@@ -12,7 +12,6 @@ using CommonLib.Control;
 using CommonLib.Units;
 using DataMan.Enumerations;
 using DataMan.EventArgs;
-using DllStrgClientMan;
 using StrgClient.Tests;
 using Xunit;
 
@@ -98,11 +97,10 @@ public class LiveTests
                 last = seq;
             }
 
-            uint mid = v.Dm.GetTile(tile).MediaID;
-            Assert.NotNull(MediaCenter.GetInstance().GetMediaRequest(mid));
             v.Dm.RequestMediaClose(tile, global::DataMan.Seq.Increment());
             Assert.NotNull(v.Wait(e => e.ResponseCode == ResponseCode.MediaClose_OK));
-            Assert.Null(MediaCenter.GetInstance().GetMediaRequest(mid));
+            v.DrainVideo(tile);
+            Assert.Null(v.NextVideoFrame(tile));
         }
     }
 

@@ -135,11 +135,7 @@ namespace StrgClient.Tests
                 Assert.Equal((byte)FRAME_TYPE.I_FRAME, Type(frame));
                 Assert.True(Time(frame) < tLast);
 
-                uint mid = v.Dm.GetTile(tile).MediaID;
                 v.Dm.RequestMediaClose(tile, global::DataMan.Seq.Increment());
-                for (int i = 0; i < 100 && DllStrgClientMan.MediaCenter.GetInstance().GetMediaRequest(mid) != null; i++)
-                    Thread.Sleep(100);
-                Assert.Null(DllStrgClientMan.MediaCenter.GetInstance().GetMediaRequest(mid));
             }
         }
     }

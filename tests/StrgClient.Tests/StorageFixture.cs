@@ -1,7 +1,7 @@
-// The storage service as its host starts it (StorageService.StartService) with a stand-in camera,
-// and the master in-process (as tests/MstrClientMan.Tests runs it) so that the real DataMan finds
-// the storage through the master's object list. The units the master holds reach the storage
-// as the master sends them (REQ_ADD to the storage's system manager). Everything on 127.0.0.1.
+// The storage service as its program runs (NiwStorageService.exe) with a stand-in camera, and the master
+// in-process (as tests/MstrClientMan.Tests runs it, with its link to the storage, 017 MstrRemoteMan), so that
+// the real DataMan finds the storage through the master's object list. The units and users made on the master
+// reach the storage through that link. Everything on 127.0.0.1.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,37 +14,21 @@ using CommonLib.Units;
 using DataMan.Enumerations;
 using DataMan.EventArgs;
 using DllDBMan;
+using DllMstrRemoteMan;
 using DllMstrSysMan;
-using DllStrgSystemMan;
 using NiwLib.NiwInfo;
+using Tests.Shared;
 using Xunit;
 
 namespace StrgClient.Tests
 {
-    /// <summary>
-    /// Stands in for the master–storage link on the master's side: what the system manager hands
-    /// to the storage is answered with success (the storage gets the same units from the fixture).
-    /// </summary>
-    public class StorageSink : IManInputSink
-    {
-        public StorageSink() { m_nManType = MAN_TYPE.REMOTE_MAN; m_nDestManType = MAN_TYPE.SYSTEM_MAN; }
-        public override int Request(RequestObj ReqObj)
-        {
-            MAN_TYPE man = 0;
-            uint seq = 0;
-            ReqObj.PopRequestor(ref man, ref seq);
-            ReqObj.m_nResCode = RES_CODE.SUCCESS;
-            OnResponse(ReqObj);
-            return 0;
-        }
-    }
-
     public class StorageFixture : IDisposable
     {
         public const string UserName = "viewer", Password = "viewerpw";
         public MstrSysManager Sys = MstrSysManager.GetInstance();
         public DllMstrClientMan.MstrClientMan MasterClients = DllMstrClientMan.MstrClientMan.GetInstance();
-        public StorageSink Remote = new StorageSink();
+        public MstrRemoteMan Remote = MstrRemoteMan.GetInstance();
+        public StorageRun Storage;
         public StubCamera CameraDevice = new StubCamera("127.0.0.1", 0);
         public int MasterPort;
         public Camera Camera, OtherCamera;
@@ -54,16 +38,29 @@ namespace StrgClient.Tests
 
         public StorageFixture()
         {
-            DllStrgService.StorageService service = DllStrgService.StorageService.GetInstance();
+            try
+            {
+                Start();
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
+        }
 
-            // The master, wired as 017 wires it, on a fresh database.
+        private void Start()
+        {
+            // The storage program, and the master wired as 017 wires it, on a fresh database.
             Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "strgclient_" + Guid.NewGuid().ToString("N"))).FullName;
+            Storage = new StorageRun();
             Sys.AcceptInput(MasterClients.GetInput(MAN_TYPE.MAN_SYS));
             Remote.AcceptInput(Sys.GetInput(MAN_TYPE.MAN_MSTR_REMOTE));
             DBManager.GetInstance().AcceptInput(Sys.GetInput(MAN_TYPE.MAN_DB));
+            DBManager.GetInstance().DBName = "NIW_DB";
             Assert.Equal(0, DBManager.GetInstance().StartServiceEx(m_strDbPath));
+            Remote.StartService();
             Assert.Equal(0, Sys.StartService());
-            ConnectStorage();
             Assert.Equal(0, MasterClients.StartService());
             RequestObj my = new RequestObj();
             my.m_nCommand = REQ_TYPE.MYINFO;
@@ -75,6 +72,7 @@ namespace StrgClient.Tests
                 licence.m_nParam = 16;
                 Sys.OnEvent(licence);
             }
+            Assert.True(StorageRun.WaitFor(() => Connected(DEF_NETWORK.LOCAL_STORAGE_UID)), "the storage did not log the master in");
 
             // The device (the stand-in camera), its two cameras and a user allowed the first one.
             Device dev = new Device();
@@ -87,6 +85,8 @@ namespace StrgClient.Tests
             dev = (Device)Create(dev);
             Camera = (Camera)Create(NewCamera(dev, "strgclient-cam1", 0));
             OtherCamera = (Camera)Create(NewCamera(dev, "strgclient-cam2", 1));
+            foreach (Camera cam in new[] { Camera, OtherCamera })
+                DeleteRecording(cam.m_nUID);
             User user = new User();
             user.m_nType = UNIT_TYPE.USER;
             user.m_strName = UserName;
@@ -95,30 +95,21 @@ namespace StrgClient.Tests
             user.m_nParentLID = DEF_NETWORK.DEFAULT_ADMIN_GROUP_UID;
             user.m_nFuncPermission = USER_CAP.CAP_LIVE_STREAM | USER_CAP.CAP_PLAYBACK;
             user.m_lstAuthCameraUID.Add(Camera.m_nUID);
-            user = (User)Create(user);
+            Create(user);
 
-            foreach (Camera cam in new[] { Camera, OtherCamera })
-                DeleteRecording(cam.m_nUID);
-
-            // The storage service as NiwStorageService.exe starts it; the master's units reach it.
-            DBManager.GetInstance().DBName = "NIW_SS_DB";
-            service.StartService();
-            RequestObj add = new RequestObj();
-            add.m_nCommand = REQ_TYPE.REQ_ADD;
-            add.m_lstData.Add(dev);
-            add.m_lstData.Add(Camera);
-            add.m_lstData.Add(OtherCamera);
-            add.m_lstData.Add(Account(user));
-            add.m_lstData.Add(Account(Admin()));
+            // The link logs in again (as after a storage restart): the master counts the activated cameras anew;
+            // then it has the storage connect the device, which records both cameras.
+            Remote.StopService();
+            Remote.StartService();
+            Assert.True(StorageRun.WaitFor(() => Remote.GetSession(DEF_NETWORK.LOCAL_STORAGE_UID) != null && Remote.GetSession(DEF_NETWORK.LOCAL_STORAGE_UID).bLogin
+                && Connected(DEF_NETWORK.LOCAL_STORAGE_UID)), "the storage did not log the master in again");
             RecordStart = DateTime.UtcNow;
-            StrgSystemMan.GetInstance().Request(add);
             RequestObj connect = new RequestObj();
-            connect.m_nCommand = REQ_TYPE.REQ_ADD;
-            connect.m_nSubCommand = SUB_REQ_TYPE.Req_Subcmd_Device_Connect;
+            connect.m_nCommand = REQ_TYPE.CONNECT_DEVICE;
             connect.m_lstData.Add(dev);
-            connect.m_lstData.Add(Camera);
-            connect.m_lstData.Add(OtherCamera);
-            StrgSystemMan.GetInstance().Request(connect);
+            Sys.Request(connect);
+            Assert.Equal(RES_CODE.SUCCESS, connect.m_nResCode);
+            Assert.True(StorageRun.WaitFor(() => Connected(Camera.m_nUID)), "the storage did not connect the device");
         }
 
         static void DeleteRecording(uint nCameraUID)
@@ -126,14 +117,6 @@ namespace StrgClient.Tests
             string strDir = Path.Combine(DllRecordMan.RecordMan.RecordPath, nCameraUID.ToString());
             if (Directory.Exists(strDir))
                 Directory.Delete(strDir, true);
-        }
-
-        /// <summary>The storage keeps its users as ACCOUNT units (024 LoginClient, as tests/Rtsp.Tests adds them).</summary>
-        static User Account(User user)
-        {
-            User account = user.Copy();
-            account.m_nType = UNIT_TYPE.ACCOUNT;
-            return account;
         }
 
         static Camera NewCamera(Device dev, string strName, int nChannel)
@@ -151,64 +134,59 @@ namespace StrgClient.Tests
             return cam;
         }
 
-        /// <summary>Creates a unit on the master (as a client's create request does) and returns the master's copy.</summary>
+        /// <summary>
+        /// Creates a unit on the master as a client's create request does; the master keeps it once the storage has
+        /// answered: its copy is returned then.
+        /// </summary>
         Unit Create(Unit unit)
         {
             RequestObj req = new RequestObj();
             req.m_nCommand = REQ_TYPE.CREATE_OBJECT;
             req.m_nSubCommand = SUB_REQ_TYPE.UNIT;
+            req.PushRequestor(MAN_TYPE.CLIENT_MAN, 1);
             req.m_lstData.Add(unit);
             Sys.Request(req);
-            RequestObj get = new RequestObj();
-            get.m_nCommand = REQ_TYPE.GET;
-            Sys.Request(get);
-            Unit created = get.m_lstData.OfType<Unit>().LastOrDefault(u => u.m_strName == unit.m_strName && u.GetType() == unit.GetType());
-            Assert.NotNull(created);
+            Assert.Equal(RES_CODE.SUCCESS, req.m_nResCode);
+            Unit created = null;
+            Assert.True(StorageRun.WaitFor(() =>
+            {
+                RequestObj get = new RequestObj();
+                get.m_nCommand = REQ_TYPE.GET;
+                Sys.Request(get);
+                return (created = get.m_lstData.OfType<Unit>().LastOrDefault(u => u.m_strName == unit.m_strName && u.GetType() == unit.GetType())) != null;
+            }), "the master did not keep " + unit.m_strName);
             return created;
         }
 
-        /// <summary>The local storage reports in, as the remote manager announces it.</summary>
-        void ConnectStorage()
+        public Unit ObjectInfo(uint nUID)
         {
             RequestObj req = new RequestObj();
             req.m_nCommand = REQ_TYPE.REQ_OBJECT_INFO;
             Unit q = new Unit();
-            q.m_nUID = DEF_NETWORK.LOCAL_STORAGE_UID;
+            q.m_nUID = nUID;
             req.m_lstData.Add(q);
             Sys.Request(req);
-            StorageServer storage = ((StorageServer)req.m_lstData[0]).Copy();
-            storage.m_NetworkInfo.m_lstNicInfo.Clear();
-            storage.m_NetworkInfo.m_lstNicInfo.Add(new NicInfo { m_strNIC = "lo", m_strIPAddress = "127.0.0.1", m_strMACAddress = "02:00:00:00:00:01" });
-            storage.m_NetworkInfo.m_lstNicInfo.Add(new NicInfo { m_strNIC = "", m_strIPAddress = "", m_strMACAddress = "" });
-            using (EventObj evt = new EventObj())
-            {
-                evt.m_nCommand = EVENT_TYPE.CONNECT_STORAGE;
-                evt.m_nUID = storage.m_nUID;
-                evt.m_lstData.Add(storage);
-                Sys.OnEvent(evt);
-            }
+            return (Unit)req.m_lstData[0];
         }
 
-        public User Admin()
+        bool Connected(uint nUID)
         {
-            RequestObj req = new RequestObj();
-            req.m_nCommand = REQ_TYPE.REQ_OBJECT_INFO;
-            Unit q = new Unit();
-            q.m_nUID = DEF_NETWORK.DEFAULT_ADMIN_UID;
-            req.m_lstData.Add(q);
-            Sys.Request(req);
-            return (User)req.m_lstData[0];
+            return (ObjectInfo(nUID).m_nStatus & (int)UNIT_STATUS.CONNECTED) != 0;
         }
 
         public void Dispose()
         {
-            DllStrgService.StorageService.Release();
             MasterClients.StopService();
             Sys.StopService();
+            Remote.StopService();
             DBManager.GetInstance().StopService();
+            if (Storage != null)
+                Storage.Dispose();
             CameraDevice.Dispose();
-            DeleteRecording(Camera.m_nUID);
-            DeleteRecording(OtherCamera.m_nUID);
+            if (Camera != null)
+                DeleteRecording(Camera.m_nUID);
+            if (OtherCamera != null)
+                DeleteRecording(OtherCamera.m_nUID);
             NiwInfoManager.IniWriteValue(NiwInfoManager.CommonSession, "MasterPort", m_strOldMasterPort);
         }
     }
