@@ -227,30 +227,34 @@ namespace MstrSysMan.Tests
         [Fact]
         public void ActivatedCamerasKeepTheirChannelSlots()
         {
-            m.ConnectStorage();
             Device device = new Device();
             device.m_nType = UNIT_TYPE.DEVICE;
             device.m_strName = "dev-channels";
             device.m_nParentPID = DEF_NETWORK.LOCAL_STORAGE_UID;
             device.m_byteOID = Guid.NewGuid().ToByteArray().Take(10).ToArray();
-            m.Storage.Answer = true;
-            uint deviceUID = ((Unit)m.Request(REQ_TYPE.CREATE_OBJECT, SUB_REQ_TYPE.UNIT, device).m_lstData[0]).m_nUID;
-            m.Storage.Answer = false;
+            m.Request(REQ_TYPE.CREATE_OBJECT, SUB_REQ_TYPE.UNIT, device);
+            uint deviceUID = ((Unit)m.Client.WaitResponse(REQ_TYPE.CREATE_OBJECT, r => r.m_lstData.OfType<Device>().Any(d => d.m_strName == "dev-channels")).m_lstData[0]).m_nUID;
             Camera[] cams = new Camera[2];
             for (int i = 0; i < 2; i++)
             {
                 Camera cam = NewCamera("cam-ch" + (i + 1));
                 cam.m_nParentPID = deviceUID;
-                m.Storage.Answer = true;
-                cams[i] = (Camera)m.Request(REQ_TYPE.CREATE_OBJECT, SUB_REQ_TYPE.UNIT, cam).m_lstData[0];
-                m.Storage.Answer = false;
+                m.Request(REQ_TYPE.CREATE_OBJECT, SUB_REQ_TYPE.UNIT, cam);
+                cams[i] = (Camera)m.Client.WaitResponse(REQ_TYPE.CREATE_OBJECT, r => r.m_lstData.OfType<Camera>().Any(c => c.m_strName == cam.m_strName)).m_lstData[0];
             }
 
             StorageServer storage = ((StorageServer)m.ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID)).Copy();
             storage.m_arrActivatedCamUID = new uint[128];
             storage.m_arrActivatedCamUID[0] = cams[0].m_nUID;
             storage.m_arrActivatedCamUID[1] = cams[1].m_nUID;
-            Assert.Equal(RES_CODE.SUCCESS, m.Request(REQ_TYPE.REQ_UPDATE_UNIT, SUB_REQ_TYPE.SUB_RT_CAMERA_ACTIVATE, storage).m_nResCode);
+            RequestObj activate = new RequestObj();
+            activate.m_nCommand = REQ_TYPE.REQ_UPDATE_UNIT;
+            activate.m_nSubCommand = SUB_REQ_TYPE.SUB_RT_CAMERA_ACTIVATE;
+            activate.m_nStorageUID = DEF_NETWORK.LOCAL_STORAGE_UID;
+            activate.PushRequestor(MAN_TYPE.CLIENT_MAN, 1);
+            activate.m_lstData.Add(storage);
+            m.Client.Request(activate);
+            Assert.Equal(RES_CODE.SUCCESS, activate.m_nResCode);
 
             uint[] slots = ((StorageServer)m.ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID)).m_arrActivatedCamUID;
             Assert.Equal(new uint[] { cams[0].m_nUID, cams[1].m_nUID, 0 }, slots.Take(3).ToArray());
