@@ -403,8 +403,8 @@ namespace DllLogMan
         private void pipeA_OnReceive(byte[] array)
         {
             String strMsg = StringManager.ByteToString(array);
-            // Handed to the thread pool so the pipe's receive callback returns quickly.
-            ThreadPool.QueueUserWorkItem(new WaitCallback(OnMessage), strMsg);
+            // Buffered on the pipe's thread, so lines keep the order the pipe hands them on in.
+            OnMessage(strMsg);
         }
 
         /// <summary>

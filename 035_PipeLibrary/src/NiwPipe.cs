@@ -15,6 +15,8 @@ namespace PipeLibrary
         private volatile Boolean IsRun = true;
         public string Name { get; private set; }
         public int MaxTreadCount { get; private set; }
+        // Under Mono an instance is opened before the served one is closed (see Receive)
+        private NamedPipeServerStream Keep;
 
         public NiwPipe(string name, bool IsServiceReceive = false, int maxTreadCount = 10)
         {
@@ -75,20 +77,30 @@ namespace PipeLibrary
                 NamedPipeServerStream pipe = null;
                 try
                 {
-                    pipe = new NamedPipeServerStream(Name, PipeDirection.InOut, this.MaxTreadCount);
+                    // One sender at a time, handed on in the order they connected. Under Mono the pipe listens
+                    // only while an instance of it is open, and closing the last one drops the senders queued
+                    // on it: there the next instance (Keep) is opened before the served one is closed.
+                    lock (this)
+                    {
+                    pipe = Keep ?? new NamedPipeServerStream(Name, PipeDirection.InOut, this.MaxTreadCount + 1);
+                    Keep = null;
                     pipe.WaitForConnection();
+                    if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                        Keep = new NamedPipeServerStream(Name, PipeDirection.InOut, this.MaxTreadCount + 1);
                     byte[] array = pipe.Read();
                     if (OnReceive != null && array != null)
                     {
                         OnReceive(array);
                     }
                     pipe.Close();
+                    }
                 }
                 catch (Exception)
                 {
                     Thread.Sleep(5000);
                 }
             }
+            lock (this) if (Keep != null) { Keep.Close(); Keep = null; }
         }
         void ServiceReceive(object data)
         {
@@ -105,22 +117,31 @@ namespace PipeLibrary
             {
                 try
                 {
-                    NamedPipeServerStream pipe = new NamedPipeServerStream(Name, PipeDirection.InOut, MaxTreadCount
+                    // As in Receive: in order, and under Mono the next instance opened before this one closes.
+                    lock (this)
+                    {
+                    NamedPipeServerStream pipe = Keep ?? new NamedPipeServerStream(Name, PipeDirection.InOut, MaxTreadCount + 1
                                                 , PipeTransmissionMode.Byte, PipeOptions.None
                                                 , 4028,4028, pipeSa);
+                    Keep = null;
                     pipe.WaitForConnection();
+                    if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                        Keep = new NamedPipeServerStream(Name, PipeDirection.InOut, MaxTreadCount + 1
+                                                , PipeTransmissionMode.Byte, PipeOptions.None
+                                                , 4028,4028, pipeSa);
                     byte[] array = pipe.Read();
                     if (OnReceive != null && array != null)
                     {
                         OnReceive(array);
                     }
                     pipe.Close();
-
+                    }
                 }
                 catch (Exception)
                 {
                 }
             }
+            lock (this) if (Keep != null) { Keep.Close(); Keep = null; }
         } 
 
         /// <summary>

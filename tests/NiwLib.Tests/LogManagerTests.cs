@@ -20,14 +20,14 @@ namespace NiwLib.Tests
         {
             var dir = Path.Combine(NiwInfoManager.Path, "Log", "Repository");
             if (!Directory.Exists(dir)) return "";
-            return string.Concat(Directory.GetFiles(dir, "NIWLog_*.csv").Select(f =>
+            return string.Concat(Directory.GetFiles(dir, "NIWLog_*.csv").OrderBy(f => f).Select(f =>
             {
                 try { return File.ReadAllText(f, Encoding.Unicode); } catch (IOException) { return ""; }
             }));
         }
 
         [Fact]
-        public void DebugLineReachesLogManagerCsv()
+        public void DebugLinesReachLogManagerCsvInOrder()
         {
             // The log manager is started as the watchdog starts it: its service program under mono-service.
             bool startedHere = !Win32Service.IsRunningWin32Service(LogService);
@@ -59,6 +59,21 @@ namespace NiwLib.Tests
                 Assert.StartsWith("NiwLibTests.Diagnostics.", cols[2]);
                 Assert.Equal(Process.GetCurrentProcess().Id.ToString(), cols[3]);
                 Assert.Equal(text, cols[4]);
+
+                // Once it listens, 100 lines sent back to back all land, in the order they were sent.
+                for (int i = 0; i < 100; i++)
+                    NIWDebug.WriteLine(text + " " + i, "NiwLibTests", "Diagnostics", Level._2);
+                var expected = Enumerable.Range(0, 100).Select(i => text + " " + i).ToArray();
+                string[] burst = null;
+                watch.Restart();
+                while (watch.Elapsed < TimeSpan.FromSeconds(60))
+                {
+                    burst = RepositoryText().Split('\n').Select(l => l.TrimEnd('\r').Split('\t').Last())
+                        .Where(m => m.StartsWith(text + " ")).ToArray();
+                    if (burst.Length >= expected.Length) break;
+                    Thread.Sleep(500);
+                }
+                Assert.Equal(expected, burst);
             }
             finally
             {
