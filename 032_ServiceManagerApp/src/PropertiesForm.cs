@@ -196,7 +196,7 @@ namespace ServiceManagerApp
             try
             {
                 statusWatchdog = SystemControl.GetStatusWin32Service(SystemControl.m_strWatchdogServiceName);
-                var procList = Process.GetProcesses().Select(proc => new { ProcessName = GetProgramName(proc) }).ToArray();
+                var procList = Process.GetProcesses().Select(proc => new { ProcessName = NiwLib.Control.Service.Win32Service.GetProgramName(proc) }).ToArray();
 
                 if (procList.Where(obj => obj.ProcessName.Equals("NiwWatchDogService")).Count() == 0)
                 {
@@ -300,20 +300,6 @@ namespace ServiceManagerApp
             }
 
             #endregion
-        }
-
-        /// <summary>
-        /// Linux: Mono names the process of a program run by mono-service "mono-sgen"; the program's
-        /// name is the last .exe in its command line.
-        /// </summary>
-        private static string GetProgramName(Process proc)
-        {
-            string exe = null;
-            try { exe = System.IO.File.ReadAllText("/proc/" + proc.Id + "/cmdline").Split('\0').LastOrDefault(arg => arg.EndsWith(".exe", StringComparison.OrdinalIgnoreCase)); }
-            catch (Exception) { }
-            // A process that has exited since the list was taken has no name any more.
-            try { return exe != null ? System.IO.Path.GetFileNameWithoutExtension(exe) : proc.ProcessName; }
-            catch (Exception) { return ""; }
         }
 
         private void SvcManNotifyIcon_MouseClick(object sender, MouseEventArgs e)

@@ -774,9 +774,11 @@ namespace SyvaVik
                 Process[] prs = Process.GetProcesses();
                 foreach (Process pr in prs)
                 {
-                    if (pr.ProcessName.ToLower() == "setupapp" || pr.ProcessName.ToLower() == "niwservicemanagerapp")
+                    // Mono names every program's process "mono-sgen": the name is taken from its command line.
+                    string name = NiwLib.Control.Service.Win32Service.GetProgramName(pr);
+                    if (name.ToLower() == "setupapp" || name.ToLower() == "niwservicemanagerapp")
                     {
-                        DisplayMessage(3, "[" + pr.ProcessName + "] Process Stop...");
+                        DisplayMessage(3, "[" + name + "] Process Stop...");
                         pr.Kill();
                     }
                 }

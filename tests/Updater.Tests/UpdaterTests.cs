@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -112,20 +113,30 @@ namespace Updater.Tests
         }
 
         [Fact]
-        public void NewerVersionDownloadsNoteAndInstallerAndStartsIt()
+        public void NewerVersionStopsTheToolDownloadsNoteAndInstallerAndStartsIt()
         {
             byte[] setup = Installer();
             var answered = new List<string>();
-            using (var server = new UpdateServer(Folder, NewerFiles(setup)))
+            // The service manager tool runs, as the README starts it: the updater stops it before the installer.
+            var tool = Process.Start(new ProcessStartInfo("mono", Path.Combine(NiwInfoManager.Path, "Bin", "Service", "NiwServiceManagerApp.exe")) { UseShellExecute = false });
+            try
             {
-                byte[] downloaded = RunNewerVersion(server, setup, answered);
+                using (var server = new UpdateServer(Folder, NewerFiles(setup)))
+                {
+                    byte[] downloaded = RunNewerVersion(server, setup, answered);
+                    Assert.Equal("installed", File.ReadAllText(m_szDownload + "installed.txt"));
 
-                Assert.Equal(setup, downloaded);
-                Assert.Equal("9.0.0.0 release note", File.ReadAllText(m_szDownload + "ReleaseNote.txt"));
-                Assert.Contains(ClassDefine.GetMessage(53), answered);   // install this version?
-                Assert.Contains(ClassDefine.GetMessage(97), answered);   // stop the programs?
-                Assert.Equal("9.0.0.0", Ini("DownloadVersion"));
-                Assert.EndsWith("ReleaseNote.txt", Ini("LastReleaseNote"));
+                    Assert.Equal(setup, downloaded);
+                    Assert.Equal("9.0.0.0 release note", File.ReadAllText(m_szDownload + "ReleaseNote.txt"));
+                    Assert.Contains(ClassDefine.GetMessage(53), answered);   // install this version?
+                    Assert.Contains(ClassDefine.GetMessage(97), answered);   // stop the programs?
+                    Assert.Equal("9.0.0.0", Ini("DownloadVersion"));
+                    Assert.EndsWith("ReleaseNote.txt", Ini("LastReleaseNote"));
+                }
+            }
+            finally
+            {
+                if (!tool.HasExited) tool.Kill();
             }
         }
 

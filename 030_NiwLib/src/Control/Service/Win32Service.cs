@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using NiwLib.NiwInfo;
 
@@ -105,6 +106,20 @@ namespace NiwLib.Control.Service
             {
                 return ErrCode.Exception;
             }
+        }
+
+        /// <summary>
+        /// Linux: Mono names the process of a program run by mono (or mono-service) "mono-sgen"; the program's
+        /// name is the last .exe in its command line.
+        /// </summary>
+        public static string GetProgramName(Process proc)
+        {
+            string exe = null;
+            try { exe = File.ReadAllText("/proc/" + proc.Id + "/cmdline").Split('\0').LastOrDefault(arg => arg.EndsWith(".exe", StringComparison.OrdinalIgnoreCase)); }
+            catch (Exception) { }
+            // A process that has exited since the list was taken has no name any more.
+            try { return exe != null ? Path.GetFileNameWithoutExtension(exe) : proc.ProcessName; }
+            catch (Exception) { return ""; }
         }
 
         /// <summary>Kills every process running the named program (e.g. "NiwStorageService.exe").</summary>
