@@ -1,3 +1,6 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
 using System.Windows.Forms;
 using CommonLib.Control;
 using LangLib;
@@ -32,8 +35,27 @@ namespace ServiceManager.Tests
             return m_texts.GetText(Win32Service.IsRunningWin32Service(service) ? StringID.MAIN_RUNNING : StringID.MAIN_STOPPED);
         }
 
-        private void AssertTabShowsRealState()
+        private bool Enabled(string button)
         {
+            bool enabled = false;
+            m_tool.Ui(() => enabled = m_tool.Get<Button>(button).Enabled);
+            return enabled;
+        }
+
+        /// <summary>
+        /// The tab as the tool's timer keeps it (every 5 s while its window shows): waits within a
+        /// bound for the tab to show the services' real state and the buttons to allow what can be done.
+        /// </summary>
+        private void AssertTabShowsRealState(bool running)
+        {
+            var watch = Stopwatch.StartNew();
+            while (watch.Elapsed < TimeSpan.FromSeconds(90) && !(Enabled("Tab1BtnStartService") == !running && Enabled("Tab1BtnStopService") == running
+                   && Label("Tab1LblWatchdog2") == State(SystemControl.m_strWatchdogServiceName)
+                   && Label("Tab1LblMaster2") == State(SystemControl.m_strMasterServiceName)
+                   && Label("Tab1LblStorage2") == State(SystemControl.m_strStorageServiceName)))
+                Thread.Sleep(200);
+            Assert.Equal(!running, Enabled("Tab1BtnStartService"));
+            Assert.Equal(running, Enabled("Tab1BtnStopService"));
             Assert.Equal(State(SystemControl.m_strWatchdogServiceName), Label("Tab1LblWatchdog2"));
             Assert.Equal(State(SystemControl.m_strMasterServiceName), Label("Tab1LblMaster2"));
             Assert.Equal(State(SystemControl.m_strStorageServiceName), Label("Tab1LblStorage2"));
@@ -42,26 +64,31 @@ namespace ServiceManager.Tests
         [Fact]
         public void StartAndStop_StartAndStopTheServices_TabFollows()
         {
-            m_tool.Click("Tab1BtnStartService_Click");
+            // The properties window, as the user opens it: its timer keeps the tab up to date.
+            m_tool.Click("SvcManMenuItem3_Click");
             try
             {
-                Assert.True(Win32Service.IsRunningWin32Service(LogManager), "Start did not start the log manager");
-                AssertTabShowsRealState();
-                // No key: the licence is never shown as activated, whatever runs.
-                Assert.Equal(m_texts.GetText(StringID.MAIN_DEACTIVATED), Label("Tab1LblLicensing2"));
+                m_tool.Click("Tab1BtnStartService_Click");
+                try
+                {
+                    Assert.True(Win32Service.IsRunningWin32Service(LogManager), "Start did not start the log manager");
+                    AssertTabShowsRealState(true);
+                    // No key: the licence is never shown as activated, whatever runs.
+                    Assert.Equal(m_texts.GetText(StringID.MAIN_DEACTIVATED), Label("Tab1LblLicensing2"));
+                }
+                finally
+                {
+                    m_tool.Click("Tab1BtnStopService_Click");
+                }
+
+                Assert.False(Win32Service.IsRunningWin32Service(LogManager), "Stop did not stop the log manager");
+                AssertTabShowsRealState(false);
+                Assert.Equal(m_texts.GetText(StringID.MAIN_STOPPED), Label("Tab1LblStorage2"));
             }
             finally
             {
-                m_tool.Click("Tab1BtnStopService_Click");
+                m_tool.Click("BtnHide_Click");
             }
-
-            Assert.False(Win32Service.IsRunningWin32Service(LogManager), "Stop did not stop the log manager");
-            AssertTabShowsRealState();
-            Assert.Equal(m_texts.GetText(StringID.MAIN_STOPPED), Label("Tab1LblStorage2"));
-            bool startEnabled = false, stopEnabled = true;
-            m_tool.Ui(() => { startEnabled = m_tool.Get<Button>("Tab1BtnStartService").Enabled; stopEnabled = m_tool.Get<Button>("Tab1BtnStopService").Enabled; });
-            Assert.True(startEnabled);
-            Assert.False(stopEnabled);
         }
 
         private void SetOptions(bool bService, bool bUpdate)
