@@ -82,17 +82,17 @@ namespace PipeLibrary
                     // on it: there the next instance (Keep) is opened before the served one is closed.
                     lock (this)
                     {
-                    pipe = Keep ?? new NamedPipeServerStream(Name, PipeDirection.InOut, this.MaxTreadCount + 1);
-                    Keep = null;
-                    pipe.WaitForConnection();
-                    if (Environment.OSVersion.Platform != PlatformID.Win32NT)
-                        Keep = new NamedPipeServerStream(Name, PipeDirection.InOut, this.MaxTreadCount + 1);
-                    byte[] array = pipe.Read();
-                    if (OnReceive != null && array != null)
-                    {
-                        OnReceive(array);
-                    }
-                    pipe.Close();
+                        pipe = Keep ?? new NamedPipeServerStream(Name, PipeDirection.InOut, this.MaxTreadCount + 1);
+                        Keep = null;
+                        pipe.WaitForConnection();
+                        if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                            Keep = new NamedPipeServerStream(Name, PipeDirection.InOut, this.MaxTreadCount + 1);
+                        byte[] array = pipe.Read();
+                        if (OnReceive != null && array != null)
+                        {
+                            OnReceive(array);
+                        }
+                        pipe.Close();
                     }
                 }
                 catch (Exception)
@@ -120,21 +120,21 @@ namespace PipeLibrary
                     // As in Receive: in order, and under Mono the next instance opened before this one closes.
                     lock (this)
                     {
-                    NamedPipeServerStream pipe = Keep ?? new NamedPipeServerStream(Name, PipeDirection.InOut, MaxTreadCount + 1
-                                                , PipeTransmissionMode.Byte, PipeOptions.None
-                                                , 4028,4028, pipeSa);
-                    Keep = null;
-                    pipe.WaitForConnection();
-                    if (Environment.OSVersion.Platform != PlatformID.Win32NT)
-                        Keep = new NamedPipeServerStream(Name, PipeDirection.InOut, MaxTreadCount + 1
-                                                , PipeTransmissionMode.Byte, PipeOptions.None
-                                                , 4028,4028, pipeSa);
-                    byte[] array = pipe.Read();
-                    if (OnReceive != null && array != null)
-                    {
-                        OnReceive(array);
-                    }
-                    pipe.Close();
+                        NamedPipeServerStream pipe = Keep ?? new NamedPipeServerStream(Name, PipeDirection.InOut, MaxTreadCount + 1
+                                                    , PipeTransmissionMode.Byte, PipeOptions.None
+                                                    , 4028,4028, pipeSa);
+                        Keep = null;
+                        pipe.WaitForConnection();
+                        if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                            Keep = new NamedPipeServerStream(Name, PipeDirection.InOut, MaxTreadCount + 1
+                                                    , PipeTransmissionMode.Byte, PipeOptions.None
+                                                    , 4028,4028, pipeSa);
+                        byte[] array = pipe.Read();
+                        if (OnReceive != null && array != null)
+                        {
+                            OnReceive(array);
+                        }
+                        pipe.Close();
                     }
                 }
                 catch (Exception)
