@@ -154,7 +154,7 @@ namespace CommonLib
         DEVICE_AUTO_DETECT = 60,
         DEVICE_SP = 61,
         DEVICE_SP_DIR = 62,
-        DISK_INFO = 63,
+        DISK_INFO = 0x28,  // the wire type (VNPE_DEVICE_TYPE.VNP_OTYPE_NVR_DISK_INFO): 016 writes it as a disk's type
         DRCTL = 64,
         DVA = 65,
         EMAIL_CAMERA = 66,

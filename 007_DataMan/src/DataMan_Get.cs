@@ -815,10 +815,7 @@ namespace DataMan
 
                 device.reconnect = 1;
 
-                Byte[] objData = new Byte[Marshal.SizeOf(typeof(VNP_DEVICE))];
-                ObjectByteArrayConverter.ObjectToByteArray(device, ref objData);
-
-                XMLHelper buff = new XMLHelper(objData, 0);
+                XMLHelper buff = XMLHelperEx.ObjToXml(device, "DEVICE");
 
                 serverGroup.RequestMaster(VNPE_COMMAND_ID.CMD_DEVICE_CONNECT, buff.XmlToArray(), Seq.Increment());
             }

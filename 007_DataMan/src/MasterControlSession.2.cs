@@ -296,11 +296,11 @@ namespace DataMan
                     packet.PacketStreamLength - Marshal.SizeOf(typeof(VNP_CMD_HEADER)));
 
                 // For a user creation the reply is expected to hold exactly one user unit (type
-                // 34) and its owned cameras (type 67). Find returns null when no user is present,
-                // and user.uid then throws.
+                // USER, as the delete below takes it) and its owned cameras (type 67). Find returns
+                // null when no user is present, and user.uid then throws.
                 if (header.command_sub == (ushort)VNP_CMD_SUB.USER)
                 {
-                    VNP_BASE_UNIT user = objList.Find(obj => obj.type == 34);
+                    VNP_BASE_UNIT user = objList.Find(obj => obj.type == (ushort)VNP_OBJECT_TYPE.USER);
                     var cameras = objList
                         .Where(obj => obj.type == 67)
                         .Select(obj => obj.uid)

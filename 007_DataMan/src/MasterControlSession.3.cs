@@ -501,11 +501,10 @@ namespace DataMan
                             this._objList.RemoveAt(removedIndex);
                             if (currentObj.type == (int)VNP_ObjectTypes.VNP_CAMERA)
                             {
-                                // The predicate casts every entry to VNP_CAMERA, so this relies on
-                                // the cast succeeding for each object in the list.
+                                // Only cameras are matched: the list holds every kind of object.
                                 ObjectByteArrayConverter.RemoveAll(this._objList, delegate(VNP_BASE_UNIT each)
                                 {
-                                    return (currentObj.uid == ((VNP_CAMERA)each).current_disk);
+                                    return (each is VNP_CAMERA && currentObj.uid == ((VNP_CAMERA)each).current_disk);
                                 });
                             }
                             else if (currentObj.type == (int)VNP_ObjectTypes.VNP_RECORDPLAN)
@@ -532,7 +531,7 @@ namespace DataMan
                                 this._objList.RemoveAt(idx);
                                 ObjectByteArrayConverter.RemoveAll(this._objList, delegate(VNP_BASE_UNIT each)
                                 {
-                                    return (currentObj.uid == ((VNP_CAMERA)each).current_disk);
+                                    return (each is VNP_CAMERA && currentObj.uid == ((VNP_CAMERA)each).current_disk);
                                 });
                             }
                         }

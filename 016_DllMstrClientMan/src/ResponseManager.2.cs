@@ -77,6 +77,11 @@ namespace DllMstrClientMan
                 case REQ_TYPE.BACKUP_MANUAL:
                     return ConvertBackupManualToWXMLPacket(reqObj);
 
+                // The device's state comes with the events; the client parses the (empty) list all the same.
+                case REQ_TYPE.CONNECT_DEVICE:
+                case REQ_TYPE.RECONNECT_DEVICE:
+                    return new XMLHelper("OBJECT_LIST").XmlToArray();
+
                 case REQ_TYPE.GET_ABS_SETUP_AUTH:
                     {
                         XMLHelper xmlHelper = new XMLHelper("SETUP_AUTH");

@@ -1079,7 +1079,7 @@ namespace DllMstrClientMan
                         xmlhelper.SetAttribute("uid", di.m_nStorageUID);
                         xmlhelper.SetAttribute("type", (byte)UNIT_TYPE.DISK_INFO);
                         xmlhelper.SetAttribute("parent_p_uid", di.m_nStorageUID);
-                        xmlhelper.SetAttribute("event_type", (byte)EVENT_TYPE.CHANGED);
+                        xmlhelper.SetAttribute("event_type", VNP_EVENT_TYPE.CHANGED);
                         xmlhelper.SetAttribute("sub_type", di.m_strName.Substring(0, 1));
                         xmlhelper.SetAttribute("disk_type", (byte)di.m_nDriveType);
                         xmlhelper.SetAttribute("disk_name", di.m_strName);

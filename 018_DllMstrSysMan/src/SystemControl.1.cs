@@ -1840,6 +1840,10 @@ namespace DllMstrSysMan
                 ini.IniWriteValue(strSec, "IVPostRecTime", cam.m_Record.m_nIVPostRecTime.ToString());
                 ini.IniWriteValue(strSec, "AudioPreRecTime", cam.m_Record.m_nAudioPreRecTime.ToString());
                 ini.IniWriteValue(strSec, "AudioPostRecTime", cam.m_Record.m_nAudioPostRecTime.ToString());
+                ini.IniWriteValue(strSec, "NormalRecFPS", cam.m_Record.m_NormalRecFPS.ToString());
+                ini.IniWriteValue(strSec, "NormalRecFrameType", ((int)cam.m_Record.m_NormalRecFrameType).ToString());
+                ini.IniWriteValue(strSec, "EventRecFPS", cam.m_Record.m_EventRecFPS.ToString());
+                ini.IniWriteValue(strSec, "EventRecFrameType", ((int)cam.m_Record.m_EventRecFrameType).ToString());
                 ini.IniWriteValue(strSec, "AutoRemoveDay", cam.m_Record.m_nAutoRemoveDay.ToString());
                 ini.IniWriteValue(strSec, "RecDisk", ((int)cam.m_Record.m_RecDisk).ToString());
             }
@@ -1896,10 +1900,10 @@ namespace DllMstrSysMan
                 ini.IniWriteValue(strSec, "Name", email.m_strName);
                 ini.IniWriteValue(strSec, "Description", email.m_strDescription);
                 ini.IniWriteValue(strSec, "SenderName", email.m_strSenderName);
-                ini.IniWriteValue(strSec, "SenderAddr", email.m_strSenderAddr);
+                ini.IniWriteValue(strSec, "SenderAddress", email.m_strSenderAddr);
                 ini.IniWriteValue(strSec, "SenderServer", email.m_strSenderServer);
                 ini.IniWriteValue(strSec, "SenderID", email.m_strSenderID);
-                ini.IniWriteValue(strSec, "SenderPwd", email.m_strSenderPwd);
+                ini.IniWriteValue(strSec, "SenderPassword", email.m_strSenderPwd);
                 ini.IniWriteValue(strSec, "Subject", email.m_strSubject);
                 ini.IniWriteValue(strSec, "SMTPPort", email.m_nSMTPPort.ToString());
                 ini.IniWriteValue(strSec, "UseSSL", email.m_bUseSSL.ToString());
@@ -1910,10 +1914,17 @@ namespace DllMstrSysMan
                     string strCamSec = string.Format("EMAIL CAMERA {0}_{1}", nEmail, ++nCam);
                     NVRUtil.ConvertbyteOIDTostrOID(ref strOID, cam.m_byteOID);
                     ini.IniWriteValue(strCamSec, "OID", strOID);
-                    ini.IniWriteValue(strCamSec, "EmailEventType", ((int)cam.m_EmailEventType).ToString());
+                    ini.IniWriteValue(strCamSec, "EventType", ((int)cam.m_EmailEventType).ToString());
                 }
             }
-            // Written only per camera, alarm input or e-mail rule, as Recording.ini.
+            StorageServer storage = GetUnitFromObjlist(DEF_NETWORK.LOCAL_STORAGE_UID) as StorageServer;
+            if (storage != null)
+            {
+                ini.IniWriteValue("ALERT SOUND", "DeviceEventSound", storage.m_EventSound.m_strDeviceEventSound);
+                ini.IniWriteValue("ALERT SOUND", "RecordEventSound", storage.m_EventSound.m_strRecordEventSound);
+                ini.IniWriteValue("ALERT SOUND", "UseEventSoundType", ((int)storage.m_EventSound.m_UseEventSoundType).ToString());
+            }
+            // Written only per camera, alarm input, e-mail rule or alert sound, as Recording.ini.
             if (File.Exists(strConfigPath + "Event.ini"))
                 fileList.Add(new string[] { strConfigPath + "Event.ini", "Event.ini" });
             return RET_TYPE.RET_SUCCESS;

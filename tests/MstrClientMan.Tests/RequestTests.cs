@@ -5,6 +5,8 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using CommonLib;
+using CommonLib.Control;
+using CommonLib.IManager;
 using CommonLib.Units;
 using DataMan.Enumerations;
 using DataMan.EventArgs;
@@ -91,6 +93,26 @@ namespace MstrClientMan.Tests
             return a;
         }
 
+        /// <summary>The local storage reports in with one formatted local disk, as the remote manager announces it.</summary>
+        private void StorageReportsDisk()
+        {
+            RequestObj req = new RequestObj();
+            req.m_nCommand = REQ_TYPE.REQ_OBJECT_INFO;
+            req.m_lstData.Add(new Unit { m_nUID = DEF_NETWORK.LOCAL_STORAGE_UID });
+            m.Sys.Request(req);
+            StorageServer storage = ((StorageServer)req.m_lstData[0]).Copy();
+            storage.m_lstDiskInfo.Clear();
+            storage.m_lstDiskInfo.Add(new DiskInfo { m_strName = "D:\\", m_nStorageUID = storage.m_nUID, m_nDriveType = DRIVE_TYPE.LOCAL,
+                m_nFormatStatus = FORMAT_STATUS.FORMAT_COMPLETE, m_nDiskStatus = DISK_STATUS.DISK_NORMAL, m_nTotalSpace = 1UL << 40 });
+            using (EventObj evt = new EventObj())
+            {
+                evt.m_nCommand = EVENT_TYPE.CONNECT_STORAGE;
+                evt.m_nUID = storage.m_nUID;
+                evt.m_lstData.Add(storage);
+                m.Sys.OnEvent(evt);
+            }
+        }
+
         private static string Name(VNP_BASE_UNIT o) { return Encoding.UTF8.GetString(o.name).TrimEnd('\0'); }
 
         private static List<Unit> Db(QUERY_MODE mode)
@@ -109,35 +131,35 @@ namespace MstrClientMan.Tests
 
         /// <summary>
         /// Create, modify and delete of one object kind by client a: a gets each _OK, the DB holds
-        /// the change, b's object list follows through the events.
+        /// the change, b's object list follows through the events. created runs on the new object.
         /// </summary>
-        private void CreateModifyDelete(Answers a, Client b, VNP_BASE_UNIT obj, byte sub, QUERY_MODE dbMode)
+        private void CreateModifyDelete(Answers a, Client b, VNP_BASE_UNIT obj, byte sub, QUERY_MODE dbMode, Action<uint> created = null)
         {
             string name = Name(obj);
-            a.C.Dm.RequestCreateObject(a.C.Group, obj, sub);
-            DeviceEventArgs created = a.Take(Is(ResponseCode.CreateObject_OK, ResponseCode.CreateObject_Failed, name));
-            Assert.Equal(ResponseCode.CreateObject_OK, created.ResponseCode);
-            uint uid = ((List<VNP_BASE_UNIT>)created.Data).First(o => Name(o) == name).uid;
+            DeviceEventArgs answer = a.Ask(c => c.Dm.RequestCreateObject(c.Group, obj, sub), Is(ResponseCode.CreateObject_OK, ResponseCode.CreateObject_Failed, name));
+            Assert.Equal(ResponseCode.CreateObject_OK, answer.ResponseCode);
+            uint uid = ((List<VNP_BASE_UNIT>)answer.Data).First(o => Name(o) == name).uid;
             Assert.Contains(Db(dbMode), u => u.m_nUID == uid && u.m_strName == name);
             Assert.NotNull(b.WaitEvent(e => b.Dm.GetAllObjects(b.Group).Any(o => o.uid == uid && o.type == obj.type && Name(o) == name)));
+            if (created != null)
+                created(uid);
 
             obj.uid = uid;
             obj.name = Encoding.UTF8.GetBytes(name + "-2");
-            a.C.Dm.RequestChangeObject(a.C.Group, obj, sub);
-            Assert.Equal(ResponseCode.ChangeObject_OK, a.Take(Is(ResponseCode.ChangeObject_OK, ResponseCode.ChangeObject_Failed)).ResponseCode);
+            Assert.Equal(ResponseCode.ChangeObject_OK, a.Ask(c => c.Dm.RequestChangeObject(c.Group, obj, sub), Is(ResponseCode.ChangeObject_OK, ResponseCode.ChangeObject_Failed)).ResponseCode);
             Assert.Contains(Db(dbMode), u => u.m_nUID == uid && u.m_strName == name + "-2");
             Assert.NotNull(b.WaitEvent(e => b.Dm.GetAllObjects(b.Group).Any(o => o.uid == uid && Name(o) == name + "-2")));
 
-            a.C.Dm.RequestDeleteObject(a.C.Group, obj, sub);
-            Assert.Equal(ResponseCode.DeleteObject_OK, a.Take(Is(ResponseCode.DeleteObject_OK, ResponseCode.DeleteObject_Failed)).ResponseCode);
+            Assert.Equal(ResponseCode.DeleteObject_OK, a.Ask(c => c.Dm.RequestDeleteObject(c.Group, obj, sub), Is(ResponseCode.DeleteObject_OK, ResponseCode.DeleteObject_Failed)).ResponseCode);
             Assert.DoesNotContain(Db(dbMode), u => u.m_nUID == uid);
             Assert.NotNull(b.WaitEvent(e => !b.Dm.GetAllObjects(b.Group).Any(o => o.uid == uid && o.type == obj.type)));
         }
 
+        /// <summary>Client a holds the whole object list (a camera delete leaves the other kinds in it).</summary>
         [Fact]
         public void DeviceAndCameraCreatedChangedAndDeleted()
         {
-            Answers a = LoggedIn();
+            Answers a = WithObjectList();
             using (a.C)
             using (Client b = LoggedIn(false).C)
             {
@@ -145,7 +167,9 @@ namespace MstrClientMan.Tests
                 device.type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_ENCODER;
                 device.name = Encoding.UTF8.GetBytes("dev-crud");
                 device.parent_p_uid = DEF_NETWORK.LOCAL_STORAGE_UID;
-                CreateModifyDelete(a, b, device, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_DEVICE, QUERY_MODE.QM_SELECT_EVENT_SERVER_LIST);
+                CreateModifyDelete(a, b, device, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_DEVICE, QUERY_MODE.QM_SELECT_EVENT_SERVER_LIST,
+                    uid => Assert.Equal(ResponseCode.DeviceConnection_OK, a.Ask(c => c.Dm.RequestDeviceConnection(c.Group, uid),
+                        Is(ResponseCode.DeviceConnection_OK, ResponseCode.DeviceConnection_Failed)).ResponseCode));
 
                 VNP_CAMERA cam = new VNP_CAMERA();
                 cam.type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_CAMERA;
@@ -168,7 +192,7 @@ namespace MstrClientMan.Tests
 
                 VNP_USER user = new VNP_USER { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_USER, name = Encoding.UTF8.GetBytes("user-crud"), email = "", phone = "",
                     password = Encoding.UTF8.GetBytes("pw-1"), parent_l_uid = DEF_NETWORK.DEFAULT_ADMIN_GROUP_UID };
-                CreateModifyDelete(a, b, user, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_USERGROUP, QUERY_MODE.QM_SELECT_USER_GROUP_LIST_and_USER_LIST);
+                CreateModifyDelete(a, b, user, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_USER, QUERY_MODE.QM_SELECT_USER_GROUP_LIST_and_USER_LIST);
             }
         }
 
@@ -201,6 +225,12 @@ namespace MstrClientMan.Tests
             Answers a = WithObjectList();
             using (a.C)
             {
+                // A camera, so that each area has its sections.
+                VNP_CAMERA cam = new VNP_CAMERA { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_CAMERA, name = Encoding.UTF8.GetBytes("cam-cfg"),
+                    parent_p_uid = DEF_NETWORK.LOCAL_STORAGE_UID, oid = Guid.NewGuid().ToByteArray().Take(10).ToArray() };
+                Assert.Equal(ResponseCode.CreateObject_OK, a.Ask(c => c.Dm.RequestCreateObject(c.Group, cam, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_CAMERA),
+                    Is(ResponseCode.CreateObject_OK, ResponseCode.CreateObject_Failed, "cam-cfg")).ResponseCode);
+
                 // The file name as a Windows client writes it; the master keeps the export under its own folder.
                 string name = "C:\\Config\\export_" + Guid.NewGuid().ToString("N") + ".cab";
                 DeviceEventArgs exported = a.Ask(c => c.Dm.RequestConfigExport(c.Group, DEF_NETWORK.LOCAL_STORAGE_UID, Encoding.UTF8.GetBytes(name)),
@@ -211,7 +241,7 @@ namespace MstrClientMan.Tests
                 string path = Path.Combine(Path.GetTempPath(), "import_" + Guid.NewGuid().ToString("N") + ".cab");
                 File.WriteAllBytes(path, cab);
 
-                DeviceEventArgs imported = a.Ask(c => c.Dm.RequestConfigImport(c.Group, DEF_NETWORK.LOCAL_STORAGE_UID, (uint)CFG_IMPORT_TYPE.SYSTEM, Encoding.UTF8.GetBytes(name), File.OpenRead(path)),
+                DeviceEventArgs imported = a.Ask(c => c.Dm.RequestConfigImport(c.Group, DEF_NETWORK.LOCAL_STORAGE_UID, 0x3F /* every area */, Encoding.UTF8.GetBytes(name), File.OpenRead(path)),
                     Is(ResponseCode.ConfigImport_OK, ResponseCode.ConfigImport_Failed));
                 Assert.Equal(ResponseCode.ConfigImport_OK, imported.ResponseCode);
             }
@@ -220,6 +250,7 @@ namespace MstrClientMan.Tests
         [Fact]
         public void LogSearchCapacityQueryNtpServerAndEmailTest()
         {
+            StorageReportsDisk();
             Answers a = WithObjectList();
             using (a.C)
             {
@@ -231,6 +262,7 @@ namespace MstrClientMan.Tests
 
                 Assert.Equal(ResponseCode.DiskInfoList_OK, a.Ask(c => c.Dm.RequestDiskInfoList(c.Group, DEF_NETWORK.LOCAL_STORAGE_UID),
                     Is(ResponseCode.DiskInfoList_OK, ResponseCode.DiskInfoList_Failed)).ResponseCode);
+                Assert.Contains(a.C.Dm.GetAllDiskInfos(a.C.Group), d => d is VNP_DISK_INFO && d.uid == DEF_NETWORK.LOCAL_STORAGE_UID);
 
                 Assert.Equal(ResponseCode.SyncSystemTime_OK, a.Ask(c => c.Dm.RequestNtpServerStart(c.Group), Is(ResponseCode.SyncSystemTime_OK, ResponseCode.SyncSystemTime_Failed)).ResponseCode);
                 Assert.Equal(ResponseCode.SyncSystemTime_OK, a.Ask(c => c.Dm.RequestNtpServerStop(c.Group), Is(ResponseCode.SyncSystemTime_OK, ResponseCode.SyncSystemTime_Failed)).ResponseCode);
