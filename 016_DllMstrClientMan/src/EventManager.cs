@@ -658,7 +658,7 @@ namespace DllMstrClientMan
         {
             xmlhelper.BeginNode("EVENT_SOUND");
             xmlhelper.SetAttribute("uid", storage.m_nUID);
-            xmlhelper.SetAttribute("type", (ushort)UNIT_TYPE.EVENT_SOUND);
+            xmlhelper.SetAttribute("type", (ushort)VNP_OBJ_TYPE.EVENT_SOUND);
             xmlhelper.SetAttribute("parent_p_uid", storage.m_nUID);
             xmlhelper.SetAttribute("event_type", VNP_EVENT_TYPE.LOAD);
             xmlhelper.SetAttribute("device_event_sound", storage.m_EventSound.m_strDeviceEventSound);
@@ -817,7 +817,7 @@ namespace DllMstrClientMan
         {
             xmlhelper.BeginNode("SYSTEM_SETTING");
             xmlhelper.SetAttribute("uid", storageUID);
-            xmlhelper.SetAttribute("type", (ushort)UNIT_TYPE.SYSTEM_SETTING);
+            xmlhelper.SetAttribute("type", (ushort)VNP_OBJ_TYPE.SYSTEM_SETTING);
             xmlhelper.SetAttribute("parent_p_uid", storageUID);
             xmlhelper.SetAttribute("event_type", VNP_EVENT_TYPE.LOAD);
             xmlhelper.SetAttribute("language", (byte)sysCfg.m_nLanguage);
@@ -875,7 +875,7 @@ namespace DllMstrClientMan
             xmlhelper.BeginNode("NTP");
 
             xmlhelper.SetAttribute("uid", storage.m_nUID);
-            xmlhelper.SetAttribute("type", (ushort)UNIT_TYPE.NTP_SERVER);
+            xmlhelper.SetAttribute("type", (ushort)VNP_OBJ_TYPE.NTP_SERVER);
             xmlhelper.SetAttribute("parent_p_uid", storage.m_nUID);
             xmlhelper.SetAttribute("event_type", VNP_EVENT_TYPE.LOAD);
             xmlhelper.SetAttribute("server_status", (byte)storage.m_NTPInfo.m_nServerStatus);

@@ -1021,7 +1021,7 @@ namespace DllMstrClientMan
             {
                 xmlhelper.BeginNode("DEVICE_SP");
                 {
-                    xmlhelper.SetAttribute("type", (byte)UNIT_TYPE.DEVICE_SP_DIR);
+                    xmlhelper.SetAttribute("type", VnpManager.PT_DEVICE_SP_DIR);
                     xmlhelper.SetAttribute("sub_type", deviceID.m_nDeviceID);
                     xmlhelper.SetAttribute("parent_p_uid", storage.m_nUID);
                     xmlhelper.SetAttribute("device_sp_id", deviceID.m_nDeviceID);
@@ -1623,7 +1623,7 @@ namespace DllMstrClientMan
                 xmlhelper.SetAttribute("uid", disk.m_nStorageUID);
                 xmlhelper.SetAttribute("type", (byte)UNIT_TYPE.DISK_INFO);
                 xmlhelper.SetAttribute("parent_p_uid", disk.m_nStorageUID);
-                xmlhelper.SetAttribute("event_type", (byte)EVENT_TYPE.CHANGED);
+                xmlhelper.SetAttribute("event_type", VNP_EVENT_TYPE.CHANGED);
                 xmlhelper.SetAttribute("sub_type", disk.m_strName.Substring(0, 1));
                 xmlhelper.SetAttribute("disk_type", (byte)disk.m_nDriveType);
                 xmlhelper.SetAttribute("disk_name", disk.m_strName);
@@ -1674,7 +1674,7 @@ namespace DllMstrClientMan
                 xmlhelper.SetAttribute("uid", storageUID);
                 xmlhelper.SetAttribute("type", (byte)UNIT_TYPE.RECORD_INFO);
                 xmlhelper.SetAttribute("parent_p_uid", storageUID);
-                xmlhelper.SetAttribute("event_type", (byte)EVENT_TYPE.CHANGED);
+                xmlhelper.SetAttribute("event_type", VNP_EVENT_TYPE.CHANGED);
                 xmlhelper.SetAttribute("use_autodel_recfile", record.m_nUseAutoRemoveFile);
                 xmlhelper.SetAttribute("rec_file_size", record.m_nFileSize);
                 xmlhelper.SetAttribute("rec_autodel_duration", record.m_nAutoRemoveDay);
@@ -1699,7 +1699,7 @@ namespace DllMstrClientMan
                 xmlhelper.SetAttribute("uid", storageUID);
                 xmlhelper.SetAttribute("type", (byte)UNIT_TYPE.NETWORK_INFO);
                 xmlhelper.SetAttribute("parent_p_uid", storageUID);
-                xmlhelper.SetAttribute("event_type", (byte)EVENT_TYPE.CHANGED);
+                xmlhelper.SetAttribute("event_type", VNP_EVENT_TYPE.CHANGED);
                 xmlhelper.SetAttribute("nic_use_count", network.m_nNicUseCount);
                 xmlhelper.SetAttribute("mac1", network.m_lstNicInfo[(int)NIC_NO.ONE].m_strMACAddress);
                 xmlhelper.SetAttribute("bandwidth1", (byte)network.m_lstNicInfo[(int)NIC_NO.ONE].m_nBandwidth);
@@ -1738,7 +1738,7 @@ namespace DllMstrClientMan
                 xmlhelper.SetAttribute("uid", storageUID);
                 xmlhelper.SetAttribute("type", (byte)UNIT_TYPE.DDNS_INFO);
                 xmlhelper.SetAttribute("parent_p_uid", storageUID);
-                xmlhelper.SetAttribute("event_type", (byte)EVENT_TYPE.CHANGED);
+                xmlhelper.SetAttribute("event_type", VNP_EVENT_TYPE.CHANGED);
                 xmlhelper.SetAttribute("use_ddns", ddns.m_nUseDDNS);
                 xmlhelper.SetAttribute("ddns_type", (byte)ddns.m_nDDNSType);
                 xmlhelper.SetAttribute("ddns_host_name", ddns.m_strHostName);
@@ -1770,9 +1770,9 @@ namespace DllMstrClientMan
             xmlhelper.BeginNode("SYSTEM_SETTING");
             {
                 xmlhelper.SetAttribute("uid", storageUID);
-                xmlhelper.SetAttribute("type", (byte)UNIT_TYPE.SYSTEM_SETTING);
+                xmlhelper.SetAttribute("type", VnpManager.PT_SYSTEM_SETTING);
                 xmlhelper.SetAttribute("parent_p_uid", storageUID);
-                xmlhelper.SetAttribute("event_type", (byte)EVENT_TYPE.CHANGED);
+                xmlhelper.SetAttribute("event_type", VNP_EVENT_TYPE.CHANGED);
                 xmlhelper.SetAttribute("language", (byte)sysCfg.m_nLanguage);
                 xmlhelper.SetAttribute("date_format", (byte)sysCfg.m_nDateFormat);
                 xmlhelper.SetAttribute("delimeter", (byte)sysCfg.m_nDelimeter);
@@ -1842,7 +1842,7 @@ namespace DllMstrClientMan
                 xmlhelper.SetAttribute("uid", storageUID);
                 xmlhelper.SetAttribute("type", (byte)UNIT_TYPE.BACKUP_COMMON);
                 xmlhelper.SetAttribute("parent_p_uid", storageUID);
-                xmlhelper.SetAttribute("event_type", (byte)EVENT_TYPE.CHANGED);
+                xmlhelper.SetAttribute("event_type", VNP_EVENT_TYPE.CHANGED);
                 xmlhelper.SetAttribute("retry_cycle", (byte)backupInfo.m_nRetryCycle);
                 xmlhelper.SetAttribute("retry_count", (UInt16)backupInfo.m_nRetryCount);
                 xmlhelper.SetAttribute("use_autodel", (byte)backupInfo.m_nUseAutoRemoveFile);
@@ -1860,9 +1860,9 @@ namespace DllMstrClientMan
             xmlhelper.BeginNode("EVENT_SOUND");
             {
                 xmlhelper.SetAttribute("uid", storage.m_nUID);
-                xmlhelper.SetAttribute("type", (byte)UNIT_TYPE.EVENT_SOUND);
+                xmlhelper.SetAttribute("type", VnpManager.PT_EVENT_SOUND);
                 xmlhelper.SetAttribute("parent_p_uid", storage.m_nUID);
-                xmlhelper.SetAttribute("event_type", (byte)EVENT_TYPE.CHANGED);
+                xmlhelper.SetAttribute("event_type", VNP_EVENT_TYPE.CHANGED);
                 xmlhelper.SetAttribute("device_event_sound", storage.m_EventSound.m_strDeviceEventSound);
                 xmlhelper.SetAttribute("record_event_sound", storage.m_EventSound.m_strRecordEventSound);
                 xmlhelper.SetAttribute("use_event_sound_type", (int)storage.m_EventSound.m_UseEventSoundType);
@@ -1879,9 +1879,9 @@ namespace DllMstrClientMan
             xmlhelper.BeginNode("NTP");
             {
                 xmlhelper.SetAttribute("uid", storage.m_nUID);
-                xmlhelper.SetAttribute("type", (byte)UNIT_TYPE.NTP);
+                xmlhelper.SetAttribute("type", VnpManager.PT_NTP);
                 xmlhelper.SetAttribute("parent_p_uid", storage.m_nUID);
-                xmlhelper.SetAttribute("event_type", (byte)EVENT_TYPE.CHANGED);
+                xmlhelper.SetAttribute("event_type", VNP_EVENT_TYPE.CHANGED);
                 xmlhelper.SetAttribute("server_status", (byte)storage.m_NTPInfo.m_nServerStatus);
                 xmlhelper.SetAttribute("set_mode", (byte)storage.m_NTPInfo.m_nSetMode);
                 xmlhelper.SetAttribute("address", storage.m_NTPInfo.m_strAddress);

@@ -247,6 +247,19 @@ namespace MstrClientMan.Tests
             }
         }
 
+        /// <summary>The storage's settings come with it in the object list, each under the type the client looks it up by.</summary>
+        [Fact]
+        public void StorageSettingsReachTheObjectList()
+        {
+            Answers a = WithObjectList();
+            using (a.C)
+            {
+                foreach (VNPE_DEVICE_TYPE t in new[] { VNPE_DEVICE_TYPE.VNP_OTYPE_NVR_RECORD_INFO, VNPE_DEVICE_TYPE.VNP_OTYPE_NVR_NETWORK_INFO, VNPE_DEVICE_TYPE.VNP_OTYPE_NVR_DDNS_INFO,
+                    VNPE_DEVICE_TYPE.VNP_OTYPE_SYSTEM_SETTING, VNPE_DEVICE_TYPE.VNP_OTYPE_BACKUP_COMMON, VNPE_DEVICE_TYPE.VNP_OTYPE_NTP })
+                    Assert.True(a.C.Dm.GetObject(a.C.Group, DEF_NETWORK.LOCAL_STORAGE_UID, (byte)t, 0) != null, t + " missing");
+            }
+        }
+
         [Fact]
         public void LogSearchCapacityQueryNtpServerAndEmailTest()
         {
