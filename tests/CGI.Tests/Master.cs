@@ -15,63 +15,11 @@ using DllMstrRemoteMan;
 using DllMstrSysMan;
 using DllRecordMan;
 using NiwLib.NiwInfo;
+using Tests.Shared;
 using Xunit;
 
 namespace CGI.Tests
 {
-    /// <summary>
-    /// The storage server as its program runs: NiwStorageService.exe under mono-service (own lock file, fresh
-    /// database through INI SSDBVersion); stopped with kill as the README stops it.
-    /// </summary>
-    public sealed class StorageRun : IDisposable
-    {
-        private readonly string m_strOldSSDBVersion = NiwInfoManager.IniReadValue(NiwInfoManager.CommonSession, "SSDBVersion");
-        private readonly string m_strLock = Path.Combine(Path.GetTempPath(), "cgitests_storage_" + Guid.NewGuid().ToString("N") + ".lock");
-        private readonly string m_strDBFile;
-
-        public StorageRun()
-        {
-            string strDBVersion = "CGITestsStorage_" + Guid.NewGuid().ToString("N");
-            m_strDBFile = Path.Combine(NiwInfoManager.Path, "system", strDBVersion + ".mdb");
-            NiwInfoManager.IniWriteValue(NiwInfoManager.CommonSession, "SSDBVersion", strDBVersion);
-            string strDir = Path.Combine(NiwInfoManager.Path, "Bin", "Service");
-            ProcessStartInfo psi = new ProcessStartInfo("mono-service", string.Format("-l:{0} -d:{1} {1}/NiwStorageService.exe", m_strLock, strDir));
-            psi.UseShellExecute = false;
-            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
-            Process.Start(psi).WaitForExit();
-        }
-
-        public void Dispose()
-        {
-            try
-            {
-                if (File.Exists(m_strLock))
-                {
-                    int nPid = int.Parse(File.ReadAllText(m_strLock).Trim());
-                    Process.Start("kill", nPid.ToString()).WaitForExit();
-                    Master.WaitFor(() => !Running(nPid));
-                }
-            }
-            finally
-            {
-                NiwInfoManager.IniWriteValue(NiwInfoManager.CommonSession, "SSDBVersion", m_strOldSSDBVersion);
-                File.Delete(m_strDBFile);
-            }
-        }
-
-        private static bool Running(int nPid)
-        {
-            try
-            {
-                return !Process.GetProcessById(nPid).HasExited;
-            }
-            catch (ArgumentException)
-            {
-                return false;
-            }
-        }
-    }
-
     /// <summary>
     /// The master's managers in this process, wired as 017 SystemControl.Init wires them (system, client, database
     /// and the link to the storage), on a fresh DB; the licence-valid call is made here (the HASP stand-in never has a
@@ -110,7 +58,6 @@ namespace CGI.Tests
         {
             Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "cgi_" + Guid.NewGuid().ToString("N"))).FullName;
             Storage = new StorageRun();
-            Assert.True(WaitFor(() => Accepts(DEF_NETWORK.DEFAULT_REMOTE_STORAGE_PORT)), "the storage service did not start");
 
             Sys.AcceptInput(Client.GetInput(MAN_TYPE.MAN_SYS));
             Remote.AcceptInput(Sys.GetInput(MAN_TYPE.MAN_MSTR_REMOTE));
@@ -232,27 +179,9 @@ namespace CGI.Tests
                 Directory.Delete(strDir, true);
         }
 
-        public static bool Accepts(int nPort)
-        {
-            try
-            {
-                using (TcpClient client = new TcpClient())
-                {
-                    client.Connect("127.0.0.1", nPort);
-                    return true;
-                }
-            }
-            catch (SocketException)
-            {
-                return false;
-            }
-        }
-
         public static bool WaitFor(Func<bool> cond)
         {
-            for (int i = 0; i < 600 && !cond(); i++)
-                Thread.Sleep(100);
-            return cond();
+            return StorageRun.WaitFor(cond);
         }
 
         public void Dispose()
