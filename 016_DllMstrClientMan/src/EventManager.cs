@@ -1189,7 +1189,7 @@ namespace DllMstrClientMan
                     xmlhelper.BeginNode("SCHEDULE_LINE");
                     
                     AddBaseUnitAttribute(xmlhelper, schedule);
-                    xmlhelper.SetAttribute("type", (ushort)UNIT_TYPE.SCHEDULE_LINE);
+                    xmlhelper.SetAttribute("type", (ushort)VNP_OBJ_TYPE.SCHEDULE_LINE);
                     xmlhelper.SetAttribute("parent_l_uid", schedule.m_nUID);
                     xmlhelper.SetAttribute("dayofweek", (byte)schedule.m_aScheduleLineList[j][i].m_nDayOfWeek);
                     xmlhelper.SetAttribute("start_hour", schedule.m_aScheduleLineList[j][i].m_nStartHour);
@@ -1250,7 +1250,7 @@ namespace DllMstrClientMan
                 {
                     xmlhelper.BeginNode("RECEIVER");
                     AddBaseUnitAttribute(xmlhelper, email);
-                    xmlhelper.SetAttribute("type", (ushort)UNIT_TYPE.EMAIL_RECEIVER);
+                    xmlhelper.SetAttribute("type", (ushort)VNP_OBJ_TYPE.EMAIL_RECEIVER);
                     xmlhelper.SetAttribute("uid", email.m_lstReceiver[i].m_nUID);
                     xmlhelper.SetAttribute("parent_l_uid", email.m_nUID);
                     xmlhelper.SetAttribute("receiver_address", email.m_lstReceiver[i].m_strAddress);
@@ -1269,7 +1269,7 @@ namespace DllMstrClientMan
                 {
                     xmlhelper.BeginNode("CC");
                     AddBaseUnitAttribute(xmlhelper, email);
-                    xmlhelper.SetAttribute("type", (ushort)UNIT_TYPE.EMAIL_CC);
+                    xmlhelper.SetAttribute("type", (ushort)VNP_OBJ_TYPE.EMAIL_CC);
                     xmlhelper.SetAttribute("uid", email.m_lstCC[i].m_nUID);
                     xmlhelper.SetAttribute("parent_l_uid", email.m_nUID);
                     xmlhelper.SetAttribute("cc_address", email.m_lstCC[i].m_strAddress);
@@ -1288,7 +1288,7 @@ namespace DllMstrClientMan
                 {
                     xmlhelper.BeginNode("CAMERA");
                     AddBaseUnitAttribute(xmlhelper, email);
-                    xmlhelper.SetAttribute("type", (ushort)UNIT_TYPE.EMAIL_CAMERA);
+                    xmlhelper.SetAttribute("type", (ushort)VNP_OBJ_TYPE.EMAIL_CAMERA);
                     xmlhelper.SetAttribute("parent_l_uid", email.m_nUID);
                     xmlhelper.SetAttribute("camera_uid", email.m_lstCamera[i].m_nUID);
                     xmlhelper.SetAttribute("email_event_type", (int)email.m_lstCamera[i].m_EmailEventType);

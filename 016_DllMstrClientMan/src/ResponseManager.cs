@@ -1455,7 +1455,7 @@ namespace DllMstrClientMan
                     xmlhelper.BeginNode("SCHEDULE_LINE");
                     {
                         AddBaseUnitAttribute(xmlhelper, schedule);
-                        xmlhelper.SetAttribute("type", (byte)UNIT_TYPE.SCHEDULE_LINE);
+                        xmlhelper.SetAttribute("type", VnpManager.PT_SCHEDULE_LINE);
                         xmlhelper.SetAttribute("parent_l_uid", schedule.m_nUID);
                         xmlhelper.SetAttribute("dayofweek", (byte)schedule.m_aScheduleLineList[li][linei].m_nDayOfWeek);
                         xmlhelper.SetAttribute("start_hour", schedule.m_aScheduleLineList[li][linei].m_nStartHour);
@@ -1522,7 +1522,7 @@ namespace DllMstrClientMan
                 xmlhelper.BeginNode("RECEIVER");
                 {
                     AddBaseUnitAttribute(xmlhelper, email);
-                    xmlhelper.SetAttribute("type", (byte)UNIT_TYPE.RECEIVER);
+                    xmlhelper.SetAttribute("type", VnpManager.PT_RECEIVER);
                     xmlhelper.SetAttribute("uid", email.m_lstReceiver[li].m_nUID);
                     xmlhelper.SetAttribute("parent_l_uid", email.m_nUID);
                     xmlhelper.SetAttribute("receiver_address", email.m_lstReceiver[li].m_strAddress);
@@ -1538,7 +1538,7 @@ namespace DllMstrClientMan
                 xmlhelper.BeginNode("CC");
                 {
                     AddBaseUnitAttribute(xmlhelper, email);
-                    xmlhelper.SetAttribute("type", (byte)UNIT_TYPE.CC);
+                    xmlhelper.SetAttribute("type", VnpManager.PT_CC);
                     xmlhelper.SetAttribute("uid", email.m_lstCC[li].m_nUID);
                     xmlhelper.SetAttribute("parent_l_uid", email.m_nUID);
                     xmlhelper.SetAttribute("cc_address", email.m_lstCC[li].m_strAddress);
@@ -1554,7 +1554,7 @@ namespace DllMstrClientMan
                 xmlhelper.BeginNode("CAMERA");
                 {
                     AddBaseUnitAttribute(xmlhelper, email);
-                    xmlhelper.SetAttribute("type", (byte)UNIT_TYPE.CAMERA_EMAIL);
+                    xmlhelper.SetAttribute("type", VNP_OBJ_TYPE.EMAIL_CAMERA);
                     xmlhelper.SetAttribute("parent_l_uid", email.m_nUID);
                     xmlhelper.SetAttribute("camera_uid", email.m_lstCamera[li].m_nUID);
                     xmlhelper.SetAttribute("email_event_type", (int)email.m_lstCamera[li].m_EmailEventType);

@@ -261,6 +261,36 @@ namespace MstrClientMan.Tests
             }
         }
 
+        /// <summary>A schedule's lines and an e-mail's receivers reach the other client (event) and the object list under the types DataMan reads.</summary>
+        [Fact]
+        public void ScheduleLinesAndEmailReceiversReachTheClients()
+        {
+            Answers a = LoggedIn();
+            using (a.C)
+            using (Client b = LoggedIn(false).C)
+            {
+                Func<VNP_BASE_UNIT, VNP_BASE_UNIT, VNPE_SUB_COMMAND_ID, uint> create = (obj, sub, cmd) =>
+                {
+                    DeviceEventArgs answer = a.Ask(c => c.Dm.RequestCreateObject(c.Group, new List<VNP_BASE_UNIT> { obj, sub }, (byte)cmd), Is(ResponseCode.CreateObject_OK, ResponseCode.CreateObject_Failed, Name(obj)));
+                    Assert.Equal(ResponseCode.CreateObject_OK, answer.ResponseCode);
+                    return ((List<VNP_BASE_UNIT>)answer.Data).First(o => Name(o) == Name(obj)).uid;
+                };
+                uint schedule = create(new VNP_SCHEDULE { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_SCHEDULE, name = Encoding.UTF8.GetBytes("sched-lines") },
+                    new VNP_SCHEDULE_LINE { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_SCHEDULE_LINE }, VNPE_SUB_COMMAND_ID.CMD_SUB_SCHEDULE);
+                uint email = create(new VNP_EMAIL { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_EMAIL, name = Encoding.UTF8.GetBytes("mail-recv") },
+                    new VNP_EMAIL_RECEIVER { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_EMAIL_RECEIVER, name = Encoding.UTF8.GetBytes("to@127.0.0.1") }, VNPE_SUB_COMMAND_ID.CMD_SUB_EMAIL);
+                Assert.NotNull(b.WaitEvent(e => b.Dm.GetAllScheduleLines(b.Group, schedule).Count == 1 && b.Dm.GetAllEmailReceivers(b.Group, email).Count == 1));
+
+                Answers d = LoggedIn(false);
+                using (d.C)
+                {
+                    Assert.NotNull(d.Ask(c => c.Dm.RequestObjectList(c.Group, global::DataMan.Seq.Increment()), e => e.ResponseCode == ResponseCode.ObjectList_OK));
+                    Assert.Single(d.C.Dm.GetAllScheduleLines(d.C.Group, schedule));
+                    Assert.Single(d.C.Dm.GetAllEmailReceivers(d.C.Group, email));
+                }
+            }
+        }
+
         [Fact]
         public void LogSearchCapacityQueryNtpServerAndEmailTest()
         {
