@@ -39,7 +39,6 @@ namespace DllMstrSysMan
                 if (strName == "fail") break;
 
                 ScheduleRecord Schedule = new ScheduleRecord();
-                Schedule.m_nType = CommonLib.UNIT_TYPE.SCHEDULE;
                 Schedule.m_strName = strName;
                 Schedule.m_strDescription = iniFile.IniReadValue(strSec, "Description");
                 Schedule.m_nDepthL = 1;
@@ -425,7 +424,6 @@ namespace DllMstrSysMan
                 if (strName == "fail") break;
 
                 Email Email = new Email();
-                Email.m_nType = CommonLib.UNIT_TYPE.EMAIL;
                 Email.m_strName = strName;
                 Email.m_strDescription = iniFile.IniReadValue(strSec, "Description");
 

@@ -35,6 +35,7 @@ namespace CommonLib.Units
 
         public Email()
         {
+            m_nType = UNIT_TYPE.EMAIL;
             m_strSenderServer = "";
             m_nSMTPPort = 25;
             m_strSenderID = "";

@@ -15,6 +15,7 @@ namespace CommonLib.Units
 
         public ScheduleRecord()
         {
+            m_nType = UNIT_TYPE.SCHEDULE;
             m_aScheduleLineList = new List<ScheduleLine>[8];
             for (int i = 0; i < m_aScheduleLineList.Length; i++)
                 m_aScheduleLineList[i] = new List<ScheduleLine>();
@@ -115,5 +116,10 @@ namespace CommonLib.Units
         public int m_nCycleCount;
         public HOLIDAY_RANGE_TYPE m_nRangeType;
         public int m_nRangeCount;
+
+        public Holiday()
+        {
+            m_nType = UNIT_TYPE.HOLIDAY;
+        }
     }
 }
