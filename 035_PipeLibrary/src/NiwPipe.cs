@@ -74,26 +74,9 @@ namespace PipeLibrary
         {
             while (IsRun)
             {
-                NamedPipeServerStream pipe = null;
                 try
                 {
-                    // One sender at a time, handed on in the order they connected. Under Mono the pipe listens
-                    // only while an instance of it is open, and closing the last one drops the senders queued
-                    // on it: there the next instance (Keep) is opened before the served one is closed.
-                    lock (this)
-                    {
-                        pipe = Keep ?? new NamedPipeServerStream(Name, PipeDirection.InOut, this.MaxTreadCount + 1);
-                        Keep = null;
-                        pipe.WaitForConnection();
-                        if (Environment.OSVersion.Platform != PlatformID.Win32NT)
-                            Keep = new NamedPipeServerStream(Name, PipeDirection.InOut, this.MaxTreadCount + 1);
-                        byte[] array = pipe.Read();
-                        if (OnReceive != null && array != null)
-                        {
-                            OnReceive(array);
-                        }
-                        pipe.Close();
-                    }
+                    ServeOne(() => new NamedPipeServerStream(Name, PipeDirection.InOut, this.MaxTreadCount + 1));
                 }
                 catch (Exception)
                 {
@@ -102,6 +85,29 @@ namespace PipeLibrary
             }
             lock (this) if (Keep != null) { Keep.Close(); Keep = null; }
         }
+        /// <summary>
+        /// One sender at a time, handed on in the order they connected. Under Mono the pipe listens only while
+        /// an instance of it is open, and closing the last one drops the senders queued on it: there the next
+        /// instance (Keep) is opened before the served one is closed.
+        /// </summary>
+        void ServeOne(Func<NamedPipeServerStream> open)
+        {
+            lock (this)
+            {
+                NamedPipeServerStream pipe = Keep ?? open();
+                Keep = null;
+                pipe.WaitForConnection();
+                if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                    Keep = open();
+                byte[] array = pipe.Read();
+                if (OnReceive != null && array != null)
+                {
+                    OnReceive(array);
+                }
+                pipe.Close();
+            }
+        }
+
         void ServiceReceive(object data)
         {
             //ACL 생성 (Windows only: Mono has no pipe ACLs and knows no "Users" account)
@@ -117,25 +123,9 @@ namespace PipeLibrary
             {
                 try
                 {
-                    // As in Receive: in order, and under Mono the next instance opened before this one closes.
-                    lock (this)
-                    {
-                        NamedPipeServerStream pipe = Keep ?? new NamedPipeServerStream(Name, PipeDirection.InOut, MaxTreadCount + 1
-                                                    , PipeTransmissionMode.Byte, PipeOptions.None
-                                                    , 4028,4028, pipeSa);
-                        Keep = null;
-                        pipe.WaitForConnection();
-                        if (Environment.OSVersion.Platform != PlatformID.Win32NT)
-                            Keep = new NamedPipeServerStream(Name, PipeDirection.InOut, MaxTreadCount + 1
-                                                    , PipeTransmissionMode.Byte, PipeOptions.None
-                                                    , 4028,4028, pipeSa);
-                        byte[] array = pipe.Read();
-                        if (OnReceive != null && array != null)
-                        {
-                            OnReceive(array);
-                        }
-                        pipe.Close();
-                    }
+                    ServeOne(() => new NamedPipeServerStream(Name, PipeDirection.InOut, MaxTreadCount + 1
+                                                , PipeTransmissionMode.Byte, PipeOptions.None
+                                                , 4028,4028, pipeSa));
                 }
                 catch (Exception)
                 {
