@@ -14,6 +14,7 @@ using DllMstrClientMan;
 using DllMstrServiceMan;
 using DllMstrSysMan;
 using NiwLib.NiwInfo;
+using Tests.Shared;
 using Xunit;
 
 namespace Master.Tests
@@ -108,25 +109,12 @@ namespace Master.Tests
 
         public static bool Accepts(int nPort)
         {
-            try
-            {
-                using (TcpClient client = new TcpClient())
-                {
-                    client.Connect("127.0.0.1", nPort);
-                    return true;
-                }
-            }
-            catch (SocketException)
-            {
-                return false;
-            }
+            return StorageRun.Accepts(nPort);
         }
 
         public static bool WaitFor(Func<bool> cond)
         {
-            for (int i = 0; i < 600 && !cond(); i++)
-                Thread.Sleep(100);
-            return cond();
+            return StorageRun.WaitFor(cond);
         }
 
         public void Dispose()

@@ -10,55 +10,11 @@ using DllDBMan;
 using DllMstrRemoteMan;
 using NiwLib.NiwInfo;
 using PipeLibrary.PipeUtility;
+using Tests.Shared;
 using Xunit;
 
 namespace Master.Tests
 {
-    /// <summary>
-    /// The storage server as its program runs: NiwStorageService.exe under mono-service (own lock
-    /// file, fresh database through INI SSDBVersion); stopped with kill as the README stops it.
-    /// </summary>
-    public sealed class StorageRun : IDisposable
-    {
-        private readonly string m_strOldSSDBVersion = NiwInfoManager.IniReadValue(NiwInfoManager.CommonSession, "SSDBVersion");
-        private readonly string m_strLock = Path.Combine(Path.GetTempPath(), "mastertests_storage_" + Guid.NewGuid().ToString("N") + ".lock");
-        private readonly string m_strDBFile;
-        private bool m_bStopped;
-
-        public StorageRun()
-        {
-            string strDBVersion = "MasterTestsStorage_" + Guid.NewGuid().ToString("N");
-            m_strDBFile = Path.Combine(NiwInfoManager.Path, "system", strDBVersion + ".mdb");
-            NiwInfoManager.IniWriteValue(NiwInfoManager.CommonSession, "SSDBVersion", strDBVersion);
-
-            string strDir = Path.Combine(NiwInfoManager.Path, "Bin", "Service");
-            ProcessStartInfo psi = new ProcessStartInfo("mono-service", string.Format("-l:{0} -d:{1} {1}/NiwStorageService.exe", m_strLock, strDir));
-            psi.UseShellExecute = false;
-            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
-            Process.Start(psi).WaitForExit();
-            if (!MasterRun.WaitFor(() => MasterRun.Accepts(DEF_NETWORK.DEFAULT_REMOTE_STORAGE_PORT)))
-            {
-                Dispose();
-                Assert.True(false, "the storage service did not start");
-            }
-        }
-
-        public void Dispose()
-        {
-            if (m_bStopped)
-                return;
-            m_bStopped = true;
-            if (File.Exists(m_strLock))
-            {
-                Process storage = Process.GetProcessById(int.Parse(File.ReadAllText(m_strLock).Trim()));
-                Process.Start("kill", storage.Id.ToString()).WaitForExit();
-                storage.WaitForExit();
-            }
-            NiwInfoManager.IniWriteValue(NiwInfoManager.CommonSession, "SSDBVersion", m_strOldSSDBVersion);
-            File.Delete(m_strDBFile);
-        }
-    }
-
     /// <summary>
     /// A link of the test's own to the storage's remote port, framed and logged in as the master
     /// does it (with the master's copy of the storage), under another storage UID so that the
