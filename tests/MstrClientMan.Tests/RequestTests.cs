@@ -18,7 +18,7 @@ namespace MstrClientMan.Tests
 {
     /// <summary>The requests DataMan sends the master, through the client manager's RequestManager.</summary>
     [Collection("master")]
-    public class RequestTests
+    public partial class RequestTests
     {
         private readonly Master m;
         public RequestTests(Master master) { m = master; }
