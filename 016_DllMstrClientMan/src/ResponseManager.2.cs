@@ -78,7 +78,9 @@ namespace DllMstrClientMan
                     return ConvertBackupManualToWXMLPacket(reqObj);
 
                 // The device's state comes with the events; the client parses the (empty) list all the same.
+                // The storage answers a connect or reconnect as its device registration.
                 case REQ_TYPE.CONNECT_DEVICE:
+                case REQ_TYPE.REQ_DEV_REGIST:
                 case REQ_TYPE.RECONNECT_DEVICE:
                     return new XMLHelper("OBJECT_LIST").XmlToArray();
 

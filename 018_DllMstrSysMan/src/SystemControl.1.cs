@@ -333,6 +333,7 @@ namespace DllMstrSysMan
                         break;
 
                     case REQ_TYPE.CONNECT_DEVICE:
+                    case REQ_TYPE.RECONNECT_DEVICE:
                         nRet = ConnectToDevice(reqObj);
                         break;
 

@@ -35,7 +35,8 @@ namespace DllStrgSystemMan
                 case REQ_TYPE.REQ_STORAGE_CONNECT:
                 case REQ_TYPE.REQ_REGISTER_STORAGE:
                     return Req_StorageConnect(ReqObj);
-                case REQ_TYPE.CONNECT_DEVICE:       // the master's device connect (018) registers the device here
+                case REQ_TYPE.CONNECT_DEVICE:       // the master's device connect and reconnect (018) register the device here
+                case REQ_TYPE.RECONNECT_DEVICE:
                     ReqObj.m_nCommand = REQ_TYPE.REQ_DEV_REGIST;
                     return Req_DeviceConnect(ReqObj);
                 case REQ_TYPE.REQ_DEV_REGIST:
