@@ -121,19 +121,24 @@ namespace CGI.Tests
                 Get(string.Format("msubmenu=timeline2&action=view&ch={0}&date={1}&stime=000000&etime=235959&overlap=0", all, day)));
         }
 
-        /// <summary>A PTZ move reaches the stand-in camera; the move with stop (the *_STOP variant) moves it, then stops it.</summary>
+        /// <summary>
+        /// A PTZ move on channel 0 reaches the camera the camera list names channel 0 (a channel with no camera answers NG);
+        /// the move with stop (the *_STOP variant) moves it, then stops it.
+        /// </summary>
         [Fact]
         public void PtzMoveReachesTheCameraAndItsStopVariantStopsIt()
         {
             Assert.True(Master.WaitFor(m.Recorded), "the storage did not connect the camera");
+            Assert.Contains("ch1_name:" + m.Camera.m_strName + "\r\n", Get("msubmenu=camera&action=view&ch=0"));
+            Assert.Equal("NG\r\n", Get("move=up&ch=1"));
             int n = Moves().Count;
-            Assert.Equal("OK\r\n", Get("move=up&ch=1"));
+            Assert.Equal("OK\r\n", Get("move=up&ch=0"));
             Assert.True(Master.WaitFor(() => Moves().Count > n));
             // Channel 0 of the device, moving up at the default speed.
             Assert.Equal(new[] { 0, (int)PTZ_ACTION.UP, 50 }, Moves()[n]);
 
             n = Moves().Count;
-            Assert.Equal("OK\r\n", Get("move=up&move2=stop&ch=1"));
+            Assert.Equal("OK\r\n", Get("move=up&move2=stop&ch=0"));
             Assert.True(Master.WaitFor(() => Moves().Count > n + 1));
             Assert.Equal((int)PTZ_ACTION.UP, Moves()[n][1]);
             Assert.Equal((int)PTZ_ACTION.STOP, Moves()[n + 1][1]);

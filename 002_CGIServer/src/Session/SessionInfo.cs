@@ -568,10 +568,9 @@ namespace CGIServer.Session
                 }
             }
 
-            // ch counts from 1 (ch1 is activation slot 0, as the profile and camera lists number them).
-            if ((nvr != null) && (nvr.camera_activate != null) && (nvr.camera_activate[ch - 1] != 0))
+            if ((nvr != null) && (nvr.camera_activate != null) && (nvr.camera_activate[ch] != 0))
             {
-                camera_uid = nvr.camera_activate[ch - 1];
+                camera_uid = nvr.camera_activate[ch];
             }
 
             if (camera_uid == 0)
