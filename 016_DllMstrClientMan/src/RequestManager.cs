@@ -454,6 +454,13 @@ namespace DllMstrClientMan
                         SetBaseUnit(body, device);
                         device.m_byteOID = GetOID(body, device.m_byteOID);
                         device.m_bReconnect = GetInt(body, "reconnect", device.m_bReconnect ? 1 : 0) != 0;
+                        device.m_strAddress = XMLHelper.GetAttribute(body, "address", device.m_strAddress);
+                        device.m_nDevicePort = GetInt(body, "device_port", device.m_nDevicePort);
+                        device.m_nHttpPort = GetInt(body, "http_port", device.m_nHttpPort);
+                        device.m_strUserID = XMLHelper.GetAttribute(body, "user_id", device.m_strUserID);
+                        string password = XMLHelper.GetAttribute(body, "password", null);
+                        if (password != null)
+                            device.m_strPassword = Encrypt.DecryptString(password);
                         return device;
                     }
                 case "USER_GROUP":

@@ -168,7 +168,7 @@ namespace MstrClientMan.Tests
                 device.name = Encoding.UTF8.GetBytes("dev-crud");
                 device.parent_p_uid = DEF_NETWORK.LOCAL_STORAGE_UID;
                 CreateModifyDelete(a, b, device, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_DEVICE, QUERY_MODE.QM_SELECT_EVENT_SERVER_LIST,
-                    // The device DataMan makes carries no address: the storage's connect fails and its answer reaches the caller.
+                    // A device without an address: the storage's connect fails and its answer reaches the caller.
                     uid => Assert.Equal(ResponseCode.DeviceConnection_Failed, a.Ask(c => c.Dm.RequestDeviceConnection(c.Group, uid),
                         Is(ResponseCode.DeviceConnection_OK, ResponseCode.DeviceConnection_Failed)).ResponseCode));
 

@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using CommonLib;
+using CommonLib.Control;
+using CommonLib.IManager;
+using CommonLib.Units;
+using DataMan.Enumerations;
+using DataMan.EventArgs;
+using DataMan.Structs;
+using Tests.Shared;
+using Xunit;
+
+namespace MstrClientMan.Tests
+{
+    /// <summary>Device connect, manual backup, scans and IP install, each answered to a DataMan client.</summary>
+    public partial class RequestTests
+    {
+        private static StubCamera s_Camera;
+        private static uint s_nDevice, s_nCamera;
+
+        /// <summary>
+        /// The stand-in camera as DataMan adds a device (address, port and login), with one activated camera made on
+        /// the master as the fixtures make it; created once. The device's uid is returned.
+        /// </summary>
+        private uint StandInDevice(Answers a)
+        {
+            if (s_Camera != null)
+                return s_nDevice;
+            s_Camera = new StubCamera("127.0.0.1", 0);
+            byte[] oid = Guid.NewGuid().ToByteArray().Take(10).ToArray();
+            VNP_DEVICE dev = new VNP_DEVICE { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_ENCODER, name = Encoding.UTF8.GetBytes("dev-ops"), oid = oid,
+                parent_p_uid = DEF_NETWORK.LOCAL_STORAGE_UID, address = Encoding.UTF8.GetBytes("127.0.0.1"), device_port = (uint)s_Camera.Port,
+                user_id = Encoding.UTF8.GetBytes("admin"), password = Encoding.UTF8.GetBytes("camera-pw") };
+            DeviceEventArgs created = a.Ask(c => c.Dm.RequestCreateObject(c.Group, dev, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_DEVICE), Is(ResponseCode.CreateObject_OK, ResponseCode.CreateObject_Failed, "dev-ops"));
+            s_nDevice = ((System.Collections.Generic.List<VNP_BASE_UNIT>)created.Data).First(o => Name(o) == "dev-ops").uid;
+            Assert.Equal("127.0.0.1", ((Device)m.ObjectInfo(s_nDevice)).m_strAddress);
+
+            byte[] camOid = (byte[])oid.Clone();
+            camOid[8] = camOid[9] = 0;      // channel 0 of the device
+            RequestObj req = new RequestObj { m_nCommand = REQ_TYPE.CREATE_OBJECT, m_nSubCommand = SUB_REQ_TYPE.UNIT };
+            req.PushRequestor(MAN_TYPE.CLIENT_MAN, 1);
+            req.m_lstData.Add(new Camera { m_strName = "cam-ops", m_nType = UNIT_TYPE.CAMERA, m_nParentPID = s_nDevice, m_bActivated = 1, m_bVideoOn = 1, m_nActivationIndex = 1, m_byteOID = camOid });
+            m.Sys.Request(req);
+            Assert.True(StorageRun.WaitFor(() => Db(QUERY_MODE.QM_SELECT_CAMERA_LIST).Any(u => u.m_strName == "cam-ops")));
+            s_nCamera = Db(QUERY_MODE.QM_SELECT_CAMERA_LIST).First(u => u.m_strName == "cam-ops").m_nUID;
+            return s_nDevice;
+        }
+
+        /// <summary>The storage connects the device; connect and reconnect are answered and the session stays.</summary>
+        [Fact]
+        public void DeviceConnectAndReconnectAnswered()
+        {
+            Answers a = WithObjectList();
+            using (a.C)
+            {
+                uint uid = StandInDevice(a);
+                Assert.Equal(ResponseCode.DeviceConnection_OK, a.Ask(c => c.Dm.RequestDeviceConnection(c.Group, uid),
+                    Is(ResponseCode.DeviceConnection_OK, ResponseCode.DeviceConnection_Failed)).ResponseCode);
+                Assert.True(StorageRun.WaitFor(() => (m.ObjectInfo(uid).m_nStatus & (int)UNIT_STATUS.CONNECTED) != 0));
+                Assert.Equal(ResponseCode.DeviceConnection_OK, a.Ask(c => c.Dm.RequestDeviceReconnection(c.Group, uid),
+                    Is(ResponseCode.DeviceConnection_OK, ResponseCode.DeviceConnection_Failed)).ResponseCode);
+                a.C.Dm.RequestGetTimeZoneInformation(a.C.Group);
+                Assert.NotNull(a.Take(e => e.ResponseCode == ResponseCode.TimezoneInfo_OK));
+                Assert.Null(a.Take(e => e.ResponseCode == ResponseCode.Disconnect_OK, 0));
+            }
+        }
+    }
+}
