@@ -274,7 +274,7 @@ namespace DllMstrClientMan
                 // system manager; they carry no body.
                 case (VNPE_COMMAND_ID)CMD_NTP_SERVER_START: reqObj.m_nCommand = REQ_TYPE.NTP_SERVER_START; reqObj.m_nSubCommand = SUB_REQ_TYPE.NTP; break;
                 case (VNPE_COMMAND_ID)CMD_NTP_SERVER_STOP: reqObj.m_nCommand = REQ_TYPE.NTP_SERVER_STOP; reqObj.m_nSubCommand = SUB_REQ_TYPE.NTP; break;
-                case VNPE_COMMAND_ID.CMD_BACKUP_CANCEL: reqObj.m_nCommand = REQ_TYPE.BACKUP_CANCEL; break;
+                case VNPE_COMMAND_ID.CMD_BACKUP_CANCEL: reqObj.m_nCommand = REQ_TYPE.BACKUP_CANCEL; reqObj.m_nStorageUID = DEF_NETWORK.LOCAL_STORAGE_UID; break;
                 case VNPE_COMMAND_ID.CMD_GET_INTERNET_TIME: reqObj.m_nCommand = REQ_TYPE.GET_INTERNET_TIME; break;
                 case VNPE_COMMAND_ID.CMD_SYSTEM_SHUT_DOWN: reqObj.m_nCommand = REQ_TYPE.SYSTEM_SHUT_DOWN; break;
                 case VNPE_COMMAND_ID.CMD_SERVICE_RESTART: reqObj.m_nCommand = REQ_TYPE.SERVICE_RESTART; break;

@@ -99,7 +99,8 @@ namespace DllRecordMan
         }
 
         /// <summary>
-        /// Requests of the system manager: added cameras, manual record, service stop.
+        /// Requests of the system manager: added cameras, manual record, searches, playback, backup,
+        /// service stop.
         /// </summary>
         public override int Request(RequestObj ReqObj)
         {
@@ -138,6 +139,10 @@ namespace DllRecordMan
                 case REQ_TYPE.REQ_MEDIA_CONTROL:
                 case REQ_TYPE.C_REQ_TYPE_MEDIA_CONTROL:
                     return Req_PlaybackControl(ReqObj);
+                case REQ_TYPE.BACKUP_CALCULATE:
+                case REQ_TYPE.BACKUP_MANUAL:
+                case REQ_TYPE.BACKUP_CANCEL:
+                    return Req_Backup(ReqObj);
                 case REQ_TYPE.REQ_SERVICE_STOP:
                     StopService();
                     break;

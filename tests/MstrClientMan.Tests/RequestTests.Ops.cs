@@ -9,6 +9,7 @@ using CommonLib.Units;
 using DataMan.Enumerations;
 using DataMan.EventArgs;
 using DataMan.Structs;
+using DllRecordMan;
 using Tests.Shared;
 using Xunit;
 
@@ -45,6 +46,9 @@ namespace MstrClientMan.Tests
             m.Sys.Request(req);
             Assert.True(StorageRun.WaitFor(() => Db(QUERY_MODE.QM_SELECT_CAMERA_LIST).Any(u => u.m_strName == "cam-ops")));
             s_nCamera = Db(QUERY_MODE.QM_SELECT_CAMERA_LIST).First(u => u.m_strName == "cam-ops").m_nUID;
+            string recorded = Path.Combine(RecordMan.RecordPath, s_nCamera.ToString());
+            if (Directory.Exists(recorded))
+                Directory.Delete(recorded, true);
             return s_nDevice;
         }
 
@@ -64,6 +68,34 @@ namespace MstrClientMan.Tests
                 a.C.Dm.RequestGetTimeZoneInformation(a.C.Group);
                 Assert.NotNull(a.Take(e => e.ResponseCode == ResponseCode.TimezoneInfo_OK));
                 Assert.Null(a.Take(e => e.ResponseCode == ResponseCode.Disconnect_OK, 0));
+            }
+        }
+
+        /// <summary>The recorded frames of the camera in the range are copied to the folder; a cancel is answered.</summary>
+        [Fact]
+        public void ManualBackupWritesTheRecordedFrames()
+        {
+            Answers a = WithObjectList();
+            using (a.C)
+            {
+                uint dev = StandInDevice(a);
+                Assert.Equal(ResponseCode.DeviceConnection_OK, a.Ask(c => c.Dm.RequestDeviceConnection(c.Group, dev),
+                    Is(ResponseCode.DeviceConnection_OK, ResponseCode.DeviceConnection_Failed)).ResponseCode);
+                Assert.True(StorageRun.WaitFor(() => RecordMan.ReadFrames(s_nCamera).Count(f => f.FrameType == FRAME_TYPE.I_FRAME) >= 2), "nothing recorded");
+                int start = (int)(DateTime.UtcNow.AddHours(-1) - new DateTime(1970, 1, 1)).TotalSeconds, end = start + 7200;
+                uint[] cams = { s_nCamera };
+
+                string folder = Path.Combine(Path.GetTempPath(), "backup_" + Guid.NewGuid().ToString("N"));
+                Assert.Equal(ResponseCode.ManualBackup_OK, a.Ask(c => c.Dm.RequestManualBackup(c.Group, cams, start, end, 1, Encoding.UTF8.GetBytes(folder), 1),
+                    Is(ResponseCode.ManualBackup_OK, ResponseCode.ManualBackup_Failed)).ResponseCode);
+                // The copy is the recording from its first frame on, byte for byte.
+                byte[] copy = File.ReadAllBytes(Directory.GetFiles(Path.Combine(folder, s_nCamera.ToString()), "*.rec").Single());
+                byte[] record = File.ReadAllBytes(RecordMan.ReadFrames(s_nCamera)[0].FileName);
+                Assert.True(copy.Length > 0 && record.Take(copy.Length).SequenceEqual(copy));
+                Directory.Delete(folder, true);
+
+                Assert.Equal(ResponseCode.CancelManualBackup_OK, a.Ask(c => c.Dm.RequestCancelManualBackup(c.Group),
+                    Is(ResponseCode.CancelManualBackup_OK, ResponseCode.CancelManualBackup_Failed)).ResponseCode);
             }
         }
     }

@@ -85,7 +85,10 @@ namespace DllStrgSystemMan
                     return Req_ManualRecord(ReqObj);
                 case REQ_TYPE.SEARCH_CALENDAR:
                 case REQ_TYPE.SEARCH_TIMERECORD:
-                    // Day and time (and event) searches of the recordings: the record manager.
+                case REQ_TYPE.BACKUP_CALCULATE:
+                case REQ_TYPE.BACKUP_MANUAL:
+                case REQ_TYPE.BACKUP_CANCEL:
+                    // Day and time (and event) searches and the manual backup of the recordings: the record manager.
                     return RequestEx(ReqObj, MAN_TYPE.MAN_CONTROL_SYSTEM);
                 case REQ_TYPE.REQ_SW_UPLOAD:
                     return Req_SwUpload(ReqObj);
