@@ -13,6 +13,7 @@ using CommonLib.Units;
 using CommonLib.Control;
 using CommonLib.Network;
 using DataMan.Utility;
+using VNPE_SUB_COMMAND_ID = DataMan.Enumerations.VNPE_SUB_COMMAND_ID;
 
 namespace DllMstrClientMan
 {
@@ -330,6 +331,9 @@ namespace DllMstrClientMan
                 body = m_ResMan.ConvertResObjToWXMLPacket(reqObj);
             else
                 body = m_ResMan.ConvertFailToWXMLPacket(header[14]);
+            // A scan's and an IP install's answer go under the kind of server they are about, where the client takes them.
+            if (header[14] == (byte)VNPE_COMMAND_ID.CMD_AUTO_SCAN || header[14] == (byte)VNPE_COMMAND_ID.CMD_IP_INSTALL)
+                header[15] = (byte)(header[15] == (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_NVR ? VNPE_SUB_COMMAND_ID.CMD_SUB_STORAGE_SERVER : VNPE_SUB_COMMAND_ID.CMD_SUB_ENCODER_SERVER);
             SendResponse(header, m_ResMan.GetResCode(reqObj.m_nResCode), body);
         }
 

@@ -31,6 +31,8 @@ namespace DllMstrClientMan
                     return ConvertTimeZoneInfoToWXMLPacket(reqObj);
 
                 case REQ_TYPE.GET:
+                case REQ_TYPE.STORAGE_AUTOSCAN:     // what the scan found
+                case REQ_TYPE.DEVICE_AUTOSCAN:
                 case REQ_TYPE.CREATE_OBJECT:
                 case REQ_TYPE.DELETE_OBJECT:
                 case REQ_TYPE.UPDATE_OBJECT:

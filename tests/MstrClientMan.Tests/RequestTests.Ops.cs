@@ -98,5 +98,23 @@ namespace MstrClientMan.Tests
                     Is(ResponseCode.CancelManualBackup_OK, ResponseCode.CancelManualBackup_Failed)).ResponseCode);
             }
         }
+
+        /// <summary>The storage and device scans answer what they found (nothing: the storage holds no scanner); an IP install is answered as failed (nor an installer).</summary>
+        [Fact]
+        public void ScansAndIpInstallAnswered()
+        {
+            Answers a = WithObjectList();
+            using (a.C)
+            {
+                Assert.Equal(ResponseCode.StorageServerAutoScan_OK, a.Ask(c => c.Dm.RequestStorageServerAutoScan(c.Group),
+                    Is(ResponseCode.StorageServerAutoScan_OK, ResponseCode.StorageServerAutoScan_Failed)).ResponseCode);
+                Assert.Equal(ResponseCode.DeviceAutoScan_OK, a.Ask(c => c.Dm.RequestDeviceAutoScan(c.Group, 1),
+                    Is(ResponseCode.DeviceAutoScan_OK, ResponseCode.DeviceAutoScan_Failed)).ResponseCode);
+                VNP_DEVICE_IPINSTALL install = new VNP_DEVICE_IPINSTALL { mac_addr = Encoding.UTF8.GetBytes("00:11:22:33:44:55"), ip_addr = Encoding.UTF8.GetBytes("127.0.0.2"), port = 4520 };
+                Assert.Equal(ResponseCode.DeviceIpInstall_Failed, a.Ask(c => c.Dm.RequestDeviceIpInstall(c.Group, install),
+                    Is(ResponseCode.DeviceIpInstall_OK, ResponseCode.DeviceIpInstall_Failed)).ResponseCode);
+                Assert.Null(a.Take(e => e.ResponseCode == ResponseCode.Disconnect_OK, 0));
+            }
+        }
     }
 }

@@ -90,6 +90,13 @@ namespace DllStrgSystemMan
                 case REQ_TYPE.BACKUP_CANCEL:
                     // Day and time (and event) searches and the manual backup of the recordings: the record manager.
                     return RequestEx(ReqObj, MAN_TYPE.MAN_CONTROL_SYSTEM);
+                case REQ_TYPE.STORAGE_AUTOSCAN:
+                case REQ_TYPE.DEVICE_AUTOSCAN:
+                case REQ_TYPE.DEVICE_IPINSTALL:
+                    // This storage holds no scanner nor IP installer of servers and devices: a scan finds
+                    // nothing, no device takes an IP install.
+                    ReqObj.m_nResCode = ReqObj.m_nCommand == REQ_TYPE.DEVICE_IPINSTALL ? RES_CODE.NOT_FOUND_DEV_RES : RES_CODE.RES_OK;
+                    return OnResponseEx(ReqObj);
                 case REQ_TYPE.REQ_SW_UPLOAD:
                     return Req_SwUpload(ReqObj);
                 case REQ_TYPE.REQ_CONFIG_IMPORT:
