@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -18,38 +19,41 @@ namespace MstrClientMan.Tests
     /// <summary>Device connect, manual backup, scans and IP install, each answered to a DataMan client.</summary>
     public partial class RequestTests
     {
-        private static StubCamera s_Camera;
-        private static uint s_nDevice, s_nCamera;
+        private uint m_nCamera;
 
         /// <summary>
-        /// The stand-in camera as DataMan adds a device (address, port and login), with one activated camera made on
-        /// the master as the fixtures make it; created once. The device's uid is returned.
+        /// The stand-in camera as DataMan adds a device (address, port and login), with one activated camera made on the
+        /// master as the fixtures make it when asked (m_nCamera); the device's uid is returned.
         /// </summary>
-        private uint StandInDevice(Answers a)
+        private uint StandIn(Answers a, StubCamera stub, string name, bool camera)
         {
-            if (s_Camera != null)
-                return s_nDevice;
-            s_Camera = new StubCamera("127.0.0.1", 0);
             byte[] oid = Guid.NewGuid().ToByteArray().Take(10).ToArray();
-            VNP_DEVICE dev = new VNP_DEVICE { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_ENCODER, name = Encoding.UTF8.GetBytes("dev-ops"), oid = oid,
-                parent_p_uid = DEF_NETWORK.LOCAL_STORAGE_UID, address = Encoding.UTF8.GetBytes("127.0.0.1"), device_port = (uint)s_Camera.Port,
+            VNP_DEVICE dev = new VNP_DEVICE { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_ENCODER, name = Encoding.UTF8.GetBytes(name), oid = oid,
+                parent_p_uid = DEF_NETWORK.LOCAL_STORAGE_UID, address = Encoding.UTF8.GetBytes("127.0.0.1"), device_port = (uint)stub.Port,
                 user_id = Encoding.UTF8.GetBytes("admin"), password = Encoding.UTF8.GetBytes("camera-pw") };
-            DeviceEventArgs created = a.Ask(c => c.Dm.RequestCreateObject(c.Group, dev, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_DEVICE), Is(ResponseCode.CreateObject_OK, ResponseCode.CreateObject_Failed, "dev-ops"));
-            s_nDevice = ((System.Collections.Generic.List<VNP_BASE_UNIT>)created.Data).First(o => Name(o) == "dev-ops").uid;
-            Assert.Equal("127.0.0.1", ((Device)m.ObjectInfo(s_nDevice)).m_strAddress);
+            DeviceEventArgs created = a.Ask(c => c.Dm.RequestCreateObject(c.Group, dev, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_DEVICE), Is(ResponseCode.CreateObject_OK, ResponseCode.CreateObject_Failed, name));
+            uint uid = ((List<VNP_BASE_UNIT>)created.Data).First(o => Name(o) == name).uid;
+            Device kept = (Device)m.ObjectInfo(uid);
+            Assert.Equal("127.0.0.1:" + stub.Port + ":admin:camera-pw", kept.m_strAddress + ":" + kept.m_nDevicePort + ":" + kept.m_strUserID + ":" + kept.m_strPassword);
+            if (camera)
+            {
+                oid[8] = oid[9] = 0;    // channel 0 of the device
+                RequestObj req = new RequestObj { m_nCommand = REQ_TYPE.CREATE_OBJECT, m_nSubCommand = SUB_REQ_TYPE.UNIT };
+                req.PushRequestor(MAN_TYPE.CLIENT_MAN, 1);
+                req.m_lstData.Add(new Camera { m_strName = name + "-cam", m_nType = UNIT_TYPE.CAMERA, m_nParentPID = uid, m_bActivated = 1, m_bVideoOn = 1, m_nActivationIndex = 1, m_byteOID = oid });
+                m.Sys.Request(req);
+                Assert.True(StorageRun.WaitFor(() => (m_nCamera = Db(QUERY_MODE.QM_SELECT_CAMERA_LIST).Where(u => u.m_strName == name + "-cam").Select(u => u.m_nUID).FirstOrDefault()) != 0));
+                DeleteRecording();
+            }
+            Assert.Equal(ResponseCode.DeviceConnection_OK, a.Ask(c => c.Dm.RequestDeviceConnection(c.Group, uid), Is(ResponseCode.DeviceConnection_OK, ResponseCode.DeviceConnection_Failed)).ResponseCode);
+            return uid;
+        }
 
-            byte[] camOid = (byte[])oid.Clone();
-            camOid[8] = camOid[9] = 0;      // channel 0 of the device
-            RequestObj req = new RequestObj { m_nCommand = REQ_TYPE.CREATE_OBJECT, m_nSubCommand = SUB_REQ_TYPE.UNIT };
-            req.PushRequestor(MAN_TYPE.CLIENT_MAN, 1);
-            req.m_lstData.Add(new Camera { m_strName = "cam-ops", m_nType = UNIT_TYPE.CAMERA, m_nParentPID = s_nDevice, m_bActivated = 1, m_bVideoOn = 1, m_nActivationIndex = 1, m_byteOID = camOid });
-            m.Sys.Request(req);
-            Assert.True(StorageRun.WaitFor(() => Db(QUERY_MODE.QM_SELECT_CAMERA_LIST).Any(u => u.m_strName == "cam-ops")));
-            s_nCamera = Db(QUERY_MODE.QM_SELECT_CAMERA_LIST).First(u => u.m_strName == "cam-ops").m_nUID;
-            string recorded = Path.Combine(RecordMan.RecordPath, s_nCamera.ToString());
-            if (Directory.Exists(recorded))
-                Directory.Delete(recorded, true);
-            return s_nDevice;
+        private void DeleteRecording()
+        {
+            string dir = Path.Combine(RecordMan.RecordPath, m_nCamera.ToString());
+            if (Directory.Exists(dir))
+                Directory.Delete(dir, true);
         }
 
         /// <summary>The storage connects the device; connect and reconnect are answered and the session stays.</summary>
@@ -58,10 +62,9 @@ namespace MstrClientMan.Tests
         {
             Answers a = WithObjectList();
             using (a.C)
+            using (StubCamera stub = new StubCamera("127.0.0.1", 0))
             {
-                uint uid = StandInDevice(a);
-                Assert.Equal(ResponseCode.DeviceConnection_OK, a.Ask(c => c.Dm.RequestDeviceConnection(c.Group, uid),
-                    Is(ResponseCode.DeviceConnection_OK, ResponseCode.DeviceConnection_Failed)).ResponseCode);
+                uint uid = StandIn(a, stub, "dev-connect", false);
                 Assert.True(StorageRun.WaitFor(() => (m.ObjectInfo(uid).m_nStatus & (int)UNIT_STATUS.CONNECTED) != 0));
                 Assert.Equal(ResponseCode.DeviceConnection_OK, a.Ask(c => c.Dm.RequestDeviceReconnection(c.Group, uid),
                     Is(ResponseCode.DeviceConnection_OK, ResponseCode.DeviceConnection_Failed)).ResponseCode);
@@ -78,21 +81,21 @@ namespace MstrClientMan.Tests
             Answers a = WithObjectList();
             using (a.C)
             {
-                uint dev = StandInDevice(a);
-                Assert.Equal(ResponseCode.DeviceConnection_OK, a.Ask(c => c.Dm.RequestDeviceConnection(c.Group, dev),
-                    Is(ResponseCode.DeviceConnection_OK, ResponseCode.DeviceConnection_Failed)).ResponseCode);
-                Assert.True(StorageRun.WaitFor(() => RecordMan.ReadFrames(s_nCamera).Count(f => f.FrameType == FRAME_TYPE.I_FRAME) >= 2), "nothing recorded");
+                using (StubCamera stub = new StubCamera("127.0.0.1", 0))
+                {
+                    StandIn(a, stub, "dev-backup", true);
+                    Assert.True(StorageRun.WaitFor(() => RecordMan.ReadFrames(m_nCamera).Count(f => f.FrameType == FRAME_TYPE.I_FRAME) >= 2), "nothing recorded");
+                }
                 int start = (int)(DateTime.UtcNow.AddHours(-1) - new DateTime(1970, 1, 1)).TotalSeconds, end = start + 7200;
-                uint[] cams = { s_nCamera };
-
                 string folder = Path.Combine(Path.GetTempPath(), "backup_" + Guid.NewGuid().ToString("N"));
-                Assert.Equal(ResponseCode.ManualBackup_OK, a.Ask(c => c.Dm.RequestManualBackup(c.Group, cams, start, end, 1, Encoding.UTF8.GetBytes(folder), 1),
+                Assert.Equal(ResponseCode.ManualBackup_OK, a.Ask(c => c.Dm.RequestManualBackup(c.Group, new[] { m_nCamera }, start, end, 1, Encoding.UTF8.GetBytes(folder), 1),
                     Is(ResponseCode.ManualBackup_OK, ResponseCode.ManualBackup_Failed)).ResponseCode);
                 // The copy is the recording from its first frame on, byte for byte.
-                byte[] copy = File.ReadAllBytes(Directory.GetFiles(Path.Combine(folder, s_nCamera.ToString()), "*.rec").Single());
-                byte[] record = File.ReadAllBytes(RecordMan.ReadFrames(s_nCamera)[0].FileName);
+                byte[] copy = File.ReadAllBytes(Directory.GetFiles(Path.Combine(folder, m_nCamera.ToString()), "*.rec").Single());
+                byte[] record = File.ReadAllBytes(RecordMan.ReadFrames(m_nCamera)[0].FileName);
                 Assert.True(copy.Length > 0 && record.Take(copy.Length).SequenceEqual(copy));
                 Directory.Delete(folder, true);
+                DeleteRecording();
 
                 Assert.Equal(ResponseCode.CancelManualBackup_OK, a.Ask(c => c.Dm.RequestCancelManualBackup(c.Group),
                     Is(ResponseCode.CancelManualBackup_OK, ResponseCode.CancelManualBackup_Failed)).ResponseCode);
