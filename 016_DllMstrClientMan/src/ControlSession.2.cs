@@ -324,9 +324,10 @@ namespace DllMstrClientMan
 
         private void SendAnswer(byte[] header, RequestObj reqObj)
         {
-            // A failure carries the empty body the client parses all the same.
+            // A failure carries the empty body the client parses all the same; a refused change
+            // carries the unit of the request (the client looks for it in the answer).
             byte[] body = null;
-            if (reqObj.m_nResCode == RES_CODE.SUCCESS)
+            if (reqObj.m_nResCode == RES_CODE.SUCCESS || reqObj.m_nCommand == REQ_TYPE.UPDATE_OBJECT)
                 body = m_ResMan.ConvertResObjToWXMLPacket(reqObj);
             else
                 body = m_ResMan.ConvertFailToWXMLPacket(header[14]);

@@ -1275,6 +1275,7 @@ namespace DllMstrSysMan
             }
             if (reqUser.m_strName != user.m_strName && GetUserWithNameFromObjlist(reqUser.m_strName) != null)
             {
+                reqObj.m_lstData[0] = user;     // the answer carries the user as it stays
                 reqObj.m_nResCode = RES_CODE.DUPLICATED_NAME;
                 return RET_TYPE.RET_FAILURE;
             }
