@@ -225,6 +225,7 @@ namespace DllDBMan
                             strCommand = string.Format(@"DELETE FROM [MasterServer] WHERE [UID] = {0};", unit.m_nUID);
                             break;
                         case UNIT_TYPE.STORAGE:
+                        case UNIT_TYPE.STORAGE_SERVER:
                             strCommand = string.Format(@"DELETE FROM [StorageDisk] WHERE [StorageUID] = {0};", unit.m_nUID);
                             break;
                         case UNIT_TYPE.ENCODER:
@@ -284,7 +285,7 @@ namespace DllDBMan
 
                     // Link rows that refer to the deleted unit are removed so that no mapping
                     // points to a missing UID.
-                    if (unit.m_nType == UNIT_TYPE.STORAGE)
+                    if (unit.m_nType == UNIT_TYPE.STORAGE || unit.m_nType == UNIT_TYPE.STORAGE_SERVER)
                     {
                         m_OleDbCommand.CommandTextExecuteNonQuery(
                             string.Format(@"DELETE FROM [StorageServer] WHERE [UID] = {0};",

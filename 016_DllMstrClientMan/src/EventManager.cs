@@ -250,7 +250,8 @@ namespace DllMstrClientMan
             {
                 case UNIT_TYPE.NA:                  return VNP_OBJ_TYPE.NA;
                 case UNIT_TYPE.MASTER:              return VNP_OBJ_TYPE.MASTER; 
-                case UNIT_TYPE.STORAGE:             return VNP_OBJ_TYPE.STORAGE; 
+                case UNIT_TYPE.STORAGE:
+                case UNIT_TYPE.STORAGE_SERVER:      return VNP_OBJ_TYPE.STORAGE; 
                 case UNIT_TYPE.DEVICE:              return VNP_OBJ_TYPE.DEVICE; 
                 case UNIT_TYPE.CAMERA:              return VNP_OBJ_TYPE.CAMERA; 
                 case UNIT_TYPE.ALARM_IN:            return VNP_OBJ_TYPE.ALARMIN;
@@ -742,7 +743,7 @@ namespace DllMstrClientMan
             xmlhelper.SetAttribute("uid", storageUID);
             xmlhelper.SetAttribute("type", (ushort)UNIT_TYPE.RECORD_INFO);
             xmlhelper.SetAttribute("parent_p_uid", storageUID);
-            xmlhelper.SetAttribute("event_type", VNP_EVENT_TYPE.LOAD);
+            xmlhelper.SetAttribute("event_type", m_nObjEventType);
             xmlhelper.SetAttribute("use_autodel_recfile", record.m_nUseAutoRemoveFile);
             xmlhelper.SetAttribute("rec_file_size", record.m_nFileSize);            
             xmlhelper.SetAttribute("rec_autodel_duration", record.m_nAutoRemoveDay);
@@ -759,7 +760,7 @@ namespace DllMstrClientMan
             xmlhelper.SetAttribute("uid", storageUID);
             xmlhelper.SetAttribute("type", (ushort)UNIT_TYPE.NETWORK_INFO);
             xmlhelper.SetAttribute("parent_p_uid", storageUID);
-            xmlhelper.SetAttribute("event_type", VNP_EVENT_TYPE.LOAD);
+            xmlhelper.SetAttribute("event_type", m_nObjEventType);
             xmlhelper.SetAttribute("nic_use_count", network.m_nNicUseCount);
             xmlhelper.SetAttribute("mac1", network.m_lstNicInfo[NETWORK.FIRST_NIC].m_strMACAddress);            
             xmlhelper.SetAttribute("bandwidth1", (byte)network.m_lstNicInfo[NETWORK.FIRST_NIC].m_nBandwidth);
@@ -786,7 +787,7 @@ namespace DllMstrClientMan
             xmlhelper.SetAttribute("uid", storageUID);
             xmlhelper.SetAttribute("type", (ushort)UNIT_TYPE.DDNS_INFO);
             xmlhelper.SetAttribute("parent_p_uid", storageUID);
-            xmlhelper.SetAttribute("event_type", VNP_EVENT_TYPE.LOAD);
+            xmlhelper.SetAttribute("event_type", m_nObjEventType);
             xmlhelper.SetAttribute("use_ddns", ddns.m_nUseDDNS);            
             xmlhelper.SetAttribute("ddns_type", (byte)ddns.m_nDDNSType);
             xmlhelper.SetAttribute("ddns_host_name", ddns.m_strHostName);
@@ -805,7 +806,7 @@ namespace DllMstrClientMan
             xmlhelper.SetAttribute("uid", storageUID);
             xmlhelper.SetAttribute("type", (ushort)UNIT_TYPE.BACKUP_INFO);
             xmlhelper.SetAttribute("parent_p_uid", storageUID);
-            xmlhelper.SetAttribute("event_type", VNP_EVENT_TYPE.LOAD);
+            xmlhelper.SetAttribute("event_type", m_nObjEventType);
             xmlhelper.SetAttribute("retry_cycle", (byte)backupInfo.m_nRetryCycle);
             xmlhelper.SetAttribute("retry_count", (ushort)backupInfo.m_nRetryCount);
             xmlhelper.SetAttribute("use_autodel", (byte)backupInfo.m_nUseAutoRemoveFile);
@@ -819,7 +820,7 @@ namespace DllMstrClientMan
             xmlhelper.SetAttribute("uid", storageUID);
             xmlhelper.SetAttribute("type", (ushort)VNP_OBJ_TYPE.SYSTEM_SETTING);
             xmlhelper.SetAttribute("parent_p_uid", storageUID);
-            xmlhelper.SetAttribute("event_type", VNP_EVENT_TYPE.LOAD);
+            xmlhelper.SetAttribute("event_type", m_nObjEventType);
             xmlhelper.SetAttribute("language", (byte)sysCfg.m_nLanguage);
             xmlhelper.SetAttribute("date_format", (byte)sysCfg.m_nDateFormat);
             xmlhelper.SetAttribute("delimeter", (byte)sysCfg.m_nDelimeter);
@@ -877,7 +878,7 @@ namespace DllMstrClientMan
             xmlhelper.SetAttribute("uid", storage.m_nUID);
             xmlhelper.SetAttribute("type", (ushort)VNP_OBJ_TYPE.NTP_SERVER);
             xmlhelper.SetAttribute("parent_p_uid", storage.m_nUID);
-            xmlhelper.SetAttribute("event_type", VNP_EVENT_TYPE.LOAD);
+            xmlhelper.SetAttribute("event_type", m_nObjEventType);
             xmlhelper.SetAttribute("server_status", (byte)storage.m_NTPInfo.m_nServerStatus);
             xmlhelper.SetAttribute("set_mode", (byte)storage.m_NTPInfo.m_nSetMode);
             xmlhelper.SetAttribute("address", storage.m_NTPInfo.m_strAddress);

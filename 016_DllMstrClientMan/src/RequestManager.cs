@@ -550,11 +550,95 @@ namespace DllMstrClientMan
                         StorageServer storage = unit as StorageServer ?? new StorageServer();
                         storage.m_nType = UNIT_TYPE.STORAGE_SERVER;
                         SetBaseUnit(body, storage);
+                        SetStorageSetting(body, storage);
                         return storage;
                     }
                 default:
                     // VIDEO_SETTING carries no settings of its own: not served.
                     return null;
+            }
+        }
+
+        /// <summary>
+        /// A setting change carries the setting as the NVR's child (the attributes the object list
+        /// gives it): it goes onto a new setting of the storage (the storage is a shallow copy of the
+        /// master's unit).
+        /// </summary>
+        private void SetStorageSetting(XElement body, StorageServer storage)
+        {
+            XElement e;
+            if ((e = body.Element("RECORD_INFO")) != null)
+            {
+                RecordInfo record = storage.m_RecordInfo;
+                storage.m_RecordInfo = new RecordInfo { m_nFileSize = GetInt(e, "rec_file_size", record.m_nFileSize), m_nUseAutoRemoveFile = GetInt(e, "use_autodel_recfile", record.m_nUseAutoRemoveFile),
+                    m_nAutoRemoveDay = GetInt(e, "rec_autodel_duration", record.m_nAutoRemoveDay), m_nUseOverwrite = GetInt(e, "use_overwrite", record.m_nUseOverwrite), m_nUseAudio = record.m_nUseAudio,
+                    m_nMinFreeSpace = GetInt(e, "min_free_space", record.m_nMinFreeSpace), m_nMaxPreRec = (uint)GetInt(e, "max_pre_rec", (int)record.m_nMaxPreRec),
+                    m_bDelRecFile = record.m_bDelRecFile, m_nUseRecoverRec = GetInt(e, "use_recover_rec", record.m_nUseRecoverRec) };
+            }
+            if ((e = body.Element("NETWORK_INFO")) != null)
+            {
+                NetworkInfo network = storage.m_NetworkInfo = storage.m_NetworkInfo.Copy();
+                network.m_lstNicInfo = network.m_lstNicInfo.ConvertAll(nic => nic.Copy());
+                for (int i = 0; i < network.m_lstNicInfo.Count && i < 2; i++)
+                    network.m_lstNicInfo[i].m_nBandwidth = (BANDWIDTH_TYPE)GetInt(e, "bandwidth" + (i + 1), (int)network.m_lstNicInfo[i].m_nBandwidth);
+                network.m_nNicUseCount = GetInt(e, "nic_use_count", network.m_nNicUseCount);
+                network.m_nStorageRemotePort = GetInt(e, "storage_remote_port", network.m_nStorageRemotePort);
+                network.m_nMasterControlPort = GetInt(e, "master_control_port", network.m_nMasterControlPort);
+                network.m_nStorageControlPort = GetInt(e, "storage_control_port", network.m_nStorageControlPort);
+                network.m_nStorageMediaPort = GetInt(e, "storage_media_port", network.m_nStorageMediaPort);
+                network.m_nReservedPort = GetInt(e, "reserved_port", network.m_nReservedPort);
+                network.m_nHTTPPort = GetInt(e, "http_port", network.m_nHTTPPort);
+                network.m_nRTSPPort = GetInt(e, "rtsp_port", network.m_nRTSPPort);
+                network.m_nMaxUserCount = GetInt(e, "accept_user_count", network.m_nMaxUserCount);
+                network.m_nProtocolType = (CLIENT_PROTOCOL_TYPE)GetInt(e, "client_connection_type", (int)network.m_nProtocolType);
+                network.m_strMulticastAddress = XMLHelper.GetAttribute(e, "multicast_addr", network.m_strMulticastAddress);
+                network.m_nMulticastPort = GetInt(e, "multicast_port", network.m_nMulticastPort);
+                network.m_nMulticastTTL = GetInt(e, "multicast_ttl", network.m_nMulticastTTL);
+            }
+            if ((e = body.Element("DDNS_INFO")) != null)
+            {
+                DDNSInfo ddns = storage.m_DDNSInfo = storage.m_DDNSInfo.Copy();
+                ddns.m_nUseDDNS = GetInt(e, "use_ddns", ddns.m_nUseDDNS);
+                ddns.m_nDDNSType = (DDNS_TYPE)GetInt(e, "ddns_type", (int)ddns.m_nDDNSType);
+                ddns.m_strHostName = XMLHelper.GetAttribute(e, "ddns_host_name", ddns.m_strHostName);
+                ddns.m_strID = XMLHelper.GetAttribute(e, "ddns_id", ddns.m_strID);
+                string password = XMLHelper.GetAttribute(e, "ddns_password", null);
+                if (password != null)
+                    ddns.m_strPassword = Encrypt.DecryptString(password);
+                ddns.m_nUpdateDuration = GetInt(e, "ddns_update_duration", ddns.m_nUpdateDuration);
+            }
+            if ((e = body.Element("SYSTEM_SETTING")) != null)
+            {
+                SystemCfg sysCfg = storage.m_SystemCfg = storage.m_SystemCfg.Copy();
+                sysCfg.m_nLanguage = (LANGUAGE_TYPE)GetInt(e, "language", (int)sysCfg.m_nLanguage);
+                sysCfg.m_nDateFormat = (DATE_FORMAT_TYPE)GetInt(e, "date_format", (int)sysCfg.m_nDateFormat);
+                sysCfg.m_nDelimeter = (DATE_DELEMETER_TYPE)GetInt(e, "delimeter", (int)sysCfg.m_nDelimeter);
+                sysCfg.m_nOverwriteOption = (TIME_CHANGE_OVERWRITE_OPTION)GetInt(e, "overwrite_option", (int)sysCfg.m_nOverwriteOption);
+                sysCfg.m_nLogDuration = GetInt(e, "save_log_duration", sysCfg.m_nLogDuration);
+                sysCfg.m_nSaveLogType = (LOG_FILTER_TYPE)GetInt(e, "save_log_type", (int)sysCfg.m_nSaveLogType);
+                sysCfg.m_strWindowsID = XMLHelper.GetAttribute(e, "windows_logon_id", sysCfg.m_strWindowsID);
+                sysCfg.m_strWindowsPassword = XMLHelper.GetAttribute(e, "windows_logon_pwd", sysCfg.m_strWindowsPassword);
+                sysCfg.m_bUseSysRestart = GetInt(e, "use_restarting", sysCfg.m_bUseSysRestart);
+                sysCfg.m_nSysRestartDuration = GetInt(e, "restart_duration_day", sysCfg.m_nSysRestartDuration);
+                sysCfg.m_tSysRestartTime = NVRUtil.ConvertTimeTToDateTime(GetInt(e, "restart_duration_time", NVRUtil.ConvertDateTimeToTimeT(sysCfg.m_tSysRestartTime)));
+                sysCfg.m_nUseIPFilter = GetInt(e, "use_ipfilter", sysCfg.m_nUseIPFilter);
+                sysCfg.m_lstAllowedIP = new List<string>();
+                foreach (XElement ip in e.Elements("ALLOWED_IP"))
+                    sysCfg.m_lstAllowedIP.Add(XMLHelper.GetAttribute(ip, "allowed_ip"));
+            }
+            if ((e = body.Element("BACKUP_COMMON")) != null)
+            {
+                BackupInfo backup = storage.m_BackupInfo;
+                storage.m_BackupInfo = new BackupInfo { m_nRetryCycle = GetInt(e, "retry_cycle", backup.m_nRetryCycle), m_nRetryCount = GetInt(e, "retry_count", backup.m_nRetryCount),
+                    m_nUseAutoRemoveFile = GetInt(e, "use_autodel", backup.m_nUseAutoRemoveFile), m_nAutoRemoveDay = GetInt(e, "autodel_duration", backup.m_nAutoRemoveDay) };
+            }
+            if ((e = body.Element("NTP")) != null)
+            {
+                NTPInfo ntp = storage.m_NTPInfo;
+                storage.m_NTPInfo = new NTPInfo { m_nServerStatus = ntp.m_nServerStatus, m_nSetMode = (NTP_SET_MODE)GetInt(e, "set_mode", (int)ntp.m_nSetMode),
+                    m_strAddress = XMLHelper.GetAttribute(e, "address", ntp.m_strAddress), m_nYear = GetInt(e, "year", ntp.m_nYear), m_nMonth = GetInt(e, "month", ntp.m_nMonth),
+                    m_nDay = GetInt(e, "day", ntp.m_nDay), m_nHour = GetInt(e, "hour", ntp.m_nHour), m_nMinute = GetInt(e, "minute", ntp.m_nMinute), m_nSecond = GetInt(e, "second", ntp.m_nSecond),
+                    m_nUseSchedule = GetInt(e, "use_schedule", ntp.m_nUseSchedule), m_nCycle = GetInt(e, "cycle_sec", ntp.m_nCycle) };
             }
         }
 

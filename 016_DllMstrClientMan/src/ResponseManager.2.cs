@@ -35,6 +35,9 @@ namespace DllMstrClientMan
                 case REQ_TYPE.DELETE_OBJECT:
                 case REQ_TYPE.UPDATE_OBJECT:
                     {
+                        // The client takes the answer's first object as the NTP setting.
+                        if (reqObj.m_nSubCommand == SUB_REQ_TYPE.SUB_RT_TIMEZONE && reqObj.m_nCommand == REQ_TYPE.UPDATE_OBJECT)
+                            return ConvertNTPToWXMLPacket(reqObj);
                         // The caller's list takes deleted and changed objects as such.
                         m_nObjEventType = reqObj.m_nCommand == REQ_TYPE.DELETE_OBJECT ? VNP_EVENT_TYPE.DELETED
                             : reqObj.m_nCommand == REQ_TYPE.UPDATE_OBJECT ? VNP_EVENT_TYPE.CHANGED : VNP_EVENT_TYPE.LOAD;

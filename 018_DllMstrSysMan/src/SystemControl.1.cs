@@ -1183,10 +1183,22 @@ namespace DllMstrSysMan
             }
             return RET_TYPE.RET_SUCCESS;
         }
-        private RET_TYPE OnUpdateStorageRecord(RequestObj resObj) { return OnUpdateSimpleUnit(resObj); }
-        private RET_TYPE OnUpdateStorageDDNS(RequestObj resObj) { return OnUpdateSimpleUnit(resObj); }
+        private RET_TYPE OnUpdateStorageRecord(RequestObj resObj) { return OnUpdateStorageSetting(resObj, (storage, setting) => storage.m_RecordInfo = (RecordInfo)setting); }
+        private RET_TYPE OnUpdateStorageDDNS(RequestObj resObj) { return OnUpdateStorageSetting(resObj, (storage, setting) => storage.m_DDNSInfo = (DDNSInfo)setting); }
         private RET_TYPE OnUpdateSystemSetting(RequestObj resObj) { return OnUpdateSimpleUnit(resObj); }
-        private RET_TYPE OnUpdateBackupCommon(RequestObj resObj) { return OnUpdateSimpleUnit(resObj); }
+        private RET_TYPE OnUpdateBackupCommon(RequestObj resObj) { return OnUpdateStorageSetting(resObj, (storage, setting) => storage.m_BackupInfo = (BackupInfo)setting); }
+
+        /// <summary>
+        /// The storage answers a setting it was sent alone with that setting: it goes onto the
+        /// storage unit, which is kept, answered and sent to the clients.
+        /// </summary>
+        private RET_TYPE OnUpdateStorageSetting(RequestObj resObj, Action<StorageServer, BaseObj> setSetting)
+        {
+            StorageServer storage = ((StorageServer)GetUnitFromObjlist(resObj.m_nStorageUID)).Copy();
+            setSetting(storage, resObj.m_lstData[0]);
+            resObj.m_lstData[0] = storage;
+            return OnUpdateSimpleUnit(resObj);
+        }
         private RET_TYPE OnUpdateScheduleRemoteBackupCommon(RequestObj resObj) { return OnUpdateSimpleUnit(resObj); }
 
         private RET_TYPE OnUpdateStorageServerWithEvent(EventObj evtObj)
@@ -1220,13 +1232,16 @@ namespace DllMstrSysMan
         }
 
         /// <summary>
-        /// Saves the change on the master, then hands it to the storage that runs the unit.
+        /// Saves the change on the master, then hands it to the storage that runs the unit (the
+        /// setting alone, when the storage takes it so).
         /// </summary>
-        private RET_TYPE UpdateSimpleUnitWithStorage(RequestObj reqObj)
+        private RET_TYPE UpdateSimpleUnitWithStorage(RequestObj reqObj, BaseObj setting = null)
         {
             if (OnUpdateSimpleUnit(reqObj) != RET_TYPE.RET_SUCCESS)
                 return RET_TYPE.RET_FAILURE;
             RequestObj newReqObj = reqObj.Copy();
+            if (setting != null)
+                newReqObj.m_lstData = new List<BaseObj> { setting };
             newReqObj.m_nSeqID = m_MstrSysManager.GetNextSeqID();
             newReqObj.m_Requestor.Clear();
             newReqObj.m_nStorageUID = DEF_NETWORK.LOCAL_STORAGE_UID;
@@ -1297,7 +1312,7 @@ namespace DllMstrSysMan
 
         private RET_TYPE UpdateEventSound(RequestObj reqObj) { return UpdateSimpleUnitWithStorage(reqObj); }
         private RET_TYPE UpdateStorageNetwork(RequestObj reqObj) { return UpdateSimpleUnitWithStorage(reqObj); }
-        private RET_TYPE UpdateStorageDDNS(RequestObj reqObj) { return UpdateSimpleUnitWithStorage(reqObj); }
+        private RET_TYPE UpdateStorageDDNS(RequestObj reqObj) { return UpdateSimpleUnitWithStorage(reqObj, ((StorageServer)reqObj.m_lstData[0]).m_DDNSInfo); }
         private RET_TYPE UpdateSystemSetting(RequestObj reqObj)
         {
             StorageServer storage = reqObj.m_lstData[0] as StorageServer;

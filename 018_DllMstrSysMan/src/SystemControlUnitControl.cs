@@ -353,15 +353,15 @@ namespace DllMstrSysMan
             StorageServer storage = GetUnitFromObjlist(reqStorage.m_nUID) as StorageServer;
 
             // Edits go to a copy, so the cached storage stays unchanged until
-            // OnUpdateStorageServer applies the result. Only the name and description are taken
-            // from the request.
+            // UpdateSimpleUnitWithStorage applies the result and hands it to the storage. Only the
+            // name and description are taken from the request.
             StorageServer updStorage = storage.Copy();
             updStorage.m_strName = reqStorage.m_strName;
             updStorage.m_strDescription = reqStorage.m_strDescription;
             reqObj.m_lstData.Clear();
             reqObj.m_lstData.Add(updStorage);
 
-            if (OnUpdateStorageServer(reqObj) != RET_TYPE.RET_SUCCESS)
+            if (UpdateSimpleUnitWithStorage(reqObj) != RET_TYPE.RET_SUCCESS)
             {
                 return RET_TYPE.RET_ERROR;
             }

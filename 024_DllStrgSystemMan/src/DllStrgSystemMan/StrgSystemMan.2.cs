@@ -146,6 +146,7 @@ namespace DllStrgSystemMan
                     return Req2_StorageScheduleRemoteBackupCommon(ReqObj);
                 case SUB_REQ_TYPE.UPD_STORAGE:
                 case SUB_REQ_TYPE.UPD_SERVER:
+                case SUB_REQ_TYPE.SUB_RT_STORAGE_ETC:   // the master's network setting (018)
                     return Req2_StorageNetwork(ReqObj);
                 case SUB_REQ_TYPE.UPD_DDNS:
                     return Req2_StorageDdns(ReqObj);

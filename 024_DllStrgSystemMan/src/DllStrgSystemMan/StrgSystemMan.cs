@@ -2044,6 +2044,9 @@ namespace DllStrgSystemMan
                 }
                 else
                 {
+                    // A disabled setting is kept without a NIC as well.
+                    storage.m_DDNSInfo = info.Copy();
+                    m_ObjCenter.UpdateObject(storage);
                     ReqObj.m_nResCode = (RES_CODE)m_DDNSRegURL.SetDDNSInfo(info, null);
                 }
 
