@@ -1843,6 +1843,7 @@ namespace DataMan
             else
             {
                 Disconnect(serverGroupID);
+                _serverGroupList.Add(serverGroup);
             }
 
             serverGroup.MasterConnect(address, controlPort, userID, password, clientMode, connectType);
