@@ -116,6 +116,9 @@ namespace DllMstrSysMan
                     reqObj.m_bSyncResponse = true;
                     ret = UpdateSimpleUnitWithStorage(reqObj);
                     break;
+                case SUB_REQ_TYPE.SCHEDULE:
+                case SUB_REQ_TYPE.HOLIDAY:
+                case SUB_REQ_TYPE.EMAIL:
                 case SUB_REQ_TYPE.SUB_RT_CAMERA_VIDEOLOSS:
                     reqObj.m_bSyncResponse = true;
                     ret = UpdateSimpleUnit(reqObj);
