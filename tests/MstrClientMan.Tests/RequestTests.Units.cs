@@ -7,6 +7,7 @@ using CommonLib.Units;
 using DataMan.Enumerations;
 using DataMan.EventArgs;
 using DataMan.Structs;
+using Mono.Data.Sqlite;
 using Xunit;
 
 namespace MstrClientMan.Tests
@@ -26,6 +27,50 @@ namespace MstrClientMan.Tests
                     (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_HOLIDAY, QUERY_MODE.QM_SELECT_HOLIDAY_LIST);
                 CreateModifyDelete(a, b, new VNP_EMAIL { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_EMAIL, name = Encoding.UTF8.GetBytes("mail-crud") },
                     (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_EMAIL, QUERY_MODE.QM_SELECT_EMAIL_LIST);
+            }
+        }
+
+        /// <summary>A backup schedule's delete reaches the other client; a user group's delete takes its camera rights along.</summary>
+        [Fact]
+        public void BackupScheduleAndUserGroupDeletesReachTheOtherClientAndTheDB()
+        {
+            Answers a = LoggedIn();
+            using (a.C)
+            using (Client b = LoggedIn(false).C)
+            {
+                Func<VNP_BASE_UNIT, byte, uint> create = (obj, sub) => ((List<VNP_BASE_UNIT>)a.Ask(c => c.Dm.RequestCreateObject(c.Group, obj, sub),
+                    Is(ResponseCode.CreateObject_OK, ResponseCode.CreateObject_Failed, Name(obj))).Data).First(o => Name(o) == Name(obj)).uid;
+                Action<VNP_BASE_UNIT, byte> delete = (obj, sub) =>
+                {
+                    Assert.Equal(ResponseCode.DeleteObject_OK, a.Ask(c => c.Dm.RequestDeleteObject(c.Group, obj, sub), Is(ResponseCode.DeleteObject_OK, ResponseCode.DeleteObject_Failed)).ResponseCode);
+                    Assert.NotNull(b.WaitEvent(e => !b.Dm.GetAllObjects(b.Group).Any(o => o.uid == obj.uid && o.type == obj.type)));
+                };
+
+                VNP_BACKUP_SCHEDULE backup = new VNP_BACKUP_SCHEDULE { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_BACKUP_SCHEDULE, name = Encoding.UTF8.GetBytes("backup-del") };
+                backup.uid = create(backup, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_BACKUP_SCHEDULE);
+                Assert.NotNull(b.WaitEvent(e => b.Dm.GetAllObjects(b.Group).Any(o => o.uid == backup.uid && o.type == backup.type)));
+                delete(backup, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_BACKUP_SCHEDULE);
+
+                VNP_CAMERA cam = new VNP_CAMERA { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_CAMERA, name = Encoding.UTF8.GetBytes("cam-ug"),
+                    parent_p_uid = DEF_NETWORK.LOCAL_STORAGE_UID, oid = Guid.NewGuid().ToByteArray().Take(10).ToArray() };
+                VNP_USER group = new VNP_USER { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_USER_GROUP, name = Encoding.UTF8.GetBytes("group-cam-del"), email = "", phone = "" };
+                group.uid = create(group, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_USERGROUP);
+                a.C.Dm.RequestChangeUserGroup(a.C.Group, group, new List<uint> { create(cam, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_CAMERA) });
+                Assert.Equal(ResponseCode.ChangeObject_OK, a.Take(Is(ResponseCode.ChangeObject_OK, ResponseCode.ChangeObject_Failed)).ResponseCode);
+                Assert.Equal(1, UserGroupCameraRows(group.uid));
+                delete(group, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_USERGROUP);
+                Assert.Equal(0, UserGroupCameraRows(group.uid));
+            }
+        }
+
+        private long UserGroupCameraRows(uint group)
+        {
+            using (SqliteConnection db = new SqliteConnection("Data Source=" + m.DbPath + ";Version=3;"))
+            using (SqliteCommand cmd = new SqliteCommand("SELECT COUNT(*) FROM [UserGroupCamera] WHERE [UserGroupUID] = @uid", db))
+            {
+                db.Open();
+                cmd.Parameters.AddWithValue("@uid", group);
+                return (long)cmd.ExecuteScalar();
             }
         }
     }
