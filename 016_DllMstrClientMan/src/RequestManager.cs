@@ -516,11 +516,11 @@ namespace DllMstrClientMan
                         email.m_strSenderServer = XMLHelper.GetAttribute(body, "sender_server", email.m_strSenderServer);
                         email.m_nSMTPPort = GetInt(body, "smtp_port", email.m_nSMTPPort);
                         foreach (XElement receiver in body.Elements("RECEIVER"))
-                            email.m_lstReceiver.Add(new EmailReceiver { m_nUID = XMLHelper.ToUInt32(XMLHelper.GetAttribute(receiver, "uid")), m_strName = XMLHelper.GetAttribute(receiver, "name"), m_strAddress = XMLHelper.GetAttribute(receiver, "name") });
+                            email.m_lstReceiver.Add(new EmailReceiver { m_nParentLID = email.m_nUID, m_nUID = XMLHelper.ToUInt32(XMLHelper.GetAttribute(receiver, "uid")), m_strName = XMLHelper.GetAttribute(receiver, "name"), m_strAddress = XMLHelper.GetAttribute(receiver, "receiver_address") });
                         foreach (XElement cc in body.Elements("CC"))
-                            email.m_lstCC.Add(new EmailCC { m_nUID = XMLHelper.ToUInt32(XMLHelper.GetAttribute(cc, "uid")), m_strName = XMLHelper.GetAttribute(cc, "name"), m_strAddress = XMLHelper.GetAttribute(cc, "name") });
+                            email.m_lstCC.Add(new EmailCC { m_nParentLID = email.m_nUID, m_nUID = XMLHelper.ToUInt32(XMLHelper.GetAttribute(cc, "uid")), m_strName = XMLHelper.GetAttribute(cc, "name"), m_strAddress = XMLHelper.GetAttribute(cc, "cc_address") });
                         foreach (XElement cam in body.Elements("CAMERA"))
-                            email.m_lstCamera.Add(new Camera { m_nType = UNIT_TYPE.CAMERA, m_nUID = XMLHelper.ToUInt32(XMLHelper.GetAttribute(cam, "camera_uid")) });
+                            email.m_lstCamera.Add(new Camera { m_nType = UNIT_TYPE.CAMERA, m_nParentLID = email.m_nUID, m_nUID = XMLHelper.ToUInt32(XMLHelper.GetAttribute(cam, "camera_uid")), m_EmailEventType = (CommonLib.Control.CAMERA_EVENT_TYPE)GetInt(cam, "email_event_type", 0) });
                         return email;
                     }
                 case "BACKUP_SCHEDULE":

@@ -1019,7 +1019,18 @@ namespace DllMstrSysMan
                     return RET_TYPE.RET_FAILURE;
                 }
                 if (unit.m_nType == UNIT_TYPE.EMAIL)
-                    m_EmailControl.AddEmail(unit as Email);
+                {
+                    // The DB gives the rule its UID; its receivers, CCs and cameras are written under it.
+                    Email email = (Email)unit;
+                    foreach (Unit child in email.m_lstReceiver.Cast<Unit>().Concat(email.m_lstCC).Concat(email.m_lstCamera))
+                        child.m_nParentLID = email.m_nUID;
+                    if (UpdateUnitToDB(email) != RET_TYPE.RET_SUCCESS)
+                    {
+                        resObj.m_nResCode = RES_CODE.ERR_DB_ERROR;
+                        return RET_TYPE.RET_FAILURE;
+                    }
+                    m_EmailControl.AddEmail(email);
+                }
                 lstCreated.Add(unit);
             }
             resObj.m_lstData.Clear();

@@ -73,5 +73,36 @@ namespace MstrClientMan.Tests
                 return (long)cmd.ExecuteScalar();
             }
         }
+
+        /// <summary>An e-mail rule keeps its receiver and camera: in the DB and in a later client's object list.</summary>
+        [Fact]
+        public void EmailKeepsReceiverAndCamera()
+        {
+            Answers a = LoggedIn();
+            using (a.C)
+            {
+                VNP_BASE_UNIT email = new VNP_EMAIL { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_EMAIL, name = Encoding.UTF8.GetBytes("mail-keep") };
+                VNP_BASE_UNIT receiver = new VNP_EMAIL_RECEIVER { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_EMAIL_RECEIVER, receiver_address = Encoding.UTF8.GetBytes("keep@127.0.0.1") };
+                VNP_BASE_UNIT camera = new VNP_EMAIL_CAMERA { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_EMAIL_CAMERA, camera_uid = 4243, email_event_type = 2 };
+                DeviceEventArgs answer = a.Ask(c => c.Dm.RequestCreateObject(c.Group, new List<VNP_BASE_UNIT> { email, receiver, camera }, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_EMAIL),
+                    Is(ResponseCode.CreateObject_OK, ResponseCode.CreateObject_Failed, "mail-keep"));
+                Assert.Equal(ResponseCode.CreateObject_OK, answer.ResponseCode);
+                uint uid = ((List<VNP_BASE_UNIT>)answer.Data).First(o => Name(o) == "mail-keep").uid;
+
+                Email stored = Db(QUERY_MODE.QM_SELECT_EMAIL_LIST).OfType<Email>().Single(e => e.m_nUID == uid);
+                Assert.Equal("keep@127.0.0.1", Assert.Single(stored.m_lstReceiver).m_strAddress);
+                Camera watched = Assert.Single(stored.m_lstCamera);
+                Assert.Equal(4243u, watched.m_nUID);
+                Assert.Equal(2, (int)watched.m_EmailEventType);
+
+                Answers d = LoggedIn(false);
+                using (d.C)
+                {
+                    Assert.NotNull(d.Ask(c => c.Dm.RequestObjectList(c.Group, global::DataMan.Seq.Increment()), e => e.ResponseCode == ResponseCode.ObjectList_OK));
+                    Assert.Equal("keep@127.0.0.1", Encoding.UTF8.GetString(((VNP_EMAIL_RECEIVER)Assert.Single(d.C.Dm.GetAllEmailReceivers(d.C.Group, uid))).receiver_address));
+                    Assert.Equal(4243u, ((VNP_EMAIL_CAMERA)Assert.Single(d.C.Dm.GetAllEmailCameras(d.C.Group, uid))).camera_uid);
+                }
+            }
+        }
     }
 }
