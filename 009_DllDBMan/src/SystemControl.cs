@@ -258,7 +258,7 @@ namespace DllDBMan
                         break;
                     case QUERY_MODE.QM_DELETE_UNIT_WITH_UID:
                         retVal = m_ADOMan.DeleteUnitWithUID(reqDBObj.m_qryObj);
-                        // A user group's camera rights go with it.
+                        // The camera rights of a user group (or user) go with it.
                         if (retVal == RET_TYPE.RET_SUCCESS && reqDBObj.m_qryObj is User)
                             retVal = m_ADOMan.DeleteUserGroupCameraWithUGUID(reqDBObj.m_qryObj);
                         break;

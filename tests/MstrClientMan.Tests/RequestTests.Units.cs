@@ -55,8 +55,8 @@ namespace MstrClientMan.Tests
                     parent_p_uid = DEF_NETWORK.LOCAL_STORAGE_UID, oid = Guid.NewGuid().ToByteArray().Take(10).ToArray() };
                 VNP_USER group = new VNP_USER { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_USER_GROUP, name = Encoding.UTF8.GetBytes("group-cam-del"), email = "", phone = "" };
                 group.uid = create(group, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_USERGROUP);
-                a.C.Dm.RequestChangeUserGroup(a.C.Group, group, new List<uint> { create(cam, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_CAMERA) });
-                Assert.Equal(ResponseCode.ChangeObject_OK, a.Take(Is(ResponseCode.ChangeObject_OK, ResponseCode.ChangeObject_Failed)).ResponseCode);
+                List<uint> rights = new List<uint> { create(cam, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_CAMERA) };
+                Assert.Equal(ResponseCode.ChangeObject_OK, a.Ask(c => c.Dm.RequestChangeUserGroup(c.Group, group, rights), Is(ResponseCode.ChangeObject_OK, ResponseCode.ChangeObject_Failed)).ResponseCode);
                 Assert.Equal(1, UserGroupCameraRows(group.uid));
                 delete(group, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_USERGROUP);
                 Assert.Equal(0, UserGroupCameraRows(group.uid));
