@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using CommonLib;
@@ -311,9 +313,35 @@ namespace MstrClientMan.Tests
                 Assert.Equal(ResponseCode.SyncSystemTime_OK, a.Ask(c => c.Dm.RequestNtpServerStart(c.Group), Is(ResponseCode.SyncSystemTime_OK, ResponseCode.SyncSystemTime_Failed)).ResponseCode);
                 Assert.Equal(ResponseCode.SyncSystemTime_OK, a.Ask(c => c.Dm.RequestNtpServerStop(c.Group), Is(ResponseCode.SyncSystemTime_OK, ResponseCode.SyncSystemTime_Failed)).ResponseCode);
 
-                // Answered by the storage: the answer reaches the caller, whichever it is.
-                VNP_EMAIL email = new VNP_EMAIL { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_EMAIL, name = Encoding.UTF8.GetBytes("mail-test") };
-                Assert.NotNull(a.Ask(c => c.Dm.RequestTestEmail(c.Group, new List<VNP_BASE_UNIT> { email }), Is(ResponseCode.TestEmail_OK, ResponseCode.TestEmail_Failed)));
+                // The storage sends the test mail to the rule's SMTP server (a listener here that takes one mail).
+                TcpListener smtp = new TcpListener(IPAddress.Loopback, 0);
+                smtp.Start();
+                StringBuilder session = new StringBuilder();
+                Thread server = new Thread(() =>
+                {
+                    using (TcpClient tcp = smtp.AcceptTcpClient())
+                    {
+                        StreamReader reader = new StreamReader(tcp.GetStream());
+                        StreamWriter writer = new StreamWriter(tcp.GetStream()) { NewLine = "\r\n", AutoFlush = true };
+                        writer.WriteLine("220 localhost");
+                        bool data = false;
+                        for (string line; (line = reader.ReadLine()) != null; session.AppendLine(line))
+                        {
+                            if (data && line != ".")
+                                continue;
+                            data = line == "DATA";
+                            writer.WriteLine(data ? "354 go ahead" : line == "QUIT" ? "221 bye" : "250 ok");
+                        }
+                    }
+                }) { IsBackground = true };
+                server.Start();
+                VNP_EMAIL email = new VNP_EMAIL { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_EMAIL, name = Encoding.UTF8.GetBytes("mail-test"),
+                    sender_server = Encoding.UTF8.GetBytes("127.0.0.1"), smtp_port = (ushort)((IPEndPoint)smtp.LocalEndpoint).Port, sender_address = Encoding.UTF8.GetBytes("nvr@localhost") };
+                VNP_EMAIL_RECEIVER to = new VNP_EMAIL_RECEIVER { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_EMAIL_RECEIVER, name = Encoding.UTF8.GetBytes("guard"), receiver_address = Encoding.UTF8.GetBytes("guard@localhost") };
+                Assert.Equal(ResponseCode.TestEmail_OK, a.Ask(c => c.Dm.RequestTestEmail(c.Group, new List<VNP_BASE_UNIT> { email, to }), Is(ResponseCode.TestEmail_OK, ResponseCode.TestEmail_Failed)).ResponseCode);
+                server.Join(10000);
+                smtp.Stop();
+                Assert.Contains("RCPT TO:<guard@localhost>", session.ToString());
             }
         }
     }
