@@ -1,6 +1,5 @@
 using System;
 using CommonLib;
-using CommonLib.Control;
 using CommonLib.Units;
 using DataMan.Enumerations;
 using DataMan.EventArgs;
