@@ -1020,7 +1020,18 @@ namespace DllMstrSysMan
                     return RET_TYPE.RET_FAILURE;
                 }
                 if (unit.m_nType == UNIT_TYPE.EMAIL)
-                    m_EmailControl.AddEmail(unit as Email);
+                {
+                    // The DB gives the rule its UID; its receivers, CCs and cameras are written under it.
+                    Email email = (Email)unit;
+                    foreach (Unit child in email.m_lstReceiver.Cast<Unit>().Concat(email.m_lstCC).Concat(email.m_lstCamera))
+                        child.m_nParentLID = email.m_nUID;
+                    if (UpdateUnitToDB(email) != RET_TYPE.RET_SUCCESS)
+                    {
+                        resObj.m_nResCode = RES_CODE.ERR_DB_ERROR;
+                        return RET_TYPE.RET_FAILURE;
+                    }
+                    m_EmailControl.AddEmail(email);
+                }
                 lstCreated.Add(unit);
             }
             resObj.m_lstData.Clear();
@@ -1184,10 +1195,22 @@ namespace DllMstrSysMan
             }
             return RET_TYPE.RET_SUCCESS;
         }
-        private RET_TYPE OnUpdateStorageRecord(RequestObj resObj) { return OnUpdateSimpleUnit(resObj); }
-        private RET_TYPE OnUpdateStorageDDNS(RequestObj resObj) { return OnUpdateSimpleUnit(resObj); }
+        private RET_TYPE OnUpdateStorageRecord(RequestObj resObj) { return OnUpdateStorageSetting(resObj, (storage, setting) => storage.m_RecordInfo = (RecordInfo)setting); }
+        private RET_TYPE OnUpdateStorageDDNS(RequestObj resObj) { return OnUpdateStorageSetting(resObj, (storage, setting) => storage.m_DDNSInfo = (DDNSInfo)setting); }
         private RET_TYPE OnUpdateSystemSetting(RequestObj resObj) { return OnUpdateSimpleUnit(resObj); }
-        private RET_TYPE OnUpdateBackupCommon(RequestObj resObj) { return OnUpdateSimpleUnit(resObj); }
+        private RET_TYPE OnUpdateBackupCommon(RequestObj resObj) { return OnUpdateStorageSetting(resObj, (storage, setting) => storage.m_BackupInfo = (BackupInfo)setting); }
+
+        /// <summary>
+        /// The storage answers a setting it was sent alone with that setting: it goes onto the
+        /// storage unit, which is kept, answered and sent to the clients.
+        /// </summary>
+        private RET_TYPE OnUpdateStorageSetting(RequestObj resObj, Action<StorageServer, BaseObj> setSetting)
+        {
+            StorageServer storage = ((StorageServer)GetUnitFromObjlist(resObj.m_nStorageUID)).Copy();
+            setSetting(storage, resObj.m_lstData[0]);
+            resObj.m_lstData[0] = storage;
+            return OnUpdateSimpleUnit(resObj);
+        }
         private RET_TYPE OnUpdateScheduleRemoteBackupCommon(RequestObj resObj) { return OnUpdateSimpleUnit(resObj); }
 
         private RET_TYPE OnUpdateStorageServerWithEvent(EventObj evtObj)
@@ -1221,13 +1244,16 @@ namespace DllMstrSysMan
         }
 
         /// <summary>
-        /// Saves the change on the master, then hands it to the storage that runs the unit.
+        /// Saves the change on the master, then hands it to the storage that runs the unit (the
+        /// setting alone, when the storage takes it so).
         /// </summary>
-        private RET_TYPE UpdateSimpleUnitWithStorage(RequestObj reqObj)
+        private RET_TYPE UpdateSimpleUnitWithStorage(RequestObj reqObj, BaseObj setting = null)
         {
             if (OnUpdateSimpleUnit(reqObj) != RET_TYPE.RET_SUCCESS)
                 return RET_TYPE.RET_FAILURE;
             RequestObj newReqObj = reqObj.Copy();
+            if (setting != null)
+                newReqObj.m_lstData = new List<BaseObj> { setting };
             newReqObj.m_nSeqID = m_MstrSysManager.GetNextSeqID();
             newReqObj.m_Requestor.Clear();
             newReqObj.m_nStorageUID = DEF_NETWORK.LOCAL_STORAGE_UID;
@@ -1276,6 +1302,7 @@ namespace DllMstrSysMan
             }
             if (reqUser.m_strName != user.m_strName && GetUserWithNameFromObjlist(reqUser.m_strName) != null)
             {
+                reqObj.m_lstData[0] = user;     // the answer carries the user as it stays
                 reqObj.m_nResCode = RES_CODE.DUPLICATED_NAME;
                 return RET_TYPE.RET_FAILURE;
             }
@@ -1297,7 +1324,7 @@ namespace DllMstrSysMan
 
         private RET_TYPE UpdateEventSound(RequestObj reqObj) { return UpdateSimpleUnitWithStorage(reqObj); }
         private RET_TYPE UpdateStorageNetwork(RequestObj reqObj) { return UpdateSimpleUnitWithStorage(reqObj); }
-        private RET_TYPE UpdateStorageDDNS(RequestObj reqObj) { return UpdateSimpleUnitWithStorage(reqObj); }
+        private RET_TYPE UpdateStorageDDNS(RequestObj reqObj) { return UpdateSimpleUnitWithStorage(reqObj, ((StorageServer)reqObj.m_lstData[0]).m_DDNSInfo); }
         private RET_TYPE UpdateSystemSetting(RequestObj reqObj)
         {
             StorageServer storage = reqObj.m_lstData[0] as StorageServer;
