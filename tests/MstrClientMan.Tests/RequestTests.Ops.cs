@@ -88,6 +88,8 @@ namespace MstrClientMan.Tests
                 }
                 int start = (int)(DateTime.UtcNow.AddHours(-1) - new DateTime(1970, 1, 1)).TotalSeconds, end = start + 7200;
                 string folder = Path.Combine(Path.GetTempPath(), "backup_" + Guid.NewGuid().ToString("N"));
+                Assert.Equal(ResponseCode.CalculateManualBackupSize_OK, a.Ask(c => c.Dm.RequestCalculateManualBackupSize(c.Group, new[] { m_nCamera }, start, end, 1),
+                    Is(ResponseCode.CalculateManualBackupSize_OK, ResponseCode.CalculateManualBackupSize_Failed)).ResponseCode);
                 Assert.Equal(ResponseCode.ManualBackup_OK, a.Ask(c => c.Dm.RequestManualBackup(c.Group, new[] { m_nCamera }, start, end, 1, Encoding.UTF8.GetBytes(folder), 1),
                     Is(ResponseCode.ManualBackup_OK, ResponseCode.ManualBackup_Failed)).ResponseCode);
                 // The copy is the recording from its first frame on, byte for byte.

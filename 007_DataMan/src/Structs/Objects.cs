@@ -11,6 +11,7 @@ namespace DataMan.Structs
         public byte[] oid = new byte[10];
         public byte type;
         public byte sub_type;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 65)]
         public byte[] name = new byte[0];
         public ushort status;
         public ushort event_type;
@@ -38,11 +39,13 @@ namespace DataMan.Structs
 
     public class VNP_BACKUP_MANUAL : VNP_BASE_UNIT
     {
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 128)]
         public uint[] cam_uid = new uint[0];
         public int range_start_time;
         public int range_end_time;
         public byte file_format;
         public byte device;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 260)]
         public byte[] path = new byte[0];
         public uint size;
         public uint progress;
