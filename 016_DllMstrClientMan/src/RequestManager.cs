@@ -510,6 +510,13 @@ namespace DllMstrClientMan
                         Holiday holiday = unit as Holiday ?? new Holiday();
                         holiday.m_nType = UNIT_TYPE.HOLIDAY;
                         SetBaseUnit(body, holiday);
+                        holiday.m_tDate = GetTime(body, "date", holiday.m_tDate, DateTimeKind.Local);
+                        holiday.m_nCycleType = (HOLIDAY_CYCLE_TYPE)GetInt(body, "cycle_type", (int)holiday.m_nCycleType);
+                        holiday.m_nCycleCount = GetInt(body, "cycle_count", holiday.m_nCycleCount);
+                        holiday.m_tRangeStart = GetTime(body, "range_start", holiday.m_tRangeStart, DateTimeKind.Local);
+                        holiday.m_nRangeType = (HOLIDAY_RANGE_TYPE)GetInt(body, "range_type", (int)holiday.m_nRangeType);
+                        holiday.m_nRangeCount = GetInt(body, "range_count", holiday.m_nRangeCount);
+                        holiday.m_tRangeEnd = GetTime(body, "range_end", holiday.m_tRangeEnd, DateTimeKind.Local);
                         return holiday;
                     }
                 case "EMAIL":
@@ -522,6 +529,12 @@ namespace DllMstrClientMan
                         email.m_strSenderAddr = XMLHelper.GetAttribute(body, "sender_address", email.m_strSenderAddr);
                         email.m_strSenderServer = XMLHelper.GetAttribute(body, "sender_server", email.m_strSenderServer);
                         email.m_nSMTPPort = GetInt(body, "smtp_port", email.m_nSMTPPort);
+                        email.m_nUseAuthentication = GetInt(body, "use_sender_authentication", email.m_nUseAuthentication);
+                        email.m_strSenderID = XMLHelper.GetAttribute(body, "sender_id", email.m_strSenderID);
+                        string senderPassword = XMLHelper.GetAttribute(body, "sender_password", null);
+                        if (senderPassword != null)
+                            email.m_strSenderPwd = Encrypt.DecryptString(senderPassword);
+                        email.m_bUseSSL = GetInt(body, "smtp_use_ssl", email.m_bUseSSL);
                         foreach (XElement receiver in body.Elements("RECEIVER"))
                             email.m_lstReceiver.Add(new EmailReceiver { m_nParentLID = email.m_nUID, m_nUID = XMLHelper.ToUInt32(XMLHelper.GetAttribute(receiver, "uid")), m_strName = XMLHelper.GetAttribute(receiver, "name"), m_strAddress = XMLHelper.GetAttribute(receiver, "receiver_address") });
                         foreach (XElement cc in body.Elements("CC"))
@@ -535,6 +548,18 @@ namespace DllMstrClientMan
                         BackupSchedule backupSchedule = unit as BackupSchedule ?? new BackupSchedule();
                         backupSchedule.m_nType = UNIT_TYPE.BACKUP_SCHEDULE;
                         SetBaseUnit(body, backupSchedule);
+                        backupSchedule.m_nCycleType = (BACKUP_SCHEDULE_CYCLE_TYPE)GetInt(body, "cycle_type", (int)backupSchedule.m_nCycleType);
+                        backupSchedule.m_nBackupDayOfWeek = (DAY_WEEK_TYPE)GetInt(body, "start_dayweek", (int)backupSchedule.m_nBackupDayOfWeek);
+                        backupSchedule.m_tBackupTime = GetTime(body, "start_time", backupSchedule.m_tBackupTime, DateTimeKind.Utc);
+                        backupSchedule.m_nRangeStartDayOfWeek = (DAY_WEEK_TYPE)GetInt(body, "range_start_dayweek", (int)backupSchedule.m_nRangeStartDayOfWeek);
+                        backupSchedule.m_tRangeStartTime = GetTime(body, "range_start_time", backupSchedule.m_tRangeStartTime, DateTimeKind.Utc);
+                        backupSchedule.m_nRangeEndDayOfWeek = (DAY_WEEK_TYPE)GetInt(body, "range_end_dayweek", (int)backupSchedule.m_nRangeEndDayOfWeek);
+                        backupSchedule.m_tRangeEndTime = GetTime(body, "range_end_time", backupSchedule.m_tRangeEndTime, DateTimeKind.Utc);
+                        backupSchedule.m_nServerType = (BACKUP_SCHEDULE_SERVER_TYPE)GetInt(body, "server_type", (int)backupSchedule.m_nServerType);
+                        backupSchedule.m_strDrivePath = XMLHelper.GetAttribute(body, "drive_path", backupSchedule.m_strDrivePath);
+                        backupSchedule.m_strPath = XMLHelper.GetAttribute(body, "path", backupSchedule.m_strPath);
+                        backupSchedule.m_strNASID = XMLHelper.GetAttribute(body, "nas_id", backupSchedule.m_strNASID);
+                        backupSchedule.m_strNASPassword = XMLHelper.GetAttribute(body, "nas_pwd", backupSchedule.m_strNASPassword);
                         if (body.Element("CAMERA") != null)
                         {
                             backupSchedule.m_lstCameraUID.Clear();
@@ -662,6 +687,13 @@ namespace DllMstrClientMan
         private int GetInt(XElement body, string name, int current)
         {
             return (int)XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, name, current.ToString()));
+        }
+
+        /// <summary>A time_t attribute as the writer gives it (local or UTC); current when absent.</summary>
+        private DateTime GetTime(XElement body, string name, DateTime current, DateTimeKind kind)
+        {
+            string time = XMLHelper.GetAttribute(body, name, null);
+            return time == null ? current : NVRUtil.ConvertTimeTToDateTime((int)XMLHelper.ToUInt32(time), kind);
         }
 
         private byte[] GetOID(XElement body, byte[] current)

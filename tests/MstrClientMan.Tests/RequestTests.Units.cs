@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using CommonLib;
+using CommonLib.Control;
 using CommonLib.Units;
 using DataMan.Enumerations;
 using DataMan.EventArgs;
@@ -23,10 +24,13 @@ namespace MstrClientMan.Tests
             {
                 CreateModifyDelete(a, b, new VNP_SCHEDULE { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_SCHEDULE, name = Encoding.UTF8.GetBytes("sched-crud") },
                     (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_SCHEDULE, QUERY_MODE.QM_SELECT_SCHEDULE_LIST);
-                CreateModifyDelete(a, b, new VNP_HOLIDAY { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_HOLIDAY, name = Encoding.UTF8.GetBytes("holiday-crud") },
-                    (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_HOLIDAY, QUERY_MODE.QM_SELECT_HOLIDAY_LIST);
-                CreateModifyDelete(a, b, new VNP_EMAIL { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_EMAIL, name = Encoding.UTF8.GetBytes("mail-crud") },
-                    (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_EMAIL, QUERY_MODE.QM_SELECT_EMAIL_LIST);
+                // What the client sets is kept: the holiday's date, the rule's SMTP login.
+                CreateModifyDelete(a, b, new VNP_HOLIDAY { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_HOLIDAY, name = Encoding.UTF8.GetBytes("holiday-crud"), date = 1767225600 },
+                    (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_HOLIDAY, QUERY_MODE.QM_SELECT_HOLIDAY_LIST,
+                    uid => Assert.Equal(1767225600, NVRUtil.ConvertDateTimeToTimeT(Db(QUERY_MODE.QM_SELECT_HOLIDAY_LIST).OfType<Holiday>().Single(h => h.m_nUID == uid).m_tDate)));
+                CreateModifyDelete(a, b, new VNP_EMAIL { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_EMAIL, name = Encoding.UTF8.GetBytes("mail-crud"), sender_id = Encoding.UTF8.GetBytes("smtp-login") },
+                    (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_EMAIL, QUERY_MODE.QM_SELECT_EMAIL_LIST,
+                    uid => Assert.Equal("smtp-login", Db(QUERY_MODE.QM_SELECT_EMAIL_LIST).OfType<Email>().Single(e => e.m_nUID == uid).m_strSenderID));
             }
         }
 
@@ -46,8 +50,9 @@ namespace MstrClientMan.Tests
                     Assert.NotNull(b.WaitEvent(e => !b.Dm.GetAllObjects(b.Group).Any(o => o.uid == obj.uid && o.type == obj.type)));
                 };
 
-                VNP_BACKUP_SCHEDULE backup = new VNP_BACKUP_SCHEDULE { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_BACKUP_SCHEDULE, name = Encoding.UTF8.GetBytes("backup-del") };
+                VNP_BACKUP_SCHEDULE backup = new VNP_BACKUP_SCHEDULE { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_BACKUP_SCHEDULE, name = Encoding.UTF8.GetBytes("backup-del"), path = Encoding.UTF8.GetBytes("backups") };
                 backup.uid = create(backup, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_BACKUP_SCHEDULE);
+                Assert.Equal("backups", Db(QUERY_MODE.QM_SELECT_BACKUP_SCHEDULE_LIST).OfType<BackupSchedule>().Single(s => s.m_nUID == backup.uid).m_strPath);
                 Assert.NotNull(b.WaitEvent(e => b.Dm.GetAllObjects(b.Group).Any(o => o.uid == backup.uid && o.type == backup.type)));
                 delete(backup, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_BACKUP_SCHEDULE);
 
