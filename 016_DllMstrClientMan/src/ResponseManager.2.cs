@@ -34,6 +34,7 @@ namespace DllMstrClientMan
                 case REQ_TYPE.CREATE_OBJECT:
                 case REQ_TYPE.DELETE_OBJECT:
                 case REQ_TYPE.UPDATE_OBJECT:
+                case REQ_TYPE.AUTO_DISK_DISTRIBUTE:
                     {
                         // The caller's list takes deleted and changed objects as such.
                         m_nObjEventType = reqObj.m_nCommand == REQ_TYPE.DELETE_OBJECT ? VNP_EVENT_TYPE.DELETED

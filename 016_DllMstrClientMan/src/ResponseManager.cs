@@ -1661,7 +1661,7 @@ namespace DllMstrClientMan
             xmlhelper.BeginNode("CAMERA_REC_EXP_HOUR_INFO");
             {
                 xmlhelper.SetAttribute("uid", camUID);
-                xmlhelper.SetAttribute("type", (byte)UNIT_TYPE.CAMERA_REC_EXP_HOUR_INFO);
+                xmlhelper.SetAttribute("type", GetVNPObjType(UNIT_TYPE.CAMERA_REC_EXP_HOUR_INFO));
                 xmlhelper.SetAttribute("hour", hour);
             }
             xmlhelper.EndNode();

@@ -1418,9 +1418,13 @@ namespace DllMstrSysMan
                 storage.m_arrActivatedCamUID[i] = 0;
             foreach (Camera cam in lstCamera)
             {
-                // Activation index N (1-based) is slot N-1, as everywhere else.
+                // Activation index N (1-based) is slot N-1, as everywhere else; the slot's record
+                // expiry hours are the camera's days before its recordings are removed.
                 if (cam.m_nActivationIndex >= 1 && cam.m_nActivationIndex <= storage.m_arrActivatedCamUID.Length)
+                {
                     storage.m_arrActivatedCamUID[cam.m_nActivationIndex - 1] = cam.m_nUID;
+                    storage.m_arrActivatedCamRecHour[cam.m_nActivationIndex - 1] = (uint)cam.m_Record.m_nAutoRemoveDay * 24;
+                }
                 nCount++;
             }
             return nCount;
@@ -2057,7 +2061,15 @@ namespace DllMstrSysMan
                     m_bCfgImport = false;
                 }
             }
-            return LoadObjlistFromDB();
+            // The storage stays logged in: the unit read back keeps its status, disks and activated cameras.
+            StorageServer storage = GetUnitFromObjlist(DEF_NETWORK.LOCAL_STORAGE_UID) as StorageServer;
+            if (LoadObjlistFromDB() != RET_TYPE.RET_SUCCESS)
+                return RET_TYPE.RET_FAILURE;
+            StorageServer loaded = GetUnitFromObjlist(DEF_NETWORK.LOCAL_STORAGE_UID) as StorageServer;
+            loaded.m_nStatus = storage.m_nStatus;
+            loaded.m_lstDiskInfo = storage.m_lstDiskInfo;
+            GetActivatedCameraInfo(loaded);
+            return RET_TYPE.RET_SUCCESS;
         }
 
         private RET_TYPE ImportNetworkNetworkCfgEx(string strExtractPath)

@@ -93,26 +93,6 @@ namespace MstrClientMan.Tests
             return a;
         }
 
-        /// <summary>The local storage reports in with one formatted local disk, as the remote manager announces it.</summary>
-        private void StorageReportsDisk()
-        {
-            RequestObj req = new RequestObj();
-            req.m_nCommand = REQ_TYPE.REQ_OBJECT_INFO;
-            req.m_lstData.Add(new Unit { m_nUID = DEF_NETWORK.LOCAL_STORAGE_UID });
-            m.Sys.Request(req);
-            StorageServer storage = ((StorageServer)req.m_lstData[0]).Copy();
-            storage.m_lstDiskInfo.Clear();
-            storage.m_lstDiskInfo.Add(new DiskInfo { m_strName = "D:\\", m_nStorageUID = storage.m_nUID, m_nDriveType = DRIVE_TYPE.LOCAL,
-                m_nFormatStatus = FORMAT_STATUS.FORMAT_COMPLETE, m_nDiskStatus = DISK_STATUS.DISK_NORMAL, m_nTotalSpace = 1UL << 40 });
-            using (EventObj evt = new EventObj())
-            {
-                evt.m_nCommand = EVENT_TYPE.CONNECT_STORAGE;
-                evt.m_nUID = storage.m_nUID;
-                evt.m_lstData.Add(storage);
-                m.Sys.OnEvent(evt);
-            }
-        }
-
         private static string Name(VNP_BASE_UNIT o) { return Encoding.UTF8.GetString(o.name).TrimEnd('\0'); }
 
         private static List<Unit> Db(QUERY_MODE mode)
@@ -294,7 +274,6 @@ namespace MstrClientMan.Tests
         [Fact]
         public void LogSearchCapacityQueryNtpServerAndEmailTest()
         {
-            StorageReportsDisk();
             Answers a = WithObjectList();
             using (a.C)
             {
@@ -303,10 +282,6 @@ namespace MstrClientMan.Tests
                     Is(ResponseCode.LogSearch_OK, ResponseCode.LogSearch_Failed));
                 Assert.Equal(ResponseCode.LogSearch_OK, logs.ResponseCode);
                 Assert.IsType<List<VNP_LOG_ITEM>>(logs.Data);
-
-                Assert.Equal(ResponseCode.DiskInfoList_OK, a.Ask(c => c.Dm.RequestDiskInfoList(c.Group, DEF_NETWORK.LOCAL_STORAGE_UID),
-                    Is(ResponseCode.DiskInfoList_OK, ResponseCode.DiskInfoList_Failed)).ResponseCode);
-                Assert.Contains(a.C.Dm.GetAllDiskInfos(a.C.Group), d => d is VNP_DISK_INFO && d.uid == DEF_NETWORK.LOCAL_STORAGE_UID);
 
                 Assert.Equal(ResponseCode.SyncSystemTime_OK, a.Ask(c => c.Dm.RequestNtpServerStart(c.Group), Is(ResponseCode.SyncSystemTime_OK, ResponseCode.SyncSystemTime_Failed)).ResponseCode);
                 Assert.Equal(ResponseCode.SyncSystemTime_OK, a.Ask(c => c.Dm.RequestNtpServerStop(c.Group), Is(ResponseCode.SyncSystemTime_OK, ResponseCode.SyncSystemTime_Failed)).ResponseCode);

@@ -84,7 +84,9 @@ namespace DllStrgSystemMan
                     return Req_ManualRecord(ReqObj);
                 case REQ_TYPE.SEARCH_CALENDAR:
                 case REQ_TYPE.SEARCH_TIMERECORD:
-                    // Day and time (and event) searches of the recordings: the record manager.
+                case REQ_TYPE.AUTO_DISK_DISTRIBUTE:
+                    // Day and time (and event) searches of the recordings and the cameras' record
+                    // disks: the record manager.
                     return RequestEx(ReqObj, MAN_TYPE.MAN_CONTROL_SYSTEM);
                 case REQ_TYPE.REQ_SW_UPLOAD:
                     return Req_SwUpload(ReqObj);

@@ -403,9 +403,10 @@ namespace DllStrgSystemMan
             diskInfo = new List<DiskInfo>();
 
             // Linux: DriveInfo in place of _SystemInfo.GetLocalDiskInfo (WMI): the ready removable and
-            // fixed disks (DriveType has WMI's values), the root file system as the system disk.
+            // fixed disks (DriveType has WMI's values; ready: it has a file system, so formatted), the
+            // root file system as the system disk.
             foreach (System.IO.DriveInfo drive in System.IO.DriveInfo.GetDrives().Where(d => d.IsReady && (d.DriveType == System.IO.DriveType.Removable || d.DriveType == System.IO.DriveType.Fixed)))
-                diskInfo.Add(new DiskInfo { m_strName = drive.Name, m_nDriveType = (DRIVE_TYPE)drive.DriveType, m_strVolumeName = drive.VolumeLabel,
+                diskInfo.Add(new DiskInfo { m_strName = drive.Name, m_nDriveType = (DRIVE_TYPE)drive.DriveType, m_strVolumeName = drive.VolumeLabel, m_nFormatStatus = FORMAT_STATUS.FORMATTED,
                     m_nFreeSpace = (UInt64)drive.TotalFreeSpace, m_nTotalSpace = (UInt64)drive.TotalSize, m_nUsedSpace = (UInt64)(drive.TotalSize - drive.TotalFreeSpace),
                     m_nDiskStatus = drive.Name == "/" ? DISK_STATUS.SYSTEM : default(DISK_STATUS) });
 
