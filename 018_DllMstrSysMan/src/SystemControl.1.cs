@@ -361,9 +361,10 @@ namespace DllMstrSysMan
                         break;
 
                     case REQ_TYPE.REQ_LOG_GET:
+                    case REQ_TYPE.LOG_DELETE:
                         {
                             RequestDBObj reqDBObj = new RequestDBObj();
-                            reqDBObj.m_nQryMode = QUERY_MODE.QM_SELECT_LOG_LIST;
+                            reqDBObj.m_nQryMode = reqObj.m_nCommand == REQ_TYPE.LOG_DELETE ? QUERY_MODE.QM_DELETE_LOG_WITH_SEARCH : QUERY_MODE.QM_SELECT_LOG_LIST;
                             reqDBObj.m_qryObj = reqObj.m_lstData[0];
                             if (m_IDBMan.Request(reqDBObj) != (int)RET_TYPE.RET_SUCCESS)
                             {
@@ -2029,6 +2030,8 @@ namespace DllMstrSysMan
                     bool bAll = importType == CFG_IMPORT_TYPE.NONE;
                     List<string> extractedFiles = new List<string>();
                     RET_TYPE ret = RET_TYPE.RET_SUCCESS;
+                    if ((bAll || (importType & CFG_IMPORT_TYPE.HARDWARE) != 0) && File.Exists(Path.Combine(CFG_IMPORT_PATH, "Hardware.ini")))
+                        ret = ImportHardwareNVRCfgEx(CFG_IMPORT_PATH);
                     if (ret == RET_TYPE.RET_SUCCESS && (bAll || (importType & CFG_IMPORT_TYPE.RECORDING) != 0) && File.Exists(Path.Combine(CFG_IMPORT_PATH, "Recording.ini")))
                         ret = ImportRecordingScheduleCfgEx(CFG_IMPORT_PATH) == RET_TYPE.RET_SUCCESS
                             && ImportRecordingHolidayCfgEx(CFG_IMPORT_PATH) == RET_TYPE.RET_SUCCESS
@@ -2070,6 +2073,20 @@ namespace DllMstrSysMan
             loaded.m_lstDiskInfo = storage.m_lstDiskInfo;
             GetActivatedCameraInfo(loaded);
             return RET_TYPE.RET_SUCCESS;
+        }
+
+        /// <summary>The storage's name and description of Hardware.ini ([NVR]).</summary>
+        private RET_TYPE ImportHardwareNVRCfgEx(string strExtractPath)
+        {
+            IniFile iniCfg = new IniFile(strExtractPath + @"\Hardware.ini");
+            StorageServer storage = (GetUnitFromObjlist(DEF_NETWORK.LOCAL_STORAGE_UID) as StorageServer).Copy();
+            string str = iniCfg.IniReadValue("NVR", "Name");
+            if (str != "fail") storage.m_strName = str;
+            str = iniCfg.IniReadValue("NVR", "Description");
+            if (str != "fail") storage.m_strDescription = str;
+            if (UpdateUnitToDB(storage) != RET_TYPE.RET_SUCCESS)
+                return RET_TYPE.RET_FAIL;
+            return UpdateUnitToObjlist(storage);
         }
 
         private RET_TYPE ImportNetworkNetworkCfgEx(string strExtractPath)

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace MstrClientMan.Tests
 {
-    /// <summary>The storage's disks, the cameras' record expiry hours, disk distribution.</summary>
+    /// <summary>The storage's disks, the cameras' record expiry hours, disk distribution and log delete.</summary>
     public partial class RequestTests
     {
         private uint Created(Answers a, VNP_BASE_UNIT obj, VNPE_SUB_COMMAND_ID sub)
@@ -63,6 +63,33 @@ namespace MstrClientMan.Tests
 
                 Assert.Equal(ResponseCode.AutoDiskDistribution_OK, a.Ask(c => c.Dm.RequestAutoDiskDistribution(c.Group, true),
                     Is(ResponseCode.AutoDiskDistribution_OK, ResponseCode.AutoDiskDistribution_Failed)).ResponseCode);
+            }
+        }
+
+        /// <summary>A log delete names a time range and kinds of rows: the log-ins go with the user rows, not with the system rows.</summary>
+        [Fact]
+        public void LogDeleteRemovesTheRowsItNames()
+        {
+            Answers a = WithObjectList();
+            using (a.C)
+            {
+                int now = (int)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
+                Func<List<Log>> rows = () =>
+                {
+                    RequestDBObj req = new RequestDBObj { m_nQryMode = QUERY_MODE.QM_SELECT_LOG_LIST,
+                        m_qryObj = new SystemLog { m_tStart = DateTime.UtcNow.AddDays(-1), m_tEnd = DateTime.UtcNow.AddDays(1), m_LogFilter = LOG_FILTER_TYPE.ALL } };
+                    DBManager.GetInstance().Request(req);
+                    return req.m_lstData.OfType<Log>().ToList();
+                };
+                Func<LOG_FILTER_TYPE, ResponseCode> delete = filter => a.Ask(c => c.Dm.RequestDeleteLogSearchResults(c.Group, DEF_NETWORK.LOCAL_STORAGE_UID, now - 86400, now + 86400, (int)filter),
+                    Is(ResponseCode.DeleteLogSearchDataBase_OK, ResponseCode.DeleteLogSearchDataBase_FAILED)).ResponseCode;
+                int logins = rows().Count(l => l.m_nType == LOG_TYPE.LOG_IN);
+                Assert.NotEqual(0, logins);
+
+                Assert.Equal(ResponseCode.DeleteLogSearchDataBase_OK, delete(LOG_FILTER_TYPE.SYSTEM));
+                Assert.Equal(logins, rows().Count(l => l.m_nType == LOG_TYPE.LOG_IN));
+                Assert.Equal(ResponseCode.DeleteLogSearchDataBase_OK, delete(LOG_FILTER_TYPE.USER));
+                Assert.DoesNotContain(rows(), l => l.m_nType == LOG_TYPE.LOG_IN);
             }
         }
     }

@@ -222,9 +222,21 @@ namespace MstrClientMan.Tests
                 string path = Path.Combine(Path.GetTempPath(), "import_" + Guid.NewGuid().ToString("N") + ".cab");
                 File.WriteAllBytes(path, cab);
 
+                // The storage renamed after the export: the import brings the exported name back.
+                string exportedName = m.ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID).m_strName;
+                VNP_NVR nvr = (VNP_NVR)a.C.Dm.GetObject(a.C.Group, DEF_NETWORK.LOCAL_STORAGE_UID);
+                nvr.name = Encoding.UTF8.GetBytes(exportedName + "-renamed");
+                Assert.Equal(ResponseCode.ChangeObject_OK, a.Ask(c => c.Dm.RequestChangeObject(c.Group, nvr, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_NVR_REGISTER),
+                    Is(ResponseCode.ChangeObject_OK, ResponseCode.ChangeObject_Failed)).ResponseCode);
+                Assert.Equal(exportedName + "-renamed", m.ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID).m_strName);
+
                 DeviceEventArgs imported = a.Ask(c => c.Dm.RequestConfigImport(c.Group, DEF_NETWORK.LOCAL_STORAGE_UID, 0x3F /* every area */, Encoding.UTF8.GetBytes(name), File.OpenRead(path)),
                     Is(ResponseCode.ConfigImport_OK, ResponseCode.ConfigImport_Failed));
                 Assert.Equal(ResponseCode.ConfigImport_OK, imported.ResponseCode);
+                Assert.Equal(exportedName, m.ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID).m_strName);
+                Assert.Contains(Db(QUERY_MODE.QM_SELECT_STORAGE_SERVER_LIST), u => u.m_nUID == DEF_NETWORK.LOCAL_STORAGE_UID && u.m_strName == exportedName);
+                // The storage stays logged in.
+                Assert.NotEqual(0, m.ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID).m_nStatus & (int)UNIT_STATUS.CONNECTED);
             }
         }
 
