@@ -36,6 +36,7 @@ namespace DllMstrClientMan
                 case REQ_TYPE.CREATE_OBJECT:
                 case REQ_TYPE.DELETE_OBJECT:
                 case REQ_TYPE.UPDATE_OBJECT:
+                case REQ_TYPE.AUTO_DISK_DISTRIBUTE:
                     {
                         // The client takes the answer's first object as the NTP setting.
                         if (reqObj.m_nSubCommand == SUB_REQ_TYPE.SUB_RT_TIMEZONE && reqObj.m_nCommand == REQ_TYPE.UPDATE_OBJECT)

@@ -362,9 +362,10 @@ namespace DllMstrSysMan
                         break;
 
                     case REQ_TYPE.REQ_LOG_GET:
+                    case REQ_TYPE.LOG_DELETE:
                         {
                             RequestDBObj reqDBObj = new RequestDBObj();
-                            reqDBObj.m_nQryMode = QUERY_MODE.QM_SELECT_LOG_LIST;
+                            reqDBObj.m_nQryMode = reqObj.m_nCommand == REQ_TYPE.LOG_DELETE ? QUERY_MODE.QM_DELETE_LOG_WITH_SEARCH : QUERY_MODE.QM_SELECT_LOG_LIST;
                             reqDBObj.m_qryObj = reqObj.m_lstData[0];
                             if (m_IDBMan.Request(reqDBObj) != (int)RET_TYPE.RET_SUCCESS)
                             {
@@ -1446,9 +1447,13 @@ namespace DllMstrSysMan
                 storage.m_arrActivatedCamUID[i] = 0;
             foreach (Camera cam in lstCamera)
             {
-                // Activation index N (1-based) is slot N-1, as everywhere else.
+                // Activation index N (1-based) is slot N-1, as everywhere else; the slot's record
+                // expiry hours are the camera's days before its recordings are removed.
                 if (cam.m_nActivationIndex >= 1 && cam.m_nActivationIndex <= storage.m_arrActivatedCamUID.Length)
+                {
                     storage.m_arrActivatedCamUID[cam.m_nActivationIndex - 1] = cam.m_nUID;
+                    storage.m_arrActivatedCamRecHour[cam.m_nActivationIndex - 1] = (uint)cam.m_Record.m_nAutoRemoveDay * 24;
+                }
                 nCount++;
             }
             return nCount;
@@ -2053,6 +2058,8 @@ namespace DllMstrSysMan
                     bool bAll = importType == CFG_IMPORT_TYPE.NONE;
                     List<string> extractedFiles = new List<string>();
                     RET_TYPE ret = RET_TYPE.RET_SUCCESS;
+                    if ((bAll || (importType & CFG_IMPORT_TYPE.HARDWARE) != 0) && File.Exists(Path.Combine(CFG_IMPORT_PATH, "Hardware.ini")))
+                        ret = ImportHardwareNVRCfgEx(CFG_IMPORT_PATH);
                     if (ret == RET_TYPE.RET_SUCCESS && (bAll || (importType & CFG_IMPORT_TYPE.RECORDING) != 0) && File.Exists(Path.Combine(CFG_IMPORT_PATH, "Recording.ini")))
                         ret = ImportRecordingScheduleCfgEx(CFG_IMPORT_PATH) == RET_TYPE.RET_SUCCESS
                             && ImportRecordingHolidayCfgEx(CFG_IMPORT_PATH) == RET_TYPE.RET_SUCCESS
@@ -2085,7 +2092,29 @@ namespace DllMstrSysMan
                     m_bCfgImport = false;
                 }
             }
-            return LoadObjlistFromDB();
+            // The storage stays logged in: the unit read back keeps its status, disks and activated cameras.
+            StorageServer storage = GetUnitFromObjlist(DEF_NETWORK.LOCAL_STORAGE_UID) as StorageServer;
+            if (LoadObjlistFromDB() != RET_TYPE.RET_SUCCESS)
+                return RET_TYPE.RET_FAILURE;
+            StorageServer loaded = GetUnitFromObjlist(DEF_NETWORK.LOCAL_STORAGE_UID) as StorageServer;
+            loaded.m_nStatus = storage.m_nStatus;
+            loaded.m_lstDiskInfo = storage.m_lstDiskInfo;
+            GetActivatedCameraInfo(loaded);
+            return RET_TYPE.RET_SUCCESS;
+        }
+
+        /// <summary>The storage's name and description of Hardware.ini ([NVR]).</summary>
+        private RET_TYPE ImportHardwareNVRCfgEx(string strExtractPath)
+        {
+            IniFile iniCfg = new IniFile(strExtractPath + @"\Hardware.ini");
+            StorageServer storage = (GetUnitFromObjlist(DEF_NETWORK.LOCAL_STORAGE_UID) as StorageServer).Copy();
+            string str = iniCfg.IniReadValue("NVR", "Name");
+            if (str != "fail") storage.m_strName = str;
+            str = iniCfg.IniReadValue("NVR", "Description");
+            if (str != "fail") storage.m_strDescription = str;
+            if (UpdateUnitToDB(storage) != RET_TYPE.RET_SUCCESS)
+                return RET_TYPE.RET_FAIL;
+            return UpdateUnitToObjlist(storage);
         }
 
         private RET_TYPE ImportNetworkNetworkCfgEx(string strExtractPath)

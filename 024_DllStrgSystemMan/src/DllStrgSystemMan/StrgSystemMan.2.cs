@@ -88,7 +88,9 @@ namespace DllStrgSystemMan
                 case REQ_TYPE.BACKUP_CALCULATE:
                 case REQ_TYPE.BACKUP_MANUAL:
                 case REQ_TYPE.BACKUP_CANCEL:
-                    // Day and time (and event) searches and the manual backup of the recordings: the record manager.
+                case REQ_TYPE.AUTO_DISK_DISTRIBUTE:
+                    // Day and time (and event) searches, the manual backup of the recordings and the
+                    // cameras' record disks: the record manager.
                     return RequestEx(ReqObj, MAN_TYPE.MAN_CONTROL_SYSTEM);
                 case REQ_TYPE.STORAGE_AUTOSCAN:
                 case REQ_TYPE.DEVICE_AUTOSCAN:
