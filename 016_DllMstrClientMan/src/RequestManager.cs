@@ -458,9 +458,7 @@ namespace DllMstrClientMan
                         device.m_nDevicePort = GetInt(body, "device_port", device.m_nDevicePort);
                         device.m_nHttpPort = GetInt(body, "http_port", device.m_nHttpPort);
                         device.m_strUserID = XMLHelper.GetAttribute(body, "user_id", device.m_strUserID);
-                        string password = XMLHelper.GetAttribute(body, "password", null);
-                        if (password != null)
-                            device.m_strPassword = Encrypt.DecryptString(password);
+                        device.m_strPassword = GetPassword(body, "password", device.m_strPassword);
                         return device;
                     }
                 case "USER_GROUP":
@@ -469,9 +467,7 @@ namespace DllMstrClientMan
                         User user = unit as User ?? new User();
                         user.m_nType = GetUnitType(XMLHelper.GetAttribute(body, "type"), user.m_nType);
                         SetBaseUnit(body, user);
-                        string password = XMLHelper.GetAttribute(body, "password", null);
-                        if (password != null)
-                            user.m_strPassword = Encrypt.DecryptString(password);
+                        user.m_strPassword = GetPassword(body, "password", user.m_strPassword);
                         user.m_strPhone = XMLHelper.GetAttribute(body, "phone", user.m_strPhone);
                         user.m_strEmail = XMLHelper.GetAttribute(body, "email", user.m_strEmail);
                         user.m_nFuncPermission = (USER_CAP)GetInt(body, "func_permission", (int)user.m_nFuncPermission);
@@ -531,9 +527,7 @@ namespace DllMstrClientMan
                         email.m_nSMTPPort = GetInt(body, "smtp_port", email.m_nSMTPPort);
                         email.m_nUseAuthentication = GetInt(body, "use_sender_authentication", email.m_nUseAuthentication);
                         email.m_strSenderID = XMLHelper.GetAttribute(body, "sender_id", email.m_strSenderID);
-                        string senderPassword = XMLHelper.GetAttribute(body, "sender_password", null);
-                        if (senderPassword != null)
-                            email.m_strSenderPwd = Encrypt.DecryptString(senderPassword);
+                        email.m_strSenderPwd = GetPassword(body, "sender_password", email.m_strSenderPwd);
                         email.m_bUseSSL = GetInt(body, "smtp_use_ssl", email.m_bUseSSL);
                         foreach (XElement receiver in body.Elements("RECEIVER"))
                             email.m_lstReceiver.Add(new EmailReceiver { m_nParentLID = email.m_nUID, m_nUID = XMLHelper.ToUInt32(XMLHelper.GetAttribute(receiver, "uid")), m_strName = XMLHelper.GetAttribute(receiver, "name"), m_strAddress = XMLHelper.GetAttribute(receiver, "receiver_address") });
@@ -634,9 +628,7 @@ namespace DllMstrClientMan
                 ddns.m_nDDNSType = (DDNS_TYPE)GetInt(e, "ddns_type", (int)ddns.m_nDDNSType);
                 ddns.m_strHostName = XMLHelper.GetAttribute(e, "ddns_host_name", ddns.m_strHostName);
                 ddns.m_strID = XMLHelper.GetAttribute(e, "ddns_id", ddns.m_strID);
-                string password = XMLHelper.GetAttribute(e, "ddns_password", null);
-                if (password != null)
-                    ddns.m_strPassword = Encrypt.DecryptString(password);
+                ddns.m_strPassword = GetPassword(e, "ddns_password", ddns.m_strPassword);
                 ddns.m_nUpdateDuration = GetInt(e, "ddns_update_duration", ddns.m_nUpdateDuration);
             }
             if ((e = body.Element("SYSTEM_SETTING")) != null)
@@ -687,6 +679,13 @@ namespace DllMstrClientMan
         private int GetInt(XElement body, string name, int current)
         {
             return (int)XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, name, current.ToString()));
+        }
+
+        /// <summary>A password attribute as the client sends it (encrypted); current when absent.</summary>
+        private string GetPassword(XElement body, string name, string current)
+        {
+            string password = XMLHelper.GetAttribute(body, name, null);
+            return password == null ? current : Encrypt.DecryptString(password);
         }
 
         /// <summary>A time_t attribute as the writer gives it (local or UTC); current when absent.</summary>

@@ -68,9 +68,7 @@ namespace MstrClientMan.Tests
                 Assert.True(StorageRun.WaitFor(() => (m.ObjectInfo(uid).m_nStatus & (int)UNIT_STATUS.CONNECTED) != 0));
                 Assert.Equal(ResponseCode.DeviceConnection_OK, a.Ask(c => c.Dm.RequestDeviceReconnection(c.Group, uid),
                     Is(ResponseCode.DeviceConnection_OK, ResponseCode.DeviceConnection_Failed)).ResponseCode);
-                a.C.Dm.RequestGetTimeZoneInformation(a.C.Group);
-                Assert.NotNull(a.Take(e => e.ResponseCode == ResponseCode.TimezoneInfo_OK));
-                Assert.Null(a.Take(e => e.ResponseCode == ResponseCode.Disconnect_OK, 0));
+                a.StillLoggedIn();
             }
         }
 
@@ -118,7 +116,7 @@ namespace MstrClientMan.Tests
                 VNP_DEVICE_IPINSTALL install = new VNP_DEVICE_IPINSTALL { mac_addr = Encoding.UTF8.GetBytes("00:11:22:33:44:55"), ip_addr = Encoding.UTF8.GetBytes("127.0.0.2"), port = 4520 };
                 Assert.Equal(ResponseCode.DeviceIpInstall_Failed, a.Ask(c => c.Dm.RequestDeviceIpInstall(c.Group, install),
                     Is(ResponseCode.DeviceIpInstall_OK, ResponseCode.DeviceIpInstall_Failed)).ResponseCode);
-                Assert.Null(a.Take(e => e.ResponseCode == ResponseCode.Disconnect_OK, 0));
+                a.StillLoggedIn();
             }
         }
     }

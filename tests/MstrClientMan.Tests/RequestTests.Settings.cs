@@ -87,8 +87,7 @@ namespace MstrClientMan.Tests
 
                 a.C.Dm.RequestChangeObject(a.C.Group, user, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_USER);
                 Assert.Equal(Description.DuplicateNamesNotAllowed, a.Take(Is(ResponseCode.ChangeObject_OK, ResponseCode.ChangeObject_Failed)).Description);
-                a.C.Dm.RequestGetTimeZoneInformation(a.C.Group);
-                Assert.NotNull(a.Take(e => e.ResponseCode == ResponseCode.TimezoneInfo_OK));
+                a.StillLoggedIn();
                 Assert.Equal("user-dup", Name(a.C.Dm.GetObject(a.C.Group, user.uid)));
             }
         }

@@ -58,6 +58,14 @@ namespace MstrClientMan.Tests
                 }
             }
 
+            /// <summary>The session is still up: a request after it is answered, and no disconnect came.</summary>
+            public void StillLoggedIn()
+            {
+                C.Dm.RequestGetTimeZoneInformation(C.Group);
+                Assert.NotNull(Take(e => e.ResponseCode == ResponseCode.TimezoneInfo_OK));
+                Assert.Null(Take(e => e.ResponseCode == ResponseCode.Disconnect_OK, 0));
+            }
+
             /// <summary>
             /// Once DataMan has the object list it connects the storage, and while it finds none it
             /// drops its master session now and then: a request lost with the session is sent again.
@@ -193,12 +201,8 @@ namespace MstrClientMan.Tests
                 a.C.Dm.RequestChangeObject(a.C.Group, unknown, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_CAMERA);
                 Assert.Equal(ResponseCode.ChangeObject_Failed, a.Take(Is(ResponseCode.ChangeObject_OK, ResponseCode.ChangeObject_Failed)).ResponseCode);
 
-                foreach (Answers c in new[] { a, b })
-                {
-                    c.C.Dm.RequestGetTimeZoneInformation(c.C.Group);
-                    Assert.NotNull(c.Take(e => e.ResponseCode == ResponseCode.TimezoneInfo_OK));
-                }
-                Assert.Null(a.Take(e => e.ResponseCode == ResponseCode.Disconnect_OK, 0));
+                a.StillLoggedIn();
+                b.StillLoggedIn();
             }
         }
 
