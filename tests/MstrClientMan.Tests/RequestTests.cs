@@ -14,6 +14,7 @@ using DataMan.Enumerations;
 using DataMan.EventArgs;
 using DataMan.Structs;
 using DllDBMan;
+using Tests.Shared;
 using Xunit;
 
 namespace MstrClientMan.Tests
@@ -39,23 +40,7 @@ namespace MstrClientMan.Tests
 
             public DeviceEventArgs Take(Func<DeviceEventArgs, bool> match, int seconds = 30)
             {
-                DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-                lock (m_lst)
-                {
-                    while (true)
-                    {
-                        DeviceEventArgs e = m_lst.FirstOrDefault(match);
-                        if (e != null)
-                        {
-                            m_lst.Remove(e);
-                            return e;
-                        }
-                        TimeSpan left = end - DateTime.UtcNow;
-                        if (left <= TimeSpan.Zero)
-                            return null;
-                        Monitor.Wait(m_lst, left);
-                    }
-                }
+                return StorageRun.Take(m_lst, match, seconds);
             }
 
             /// <summary>The session is still up: a request after it is answered, and no disconnect came.</summary>

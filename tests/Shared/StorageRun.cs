@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
@@ -87,6 +88,31 @@ namespace Tests.Shared
             for (int i = 0; i < 600 && !cond(); i++)
                 Thread.Sleep(100);
             return cond();
+        }
+
+        /// <summary>
+        /// Takes the first item that matches off the list (its writers pulse it under its lock), waiting for one
+        /// within seconds; null when none comes.
+        /// </summary>
+        public static T Take<T>(List<T> lst, Func<T, bool> match, int seconds) where T : class
+        {
+            DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+            lock (lst)
+            {
+                while (true)
+                {
+                    T item = lst.Find(i => match(i));
+                    if (item != null)
+                    {
+                        lst.Remove(item);
+                        return item;
+                    }
+                    TimeSpan left = end - DateTime.UtcNow;
+                    if (left <= TimeSpan.Zero)
+                        return null;
+                    Monitor.Wait(lst, left);
+                }
+            }
         }
     }
 }

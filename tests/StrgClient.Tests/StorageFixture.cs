@@ -226,23 +226,7 @@ namespace StrgClient.Tests
 
         public DeviceEventArgs Wait(Func<DeviceEventArgs, bool> match)
         {
-            DateTime end = DateTime.UtcNow.AddSeconds(30);
-            lock (m_lstResponse)
-            {
-                while (true)
-                {
-                    DeviceEventArgs e = m_lstResponse.FirstOrDefault(match);
-                    if (e != null)
-                    {
-                        m_lstResponse.Remove(e);
-                        return e;
-                    }
-                    TimeSpan left = end - DateTime.UtcNow;
-                    if (left <= TimeSpan.Zero)
-                        return null;
-                    Monitor.Wait(m_lstResponse, left);
-                }
-            }
+            return StorageRun.Take(m_lstResponse, match, 30);
         }
 
         /// <summary>The next video frame of the tile (frame header, then the bytes), or null when none comes.</summary>
