@@ -212,8 +212,7 @@ namespace DllMstrClientMan
                         backupManual.m_nDeviceType = (BACKUP_DEVICE_TYPE)XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, "device"));
                         backupManual.m_strPath = XMLHelper.GetAttribute(body, "path");
                         backupManual.m_lstCameraUID = new List<uint>();
-                        foreach (XElement cam in body.Elements("CAMERA"))
-                            backupManual.m_lstCameraUID.Add(XMLHelper.ToUInt32(XMLHelper.GetAttribute(cam, "uid")));
+                        GetCameraUIDs(body, backupManual.m_lstCameraUID);
                         reqObj.m_nCommand = command == (byte)VNPE_COMMAND_ID.CMD_BACKUP_MANUAL ? REQ_TYPE.BACKUP_MANUAL : REQ_TYPE.BACKUP_CALCULATE;
                         reqObj.m_nStorageUID = DEF_NETWORK.LOCAL_STORAGE_UID;
                         reqObj.m_lstData.Add(backupManual);
@@ -472,12 +471,7 @@ namespace DllMstrClientMan
                         user.m_strEmail = XMLHelper.GetAttribute(body, "email", user.m_strEmail);
                         user.m_nFuncPermission = (USER_CAP)GetInt(body, "func_permission", (int)user.m_nFuncPermission);
                         user.m_nDepthL = GetInt(body, "depth_l", user.m_nDepthL);
-                        if (body.Element("CAMERA") != null)
-                        {
-                            user.m_lstAuthCameraUID.Clear();
-                            foreach (XElement cam in body.Elements("CAMERA"))
-                                user.m_lstAuthCameraUID.Add(XMLHelper.ToUInt32(XMLHelper.GetAttribute(cam, "uid")));
-                        }
+                        GetCameraUIDs(body, user.m_lstAuthCameraUID);
                         return user;
                     }
                 case "SCHEDULE":
@@ -554,12 +548,7 @@ namespace DllMstrClientMan
                         backupSchedule.m_strPath = XMLHelper.GetAttribute(body, "path", backupSchedule.m_strPath);
                         backupSchedule.m_strNASID = XMLHelper.GetAttribute(body, "nas_id", backupSchedule.m_strNASID);
                         backupSchedule.m_strNASPassword = XMLHelper.GetAttribute(body, "nas_pwd", backupSchedule.m_strNASPassword);
-                        if (body.Element("CAMERA") != null)
-                        {
-                            backupSchedule.m_lstCameraUID.Clear();
-                            foreach (XElement cam in body.Elements("CAMERA"))
-                                backupSchedule.m_lstCameraUID.Add(XMLHelper.ToUInt32(XMLHelper.GetAttribute(cam, "uid")));
-                        }
+                        GetCameraUIDs(body, backupSchedule.m_lstCameraUID);
                         return backupSchedule;
                     }
                 case "ALARM_IN":
@@ -679,6 +668,16 @@ namespace DllMstrClientMan
         private int GetInt(XElement body, string name, int current)
         {
             return (int)XMLHelper.ToUInt32(XMLHelper.GetAttribute(body, name, current.ToString()));
+        }
+
+        /// <summary>The uids of the CAMERA children, in place of the list's, when the body carries any.</summary>
+        private void GetCameraUIDs(XElement body, List<uint> lstCameraUID)
+        {
+            if (body.Element("CAMERA") == null)
+                return;
+            lstCameraUID.Clear();
+            foreach (XElement cam in body.Elements("CAMERA"))
+                lstCameraUID.Add(XMLHelper.ToUInt32(XMLHelper.GetAttribute(cam, "uid")));
         }
 
         /// <summary>A password attribute as the client sends it (encrypted); current when absent.</summary>
