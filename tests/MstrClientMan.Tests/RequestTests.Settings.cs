@@ -63,6 +63,13 @@ namespace MstrClientMan.Tests
                     Assert.NotNull(b.C.WaitEvent(e => Convert.ToInt64(field.GetValue(b.C.Dm.GetObject(b.C.Group, uid, (byte)k.Type, 0))) == value));
                 }
 
+                // A DDNS password typed in the client is the one both databases hold.
+                VNP_DDNS_INFO ddns = (VNP_DDNS_INFO)a.C.Dm.GetObject(a.C.Group, uid, (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_NVR_DDNS_INFO, 0);
+                ddns.ddns_password = Encoding.UTF8.GetBytes("ddns-secret-1");
+                Assert.Equal(ResponseCode.ChangeObject_OK, a.Ask(c => c.Dm.RequestChangeObject(c.Group, ddns, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_NVR_DDNS), Is(ResponseCode.ChangeObject_OK, ResponseCode.ChangeObject_Failed)).ResponseCode);
+                Assert.Equal("ddns-secret-1", Db(QUERY_MODE.QM_SELECT_STORAGE_SERVER_LIST).OfType<StorageServer>().Single(s => s.m_nUID == uid).m_DDNSInfo.m_strPassword);
+                Assert.True(StorageRun.WaitFor(() => StorageDb("SELECT DDNSPwd FROM StorageServer WHERE UID = " + uid) == "ddns-secret-1"), "DDNS password not in the storage's DB");
+
                 VNP_BASE_UNIT nvr = a.C.Dm.GetObject(a.C.Group, uid, (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_NVR, 0);
                 nvr.name = Encoding.UTF8.GetBytes("nvr-renamed");
                 Assert.Equal(ResponseCode.ChangeObject_OK, a.Ask(c => c.Dm.RequestChangeObject(c.Group, nvr, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_NVR_REGISTER), Is(ResponseCode.ChangeObject_OK, ResponseCode.ChangeObject_Failed)).ResponseCode);

@@ -167,7 +167,8 @@ namespace DataMan.Utility
       foreach (FieldInfo field in fields)
       {
         // Reflection names a byte array type "Byte[]". Fields whose name contains "oid" are
-        // formatted by XMLHelperEx.oidString. Other byte arrays are decoded as UTF-8 with NULs
+        // formatted by XMLHelperEx.oidString, those whose name contains "password" are written
+        // encrypted, as XMLHelperEx.ObjToXml writes them. Other byte arrays are decoded as UTF-8 with NULs
         // removed. Arrays of any other type are skipped.
         if (field.FieldType.IsArray)
         {
@@ -179,6 +180,8 @@ namespace DataMan.Utility
               string sValue;
               if (field.Name.Contains("oid"))
                 sValue = XMLHelperEx.oidString(value);
+              else if (field.Name.Contains("password"))
+                sValue = Encrypt.EncryptString(Encoding.UTF8.GetString(value, 0, value.Length));
               else
                 sValue = Encoding.UTF8.GetString(value, 0, value.Length).Replace("\0", "");
               node.SetAttribute(field.Name, sValue);
