@@ -240,6 +240,11 @@ namespace DataMan
         private void OnEventFromMasterServer(UInt32 serverID, DeviceEventArgs e)
         {
             this.Event(this.ServerGroupID, serverID, e);
+            // An NVR in an object event carries its activation slots (another client's activation):
+            // the cameras follow them, as they do for this client's own change.
+            if (e.EventCode == EventCode.ObjectEvent && e.Data is List<VNP_BASE_UNIT>)
+                foreach (VNP_NVR nvr in ((List<VNP_BASE_UNIT>)e.Data).OfType<VNP_NVR>())
+                    ActivateChangeObject(nvr, (byte)VNP_OBJECT_SUBTYPE.ACTIVATE_CAMERA);
         }
         private void OnEventFromStorageServer(UInt32 serverID, DeviceEventArgs e)
         {

@@ -577,11 +577,17 @@ namespace DllMstrClientMan
         /// <summary>
         /// A setting change carries the setting as the NVR's child (the attributes the object list
         /// gives it): it goes onto a new setting of the storage (the storage is a shallow copy of the
-        /// master's unit).
+        /// master's unit). A camera activation carries the slots as ACTIVATE_CAMERA children.
         /// </summary>
         private void SetStorageSetting(XElement body, StorageServer storage)
         {
             XElement e;
+            if (body.Element("ACTIVATE_CAMERA") != null)
+            {
+                storage.m_arrActivatedCamUID = new UInt32[storage.m_arrActivatedCamUID.Length];
+                foreach (XElement slot in body.Elements("ACTIVATE_CAMERA"))
+                    storage.m_arrActivatedCamUID[GetInt(slot, "index", 0)] = XMLHelper.ToUInt32(XMLHelper.GetAttribute(slot, "uid"));
+            }
             if ((e = body.Element("RECORD_INFO")) != null)
             {
                 RecordInfo record = storage.m_RecordInfo;

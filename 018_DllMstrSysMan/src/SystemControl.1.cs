@@ -2349,17 +2349,18 @@ namespace DllMstrSysMan
         public const int STORAGE_STS_REGISTERED = 0x1000;
     }
 
-    // Commands only the master and its storages use (sent through the remote manager).
+    // Commands only the master and its storages use (sent through the remote manager): a unit
+    // change, which the storage takes as the master's update of a unit.
     static class SYNC_REQ_TYPE
     {
-        public const REQ_TYPE SYNC_UNIT = (REQ_TYPE)0x7001;
+        public const REQ_TYPE SYNC_UNIT = REQ_TYPE.UPDATE_OBJECT;
     }
 
     static class SYNC_SUB_REQ_TYPE
     {
         public const SUB_REQ_TYPE SYNC_SUB_CAMERA_SCHEDULE_UPDATE = (SUB_REQ_TYPE)0x7101;
         public const SUB_REQ_TYPE SYNC_SUB_CAMERA_SCHEDULE_REMOTE_BACKUP_UPDATE = (SUB_REQ_TYPE)0x7102;
-        public const SUB_REQ_TYPE SYNC_SUB_CAMERA_ACTIVATED = (SUB_REQ_TYPE)0x7103;
+        public const SUB_REQ_TYPE SYNC_SUB_CAMERA_ACTIVATED = SUB_REQ_TYPE.UPD_CAMERA_ACTIVATE;
     }
 
     static class SYNC_SUB_EVENT_TYPE

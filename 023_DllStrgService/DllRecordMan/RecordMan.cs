@@ -99,7 +99,7 @@ namespace DllRecordMan
         }
 
         /// <summary>
-        /// Requests of the system manager: added cameras, manual record, searches, playback, backup,
+        /// Requests of the system manager: added (or activated) cameras, manual record, searches, playback, backup,
         /// service stop.
         /// </summary>
         public override int Request(RequestObj ReqObj)
@@ -108,6 +108,7 @@ namespace DllRecordMan
             {
                 case REQ_TYPE.REQ_ADD:
                 case REQ_TYPE.REQ_SET:
+                case REQ_TYPE.UPDATE_OBJECT:    // the master's camera activation (Req2_CameraActivate)
                     foreach (BaseObj Obj in ReqObj.m_lstData)
                     {
                         Camera Cam = Obj as Camera;

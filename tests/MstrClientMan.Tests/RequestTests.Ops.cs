@@ -22,10 +22,10 @@ namespace MstrClientMan.Tests
         private uint m_nCamera;
 
         /// <summary>
-        /// The stand-in camera as DataMan adds a device (address, port and login), with one activated camera made on the
-        /// master as the fixtures make it when asked (m_nCamera); the device's uid is returned.
+        /// The stand-in camera as DataMan adds a device (address, port and login), with one camera (activated unless
+        /// asked otherwise) made on the master as the fixtures make it when asked (m_nCamera); the device's uid is returned.
         /// </summary>
-        private uint StandIn(Answers a, StubCamera stub, string name, bool camera)
+        private uint StandIn(Answers a, StubCamera stub, string name, bool camera, int activated = 1)
         {
             byte[] oid = Guid.NewGuid().ToByteArray().Take(10).ToArray();
             VNP_DEVICE dev = new VNP_DEVICE { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_ENCODER, name = Encoding.UTF8.GetBytes(name), oid = oid,
@@ -40,7 +40,7 @@ namespace MstrClientMan.Tests
                 oid[8] = oid[9] = 0;    // channel 0 of the device
                 RequestObj req = new RequestObj { m_nCommand = REQ_TYPE.CREATE_OBJECT, m_nSubCommand = SUB_REQ_TYPE.UNIT };
                 req.PushRequestor(MAN_TYPE.CLIENT_MAN, 1);
-                req.m_lstData.Add(new Camera { m_strName = name + "-cam", m_nType = UNIT_TYPE.CAMERA, m_nParentPID = uid, m_bActivated = 1, m_bVideoOn = 1, m_nActivationIndex = 1, m_byteOID = oid });
+                req.m_lstData.Add(new Camera { m_strName = name + "-cam", m_nType = UNIT_TYPE.CAMERA, m_nParentPID = uid, m_bActivated = activated, m_bVideoOn = 1, m_nActivationIndex = activated, m_byteOID = oid });
                 m.Sys.Request(req);
                 Assert.True(StorageRun.WaitFor(() => (m_nCamera = Db(QUERY_MODE.QM_SELECT_CAMERA_LIST).Where(u => u.m_strName == name + "-cam").Select(u => u.m_nUID).FirstOrDefault()) != 0));
                 DeleteRecording();
