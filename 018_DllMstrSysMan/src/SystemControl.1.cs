@@ -2092,7 +2092,15 @@ namespace DllMstrSysMan
                     m_bCfgImport = false;
                 }
             }
-            // The storage stays logged in: the unit read back keeps its status, disks and activated cameras.
+            return ReloadObjlistKeepingStorage();
+        }
+
+        /// <summary>
+        /// The object list read back from the DB after an import or init. The storage stays logged in:
+        /// the unit read back keeps its status, disks and activated cameras.
+        /// </summary>
+        private RET_TYPE ReloadObjlistKeepingStorage()
+        {
             StorageServer storage = GetUnitFromObjlist(DEF_NETWORK.LOCAL_STORAGE_UID) as StorageServer;
             if (LoadObjlistFromDB() != RET_TYPE.RET_SUCCESS)
                 return RET_TYPE.RET_FAILURE;
@@ -2144,7 +2152,7 @@ namespace DllMstrSysMan
             bStartService = true;
             if (!bFail)
             {
-                LoadObjlistFromDB();
+                ReloadObjlistKeepingStorage();
                 SendUnitsToStorageAgain();
             }
             if (m_InitReqObject != null)

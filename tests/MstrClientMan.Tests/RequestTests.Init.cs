@@ -1,0 +1,35 @@
+using System.Linq;
+using CommonLib;
+using DataMan.Enumerations;
+using DataMan.Structs;
+using Xunit;
+
+namespace MstrClientMan.Tests
+{
+    /// <summary>A system initialization DataMan asks for.</summary>
+    public partial class RequestTests
+    {
+        /// <summary>
+        /// After the init the master reads its object list back from the DB; the storage, still
+        /// logged in, stays connected there with its disks, as a new client's object list shows.
+        /// </summary>
+        [Fact]
+        public void SystemInitKeepsTheStorageConnected()
+        {
+            Answers a = WithObjectList();
+            using (a.C)
+                // Network only: the DDNS settings go back to their defaults; users and logins stay.
+                Assert.Equal(ResponseCode.SystemInitialization_OK, a.Ask(c => c.Dm.RequestSystemInitialization(c.Group, (int)SYSTEM_INIT_TYPE.NETWORK),
+                    Is(ResponseCode.SystemInitialization_OK, ResponseCode.SystemInitialization_Failed)).ResponseCode);
+            Assert.NotEqual(0, m.ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID).m_nStatus & (int)UNIT_STATUS.CONNECTED);
+
+            Answers b = LoggedIn(false);
+            using (b.C)
+            {
+                Assert.NotNull(b.Ask(c => c.Dm.RequestObjectList(c.Group, global::DataMan.Seq.Increment()), e => e.ResponseCode == ResponseCode.ObjectList_OK));
+                Assert.NotEqual(0, b.C.Dm.GetObject(b.C.Group, DEF_NETWORK.LOCAL_STORAGE_UID).status & (int)UNIT_STATUS.CONNECTED);
+                Assert.Contains(b.C.Dm.GetAllObjects(b.C.Group).OfType<VNP_DISK_INFO>(), d => d.uid == DEF_NETWORK.LOCAL_STORAGE_UID);
+            }
+        }
+    }
+}
