@@ -11,7 +11,8 @@ namespace MstrClientMan.Tests
     {
         /// <summary>
         /// After the init the master reads its object list back from the DB; the storage, still
-        /// logged in, stays connected there with its disks, as a new client's object list shows.
+        /// logged in, stays connected there with its disks, as a new client's object list shows,
+        /// and takes a camera activation.
         /// </summary>
         [Fact]
         public void SystemInitKeepsTheStorageConnected()
@@ -29,6 +30,10 @@ namespace MstrClientMan.Tests
                 Assert.NotNull(b.Ask(c => c.Dm.RequestObjectList(c.Group, global::DataMan.Seq.Increment()), e => e.ResponseCode == ResponseCode.ObjectList_OK));
                 Assert.NotEqual(0, b.C.Dm.GetObject(b.C.Group, DEF_NETWORK.LOCAL_STORAGE_UID).status & (int)UNIT_STATUS.CONNECTED);
                 Assert.Contains(b.C.Dm.GetAllObjects(b.C.Group).OfType<VNP_DISK_INFO>(), d => d.uid == DEF_NETWORK.LOCAL_STORAGE_UID);
+                // An activation (of the slots as they are) is taken: the master holds the storage connected.
+                VNP_BASE_UNIT nvr = b.C.Dm.GetObject(b.C.Group, DEF_NETWORK.LOCAL_STORAGE_UID);
+                Assert.Equal(ResponseCode.ChangeObject_OK, b.Ask(c => c.Dm.RequestChangeObject(c.Group, nvr, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_CAMERA_ACTIVATE),
+                    Is(ResponseCode.ChangeObject_OK, ResponseCode.ChangeObject_Failed)).ResponseCode);
             }
         }
     }
