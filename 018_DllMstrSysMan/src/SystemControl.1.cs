@@ -467,6 +467,8 @@ namespace DllMstrSysMan
             reqObj.m_nResCode = updReq.m_nResCode;
             if (ret == RET_TYPE.RET_SUCCESS)
             {
+                if (updReq.m_nSubCommand == SUB_REQ_TYPE.SUB_RT_STORAGE_DDNS)
+                    updReq.m_lstData = new List<BaseObj> { storage.m_DDNSInfo };    // the storage takes the DDNS setting alone
                 updReq.m_nStorageUID = DEF_NETWORK.LOCAL_STORAGE_UID;
                 RequestToRemoting(updReq);
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.Common;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -10,7 +11,9 @@ using CommonLib.Control;
 using CommonLib.Units;
 using DllDBMan;
 using DllLCDMan;
+using DllMstrRemoteMan;
 using NiwLib.NiwInfo;
+using Tests.Shared;
 using Xunit;
 
 namespace Master.Tests
@@ -24,12 +27,15 @@ namespace Master.Tests
 
         private enum KEYCODE { TOP = 1, RIGHT = 2, ENTER = 3, LEFT = 4, BOTTOM = 5, ESC = 6 }
 
-        /// <summary>Keys that write text into a blank edit line (characters "0123456789. ", blank first).</summary>
-        private static IEnumerable<KEYCODE> Type(string text)
+        /// <summary>
+        /// Keys that write text into a blank edit line whose characters TOP steps through in the
+        /// order chars gives (an address line's by default; a DDNS line's start with the blank).
+        /// </summary>
+        private static IEnumerable<KEYCODE> Type(string text, string chars = "0123456789. ")
         {
             foreach (char c in text)
             {
-                int steps = ("0123456789. ".IndexOf(c) + 1) % 12;
+                int steps = (chars.IndexOf(c) - chars.IndexOf(' ') + chars.Length) % chars.Length;
                 for (int i = 0; i < steps; i++) yield return KEYCODE.TOP;
                 yield return KEYCODE.RIGHT;
             }
@@ -39,6 +45,20 @@ namespace Master.Tests
         {
             RequestObj res = MasterRun.SysRequest(REQ_TYPE.GET_CHANNEL_INFO, null);
             return ((NetworkInfo)res.m_lstData[0]).m_lstNicInfo[0].m_strIPAddress;
+        }
+
+        /// <summary>One value of the storage program's own database (its file, as StorageRun names it).</summary>
+        private static string StorageDb(string sql)
+        {
+            string file = Path.Combine(NiwInfoManager.Path, "system", NiwInfoManager.IniReadValue(NiwInfoManager.CommonSession, "SSDBVersion") + ".mdb");
+            using (DbConnection con = DbProviderFactories.GetFactory("Mono.Data.Sqlite").CreateConnection())
+            using (DbCommand cmd = con.CreateCommand())
+            {
+                con.ConnectionString = "Data Source=" + file + ";Version=3;";
+                cmd.CommandText = sql;
+                con.Open();
+                return Convert.ToString(cmd.ExecuteScalar());
+            }
         }
 
         private static bool WaitForText(Pty panel, string text, int nCount)
@@ -58,7 +78,8 @@ namespace Master.Tests
         /// Setting, change the last digit of the IP address, type a subnet mask and save: the
         /// master's IP setting (the local storage's first NIC) reads back changed, in the object
         /// list and the DB, and the panel says "Settings Saved". An address that is none is refused
-        /// and the panel says so.
+        /// and the panel says so. With the storage program running, DDNS Setting takes a host name
+        /// and a password typed and saved: both reach the storage's DB.
         /// </summary>
         [Fact]
         public void KeysOnTheSerialLineChangeTheIPSetting()
@@ -120,6 +141,36 @@ namespace Master.Tests
                         Assert.True(WaitForText(panel, "Change Refused", 1), Encoding.ASCII.GetString(panel.Received));
                         Assert.Equal(1, CountOf(Encoding.ASCII.GetString(panel.Received), "Settings Saved"));
                         Assert.Equal("127.0.0.2", LocalStorageIP());
+
+                        // The storage knows the machine's network cards from the list the watchdog (034)
+                        // writes; a DDNS setting in use is refused while it knows none.
+                        bool bNicList = !File.Exists(NiwInfoManager.NICInfoPath);
+                        if (bNicList)
+                            File.WriteAllLines(NiwInfoManager.NICInfoPath, new[] { "0|02:00:00:00:00:01|eth0|127.0.0.1|255.0.0.0|0.0.0.0" });
+                        try
+                        {
+                            using (StorageRun storage = new StorageRun())
+                            {
+                                Assert.True(MasterRun.WaitFor(() => MstrRemoteMan.GetInstance().GetSession(DEF_NETWORK.LOCAL_STORAGE_UID)?.bLogin == true));
+                                string ddnsChars = " abcdefghijklmnopqrstuvwxyz0123456789.-_";
+                                keys = new List<KEYCODE> { KEYCODE.BOTTOM, KEYCODE.ENTER };   // network menu: DDNS Setting
+                                keys.AddRange(Type("pnl.dyn.net", ddnsChars));
+                                keys.Add(KEYCODE.ENTER);                                      // password (blank)
+                                keys.AddRange(Type("pw42", ddnsChars));
+                                keys.AddRange(Enumerable.Repeat(KEYCODE.ENTER, 2));          // save?, save
+                                foreach (KEYCODE key in keys) panel.Write(Key(key));
+
+                                Assert.True(WaitForText(panel, "Settings Saved", 2), Encoding.ASCII.GetString(panel.Received));
+                                string uid = DEF_NETWORK.LOCAL_STORAGE_UID.ToString();
+                                Assert.True(StorageRun.WaitFor(() => StorageDb("SELECT DDNSHostName FROM StorageServer WHERE UID = " + uid) == "pnl.dyn.net"
+                                    && StorageDb("SELECT DDNSPwd FROM StorageServer WHERE UID = " + uid) == "pw42"), "DDNS setting not in the storage's DB");
+                            }
+                        }
+                        finally
+                        {
+                            if (bNicList)
+                                File.Delete(NiwInfoManager.NICInfoPath);
+                        }
                     }
                 }
                 finally
