@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.Common;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -45,20 +44,6 @@ namespace Master.Tests
         {
             RequestObj res = MasterRun.SysRequest(REQ_TYPE.GET_CHANNEL_INFO, null);
             return ((NetworkInfo)res.m_lstData[0]).m_lstNicInfo[0].m_strIPAddress;
-        }
-
-        /// <summary>One value of the storage program's own database (its file, as StorageRun names it).</summary>
-        private static string StorageDb(string sql)
-        {
-            string file = Path.Combine(NiwInfoManager.Path, "system", NiwInfoManager.IniReadValue(NiwInfoManager.CommonSession, "SSDBVersion") + ".mdb");
-            using (DbConnection con = DbProviderFactories.GetFactory("Mono.Data.Sqlite").CreateConnection())
-            using (DbCommand cmd = con.CreateCommand())
-            {
-                con.ConnectionString = "Data Source=" + file + ";Version=3;";
-                cmd.CommandText = sql;
-                con.Open();
-                return Convert.ToString(cmd.ExecuteScalar());
-            }
         }
 
         private static bool WaitForText(Pty panel, string text, int nCount)
@@ -162,8 +147,8 @@ namespace Master.Tests
 
                                 Assert.True(WaitForText(panel, "Settings Saved", 2), Encoding.ASCII.GetString(panel.Received));
                                 string uid = DEF_NETWORK.LOCAL_STORAGE_UID.ToString();
-                                Assert.True(StorageRun.WaitFor(() => StorageDb("SELECT DDNSHostName FROM StorageServer WHERE UID = " + uid) == "pnl.dyn.net"
-                                    && StorageDb("SELECT DDNSPwd FROM StorageServer WHERE UID = " + uid) == "pw42"), "DDNS setting not in the storage's DB");
+                                Assert.True(StorageRun.WaitFor(() => StorageRun.Db("SELECT DDNSHostName FROM StorageServer WHERE UID = " + uid) == "pnl.dyn.net"
+                                    && StorageRun.Db("SELECT DDNSPwd FROM StorageServer WHERE UID = " + uid) == "pw42"), "DDNS setting not in the storage's DB");
                             }
                         }
                         finally

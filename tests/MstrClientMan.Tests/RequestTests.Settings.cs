@@ -9,7 +9,6 @@ using CommonLib.Units;
 using DataMan.Enumerations;
 using DataMan.EventArgs;
 using DataMan.Structs;
-using Mono.Data.Sqlite;
 using NiwLib.NiwInfo;
 using Tests.Shared;
 using Xunit;
@@ -18,18 +17,6 @@ namespace MstrClientMan.Tests
 {
     public partial class RequestTests
     {
-        /// <summary>One value of the storage program's own database (its file, as StorageRun names it).</summary>
-        private static string StorageDb(string sql)
-        {
-            string file = Path.Combine(NiwInfoManager.Path, "system", NiwInfoManager.IniReadValue(NiwInfoManager.CommonSession, "SSDBVersion") + ".mdb");
-            using (SqliteConnection con = new SqliteConnection("Data Source=" + file + ";Version=3;"))
-            using (SqliteCommand cmd = new SqliteCommand(sql, con))
-            {
-                con.Open();
-                return Convert.ToString(cmd.ExecuteScalar());
-            }
-        }
-
         /// <summary>
         /// A changes each kind of storage setting (its setting object with one value changed, sent with the storage as
         /// DataMan sends it), then renames the storage: answered, kept in the master's and the storage's database, seen
@@ -59,7 +46,7 @@ namespace MstrClientMan.Tests
                     field.SetValue(setting, Convert.ChangeType(value, field.FieldType));
                     Assert.Equal(ResponseCode.ChangeObject_OK, a.Ask(c => c.Dm.RequestChangeObject(c.Group, setting, (byte)k.Sub), Is(ResponseCode.ChangeObject_OK, ResponseCode.ChangeObject_Failed)).ResponseCode);
                     Assert.Equal(value, k.Master(Db(QUERY_MODE.QM_SELECT_STORAGE_SERVER_LIST).OfType<StorageServer>().Single(s => s.m_nUID == uid)));
-                    Assert.True(StorageRun.WaitFor(() => StorageDb("SELECT " + k.Column + " FROM StorageServer WHERE UID = " + uid) == value.ToString()), k.Field + " not in the storage's DB");
+                    Assert.True(StorageRun.WaitFor(() => StorageRun.Db("SELECT " + k.Column + " FROM StorageServer WHERE UID = " + uid) == value.ToString()), k.Field + " not in the storage's DB");
                     Assert.NotNull(b.C.WaitEvent(e => Convert.ToInt64(field.GetValue(b.C.Dm.GetObject(b.C.Group, uid, (byte)k.Type, 0))) == value));
                 }
 
@@ -68,12 +55,12 @@ namespace MstrClientMan.Tests
                 ddns.ddns_password = Encoding.UTF8.GetBytes("ddns-secret-1");
                 Assert.Equal(ResponseCode.ChangeObject_OK, a.Ask(c => c.Dm.RequestChangeObject(c.Group, ddns, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_NVR_DDNS), Is(ResponseCode.ChangeObject_OK, ResponseCode.ChangeObject_Failed)).ResponseCode);
                 Assert.Equal("ddns-secret-1", Db(QUERY_MODE.QM_SELECT_STORAGE_SERVER_LIST).OfType<StorageServer>().Single(s => s.m_nUID == uid).m_DDNSInfo.m_strPassword);
-                Assert.True(StorageRun.WaitFor(() => StorageDb("SELECT DDNSPwd FROM StorageServer WHERE UID = " + uid) == "ddns-secret-1"), "DDNS password not in the storage's DB");
+                Assert.True(StorageRun.WaitFor(() => StorageRun.Db("SELECT DDNSPwd FROM StorageServer WHERE UID = " + uid) == "ddns-secret-1"), "DDNS password not in the storage's DB");
 
                 VNP_BASE_UNIT nvr = a.C.Dm.GetObject(a.C.Group, uid, (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_NVR, 0);
                 nvr.name = Encoding.UTF8.GetBytes("nvr-renamed");
                 Assert.Equal(ResponseCode.ChangeObject_OK, a.Ask(c => c.Dm.RequestChangeObject(c.Group, nvr, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_NVR_REGISTER), Is(ResponseCode.ChangeObject_OK, ResponseCode.ChangeObject_Failed)).ResponseCode);
-                Assert.True(StorageRun.WaitFor(() => StorageDb("SELECT Name FROM Unit WHERE UID = " + uid) == "nvr-renamed"), "name not in the storage's DB");
+                Assert.True(StorageRun.WaitFor(() => StorageRun.Db("SELECT Name FROM Unit WHERE UID = " + uid) == "nvr-renamed"), "name not in the storage's DB");
                 Assert.NotNull(b.C.WaitEvent(e => Name(b.C.Dm.GetObject(b.C.Group, uid, (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_NVR, 0)) == "nvr-renamed"));
                 Assert.True(m.Remote.GetSession(uid).bLogin);
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.Common;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
@@ -34,6 +35,20 @@ namespace Tests.Shared
             {
                 Dispose();
                 throw new Exception("the storage service did not start");
+            }
+        }
+
+        /// <summary>One value of the storage program's own database (its file, as the constructor names it).</summary>
+        public static string Db(string sql)
+        {
+            string file = Path.Combine(NiwInfoManager.Path, "system", NiwInfoManager.IniReadValue(NiwInfoManager.CommonSession, "SSDBVersion") + ".mdb");
+            using (DbConnection con = DbProviderFactories.GetFactory("Mono.Data.Sqlite").CreateConnection())
+            using (DbCommand cmd = con.CreateCommand())
+            {
+                con.ConnectionString = "Data Source=" + file + ";Version=3;";
+                cmd.CommandText = sql;
+                con.Open();
+                return Convert.ToString(cmd.ExecuteScalar());
             }
         }
 
