@@ -20,12 +20,11 @@ namespace MstrClientMan.Tests
         public void CameraActivationFromAClientReachesTheDbTheOtherClientAndTheStorage()
         {
             Answers a = WithObjectList();
-            Answers b = LoggedIn(false);
+            Answers b = WithObjectList(false);
             using (a.C)
             using (b.C)
             using (StubCamera stub = new StubCamera("127.0.0.1", 0))
             {
-                Assert.NotNull(b.Ask(c => c.Dm.RequestObjectList(c.Group, global::DataMan.Seq.Increment()), e => e.ResponseCode == ResponseCode.ObjectList_OK));
                 StandIn(a, stub, "dev-activate", true, 0);
                 uint cam = m_nCamera;
                 foreach (uint slot in new[] { cam, 0u })

@@ -24,10 +24,9 @@ namespace MstrClientMan.Tests
                     Is(ResponseCode.SystemInitialization_OK, ResponseCode.SystemInitialization_Failed)).ResponseCode);
             Assert.NotEqual(0, m.ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID).m_nStatus & (int)UNIT_STATUS.CONNECTED);
 
-            Answers b = LoggedIn(false);
+            Answers b = WithObjectList(false);
             using (b.C)
             {
-                Assert.NotNull(b.Ask(c => c.Dm.RequestObjectList(c.Group, global::DataMan.Seq.Increment()), e => e.ResponseCode == ResponseCode.ObjectList_OK));
                 Assert.NotEqual(0, b.C.Dm.GetObject(b.C.Group, DEF_NETWORK.LOCAL_STORAGE_UID).status & (int)UNIT_STATUS.CONNECTED);
                 Assert.Contains(b.C.Dm.GetAllObjects(b.C.Group).OfType<VNP_DISK_INFO>(), d => d.uid == DEF_NETWORK.LOCAL_STORAGE_UID);
                 // An activation (of the slots as they are) is taken: the master holds the storage connected.

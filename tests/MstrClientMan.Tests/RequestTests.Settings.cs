@@ -26,11 +26,10 @@ namespace MstrClientMan.Tests
         public void StorageSettingsAndNameReachBothDatabasesAndTheOtherClient()
         {
             Answers a = WithObjectList();
-            Answers b = LoggedIn(false);
+            Answers b = WithObjectList(false);
             using (a.C)
             using (b.C)
             {
-                Assert.NotNull(b.Ask(c => c.Dm.RequestObjectList(c.Group, global::DataMan.Seq.Increment()), e => e.ResponseCode == ResponseCode.ObjectList_OK));
                 uint uid = DEF_NETWORK.LOCAL_STORAGE_UID;
                 foreach (var k in new[] {
                     new { Sub = VNPE_SUB_COMMAND_ID.CMD_SUB_NVR_RECORD, Type = VNPE_DEVICE_TYPE.VNP_OTYPE_NVR_RECORD_INFO, Field = "rec_autodel_duration", Column = "AutoRemoveDay", Master = (Func<StorageServer, long>)(s => s.m_RecordInfo.m_nAutoRemoveDay) },

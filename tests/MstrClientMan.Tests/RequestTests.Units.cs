@@ -100,10 +100,9 @@ namespace MstrClientMan.Tests
                 Assert.Equal(4243u, watched.m_nUID);
                 Assert.Equal(2, (int)watched.m_EmailEventType);
 
-                Answers d = LoggedIn(false);
+                Answers d = WithObjectList(false);
                 using (d.C)
                 {
-                    Assert.NotNull(d.Ask(c => c.Dm.RequestObjectList(c.Group, global::DataMan.Seq.Increment()), e => e.ResponseCode == ResponseCode.ObjectList_OK));
                     Assert.Equal("keep@127.0.0.1", Encoding.UTF8.GetString(((VNP_EMAIL_RECEIVER)Assert.Single(d.C.Dm.GetAllEmailReceivers(d.C.Group, uid))).receiver_address));
                     Assert.Equal(4243u, ((VNP_EMAIL_CAMERA)Assert.Single(d.C.Dm.GetAllEmailCameras(d.C.Group, uid))).camera_uid);
                 }

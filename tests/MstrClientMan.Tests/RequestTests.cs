@@ -81,9 +81,9 @@ namespace MstrClientMan.Tests
         }
 
         /// <summary>A client with the object list (the storage unit the config and disk requests name).</summary>
-        private Answers WithObjectList()
+        private Answers WithObjectList(bool licence = true)
         {
-            Answers a = LoggedIn();
+            Answers a = LoggedIn(licence);
             Assert.NotNull(a.Ask(c => c.Dm.RequestObjectList(c.Group, global::DataMan.Seq.Increment()), e => e.ResponseCode == ResponseCode.ObjectList_OK));
             return a;
         }
@@ -264,10 +264,9 @@ namespace MstrClientMan.Tests
                     new VNP_EMAIL_RECEIVER { type = (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_EMAIL_RECEIVER, name = Encoding.UTF8.GetBytes("to@127.0.0.1") }, VNPE_SUB_COMMAND_ID.CMD_SUB_EMAIL);
                 Assert.NotNull(b.WaitEvent(e => b.Dm.GetAllScheduleLines(b.Group, schedule).Count == 1 && b.Dm.GetAllEmailReceivers(b.Group, email).Count == 1));
 
-                Answers d = LoggedIn(false);
+                Answers d = WithObjectList(false);
                 using (d.C)
                 {
-                    Assert.NotNull(d.Ask(c => c.Dm.RequestObjectList(c.Group, global::DataMan.Seq.Increment()), e => e.ResponseCode == ResponseCode.ObjectList_OK));
                     Assert.Single(d.C.Dm.GetAllScheduleLines(d.C.Group, schedule));
                     Assert.Single(d.C.Dm.GetAllEmailReceivers(d.C.Group, email));
                 }
