@@ -1205,14 +1205,18 @@ namespace DllMstrSysMan
 
         /// <summary>
         /// The storage answers a setting it was sent alone with that setting: it goes onto the
-        /// storage unit, which is kept, answered and sent to the clients.
+        /// storage unit, which is kept, answered and sent to the clients. A client's change of the
+        /// unit saved meanwhile would be undone by the copy: both run under lockStorageServer.
         /// </summary>
         private RET_TYPE OnUpdateStorageSetting(RequestObj resObj, Action<StorageServer, BaseObj> setSetting)
         {
-            StorageServer storage = ((StorageServer)GetUnitFromObjlist(resObj.m_nStorageUID)).Copy();
-            setSetting(storage, resObj.m_lstData[0]);
-            resObj.m_lstData[0] = storage;
-            return OnUpdateSimpleUnit(resObj);
+            lock (lockStorageServer)
+            {
+                StorageServer storage = ((StorageServer)GetUnitFromObjlist(resObj.m_nStorageUID)).Copy();
+                setSetting(storage, resObj.m_lstData[0]);
+                resObj.m_lstData[0] = storage;
+                return OnUpdateSimpleUnit(resObj);
+            }
         }
         private RET_TYPE OnUpdateScheduleRemoteBackupCommon(RequestObj resObj) { return OnUpdateSimpleUnit(resObj); }
 
@@ -1252,8 +1256,11 @@ namespace DllMstrSysMan
         /// </summary>
         private RET_TYPE UpdateSimpleUnitWithStorage(RequestObj reqObj, BaseObj setting = null)
         {
-            if (OnUpdateSimpleUnit(reqObj) != RET_TYPE.RET_SUCCESS)
-                return RET_TYPE.RET_FAILURE;
+            lock (lockStorageServer)
+            {
+                if (OnUpdateSimpleUnit(reqObj) != RET_TYPE.RET_SUCCESS)
+                    return RET_TYPE.RET_FAILURE;
+            }
             RequestObj newReqObj = reqObj.Copy();
             if (setting != null)
                 newReqObj.m_lstData = new List<BaseObj> { setting };
