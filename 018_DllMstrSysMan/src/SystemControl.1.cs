@@ -1200,13 +1200,14 @@ namespace DllMstrSysMan
         }
         private RET_TYPE OnUpdateStorageRecord(RequestObj resObj) { return OnUpdateStorageSetting(resObj, (storage, setting) => storage.m_RecordInfo = (RecordInfo)setting); }
         private RET_TYPE OnUpdateStorageDDNS(RequestObj resObj) { return OnUpdateStorageSetting(resObj, (storage, setting) => storage.m_DDNSInfo = (DDNSInfo)setting); }
-        private RET_TYPE OnUpdateSystemSetting(RequestObj resObj) { return OnUpdateSimpleUnit(resObj); }
+        private RET_TYPE OnUpdateSystemSetting(RequestObj resObj) { return OnUpdateStorageSetting(resObj, (storage, setting) => storage.m_SystemCfg = ((StorageServer)setting).m_SystemCfg); }
         private RET_TYPE OnUpdateBackupCommon(RequestObj resObj) { return OnUpdateStorageSetting(resObj, (storage, setting) => storage.m_BackupInfo = (BackupInfo)setting); }
 
         /// <summary>
-        /// The storage answers a setting it was sent alone with that setting: it goes onto the
-        /// storage unit, which is kept, answered and sent to the clients. A client's change of the
-        /// unit saved meanwhile would be undone by the copy: both run under lockStorageServer.
+        /// The storage answers a setting it was sent alone with that setting (the system setting with
+        /// the unit as sent): it goes onto the storage unit, which is kept, answered and sent to the
+        /// clients. Writing back a whole unit would undo a client's change saved meanwhile; the copy
+        /// and a client's change run one after the other under lockStorageServer.
         /// </summary>
         private RET_TYPE OnUpdateStorageSetting(RequestObj resObj, Action<StorageServer, BaseObj> setSetting)
         {
