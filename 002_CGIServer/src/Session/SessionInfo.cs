@@ -165,7 +165,12 @@ namespace CGIServer.Session
             userInfo.userPassword = GetPasswd(userInfo.userID);
             manualResetEventToConnect.Reset();
             Debug.WriteLine("################################# ManualResetEvent = RESET");
-            _dataman.Connect(_serverGroupID, "127.0.0.1", 4505, userInfo.userID, userInfo.userPassword
+            int nPort = 0;
+
+            // Get Master Port from Registry
+            bool bret = Utility.Utility.GetRegValue("MasterPort", ref nPort);
+            if (bret == false) nPort = 4505;
+            _dataman.Connect(_serverGroupID, "127.0.0.1", nPort, userInfo.userID, userInfo.userPassword
                 , DataMan.Enumerations.VNPE_MODE.CLIENT_LIVE_PLAYBACK_MODE, DataMan.Enumerations.ConnectType.TCP);
             Debug.WriteLine("################################# ManualResetEvent = WAIT");
             WaitForManualResetEvent(manualResetEventToConnect, 20000);
@@ -824,6 +829,7 @@ namespace CGIServer.Session
                                                         #region TimeSearch
                                                         manualResetEventtoTimeSearch.Reset();
                                                         _timeSearchResultList.Clear();
+                                                        _timeSearchCount = 0;
                                                         for (int i = 0; i < cameraUidInfoList.Count; ++i)
                                                         {
                                                             object[] object_uid_infoList = cameraUidInfoList[i];
@@ -842,7 +848,6 @@ namespace CGIServer.Session
                                                                 }
                                                             }
 
-                                                            _timeSearchCount = 0;
                                                             _dataman.RequestTimeSearch(_serverGroupID, requestUid, 2, (int)utc_startTime, (int)utc_endTime, overlap, (ushort)seq); // DateTimeLine
                                                         }
                                                         WaitForManualResetEvent(manualResetEventtoTimeSearch, 20000);
@@ -1242,7 +1247,6 @@ namespace CGIServer.Session
                                 if (user.groupUid == groupInfo.uid)
                                 {
                                     user.groupIndex = groupInfo.index;
-                                    break;
                                 }
                             }
                         }
