@@ -93,7 +93,7 @@ namespace CommonLib
         public int EnableNetworkAdapter(string szMAC, int nOnOff)
         {
             IP_ADAPTER_INFO ip_adapter_info;
-            uint num2 = 0;
+            uint num2 = uint.MaxValue;
             int nLength = Marshal.SizeOf(typeof(IP_ADAPTER_INFO));
             IntPtr ptr = Marshal.AllocHGlobal(nLength);
             IntPtr ptr2 = ptr;
@@ -110,27 +110,30 @@ namespace CommonLib
             }
             if (adaptersInfo == 0x00)
             {
-                // Only the first adapter in the list is read; its Next link is never followed, so
-                // a MAC on any later adapter is not found.
-                ip_adapter_info = (IP_ADAPTER_INFO)Marshal.PtrToStructure(ptr2, typeof(IP_ADAPTER_INFO));
-                string szHexMAC;                
-                // Gives upper-case hex bytes joined by colons, e.g. "00:1A:2B:3C:4D:5E". Input
-                // must use colons; dashes never match.
-                szHexMAC = string.Format("{0:X02}:{1:X02}:{2:X02}:{3:X02}:{4:X02}:{5:X02}", ip_adapter_info.Address[0], ip_adapter_info.Address[1], ip_adapter_info.Address[2], ip_adapter_info.Address[3], ip_adapter_info.Address[4], ip_adapter_info.Address[5]);
-                if (szMAC.ToUpper() == szHexMAC.ToUpper())
+                IntPtr pNext = ptr2;
+                while (pNext != IntPtr.Zero && num2 == uint.MaxValue)
                 {
-                    IP_ADAPTER_INDEX_MAP ip_adapter_index_map = new IP_ADAPTER_INDEX_MAP();
-                    ip_adapter_index_map.Index = (uint)ip_adapter_info.Index;
-                    ip_adapter_index_map.Name = ip_adapter_info.AdapterName;
-                    if (nOnOff == 1)
+                    ip_adapter_info = (IP_ADAPTER_INFO)Marshal.PtrToStructure(pNext, typeof(IP_ADAPTER_INFO));
+                    pNext = ip_adapter_info.Next;
+                    string szHexMAC;                
+                    // Gives upper-case hex bytes joined by colons, e.g. "00:1A:2B:3C:4D:5E". Input
+                    // must use colons; dashes never match.
+                    szHexMAC = string.Format("{0:X02}:{1:X02}:{2:X02}:{3:X02}:{4:X02}:{5:X02}", ip_adapter_info.Address[0], ip_adapter_info.Address[1], ip_adapter_info.Address[2], ip_adapter_info.Address[3], ip_adapter_info.Address[4], ip_adapter_info.Address[5]);
+                    if (szMAC.ToUpper() == szHexMAC.ToUpper())
                     {
-                        num2 = (uint)IpRenewAddress(ip_adapter_index_map);
-                    }
-                    else
-                    {
-                        num2 = (uint)IpReleaseAddress(ip_adapter_index_map);
-                    }                    
-                }                
+                        IP_ADAPTER_INDEX_MAP ip_adapter_index_map = new IP_ADAPTER_INDEX_MAP();
+                        ip_adapter_index_map.Index = (uint)ip_adapter_info.Index;
+                        ip_adapter_index_map.Name = "\\DEVICE\\TCPIP_" + ip_adapter_info.AdapterName;
+                        if (nOnOff == 1)
+                        {
+                            num2 = (uint)IpRenewAddress(ip_adapter_index_map);
+                        }
+                        else
+                        {
+                            num2 = (uint)IpReleaseAddress(ip_adapter_index_map);
+                        }                    
+                    }                
+                }
             }
             else
             {
@@ -139,8 +142,8 @@ namespace CommonLib
 
             Marshal.FreeHGlobal(ptr2);
             int nRet = -1;
-            // No match leaves num2 at 0, so it falls to -1 only through the failed call or failed
-            // lookup paths.
+            // num2 starts at uint.MaxValue, so no match, a failed call or a failed lookup all
+            // give -1.
             if (num2 == 0)
             {
                 // ~(-1) is 0, which turns the failure code into success.
@@ -168,11 +171,16 @@ namespace CommonLib
             }
             if (adaptersInfo == 0x00)
             {
-                IP_ADAPTER_INFO ip_adapter_info = (IP_ADAPTER_INFO)Marshal.PtrToStructure(ptr2, typeof(IP_ADAPTER_INFO));
-                string strSource = string.Format("{0:X02}:{1:X02}:{2:X02}:{3:X02}:{4:X02}:{5:X02}", new object[] { ip_adapter_info.Address[0], ip_adapter_info.Address[1], ip_adapter_info.Address[2], ip_adapter_info.Address[3], ip_adapter_info.Address[4], ip_adapter_info.Address[5] });
-                if (szCompareMAC.ToUpper() == strSource.ToUpper())
+                IntPtr pNext = ptr2;
+                while (pNext != IntPtr.Zero && strGUID == "")
                 {
-                    strGUID = ip_adapter_info.AdapterName;
+                    IP_ADAPTER_INFO ip_adapter_info = (IP_ADAPTER_INFO)Marshal.PtrToStructure(pNext, typeof(IP_ADAPTER_INFO));
+                    string strSource = string.Format("{0:X02}:{1:X02}:{2:X02}:{3:X02}:{4:X02}:{5:X02}", new object[] { ip_adapter_info.Address[0], ip_adapter_info.Address[1], ip_adapter_info.Address[2], ip_adapter_info.Address[3], ip_adapter_info.Address[4], ip_adapter_info.Address[5] });
+                    if (szCompareMAC.ToUpper() == strSource.ToUpper())
+                    {
+                        strGUID = ip_adapter_info.AdapterName;
+                    }
+                    pNext = ip_adapter_info.Next;
                 }
             }
 
@@ -276,7 +284,7 @@ namespace CommonLib
         /// <summary>
         /// Name is marshaled as a fixed inline string of 0x80 characters.
         /// </summary>
-        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
         private class IP_ADAPTER_INDEX_MAP
         {
             public uint Index;
