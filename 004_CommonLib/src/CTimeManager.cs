@@ -354,7 +354,7 @@ namespace CommonLib
 
             if (i != m_lstTimeZone.Count)
             {
-                RegistryKey regKey = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control\TimeZoneInformation", true);
+                RegistryKey regKey = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control\TimeZoneInformation");
                 // An absent key or an absent or zero "DisableAutoDaylightTimeSet" value counts as
                 // automatic adjustment being on.
                 bool conditionA = regKey == null || Convert.ToInt32(regKey.GetValue("DisableAutoDaylightTimeSet", 0)) == 0;
@@ -403,7 +403,7 @@ namespace CommonLib
                 {
                     // Opening the key for writing needs administrator rights; without them
                     // OpenSubKey throws, and this method does not catch that.
-                    rk.SetValue("DisableAutoDaylightTimeSet", nUseDST);
+                    rk.SetValue("DisableAutoDaylightTimeSet", nUseDST > 0 ? 0 : 1);
                 }
             }
 
