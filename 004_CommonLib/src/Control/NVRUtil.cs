@@ -53,7 +53,7 @@ namespace CommonLib.Control
         public static unsafe void ConvertStringToChar(String strSrc, sbyte* szDest, int length)
         {
             int nLength;
-            if (strSrc.Length > length)
+            if (strSrc.Length >= length)
             {
                 IntPtr ptr = Marshal.StringToHGlobalAnsi(strSrc.Substring(0, length - 1));
                 nLength = NativeMethods.strcpy_s(szDest, (UIntPtr)(UInt32)length, (sbyte*)ptr);
