@@ -28,18 +28,19 @@ namespace CommonLib
         [DllImport("kernel32.dll", ExactSpelling = true), MethodImplAttribute(MethodImplOptions.ForwardRef)]
         private static extern IntPtr GetCurrentProcess();
         [DllImport("advapi32.dll", ExactSpelling = true, SetLastError = true), MethodImplAttribute(MethodImplOptions.ForwardRef)]
-        private static extern int OpenProcessToken(IntPtr Ph, int DA, IntPtr htok);
+        private static extern int OpenProcessToken(IntPtr Ph, int DA, ref IntPtr htok);
         [DllImport("advapi32.dll", SetLastError = true), MethodImplAttribute(MethodImplOptions.ForwardRef)]
-        private static extern int LookupPrivilegeValue(string host, string name, ref Int32 pluid);
+        private static extern int LookupPrivilegeValue(string host, string name, ref long pluid);
         /// <summary>
-        /// Pack = 1 with three ints gives a 12-byte block in the field order that
-        /// AdjustTokenPrivileges reads: count, LUID, attributes.
+        /// Pack = 1 with four ints gives a 16-byte block in the field order that
+        /// AdjustTokenPrivileges reads: count, LUID (low and high parts), attributes.
         /// </summary>
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
         private class P_TOKEN_PRIVILEGES
         {
             public int PrivilegeCount;
             public int Luid;
+            public int LuidHigh;
             public int Attributes;
         }
         [DllImport("advapi32.dll", ExactSpelling = true, SetLastError = true), MethodImplAttribute(MethodImplOptions.ForwardRef)]
@@ -1133,7 +1134,7 @@ namespace CommonLib
             try
             {
                 hProcess = GetCurrentProcess();
-                OpenProcessToken(hProcess, TOKEN_ADJUST_PRIVILEGES | TOKEN_QUERY, hToken);
+                OpenProcessToken(hProcess, TOKEN_ADJUST_PRIVILEGES | TOKEN_QUERY, ref hToken);
             }
             catch (Exception ex)
             {
@@ -1141,9 +1142,12 @@ namespace CommonLib
                 NVRUtil.OutputDebugString(1, new _SystemInfo(), string.Format("[ERROR] OpenProcessToken ", aobjArgs) + ex.Message);
             }
 
-            // The LUID is marshalled as a single int into the Luid field. Count and attributes
+            // The LUID is read as a 64-bit value and split into the Luid and LuidHigh fields. Count and attributes
             // must be set before AdjustTokenPrivileges reads the struct.
-            LookupPrivilegeValue("", "SeShutdownPrivilege", ref NewSetting.Luid);
+            long luid = 0;
+            LookupPrivilegeValue("", "SeShutdownPrivilege", ref luid);
+            NewSetting.Luid = (int)luid;
+            NewSetting.LuidHigh = (int)(luid >> 32);
             NewSetting.PrivilegeCount = 1;
             NewSetting.Attributes = SE_PRIVILEGE_ENABLED;
 
