@@ -191,10 +191,14 @@ namespace CommonUtil.Network
                 string[] split = dns.Replace(" ", "").Split(',');
 
                 // set dns replaces the server list with the first entry; add dns then appends the
-                // second, so the order of these two calls matters. These two processes are not
-                // waited on.
+                // second, so the order of these two calls matters. The set process is waited on
+                // before add runs; the add process is not waited on.
                 info.Arguments = string.Format("interface ip set dns \"{0}\" static {1}", source_name, split[0]);
-                Process.Start(info); 
+                using (Process p = Process.Start(info))
+                using (StreamReader res = p.StandardOutput)
+                {
+                    res.ReadToEnd();
+                }
 
                 if (split.Length >= 2)
                 {
@@ -221,7 +225,7 @@ namespace CommonUtil.Network
         }
 
         /// <summary>
-        /// Returns the name from the most recent "Ethernet adapter" header above the Description
+        /// Returns the name from the most recent "Ethernet adapter" or "Wireless LAN adapter" header above the Description
         /// line that contains nic_desc, or "" if none matches or parsing throws.
         /// </summary>
         public static string GetInterfaceName(string nic_desc)
@@ -253,14 +257,14 @@ namespace CommonUtil.Network
                     string[] checkOutput = strOutput.Split('\n');
                     for (int i = 0; i < checkOutput.Length; i++)
                     {
-                        if (checkOutput[i].Contains("Ethernet adapter"))
+                        if (checkOutput[i].Contains("Ethernet adapter") || checkOutput[i].Contains("Wireless LAN adapter"))
                         {
                             interfaceName = checkOutput[i];
 
                             i++;
                             for (; i < checkOutput.Length; i++)
                             {
-                                if (checkOutput[i].Contains("Ethernet adapter"))
+                                if (checkOutput[i].Contains("Ethernet adapter") || checkOutput[i].Contains("Wireless LAN adapter"))
                                 {
                                     interfaceName = checkOutput[i];
                                 }
@@ -270,7 +274,7 @@ namespace CommonUtil.Network
                                     {
                                         // Remove drops the trailing colon of the header, e.g.
                                         // "Ethernet adapter LAN:" gives "LAN".
-                                        return interfaceName.Remove(interfaceName.Length - 1).Replace("Ethernet adapter ", "");
+                                        return interfaceName.Remove(interfaceName.Length - 1).Replace("Ethernet adapter ", "").Replace("Wireless LAN adapter ", "");
                                     }                                    
                                 }
                             }
