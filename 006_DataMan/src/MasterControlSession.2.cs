@@ -277,15 +277,15 @@ namespace DataMan
                 // leave authCamera as it is.
                 if (header.command_sub == (byte)MasterCommand.Login)
                 {
-                    // Find returns null when no object of type 34 is in the list, and the uid
-                    // lookups below would then throw.
+                    // Find returns null when no object of type 34 is in the list, and the
+                    // permissions are then left as they are.
                     VNP_BASE_UNIT objNVR = objlist.Find(obj => obj.type == 34);
                     List<VNP_BASE_UNIT> objCameras = objlist.FindAll(obj => obj.type == 67);
 
                     // Both branches end with the same camera list; an existing entry is cleared
                     // and refilled rather than replaced. Cameras repeated in the reply are added
                     // more than once.
-                    if (authCamera.ContainsKey(objNVR.uid))
+                    if (objNVR != null && authCamera.ContainsKey(objNVR.uid))
                     {
                         authCamera[objNVR.uid].Clear();
 
@@ -295,7 +295,7 @@ namespace DataMan
                             authCamera[objNVR.uid].Add(cameraObj.uid);
                         }
                     }
-                    else
+                    else if (objNVR != null)
                     {
                         authCamera[objNVR.uid] = new List<uint>();
                         foreach (VNP_BASE_UNIT oc in objCameras)
