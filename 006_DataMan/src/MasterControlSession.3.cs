@@ -841,12 +841,14 @@ namespace DataMan
             VNP_CMD_HEADER header = packet.PacketHeader;
             byte[] buf = ReadPayload(packet);
             // The payload length sets the size of the Data array attached to the event. That array
-            // is zero-filled.
+            // holds a copy of the payload bytes.
             Int32 structLength = buf.Length;
 
             DataMan.EventArgs.DeviceEventArgs res = new DataMan.EventArgs.DeviceEventArgs();
             res.Seq = header.sequence;
-            res.Data = new byte[structLength];
+            byte[] data = new byte[structLength];
+            Array.Copy(buf, data, structLength);
+            res.Data = data;
 
             // Only success, in-progress and cancel have their own codes. Every other result,
             // listed or not, is ManualBackup_Failed. Only the not-enough-space case adds a
