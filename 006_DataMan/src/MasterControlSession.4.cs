@@ -461,9 +461,9 @@ namespace DataMan
 							}
 							else if (currentObj.type == (int)Enums.DeviceType.DEVVIDEO)
 							{
-								// Stream details for a removed video channel are matched by uid
-								// only, so every VideoInfo with that uid is dropped.
-								_videoInfoList.RemoveAll (v => v.uid == currentObj.uid);
+								// Stream details for a removed video channel are matched by uid,
+								// type and subtype, so only that channel's VideoInfo is dropped.
+								_videoInfoList.RemoveAll (v => v.uid == currentObj.uid && v.type == currentObj.type && v.subtype == currentObj.sub_type);
 							}
 						}
 					}
