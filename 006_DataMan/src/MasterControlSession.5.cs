@@ -63,21 +63,20 @@ namespace DataMan
                                     if (num >= 0)
                                     {
                                         // The slot is overwritten first, and RemoveAll then
-                                        // matches on the same uid, role, type, sub_type, sub_key
-                                        // and type_key. That also takes out the entry just
-                                        // written, so the updated camera stays in the cache only
-                                        // if a copy of it is among the children added back below.
+                                        // drops the cached children that match the camera on
+                                        // all six parent keys, before the children from the
+                                        // batch are added back below.
                                         _objList[num] = camera;
                                         _objList.RemoveAll(delegate(VNP_BASE_UNIT obj) {
-                                            return (((obj.uid == camera.uid) && (obj.role == camera.role)) && ((obj.sub_type == camera.sub_type) && (obj.type == camera.type))) && ((obj.sub_key == camera.sub_key) && (obj.type_key == camera.type_key));
+                                            return ((((obj.parent_uid == camera.uid) && (obj.parent_type == camera.type)) && ((obj.parent_sub_type == camera.sub_type) && (obj.parent_sub_key == camera.sub_key))) && ((obj.parent_type_key == camera.type_key) && (obj.parent_variant == camera.role)));
                                         });
                                         // Children are taken from the incoming batch, not the
                                         // cache. They are matched on all six parent keys, with
                                         // parent_variant compared to the camera's role.
                                         List<VNP_BASE_UNIT> collection = objList.FindAll((VNP_BASE_UNIT obj) =>
                                             ((((obj.parent_uid == camera.uid) && (obj.parent_type == camera.type)) && ((obj.parent_sub_type == camera.sub_type) && (obj.parent_sub_key == camera.sub_key))) && ((obj.parent_type_key == camera.type_key) && (obj.parent_variant == camera.role))));
-                                        // Earlier cached children are not removed, so a repeated
-                                        // update can leave duplicates.
+                                        // Earlier cached children were removed above, so the
+                                        // batch children replace them.
                                         _objList.AddRange(collection);
                                     }
                                 }
@@ -131,19 +130,17 @@ namespace DataMan
                                     int num3 = this.GetObjectIndex(schedule.uid, schedule.type, schedule.sub_type);
                                     if (num3 >= 0)
                                     {
-                                        // As with cameras, this RemoveAll also matches the entry
-                                        // just written into the slot. It additionally compares
-                                        // variant and sub_id, so only exact duplicates of the
-                                        // updated schedule are dropped.
+                                        // As with cameras, this RemoveAll drops the cached
+                                        // children of the schedule, matched on the same parent
+                                        // keys as the delete branch.
                                         this._objList[num3] = schedule;
                                         this._objList.RemoveAll(delegate(VNP_BASE_UNIT obj) {
-                                            return ((((obj.uid == schedule.uid) && (obj.role == schedule.role)) && ((obj.sub_type == schedule.sub_type) && (obj.type == schedule.type))) && ((obj.sub_key == schedule.sub_key) && (obj.type_key == schedule.type_key))) && ((obj.variant == schedule.variant) && (obj.sub_id == schedule.sub_id));
+                                            return (((obj.parent_uid == schedule.uid) && (obj.parent_type == schedule.type)) && ((obj.parent_sub_type == schedule.sub_type) && (obj.parent_sub_key == schedule.sub_key))) && ((obj.parent_variant == schedule.role) && (obj.parent_type_key == schedule.type_key));
                                         });
                                         List<VNP_BASE_UNIT> list4 = objList.FindAll(delegate(VNP_BASE_UNIT obj) {
-                                            // Replacement children are matched only on parent_uid
-                                            // and parent_type. Children of other schedules that
-                                            // share uid and type would be added as well.
-                                            return (obj.parent_uid == schedule.uid) && (obj.parent_type == schedule.type);
+                                            // Replacement children are matched on the same parent
+                                            // keys as the delete branch.
+                                            return (((obj.parent_uid == schedule.uid) && (obj.parent_type == schedule.type)) && ((obj.parent_sub_type == schedule.sub_type) && (obj.parent_sub_key == schedule.sub_key))) && ((obj.parent_variant == schedule.role) && (obj.parent_type_key == schedule.type_key));
                                         });
                                         this._objList.AddRange(list4);
                                     }
@@ -204,12 +201,12 @@ namespace DataMan
                                             int num5 = this.GetObjectIndex(scheduleRemoteBackup.uid, scheduleRemoteBackup.type, scheduleRemoteBackup.sub_type);
                                             if (num5 >= 0)
                                             {
-                                                // The slot is replaced and then exact duplicates are
-                                                // removed, including the new entry itself. Whatever
-                                                // list8 brings back becomes the cached state.
+                                                // The slot is replaced and then the cached children
+                                                // are removed. Whatever list8 brings back becomes the
+                                                // cached set of children.
                                                 this._objList[num5] = scheduleRemoteBackup;
                                                 this._objList.RemoveAll(delegate(VNP_BASE_UNIT obj) {
-                                                    return ((((obj.uid == scheduleRemoteBackup.uid) && (obj.role == scheduleRemoteBackup.role)) && ((obj.sub_type == scheduleRemoteBackup.sub_type) && (obj.type == scheduleRemoteBackup.type))) && ((obj.sub_key == scheduleRemoteBackup.sub_key) && (obj.type_key == scheduleRemoteBackup.type_key))) && ((obj.variant == scheduleRemoteBackup.variant) && (obj.sub_id == scheduleRemoteBackup.sub_id));
+                                                    return ((((obj.parent_uid == scheduleRemoteBackup.uid) && (obj.parent_type == scheduleRemoteBackup.type)) && ((obj.parent_sub_type == scheduleRemoteBackup.sub_type) && (obj.parent_sub_key == scheduleRemoteBackup.sub_key))) && ((obj.parent_variant == scheduleRemoteBackup.variant) && (obj.parent_type_key == scheduleRemoteBackup.type_key))) && (obj.parent_sub_id == scheduleRemoteBackup.sub_id);
                                                 });
                                                 List<VNP_BASE_UNIT> list8 = objList.FindAll(delegate(VNP_BASE_UNIT obj) {
                                                     return ((((obj.parent_uid == scheduleRemoteBackup.uid) && (obj.parent_type == scheduleRemoteBackup.type)) && ((obj.parent_sub_type == scheduleRemoteBackup.sub_type) && (obj.parent_sub_key == scheduleRemoteBackup.sub_key))) && ((obj.parent_variant == scheduleRemoteBackup.variant) && (obj.parent_type_key == scheduleRemoteBackup.type_key))) && (obj.parent_sub_id == scheduleRemoteBackup.sub_id);
@@ -237,9 +234,12 @@ namespace DataMan
                                 VNP_BASE_UNIT email = unit10;
                                 if (email.event_type == 7)
                                 {
-                                    // Only the alert itself is added. Its child entries in the
-                                    // batch are not copied into the cache by this branch.
+                                    // The alert is added together with its child entries and
+                                    // linked-camera records from the batch.
                                     this._objList.Add(email);
+                                    this._objList.AddRange(objList.FindAll(delegate(VNP_BASE_UNIT obj) {
+                                        return (((obj.parent_uid == email.uid) && (obj.parent_type == email.type)) && ((obj.parent_sub_type == email.sub_type) && (obj.parent_sub_key == email.sub_key))) || ((obj.uid == email.uid) && (obj.type == 0x30));
+                                    }));
                                 }
                                 else if (email.event_type == 8)
                                 {
