@@ -444,7 +444,7 @@ namespace DataMan
                         objList.Add(bkRoot1);
                         break;
                     case VNPE_DEVICE_TYPE.VNP_OTYPE_SCHEDULE_REMOTE_BACKUP_COMMON:
-                        VNP_BASE_UNIT bkComRoot1 = item1.XmlToObj<VNP_BASE_UNIT>();
+                        VNP_SCHEDULE_REMOTE_BACKUP_COMMON bkComRoot1 = item1.XmlToObj<VNP_SCHEDULE_REMOTE_BACKUP_COMMON>();
                         objList.Add(bkComRoot1);
                         break;
                     case VNPE_DEVICE_TYPE.VNP_OTYPE_NTP:
