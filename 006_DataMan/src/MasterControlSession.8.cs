@@ -153,6 +153,7 @@ namespace DataMan
                                 xmlHelper.BeginNode("ALARM", alarm);
                                 xmlHelper.EndNode();
                             }
+                            xmlHelper.EndNode();
                         }
                     }
                     else
