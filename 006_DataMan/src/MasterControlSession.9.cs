@@ -71,7 +71,7 @@ namespace DataMan
 									RemoveFromList(camera_alarm, VNPE_COMMAND_ID.VNPE_COMMAND_ID_EMAIL, VNPE_SUB_COMMAND_ID.VNPE_GET_CAMERA_ALARM_EX);
 								}
 							}
-							else if (item.type == (byte)VNPE_OFFLINE_TYPE.VNPE_OFFLINE_TYPE_CAMERA_ALARM)
+							else if (item.type == (byte)VNPE_OFFLINE_TYPE.VNPE_OFFLINE_TYPE_CAMERA_ALARM_EX)
 							{
 								RemoveFromList(item, commandID, subCommandID);
 							}
