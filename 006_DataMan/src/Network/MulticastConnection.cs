@@ -145,14 +145,11 @@ namespace DataMan.Network
 			try
 			{
 				int received = _socket.EndReceiveFrom(ar, ref _sender);
-				// A zero-length read is treated as closure: the socket closes and the worker
-				// thread stops.
+				// A zero-length datagram carries no packet; it is skipped and the receive is
+				// re-armed.
 				if (received == 0)
 				{
-					if (_socket != null)
-						_socket.Close();
-					_worker.RequestStop();
-					_thread.Join();
+					BeginReceive(_buf.Length);
 				}
 				else
 				{
