@@ -80,9 +80,9 @@ namespace DataMan.Network
 				e.UserToken = _socket;
                 e.RemoteEndPoint = localEndPoint;
 
-                if (!_socket.ConnectAsync(e) && !_socket.Connected)
+                if (!_socket.ConnectAsync(e))
                 {                    
-                    throw new Exception();
+                    OnConnect(_socket, e);
                 }
             }
             catch (SocketException se)
@@ -232,7 +232,7 @@ namespace DataMan.Network
 				e.Completed += new EventHandler<SocketAsyncEventArgs>(OnReceive);
                 e.SetBuffer(_buf, 0, size);
 
-				_socket.ReceiveAsync(e);
+				if (!_socket.ReceiveAsync(e)) OnReceive(_socket, e);
             }
 			catch (Exception e)
 			{
