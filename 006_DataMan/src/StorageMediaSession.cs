@@ -203,6 +203,7 @@ namespace DataMan
 					case VNPE_COMMAND_ID.CMD_MEDIA_LINK:
 						this.OnResultToAuthenticate(packet);
 
+						if (packetHeader.rescode == 0)
 						this.FireResponse(new DeviceEventArgs()
 						{
 							Seq = packetHeader.sequence,
