@@ -194,6 +194,10 @@ namespace DataMan
       VideoStream videoStream = null;
       lock (videoLock)
       {
+        if (_videoStreamQueue.Count == 0)
+        {
+          return null;
+        }
         videoStream = _videoStreamQueue.Dequeue();
       }
 
@@ -210,6 +214,10 @@ namespace DataMan
       AudioStream audioStream = null;
       lock (audioLock)
       {
+        if (_audioStreamQueue.Count == 0)
+        {
+          return null;
+        }
         audioStream = _audioStreamQueue.Dequeue();
       }
 
