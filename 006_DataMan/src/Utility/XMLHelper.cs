@@ -203,7 +203,7 @@ namespace DataMan.Utility
     /// </summary>
     public void EndNode()
     {
-      if (node.ParentNode == null)
+      if (!(node.ParentNode is XmlElement))
         return;
       node = (XmlElement)node.ParentNode;
     }
@@ -556,7 +556,10 @@ namespace DataMan.Utility
       T t = (T)Activator.CreateInstance(type);
 
       if (node == null)
+      {
         Debugger.Break();
+        return t;
+      }
 
       foreach (XmlAttribute attr in node.Attributes)
       {
@@ -589,8 +592,8 @@ namespace DataMan.Utility
                       MarshalAsAttribute[] marshal =
                         (MarshalAsAttribute[])
                         field.GetCustomAttributes(typeof(MarshalAsAttribute), true);
-                      // The Char[] branch also stores a byte[], the same as the Byte[] case.
-                      field.SetValue(t, Encoding.UTF8.GetBytes(attr.Value));
+                      // The Char[] branch stores the attribute's characters.
+                      field.SetValue(t, attr.Value.ToCharArray());
                     }
                     catch (FormatException e)
                     {
