@@ -23,11 +23,11 @@ namespace DataMan.Utility
 					{
 						case "Byte[]":
 						case "byte[]":
-							// A null password array throws here, because it is used before any
-							// null check.
+							// A null password array is skipped, as in the other branch.
 							if (field.Name.Contains("password"))
 							{
 								byte[] b = (byte[])field.GetValue(obj);
+								if (b == null) break;
 								string s = Encrypt.EncryptString(Encoding.UTF8.GetString(b, 0, b.Length));
 
 								xml.SetAttribute(field.Name, s);
