@@ -94,8 +94,8 @@ namespace DataMan
                         {
                             if (item.type == (byte)VNPE_DEVICE_TYPE.VNP_OTYPE_CAMERA)
                             {
-                                if (((item.status & (ushort)VNPE_DEVICE_STATUS.VNP_OSTATUS_ACTIVATE) != 0) ||
-                                    ((item.status & (ushort)VNPE_DEVICE_STATUS.VNP_OSTATUS_NOVIDEO) == 0) ||
+                                if (((item.status & (ushort)VNPE_DEVICE_STATUS.VNP_OSTATUS_ACTIVATE) == 0) ||
+                                    ((item.status & (ushort)VNPE_DEVICE_STATUS.VNP_OSTATUS_NOVIDEO) != 0) ||
                                     ((item.status & (ushort)VNPE_DEVICE_STATUS.VNP_OSTATUS_MASTER_DELETE) != 0))
                                 {
                                     foreach (Tile tile in _tileList)
@@ -355,6 +355,7 @@ namespace DataMan
                                     helper.BeginNode("ALARM", alarm);
                                     helper.EndNode();
                                 }
+                                helper.EndNode();
                             }
                         }
                         else
