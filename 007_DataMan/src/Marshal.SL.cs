@@ -88,6 +88,7 @@ namespace DataMan
                         }
 
                         val = arr;
+                        localLength = 0;
                     }
                     else
                     {
@@ -123,6 +124,7 @@ namespace DataMan
             // Fields are written in the same base-first order that StreamToStructure reads them
             // in, so the two stay symmetric.
             var fi = sourceObj.GetType().getFieldInfo().ToArray();
+            var startIndex = curIndex;
             length = 0;
 
             foreach (var p in fi)
@@ -136,11 +138,13 @@ namespace DataMan
 
                         for (var i = 0; i < size; i++)
                         {
-                            StructureToStream(p.GetValue(sourceObj), ref destinationArray, curIndex, ref length);
+                            StructureToStream(((Array)p.GetValue(sourceObj)).GetValue(i), ref destinationArray, curIndex, ref length);
 
                             // Moves the write position past each element.
                             curIndex += length;
                         }
+
+                        length = 0;
                     }
                     else
                     {
@@ -158,6 +162,8 @@ namespace DataMan
                 }
                 curIndex += length;
             }
+
+            length = curIndex - startIndex;
         }
 
         /// <summary>
@@ -200,6 +206,11 @@ namespace DataMan
                     if (!p.FieldType.IsArray)
                     {
                         length += SizeOf(p.FieldType);
+                    }
+                    else
+                    {
+                        var att = (MarshalAsAttribute[])p.GetCustomAttributes(typeof(MarshalAsAttribute), true);
+                        length += att[0].SizeConst * SizeOf(p.FieldType.GetElementType());
                     }
                 }
                 else
@@ -353,7 +364,7 @@ namespace DataMan
                         case "SByte[]":
                             // ReSharper disable LocalVariableHidesMember
                             var sbyteArr = new sbyte[arraySize];
-                            for (var i = 0; i < arraySize; i++) { sbyteArr[i] = (sbyte)BitConverter.ToChar(bytes, startIndex + i); }
+                            for (var i = 0; i < arraySize; i++) { sbyteArr[i] = (sbyte)bytes[startIndex + i]; }
                             value = sbyteArr;
                             length = arraySize;
                             break;
@@ -442,7 +453,7 @@ namespace DataMan
                         case TypeCode.SByte:
                             length = 1;
                             if (bytes.Length < startIndex + length) { return null; }
-                            value = BitConverter.ToInt16(bytes, startIndex);
+                            value = (sbyte)bytes[startIndex];
                             break;
                         case TypeCode.Byte:
                             length = 1;
@@ -473,6 +484,11 @@ namespace DataMan
                             length = 8;
                             if (bytes.Length < startIndex + length) { return null; }
                             value = BitConverter.ToInt64(bytes, startIndex);
+                            break;
+                        case TypeCode.Single:
+                            length = 4;
+                            if (bytes.Length < startIndex + length) { return null; }
+                            value = BitConverter.ToSingle(bytes, startIndex);
                             break;
                         case TypeCode.UInt16:
                             length = 2;
@@ -554,10 +570,11 @@ namespace DataMan
                         value = (byte[])fi.GetValue(obj);
                         break;
                     case "Byte[]":
+                        var btmp = (byte[])fi.GetValue(obj);
                         // ReSharper disable PossibleNullReferenceException
-                        value = new byte[size];
+                        value = new byte[Math.Max(size, btmp.Length)];
                         // ReSharper restore PossibleNullReferenceException
-                        value = (byte[])fi.GetValue(obj);
+                        ByteArrayCopy(btmp, 0, btmp.Length, ref value, 0);
                         break;
                     case "Int32[]":
                         // ReSharper disable PossibleNullReferenceException
