@@ -447,9 +447,8 @@ namespace DataMan
         }
         
         /// <summary>
-        /// The progress payload is copied into tmpdata, but the event carries a separate
-        /// zero-filled array of the same length, so listeners get the size of the payload and not
-        /// its bytes.
+        /// The progress payload is copied into tmpdata, and the event carries that array, so
+        /// listeners get the bytes of the payload.
         /// </summary>
         private void OnResultToRequestManualBackup(Packet<VNP_CMD_HEADER> packet)
         {
@@ -459,7 +458,7 @@ namespace DataMan
             Array.Copy(packet.PacketStream, Marshal.SizeOf(typeof(VNP_CMD_HEADER)), tmpdata, 0, length);
             DeviceEventArgs args = new DeviceEventArgs();
             args.Seq = header.sequence;
-            args.Data = new byte[length];
+            args.Data = tmpdata;
             // RES_FILE_TRANSFERRING maps to InProgress, so one request can raise several events
             // with the same Seq before a final OK, Canceled or Failed. Only the not-enough-space
             // failure carries a Description. Every other failure, including codes that are not
