@@ -741,6 +741,16 @@ namespace DataMan
                     Data = objList 
                 });
             }
+            else //failed
+            {
+                FireResponse(new DeviceEventArgs
+                {
+                    Seq = header.sequence,
+                    ResponseCode = ResponseCode.ChangeObject_Failed,
+                    Command = header.command,
+                    SubCommand = header.command_sub
+                });
+            }
         }
     }
 }
