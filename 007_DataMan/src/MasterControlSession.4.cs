@@ -195,6 +195,8 @@ namespace DataMan
                             if (email.event_type == (byte)VNPE_EVENT_TYPE.EVENT_ADD_OBJECT)
                             {
                                 this._objList.Add(email);
+
+                                AddEmailDetails(email, objList);
                             }
                             else if (email.event_type == (byte)VNPE_EVENT_TYPE.EVENT_DELETE_OBJECT)
                             {
@@ -282,39 +284,8 @@ namespace DataMan
                                     this._objList.RemoveAll(obj => (obj.parent_l_uid == email.uid && (obj.type == (byte)VNPE_CMU_MODEL.CMU_OBJ_HOLIDAY ||
                                                                                                         obj.type == (byte)VNPE_CMU_MODEL.CMU_OBJ_EMAIL_DAYOFWEEK)) ||
                                                                     obj.uid == email.uid && obj.type == (byte)VNPE_CMU_MODEL.CMU_OBJ_EMAIL_CAMERA);
-                                    // The list is reused to hold the new camera links taken from
-                                    // the incoming batch, not the cache.
-                                    emailCameraObjList.Clear();
-                                    foreach (VNP_BASE_UNIT obj in objList)
-                                    {
-                                        if (obj.uid == email.uid && obj.type == (byte)VNPE_CMU_MODEL.CMU_OBJ_EMAIL_CAMERA)
-                                        {
-                                            VNP_EMAIL_CAMERA camera = obj as VNP_EMAIL_CAMERA;
-                                            if (camera != null)
-                                            {
-                                                emailCameraObjList.Add(camera);
-                                            }
-                                        }
-                                    }
-                                    List<VNP_BASE_UNIT> emailCameraAlarmObjList = new List<VNP_BASE_UNIT>();
-                                    foreach (VNP_EMAIL_CAMERA camera in emailCameraObjList)
-                                    {
-                                        // Alarms are taken only from this batch; if the server
-                                        // sends a camera link without its alarms, that camera ends
-                                        // up with no alarm for this e-mail.
-                                        emailCameraAlarmObjList.AddRange(ObjectByteArrayConverter.FindAll<VNP_BASE_UNIT>(objList, obj => obj.parent_l_uid == camera.camera_uid &&
-                                                                                                                                            obj is VNP_EMAIL_CAMERA_ALARM &&
-                                                                                                                                            email.uid == ((VNP_EMAIL_CAMERA_ALARM)obj).email_uid && 
-                                                                                                                                            obj.type == (byte)VNPE_CMU_MODEL.CMU_OBJ_EMAIL_CAMERA_ALARM));
-                                    }
-                                    this._objList.AddRange(emailCameraAlarmObjList);
-                                    // The same match as the removal above, so exactly the entries
-                                    // dropped are replaced by their incoming counterparts,
-                                    // appended after the alarms.
-                                    List<VNP_BASE_UNIT> detailOjList = objList.FindAll(obj => obj.parent_l_uid == email.uid && (obj.type == (byte)VNPE_CMU_MODEL.CMU_OBJ_HOLIDAY ||
-                                                                                                            obj.type == (byte)VNPE_CMU_MODEL.CMU_OBJ_EMAIL_DAYOFWEEK) ||
-                                                                                        obj.uid == email.uid && obj.type == (byte)VNPE_CMU_MODEL.CMU_OBJ_EMAIL_CAMERA);
-                                    this._objList.AddRange(detailOjList);
+                                    // The new camera links and their entries come from the incoming batch, not the cache.
+                                    AddEmailDetails(email, objList);
                                 }
                             }
                         }
@@ -327,6 +298,45 @@ namespace DataMan
                     UpdateObjectList(objList, videoInfoList);
                     break;
             }
+        }
+
+        /// <summary>
+        /// Adds an e-mail's camera links, their alarms for this e-mail and its holiday and
+        /// day-of-week entries from the incoming batch to the cache.
+        /// </summary>
+        private void AddEmailDetails(VNP_BASE_UNIT email, List<VNP_BASE_UNIT> objList)
+        {
+            List<VNP_EMAIL_CAMERA> emailCameraObjList = new List<VNP_EMAIL_CAMERA>();
+            foreach (VNP_BASE_UNIT obj in objList)
+            {
+                if (obj.uid == email.uid && obj.type == (byte)VNPE_CMU_MODEL.CMU_OBJ_EMAIL_CAMERA)
+                {
+                    VNP_EMAIL_CAMERA camera = obj as VNP_EMAIL_CAMERA;
+                    if (camera != null)
+                    {
+                        emailCameraObjList.Add(camera);
+                    }
+                }
+            }
+            List<VNP_BASE_UNIT> emailCameraAlarmObjList = new List<VNP_BASE_UNIT>();
+            foreach (VNP_EMAIL_CAMERA camera in emailCameraObjList)
+            {
+                // Alarms are taken only from this batch; if the server
+                // sends a camera link without its alarms, that camera ends
+                // up with no alarm for this e-mail.
+                emailCameraAlarmObjList.AddRange(ObjectByteArrayConverter.FindAll<VNP_BASE_UNIT>(objList, obj => obj.parent_l_uid == camera.camera_uid &&
+                                                                                                                    obj is VNP_EMAIL_CAMERA_ALARM &&
+                                                                                                                    email.uid == ((VNP_EMAIL_CAMERA_ALARM)obj).email_uid && 
+                                                                                                                    obj.type == (byte)VNPE_CMU_MODEL.CMU_OBJ_EMAIL_CAMERA_ALARM));
+            }
+            this._objList.AddRange(emailCameraAlarmObjList);
+            // The same match as the update's removal, so exactly the entries
+            // dropped there are replaced by their incoming counterparts,
+            // appended after the alarms.
+            List<VNP_BASE_UNIT> detailOjList = objList.FindAll(obj => obj.parent_l_uid == email.uid && (obj.type == (byte)VNPE_CMU_MODEL.CMU_OBJ_HOLIDAY ||
+                                                                                    obj.type == (byte)VNPE_CMU_MODEL.CMU_OBJ_EMAIL_DAYOFWEEK) ||
+                                                                obj.uid == email.uid && obj.type == (byte)VNPE_CMU_MODEL.CMU_OBJ_EMAIL_CAMERA);
+            this._objList.AddRange(detailOjList);
         }
 
         #endregion
