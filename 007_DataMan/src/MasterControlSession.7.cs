@@ -158,8 +158,8 @@ namespace DataMan
 
                         foreach (VNP_BASE_UNIT camera in cameraList)
                         {
-                            // The CAMERA node opened here is not closed within this loop. The
-                            // following camera is written with the node still open.
+                            // The CAMERA node opened here is closed after its alarms, so each
+                            // camera is written as a sibling under CAMERA_LIST.
                             xmlHelper.BeginNode("CAMERA", camera);
 
                             List<VNP_BASE_UNIT> objlis = objlist;
@@ -175,6 +175,8 @@ namespace DataMan
                                     xmlHelper.BeginNode("ALARM", alarm);
                                     xmlHelper.EndNode();
                                 }
+
+                            xmlHelper.EndNode();
                         }
                     }
                     else
