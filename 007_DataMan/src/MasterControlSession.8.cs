@@ -45,11 +45,10 @@ namespace DataMan
             if (_objectList == null) return null;
             if (_objectList.Count <= 0) return null;
 
-            // Find returns null if no device has this uid, and the cast below then throws
-            // NullReferenceException; the result also throws if the object is not a
-            // VNP_ENCODER_DEVICE.
+            // Find returns null if no device has this uid; the camera count is then taken as zero,
+            // as it is when the object is not a VNP_ENCODER_DEVICE.
             VNP_BASE_UNIT result = _objectList.Find(obj => obj.uid == deviceID && obj.type == (byte)ObjectType.VN_OBJECT_DEVICE);
-            byte numOfCameras = (result as VNP_ENCODER_DEVICE).num_camera;
+            byte numOfCameras = result is VNP_ENCODER_DEVICE ? (result as VNP_ENCODER_DEVICE).num_camera : (byte)0;
 
             // Cameras are matched to the device through parent_p_uid, not parent_l_uid.
             return _objectList.FindAll(obj => obj.parent_p_uid == deviceID && obj.type == (byte)ObjectType.VN_OBJECT_CAMERA);
@@ -107,9 +106,9 @@ namespace DataMan
             if (_objectList == null) return null;
             if (_objectList.Count <= 0) return null;
 
-            // If no camera has this uid, the cast below throws NullReferenceException.
+            // If no camera has this uid, the video count is taken as zero.
             VNP_BASE_UNIT result = _objectList.Find(obj => obj.uid == cameraID && obj.type == (byte)ObjectType.VN_OBJECT_CAMERA);
-            byte numOfVideos = (result as VNP_CAMERA).num_video;
+            byte numOfVideos = result is VNP_CAMERA ? (result as VNP_CAMERA).num_video : (byte)0;
 
             List<VNP_BASE_UNIT> videoList = _objectList.FindAll(obj => obj.parent_p_uid == cameraID && obj.type == (byte)ObjectType.VN_OBJECT_VIDEO);
             foreach (VNP_BASE_UNIT video in videoList)
@@ -152,12 +151,14 @@ namespace DataMan
                     if (i < videoList.Count)
                     {
                         videoID = videoList[i].uid;
-                        // GetVideoInfo can return null, and the field reads below would then
-                        // throw.
+                        // GetVideoInfo can return null, and the version fields then stay zero.
                         VNP_VIDEO_INFO videoInfo = GetVideoInfo(videoID, VideoSource.Mainstream);
-                        version = videoInfo.enVersion;
-                        subversion1 = videoInfo.enSubVersion;
-                        subversion2 = videoInfo.enSubVersion1;
+                        if (videoInfo != null)
+                        {
+                            version = videoInfo.enVersion;
+                            subversion1 = videoInfo.enSubVersion;
+                            subversion2 = videoInfo.enSubVersion1;
+                        }
                     }
                 }
                 codec.Add(new VNP_CODEC_INFO(videoID, version, subversion1, subversion2));
@@ -175,9 +176,11 @@ namespace DataMan
             if (_objectList.Count <= 0) return null;
 
             VNP_BASE_UNIT cameraAlarm = _objectList.Find(obj => obj.parent_l_uid == cameraID && obj.uid == emailID);
-            // Throws if no object matches the camera and e-mail ids, or if the match is not a
-            // VNP_EMAIL_CAMERA_ALARM.
+            // Returns an empty list if no object matches the camera and e-mail ids, if the match
+            // is not a VNP_EMAIL_CAMERA_ALARM, or if its alarm input is missing.
+            if (!(cameraAlarm is VNP_EMAIL_CAMERA_ALARM)) return new List<VNP_BASE_UNIT>();
             VNP_BASE_UNIT alarmIn = _objectList.Find(obj => obj.uid == (cameraAlarm as VNP_EMAIL_CAMERA_ALARM).p_uid && obj.type == (byte)ObjectType.VN_OBJECT_ALARM);
+            if (alarmIn == null) return new List<VNP_BASE_UNIT>();
 
             return _objectList.FindAll(obj => obj.parent_l_uid == alarmIn.parent_l_uid && obj.type == type);
         }
@@ -260,7 +263,8 @@ namespace DataMan
 
             VNP_BASE_UNIT cameraAlarm = _objectList.Find(obj => obj.uid == emailID && obj.type == (byte)ObjectType.VN_OBJECT_EMAIL_CAMERA_ALARM);
 
-            // Throws if no e-mail camera alarm has this uid.
+            // Returns an empty list if no e-mail camera alarm has this uid.
+            if (!(cameraAlarm is VNP_EMAIL_CAMERA_ALARM)) return new List<VNP_BASE_UNIT>();
             return _objectList.FindAll(obj => obj.uid == (cameraAlarm as VNP_EMAIL_CAMERA_ALARM).p_uid && obj.type == (byte)ObjectType.VN_OBJECT_ALARM);
         }
         
@@ -490,7 +494,7 @@ namespace DataMan
                 }
                 else if (obj.type == (byte)ObjectType.VN_OBJECT_VIDEO && obj.sub_type == 2)
                 {
-                    return GetObject(obj.parent_p_uid, (byte)ObjectType.VN_OBJECT_AUDIO_OUT, 0); 
+                    return GetContainingStorageServer(obj.parent_p_uid); 
                 }
                 else if (obj.type == (byte)ObjectType.VN_OBJECT_AUDIO_OUT)
                 {
@@ -506,13 +510,13 @@ namespace DataMan
                     {
                         // For a camera, the first type-2 object sharing its parent_l_uid is taken,
                         // falling back to one whose parent_l_uid matches the camera's
-                        // parent_p_uid; an empty result throws at list[0].
+                        // parent_p_uid; an empty result gives null.
                         List<VNP_BASE_UNIT> list = (List<VNP_BASE_UNIT>)_objectList.FindAll(i => i.parent_l_uid == obj.parent_l_uid && i.type == 2);
                         if (list == null || list.Count == 0)
                         {
                             list = (List<VNP_BASE_UNIT>)_objectList.FindAll(i => i.parent_l_uid == obj.parent_p_uid && i.type == 2);
                         }
-                        return GetObject(list[0].uid);
+                        return list.Count > 0 ? GetObject(list[0].uid) : null;
 
                     }
                     result = GetObject(obj.parent_p_uid);
