@@ -102,7 +102,7 @@ namespace DataMan
             // Set after the flag has been read into the request, so only the first login of the
             // process asks the server to save a login log. Reconnects after a server error then
             // skip it.
-            DataManInfo.IsWriteLog = true;  // 한번 저장했으면 서버에러로 인해 재접속하는 경우 로그를 저장하지 않음
+            DataManInfo.IsWriteLog = false;  // 한번 저장했으면 서버에러로 인해 재접속하는 경우 로그를 저장하지 않음
             byte[] body = request.XmlToArray();
             VNP_CMD_HEADER header = new VNP_CMD_HEADER();
             header.command = (byte)VNPE_COMMAND_ID.CMD_LOGIN;
@@ -139,7 +139,7 @@ namespace DataMan
 
             // The flag is read into the request before it is set, so only the first request in the
             // process carries a request to save the log.
-            DataManInfo.IsWriteLog = true;  // 한번 저장했으면 서버에러로 인해 재접속하는 경우 로그를 저장하지 않음
+            DataManInfo.IsWriteLog = false;  // 한번 저장했으면 서버에러로 인해 재접속하는 경우 로그를 저장하지 않음
 
             byte[] body = request.XmlToArray();
             VNP_CMD_HEADER header = new VNP_CMD_HEADER();

@@ -70,6 +70,8 @@ namespace MstrClientMan.Tests
         [Fact]
         public void LogDeleteRemovesTheRowsItNames()
         {
+            // Only a process's first login asks for a login log; this client's login is taken as that one.
+            DataMan.Information.DataManInfo.IsWriteLog = true;
             Answers a = WithObjectList();
             using (a.C)
             {
