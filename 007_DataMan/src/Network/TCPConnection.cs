@@ -75,6 +75,8 @@ namespace DataMan.Network
             {
                 throw new Exception();
             }
+                    else
+                        OnConnect(_socket, connArgs);
             }
             catch (SocketException e)
             {
@@ -198,7 +200,8 @@ namespace DataMan.Network
                 SocketAsyncEventArgs recvArgs = new SocketAsyncEventArgs();
                 recvArgs.Completed += OnReceive;
                 recvArgs.SetBuffer(_buf, 0, size);
-                _socket.ReceiveAsync(recvArgs);
+                if (!_socket.ReceiveAsync(recvArgs))
+                    ThreadPool.QueueUserWorkItem(_ => OnReceive(_socket, recvArgs));
             }
             catch (Exception e)
             {
@@ -510,7 +513,7 @@ namespace DataMan.Network
                     _stateList.Clear();
                 }
 
-                if (MediaType == VNP_MREQ_MTYPE.MREQ_BACKUP && _stateList.Count > 250)
+                if (MediaType == VNP_MREQ_MTYPE.MREQ_BACKUP && _temp.Count > 250)
                 {
                     EndReceiveSearch();
                 }
