@@ -359,7 +359,8 @@ namespace DataMan
                             if (pw != this.Password)
                             {
                                 masterServer.Password = pw;
-                                storageServer.Password = pw;
+                                if (storageServer != null)
+                                    storageServer.Password = pw;
 
                                 Password = pw;
                             }
