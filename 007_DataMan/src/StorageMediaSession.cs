@@ -159,6 +159,7 @@ namespace DataMan
             if (command == VNPE_COMMAND_ID.CMD_MEDIA_LINK)
             {
                 OnResultToAuthenticate(packet);
+                if ((VNPE_RESPONSE_CODE)cmdHeader.rescode == VNPE_RESPONSE_CODE.OK)
                 FireResponse(new DeviceEventArgs()
                 {
                     Seq = cmdHeader.sequence,
