@@ -140,6 +140,8 @@ namespace DataMan
         
         public override void Disconnect()
         {
+            timer.Change(Timeout.Infinite, Timeout.Infinite);
+
             IsConnectedControlSession = false;
             IsConnectedMediaSession = false;
             IsConnectedBackupSession = false;
