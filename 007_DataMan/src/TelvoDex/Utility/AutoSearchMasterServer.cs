@@ -85,7 +85,9 @@ namespace DataMan.Utility
             // address string is non-empty.
             if (m_ScanSec > 0 && ObjectByteArrayConverter.ByteArrayToString(ipInfo.chIPAddress).Length > 0)
             {
-                ie.Invoke(0, 0u, new DeviceEventArgs() { EventCode = EventCode.MasterServerAutoScan, Data = ipInfo });
+                DataMan.DeviceEventSink handler = ie;
+                if (handler != null)
+                    handler.Invoke(0, 0u, new DeviceEventArgs() { EventCode = EventCode.MasterServerAutoScan, Data = ipInfo });
             }
             // The result goes on to the packet handler after every reply, whether reported or not.
             DataPacketHandler(iar);
