@@ -157,6 +157,8 @@ namespace DataMan
             VideoStream videoStream = null;
             lock (videoLock)
             {
+                if (_videoStreamQueue.Count == 0)
+                    return null;
                 videoStream = _videoStreamQueue.Dequeue();
             }
             return videoStream.GetVideoFrame();
@@ -170,6 +172,8 @@ namespace DataMan
             AudioStream audioStream = null;
             lock (audioLock)
             {
+                if (_audioStreamQueue.Count == 0)
+                    return null;
                 audioStream = _audioStreamQueue.Dequeue();
             }
             return audioStream.GetAudioFrame();
