@@ -42,6 +42,12 @@ namespace DataMan
         private AutoResetEvent _waiter = new AutoResetEvent(true);
         private object _thisLock = new object();
 
+        /// <summary>
+        /// True on a thread that is running a subscriber's handler.
+        /// </summary>
+        [ThreadStatic]
+        private static bool _inHandler;
+
         private AutoSearchMasterServer AutoSearchMaster = new AutoSearchMasterServer();
 
         public event DeviceEventSink Event;
@@ -928,7 +934,7 @@ namespace DataMan
                         // raised here; the tile waits for the server's own response, which
                         // OnResponse matches by camera and media type.
                         uint mediaID = tile.MulticastMediaID != 0 ? tile.MulticastMediaID : tile.MediaID;
-                        if (mediaID != 0)
+                        if (mediaID != 0 && this.Response != null)
                         {
                             MediaItem _mediaItem = new MediaItem() { _tileID = tile.TileID, _serverGroupID = tile.ServerGroupID, _cameraID = tile.CameraID, _mediaType = tile.MediaType };
                             DeviceEventArgs args = new DeviceEventArgs() { Seq = seq, ResponseCode = ResponseCode.MediaOpen_OK, Data = _mediaItem };
@@ -976,9 +982,12 @@ namespace DataMan
                         int timezone = 0;
                         byte daylight = 0;
 
-                        // This uses root.uid even when the lookup above returned null. The tile
+                        // The timezone is read from the root recorder when it was found. The tile
                         // fields are already assigned before this call.
-                        serverGroup.GetTimezoneInfo(root.uid, ref timezone, ref daylight);
+                        if (root != null)
+                        {
+                            serverGroup.GetTimezoneInfo(root.uid, ref timezone, ref daylight);
+                        }
 
                         tile.Timezone = timezone;
                         tile.Daylight = daylight;
@@ -1045,7 +1054,10 @@ namespace DataMan
                         int timezone = 0;
                         byte daylight = 0;
 
-                        serverGroup.GetTimezoneInfo(root.uid, ref timezone, ref daylight);
+                        if (root != null)
+                        {
+                            serverGroup.GetTimezoneInfo(root.uid, ref timezone, ref daylight);
+                        }
 
                         tile.Timezone = timezone;
                         tile.Daylight = daylight;
@@ -1088,7 +1100,10 @@ namespace DataMan
                     {
                         MediaItem _mediaItem = new MediaItem() { _tileID = tile.TileID, _serverGroupID = tile.ServerGroupID, _cameraID = tile.CameraID, _mediaType = tile.MediaType };
                         DeviceEventArgs args = new DeviceEventArgs() { Seq = seq, ResponseCode = ResponseCode.MediaClose_OK, Data = _mediaItem };
-                        this.BeginFireDeviceEvent(this.Response, tile.ServerGroupID, tile.ServerID, args);
+                        if (this.Response != null)
+                        {
+                            this.BeginFireDeviceEvent(this.Response, tile.ServerGroupID, tile.ServerID, args);
+                        }
 
                         // MediaType is cleared before Reset, outside the lock. Once this is done
                         // the tile no longer matches by media type, even if Reset has not run yet.
@@ -1795,11 +1810,16 @@ namespace DataMan
 
         private void BeginFireDeviceEvent(DeviceEventSink dels, int serverGroupID, uint serverID, DeviceEventArgs e)
         {
-            // Each fire waits on an auto-reset event that starts signalled, and only
-            // EndFireDeviceEvent sets it again. So one async callback must finish before the next
-            // event or response is dispatched. With a sink list of more than one delegate, the
+            // Each fire, except one made from inside a subscriber's handler, waits on an
+            // auto-reset event that starts signalled, and only EndFireDeviceEvent sets it again.
+            // So one async callback must finish before the next event or response is dispatched.
+            // With a sink list of more than one delegate, the
             // second BeginInvoke of a later fire waits until any earlier callback completes.
-            this._waiter.WaitOne();
+            bool nested = _inHandler;
+            if (!nested)
+            {
+                this._waiter.WaitOne();
+            }
 
             // Each subscriber is invoked separately with BeginInvoke, because asynchronous
             // BeginInvoke requires a delegate with exactly one target. Callers of
@@ -1807,7 +1827,9 @@ namespace DataMan
             // null sink would throw.
             foreach (DeviceEventSink item in dels.GetInvocationList())
             {
-                item.BeginInvoke(serverGroupID, serverID, e, new AsyncCallback(this.EndFireDeviceEvent), null);
+                DeviceEventSink target = item;
+                DeviceEventSink call = (g, s, a) => { _inHandler = true; try { target(g, s, a); } finally { _inHandler = false; } };
+                call.BeginInvoke(serverGroupID, serverID, e, new AsyncCallback(this.EndFireDeviceEvent), nested);
             }
         }
 
@@ -1818,11 +1840,19 @@ namespace DataMan
             // raised, on the callback thread.
             DeviceEventSink del = (DeviceEventSink)((System.Runtime.Remoting.Messaging.AsyncResult)ar).AsyncDelegate;
 
-            del.EndInvoke(ar);
-
-            // This re-arms the gate that BeginFireDeviceEvent waits on. If EndInvoke throws, this
-            // line is skipped and later fires block on WaitOne.
-            this._waiter.Set();
+            try
+            {
+                del.EndInvoke(ar);
+            }
+            finally
+            {
+                // This re-arms the gate that BeginFireDeviceEvent waits on, even when EndInvoke
+                // throws. A fire made from inside a handler did not take the gate and leaves it.
+                if (!(bool)ar.AsyncState)
+                {
+                    this._waiter.Set();
+                }
+            }
 
             GC.Collect();
         }
