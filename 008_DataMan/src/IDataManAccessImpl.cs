@@ -1314,9 +1314,9 @@ namespace DataMan
             // count larger than the array makes Array.Copy throw.
             uint[] temp = new uint[count];
             System.Array.Copy(authCameraStructs, temp, count);
-            VNP_USER user = _dataMan.GetObject(1, userGroupUID) as VNP_USER;
+            VNP_USER user = _dataMan.GetObject(serverGroupID, userGroupUID) as VNP_USER;
             List<uint> auth = new List<uint>(temp);
-            _dataMan.ChangeUserGroup(1, user, auth);
+            _dataMan.ChangeUserGroup(serverGroupID, user, auth);
         }
 
         public void GetAllDeviceSps(int serverGroupID, out int count, out byte[] objStructs)
@@ -2659,10 +2659,10 @@ namespace DataMan
         public int HasNetworkDrive()
         {
             // Mapped drives are read from HKCU\Network subkeys. If that key is missing, OpenSubKey
-            // returns null and the property access throws.
+            // returns null and 0 is returned.
             using (Microsoft.Win32.RegistryKey reg = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Network"))
             {
-                return reg.SubKeyCount;
+                return reg == null ? 0 : reg.SubKeyCount;
             }
         }
 
@@ -2670,6 +2670,10 @@ namespace DataMan
         {
             using (Microsoft.Win32.RegistryKey reg = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Network"))
             {
+                if (reg == null)
+                {
+                    return 0;
+                }
                 string[] subKeyNames = reg.GetSubKeyNames();
                 foreach (string sub in subKeyNames)
                 {
