@@ -887,21 +887,25 @@ namespace DataMan
             MasterServer masterServer = GetMasterServer();
             if (masterServer != null)
             {
-                List<byte[]> cameraIDs2 = new List<byte[]>();
+                Dictionary<StorageServer, List<byte[]>> cameraIDs2 = new Dictionary<StorageServer, List<byte[]>>();
                 VNP_CAMERA camera;
                 foreach (uint cameraID in cameraIDs)
                 {
                     camera = masterServer.GetObject(cameraID) as VNP_CAMERA;
-                    if (camera != null)
-                        cameraIDs2.Add(camera.oid);
+                    StorageServer owner = (camera != null) ? GetStorageServer(cameraID) : null;
+                    if (owner != null)
+                    {
+                        if (!cameraIDs2.ContainsKey(owner))
+                            cameraIDs2[owner] = new List<byte[]>();
+                        cameraIDs2[owner].Add(camera.oid);
+                    }
                 }
                 if (cameraIDs2.Count == 0) return;
 
-                // The search is sent to a single storage server, found by looking up object 9. It
-                // does not go to the servers that own the requested cameras.
-                StorageServer storageServer = GetStorageServer(9);
-                if (storageServer != null)
-                    storageServer.RequestDaySearch(cameraIDs2, mediaType, startTime, endTime, timezone, seq);
+                // The search is sent to each storage server that owns some of the requested
+                // cameras, with only that server's cameras.
+                foreach (KeyValuePair<StorageServer, List<byte[]>> pair in cameraIDs2)
+                    pair.Key.RequestDaySearch(pair.Value, mediaType, startTime, endTime, timezone, seq);
             }
         }
 
@@ -910,19 +914,23 @@ namespace DataMan
             MasterServer masterServer = GetMasterServer();
             if (masterServer != null)
             {
-                List<byte[]> cameraIDs2 = new List<byte[]>();
+                Dictionary<StorageServer, List<byte[]>> cameraIDs2 = new Dictionary<StorageServer, List<byte[]>>();
                 VNP_CAMERA camera;
                 foreach (uint cameraID in cameraIDs)
                 {
                     camera = masterServer.GetObject(cameraID) as VNP_CAMERA;
-                    if (camera != null)
-                        cameraIDs2.Add(camera.oid);
+                    StorageServer owner = (camera != null) ? GetStorageServer(cameraID) : null;
+                    if (owner != null)
+                    {
+                        if (!cameraIDs2.ContainsKey(owner))
+                            cameraIDs2[owner] = new List<byte[]>();
+                        cameraIDs2[owner].Add(camera.oid);
+                    }
                 }
                 if (cameraIDs2.Count == 0) return;
 
-                StorageServer storageServer = GetStorageServer(9);
-                if (storageServer != null)
-                    storageServer.RequestTimeSearch(cameraIDs2, mediaType, startTime, endTime, timezone, seq);
+                foreach (KeyValuePair<StorageServer, List<byte[]>> pair in cameraIDs2)
+                    pair.Key.RequestTimeSearch(pair.Value, mediaType, startTime, endTime, timezone, seq);
             }
         }
 
