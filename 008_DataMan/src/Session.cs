@@ -186,6 +186,7 @@ namespace DataMan
                 }
 
                 _socketConnection.CloseWorker();
+                _socketConnection = null;
             }
         }
 
