@@ -199,8 +199,11 @@ namespace DataMan
 
             // Clearing the queues also releases a producer waiting in AddVideoStream, once that
             // loop next checks the queue count.
-            _videoStreamQueue.Clear();
-            _audioStreamQueue.Clear();
+            lock (_thisLock)
+            {
+                _videoStreamQueue.Clear();
+                _audioStreamQueue.Clear();
+            }
         }
 
         private Queue<VideoStream> _videoStreamQueue = new Queue<VideoStream>();
@@ -220,14 +223,18 @@ namespace DataMan
             }
 
             // append new video comming from server
-            _videoStreamQueue.Enqueue(videoStream);
+            lock (_thisLock)
+            {
+                _videoStreamQueue.Enqueue(videoStream);
 
-            return _videoStreamQueue.Count;
+                return _videoStreamQueue.Count;
+            }
         }
 
         public int AddAudioStream(AudioStream audioStream)
         {
             // append new audio comming from server
+            lock (_thisLock)
             if (Listen == true)
             {
                 _audioStreamQueue.Enqueue(audioStream);
@@ -245,6 +252,7 @@ namespace DataMan
 
         public byte[] GetNextVideoFrame()
         {
+            lock (_thisLock)
             if (_videoStreamQueue.Count > 0)
             {
                 // remove video frames to limit on queue
@@ -286,6 +294,7 @@ namespace DataMan
         {
             if (Listen == true)
             {
+                lock (_thisLock)
                 if (_audioStreamQueue.Count > 0)
                 {
                     byte[] audio = null;
