@@ -97,7 +97,7 @@ namespace DataMan.Utility
                 // parsed here are not overwritten.
                 m_RecvSock.BeginReceiveFrom(data, 0, size, SocketFlags.None, ref tmpRemote, new AsyncCallback(ReceiveDataPacket), data);
 
-                var dataPacket = (SOLRALIX_DATAPACKET_IPINSTALLER)ObjectByteArrayConverter.ByteArrayToObject(data, typeof(SOLRALIX_DATAPACKET_IPINSTALLER));
+                var dataPacket = (SOLRALIX_DATAPACKET_IPINSTALLER)ObjectByteArrayConverter.ByteArrayToObject((byte[])iar.AsyncState, typeof(SOLRALIX_DATAPACKET_IPINSTALLER));
 
                 // Replies whose IP address string is empty raise no event.
                 if (ObjectByteArrayConverter.ByteArrayToString(dataPacket.chIPAddress).Length > 0)
