@@ -140,7 +140,7 @@ namespace DllDBMan
 
             if (reqObj.m_nCommand == REQ_TYPE.REQ_TYPE_START)
             {
-                StartService();
+                nRet = StartService();
             }
             else if (reqObj.m_nCommand == REQ_TYPE.REQ_TYPE_STOP)
             {
