@@ -23,8 +23,8 @@ namespace DllDBMan
     {
         /// <summary>
         /// Copies the Windows logon pair stored on the local storage-server row into the
-        /// WindowsLogon row for that same storage UID. The result of the select step is
-        /// overwritten, so the value returned is the outcome of the update step.
+        /// WindowsLogon row for that same storage UID. If the select step fails, its result is
+        /// returned and nothing is updated; otherwise the value returned is the outcome of the update step.
         /// </summary>
         public override RET_TYPE SyncWindowsLogonFromStorageServerTable()
         {
@@ -35,6 +35,8 @@ namespace DllDBMan
             // If no StorageServer row matches, both strings stay empty and the update step then
             // writes empty strings into the WindowsLogon row.
             ret = SelectWindowsLogonInfoFromStorageServerTable(ref userName, ref password);
+            if (ret != RET_TYPE.RT_SUCCESS)
+                return ret;
 
             // The stored values can carry embedded NUL characters. Removing them here means the
             // WindowsLogon table only ever receives the visible characters, so "abc\0\0" is
