@@ -225,7 +225,8 @@ namespace DllDBMan
                         int nLastIndex = strCurrentVersion.IndexOf(".mdf");
 
                         string strCurVersion = strCurrentVersion.Substring(nFirstIndex, nLastIndex - nFirstIndex);
-                        if (strSQLDataFile.CompareTo(strCurVersion) > 0)
+                        if (strSQLDataFile.Length > strCurVersion.Length ||
+                            (strSQLDataFile.Length == strCurVersion.Length && strSQLDataFile.CompareTo(strCurVersion) > 0))
                         {
                             bLatest = false;
                         }
