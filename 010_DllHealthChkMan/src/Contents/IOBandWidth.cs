@@ -21,8 +21,8 @@ namespace DllHealthChkMan.Contents
 		private const int DEFAULT_INTERVAL = 1000;
 		private const int DEFAULT_CYCLE = 10;
 
-		private int checkInterval;
-		private int checkCycle;
+		private int checkInterval = DEFAULT_INTERVAL;
+		private int checkCycle = DEFAULT_CYCLE;
 
 		private List<PDriveBandwidthInfo> lstPDriveBandwidthInfo;
 		private object lockObjectList = new object();
@@ -92,8 +92,8 @@ namespace DllHealthChkMan.Contents
 			}
 			catch (Exception e)
 			{
-				// If the setting is not a number, this catch leaves checkInterval or checkCycle at
-				// 0. A cycle of 0 makes each InsertWriteInfo fail on the modulo.
+				// If the setting is not a number, checkInterval or checkCycle keeps its default
+				// value. A cycle of 0 makes each InsertWriteInfo fail on the modulo.
 				NVRUtil.OutputDebugString(1, this, "### DllHealthChkMan::ChkVariableFromRegistry() failed : " + e.Message);
 			}
 		}
