@@ -23,6 +23,9 @@ namespace DllHealthChkMan.Contents
 		/// </summary>
 		private int driveinfo;
 
+		// dbch_devicetype value of DEV_BROADCAST_HDR for a logical volume.
+		private const int DBT_DEVTYP_VOLUME = 0x00000002;
+
 		public delegate void CheckDiskChangeHandler(Message msg);
 
 		public WMManager()
@@ -86,6 +89,10 @@ namespace DllHealthChkMan.Contents
 		{
 			try
 			{
+				// dbch_devicetype follows dbch_size in DEV_BROADCAST_HDR.
+				if (Marshal.ReadInt32(msg.LParam, 4) != DBT_DEVTYP_VOLUME)
+					return;
+
 				DEV_BROADCAST_VOLUME dbv = new DEV_BROADCAST_VOLUME();
 				Marshal.PtrToStructure(msg.LParam, dbv);
 
