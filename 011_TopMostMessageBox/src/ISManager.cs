@@ -660,9 +660,9 @@ public class ISManager
 
         IntPtr buffer = IntPtr.Zero;
         IntPtr buffer2 = IntPtr.Zero;
-        // These strides are the struct sizes for 32-bit pointers: two and three IntPtr fields.
-        int length = 8;
-        int length2 = 12;
+        // These strides are the struct sizes for the current pointer width: two and three IntPtr fields.
+        int length = Marshal.SizeOf(typeof(LOCALGROUP_INFO_1));
+        int length2 = Marshal.SizeOf(typeof(LOCALGROUP_MEMBERS_INFO_1));
         uint entriesread = 0;
         uint totalentries = 0;
 
@@ -693,9 +693,8 @@ public class ISManager
 
         for (int pLICounter = 0; pLICounter < totalentries; pLICounter++)
         {
-            // ToInt32 truncates pointers in a 64-bit process; this arithmetic holds only when
-            // running as 32-bit.
-            int itemAddr = buffer.ToInt32() + length * pLICounter;
+            // ToInt64 keeps the full pointer value in both 32-bit and 64-bit processes.
+            long itemAddr = buffer.ToInt64() + (long)length * pLICounter;
             LOCALGROUP_INFO_1 pLGInfo = (LOCALGROUP_INFO_1)Marshal.PtrToStructure(new IntPtr(itemAddr), typeof(LOCALGROUP_INFO_1));
 
             String lGroupName = Marshal.PtrToStringAuto(pLGInfo.lpszGroupName);
@@ -708,7 +707,7 @@ public class ISManager
                 NetLocalGroupGetMembers(IntPtr.Zero, pLGInfo.lpszGroupName, ((uint)1), ref buffer2, 0xffffffff, ref entriesread2, ref totalentries2, IntPtr.Zero);
                 for (int pNICounter = 0; pNICounter < totalentries2; pNICounter++)
                 {
-                    int itemAddr2 = buffer2.ToInt32() + length2 * pNICounter;
+                    long itemAddr2 = buffer2.ToInt64() + (long)length2 * pNICounter;
                     LOCALGROUP_MEMBERS_INFO_1 pNGInfo = (LOCALGROUP_MEMBERS_INFO_1)Marshal.PtrToStructure(new IntPtr(itemAddr2), typeof(LOCALGROUP_MEMBERS_INFO_1));
 
                     String pNGName = Marshal.PtrToStringAuto(pNGInfo.lgrmi1_name); // Local 로그인한 사용자 계정
