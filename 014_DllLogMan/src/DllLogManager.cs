@@ -40,6 +40,7 @@ namespace DllLogMan
         /// </summary>
         private Mutex mutex = new Mutex();
         private object IOLock = new object();
+        private object FlushLock = new object();
 
         private IDictionary<String, String> ConfigInformation = new Dictionary<String, String>();
 
@@ -193,6 +194,7 @@ namespace DllLogMan
         /// </summary>
         private void flushTimer_Elapsed(object sender)
         {
+            lock (FlushLock)
             try
             {
                 //로그 버퍼에 아무 로그메시지도 없으면 파일 저장은 수행하지 않는다.
@@ -246,9 +248,10 @@ namespace DllLogMan
                     }
                 }
 
-                // Retries with a fresh file after each I/O failure; if CreateFile itself keeps
-                // failing, the exception escapes to the outer catch and the buffered lines are
+                // Retries once with a fresh file after an I/O failure; if that or CreateFile
+                // fails, the exception escapes to the outer catch and the buffered lines are
                 // lost.
+                bool retried = false;
                 while (true)
                 {
                     try
@@ -278,6 +281,11 @@ namespace DllLogMan
                     }
                     catch (Exception e)//I/O problem
                     {
+                        if (retried)
+                        {
+                            throw;
+                        }
+                        retried = true;
                         currentOutputFilePath = CreateFile(); //출력 파일 만들기
                     }
                 }
