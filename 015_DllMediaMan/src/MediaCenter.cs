@@ -69,6 +69,7 @@ namespace DllMediaMan
             }
 
             Monitor.Enter(this.m_lstMedia);
+            try {
             pMedia = new MediaSession();
             byte[] pOID = pMedia.m_aOID;
             // Copies exactly m_aOID.Length bytes, so the request's OID must be at least that long
@@ -93,7 +94,9 @@ namespace DllMediaMan
             }
 
             this.m_lstMedia.Add(pMedia);
-            Monitor.Exit(this.m_lstMedia);
+            } finally {
+                Monitor.Exit(this.m_lstMedia);
+            }
 
             return pMedia;
         }
