@@ -168,13 +168,15 @@ namespace DllMediaMan
 
             if (nRecTime != 0)
             {
-                if ((uint)tickCount > nRecTimeHigh) // adjust calibration time.
+                // Live compares with local time; replay compares with the camera's recording time.
+                uint refTime = (m_nStreamType == STREAM_TYPE.STREAM_TYPE_LIVE) ? tickCount : nRecTime;
+                if (refTime > nRecTimeHigh) // adjust calibration time.
                 {
                     // Shifts the base by 4 ms per frame to pull the computed second back toward
-                    // the local clock.
+                    // the reference time.
                     this.m_nStartTimeStampAdj += 4;
                 }
-                else if ((uint)tickCount < nRecTimeHigh)
+                else if (refTime < nRecTimeHigh)
                 {
                     this.m_nStartTimeStampAdj -= 4;
                 }
@@ -190,8 +192,8 @@ namespace DllMediaMan
                                 args));
                 }               
 
-                // Within one second of local time and not going backward, the base is kept.
-                if (tempTimestamp <= nTimeStamp && (uint)tickCount <= (nRecTimeHigh + 1) && (uint)tickCount >= (nRecTimeHigh - 1))
+                // Within one second of the reference time and not going backward, the base is kept.
+                if (tempTimestamp <= nTimeStamp && refTime <= (nRecTimeHigh + 1) && refTime >= (nRecTimeHigh - 1))
                 {
                     this.m_nLastTimeStamp = nTimeStamp;
                     Monitor.Exit(this);
@@ -207,7 +209,7 @@ namespace DllMediaMan
                     this, string.Format("@@@@@ CalibrateRecTime reset (m_nLastTimeStamp > nTimeStamp) m_nLastTimeStamp[{0}] nTimeStamp[{1}] nRecTimeHigh[{2}] tCurTime[{3}] UID[{4}] IsVideo[{5}] Now[{6}]",
                                 args));
                 }
-                else if ((uint)tickCount > (nRecTimeHigh + 1))       // time is jumped
+                else if (refTime > (nRecTimeHigh + 1))       // time is jumped
                 {
                     object[] args = { tempTimestamp, nTimeStamp, nRecTimeHigh, tickCount, uid, bVideo };
 
@@ -215,7 +217,7 @@ namespace DllMediaMan
                     this, string.Format("@@@@@ CalibrateRecTime reset (tCurTime > nRecTimeHigh+1) m_nLastTimeStamp[{0}] nTimeStamp[{1}] nRecTimeHigh[{2}] tCurTime[{3}] UID[{4}] IsVideo[{5}]",
                                 args));
                 }
-                else if ((uint)tickCount < (nRecTimeHigh - 1))       // time is jumped back
+                else if (refTime < (nRecTimeHigh - 1))       // time is jumped back
                 {
                     object[] args = { tempTimestamp, nTimeStamp, nRecTimeHigh, tickCount, uid, bVideo};
 
