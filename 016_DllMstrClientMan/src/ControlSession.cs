@@ -107,7 +107,8 @@ namespace DllMstrClientMan
         /// </summary>
         public void OnTimerHeartBeat(object state)
 	    {
-            if (m_Timer != null)
+            Timer timer = m_Timer;
+            if (timer != null)
             {
                 uint currentTickCount = Win32API.GetTickCount();
 
@@ -128,7 +129,14 @@ namespace DllMstrClientMan
                 {
                     // Re-arm for one more interval; no further callback fires unless this line
                     // runs.
-                    m_Timer.Change((int)DEF_NETWORK.HEARTBEAT_TIME, 0);
+                    try
+                    {
+                        timer.Change((int)DEF_NETWORK.HEARTBEAT_TIME, 0);
+                    }
+                    catch (ObjectDisposedException)
+                    {
+                        // The timer was stopped meanwhile; there is nothing to re-arm.
+                    }
                 }
 
                 // according to NVRProtocol, "When retrying ABS_SETUP_AUTH for changing password, to notification retry remotely, should send EVENT_TYPE.RET_ABS_SETUP_AUTH."
