@@ -451,7 +451,7 @@ namespace DllMstrClientMan
             if (videoGetInfo.m_lstCodecInfo.Count > 0)
             {
                 uint currentCodecID = videoGetInfo.m_nCurrentCodecID;
-                if (currentCodecID > 0)
+                if (currentCodecID > 0 && currentCodecID <= videoGetInfo.m_lstCodecInfo.Count)
                 {
                     ret = videoGetInfo.m_lstCodecInfo[(int)(currentCodecID - 1)].m_nResolutionCount
                         * (uint)VnpManager.VNP_RESOLUTION_SIZE + (uint)VnpManager.VNP_CODEC_INFO_SIZE;
