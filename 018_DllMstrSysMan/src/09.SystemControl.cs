@@ -50,10 +50,9 @@ namespace DllMstrSysMan
         /// </summary>
         private Unit GetUnitFromeDeviceFamiliy(List<Unit> aDeviceFamily, UNIT_TYPE type, int index)
         {
-            // Indexes are formatted as two decimal digits, while the OID holds two hex digits.
-            // Matches are therefore exact only for indexes 0–9; from 10 upward, "10" would be
-            // compared against "0A".
-            string strIndex = string.Format("{0:d2}", index);
+            // Indexes are formatted as two upper-case hex digits, the same form the OID holds,
+            // so index 10 is compared as "0A".
+            string strIndex = string.Format("{0:X2}", index);
             foreach (Unit child in aDeviceFamily)
             {
                 if (child.m_nType == type)
@@ -540,8 +539,8 @@ namespace DllMstrSysMan
             }
 
             // recording setting 정보를 헤라쪽으로 보냄
-            if (reqCamera.m_LiveVideoSource == CommonLib.VIDEO_SOURCE.NONE ||
-                reqCamera.m_LiveVideoSource2 == CommonLib.VIDEO_SOURCE.NONE ||
+            if (reqCamera.m_LiveVideoSource == CommonLib.VIDEO_SOURCE.NONE &&
+                reqCamera.m_LiveVideoSource2 == CommonLib.VIDEO_SOURCE.NONE &&
                 reqCamera.m_RecordVideoSource == CommonLib.VIDEO_SOURCE.NONE)
             {
                 return RET_TYPE.SUCCESS;
@@ -600,9 +599,10 @@ namespace DllMstrSysMan
 
                     // The frame rate is pushed to storage only when the resolution change capped
                     // the maximum recording FPS and the resulting value differs.
+                    Camera cameraOrg = cameraTmp.Copy();
                     if (SetMaxCameraRecFPSWhenChangeResolution(cameraTmp, -1))
                     {
-                        if (IsChangedRecFPS(cameraTmp, cameraTmp))
+                        if (IsChangedRecFPS(cameraOrg, cameraTmp))
                         {
                             if (ChangeRecordFPSToStorage(cameraTmp) != RET_TYPE.SUCCESS)
                             {
