@@ -89,7 +89,7 @@ namespace DllMstrSysMan
         }
         /// <summary>
         /// Each datagram's content is ignored; only the sender address is used. A new receive is
-        /// posted only after a successful reply, so any exception ends the listening loop.
+        /// posted after each reply and after any error other than an aborted receive.
         /// </summary>
         private void ReceiveDataPacket(IAsyncResult iar)
         {
@@ -118,9 +118,25 @@ namespace DllMstrSysMan
                     m_RecvSock.Close();
                     return;
                 }
+                PostReceive();
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                NVRUtil.OutputDebugString(1, this, e.ToString());
+                PostReceive();
+            }
+        }
+        private void PostReceive()
+        {
+            try
+            {
+                EndPoint ep = (EndPoint)new IPEndPoint(IPAddress.Any, AUTOSCAN.CLIENT_TO_MASTER);
+                byte[] abytDataPacket = new byte[DATA_PACKET_SIZE];
+                m_RecvSock.BeginReceiveFrom(abytDataPacket, 0, DATA_PACKET_SIZE, SocketFlags.None, ref ep, new AsyncCallback(ReceiveDataPacket), abytDataPacket);
+            }
+            catch (Exception e)
+            {
+                NVRUtil.OutputDebugString(1, this, e.ToString());
             }
         }
         /// <summary>
@@ -246,8 +262,10 @@ namespace DllMstrSysMan
                     if (sName == "BRIVAVIK-SF064_SE") sName = "BRIVAVIK-SF064";
                     Buffer.BlockCopy(System.Text.Encoding.Default.GetBytes(sName), 0, dataPacket.m_abytModel, 0, System.Text.Encoding.Default.GetByteCount(sName));	/*Model*/
                     Buffer.BlockCopy(System.Text.Encoding.Default.GetBytes(ss.m_strName), 0, dataPacket.m_abytName, 0, System.Text.Encoding.Default.GetByteCount(ss.m_strName));	/*Name*/
-                    // Fields are copied over the previous NIC's bytes without clearing, so a
-                    // shorter MAC or IP keeps trailing bytes from the longer one.
+                    // Address fields are cleared before copying, so no bytes of the previous
+                    // NIC's MAC or IP remain.
+                    Array.Clear(dataPacket.m_abytMacAddress, 0, dataPacket.m_abytMacAddress.Length);
+                    Array.Clear(dataPacket.m_abytIPAddress, 0, dataPacket.m_abytIPAddress.Length);
                     Buffer.BlockCopy(System.Text.Encoding.Default.GetBytes(sMac), 0, dataPacket.m_abytMacAddress, 0, System.Text.Encoding.Default.GetByteCount(sMac));	/*MAC*/
                     Buffer.BlockCopy(System.Text.Encoding.Default.GetBytes(sIp), 0, dataPacket.m_abytIPAddress, 0, System.Text.Encoding.Default.GetByteCount(sIp));	/*IP*/
                     dataPacket.m_nPort = (ushort)ms.m_NetworkInfo.m_nMasterControlPort;
