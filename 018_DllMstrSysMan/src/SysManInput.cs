@@ -17,8 +17,8 @@ namespace DllMstrSysMan
 
         #region MEMBER - METHOD - PUBLIC - Ctor
         /// <summary>
-        /// No event delegate is set, so OnEvent on an instance built this way throws
-        /// NullReferenceException.
+        /// No event delegate is set, so OnEvent on an instance built this way ignores
+        /// the event.
         /// </summary>
         public SysManInput(MAN_TYPE type, DeleOnResponse deleResponse)
             : base()
@@ -56,7 +56,7 @@ namespace DllMstrSysMan
         public override int OnEvent(EventObj eventObj)
         {
             // m_deleEvent is null unless the three-argument constructor was used.
-            return m_deleEvent.Invoke(eventObj);
+            return m_deleEvent?.Invoke(eventObj) ?? 0;
         }
         #endregion
     }
