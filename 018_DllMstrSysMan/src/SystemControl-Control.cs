@@ -437,7 +437,7 @@ namespace DllMstrSysMan
 
                     if (RequestToRemoting(reqStorageObj) != RET_TYPE.RET_SUCCESS)
                     {
-                        return RET_TYPE.RET_SUCCESS;
+                        return RET_TYPE.RET_FAIL;
                     }
                 }
             }
