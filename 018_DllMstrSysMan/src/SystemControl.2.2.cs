@@ -23,9 +23,8 @@ namespace DllMstrSysMan
 			
 			RET_TYPE nRet = RET_TYPE.MSTR_INTERNAL_ERROR;
 
-			// ToUniversalTime returns a new value that is thrown away; the next line only relabels
-			// the kind as UTC and does not convert the time.
-			eventObj.m_tEvent.ToUniversalTime();
+			// The time stamp is converted to UTC and then labelled with the UTC kind.
+			eventObj.m_tEvent = eventObj.m_tEvent.ToUniversalTime();
 			eventObj.m_tEvent = DateTime.SpecifyKind(eventObj.m_tEvent, DateTimeKind.Utc);
 
 			NVRUtil.WriteTraceToFile(String.Format("OnEvent Start [{0}:{1}:{2}]", eventObj.m_nCommand, eventObj.m_nSubCommand, eventObj.m_nParam), m_nRegTraceLevel, 5);
@@ -115,16 +114,18 @@ namespace DllMstrSysMan
 				case EVENT_TYPE.BACKUP_PROGRESS_END:
 					if (eventObj.m_nSubCommand == SUB_EVENT_TYPE.BACKUP_SCHEDULE && eventObj.m_nUID != 0)
 					{
-						// Assumes the UID names a BackupSchedule; otherwise target is null and the
-						// assignment throws.
+						// If the UID does not name a BackupSchedule, target is null and nothing is updated.
 						BackupSchedule target = GetUnitFromObjlist(eventObj.m_nUID) as BackupSchedule;
-						target.m_nProgressType = (eventObj.m_nCommand == EVENT_TYPE.BACKUP_PROGRESS_START ? BACKUP_SCHEDULE_PROGRESS_TYPE.START : BACKUP_SCHEDULE_PROGRESS_TYPE.END );
+						if (target != null)
+						{
+							target.m_nProgressType = (eventObj.m_nCommand == EVENT_TYPE.BACKUP_PROGRESS_START ? BACKUP_SCHEDULE_PROGRESS_TYPE.START : BACKUP_SCHEDULE_PROGRESS_TYPE.END );
 
-						if (UpdateUnitToDB(target) != RET_TYPE.SUCCESS)
-							NVRUtil.OutputDebugString(1, this, "##### fail to update BackupSchedule unit - UpdateUnitToDB()");
+							if (UpdateUnitToDB(target) != RET_TYPE.SUCCESS)
+								NVRUtil.OutputDebugString(1, this, "##### fail to update BackupSchedule unit - UpdateUnitToDB()");
 
-						if (UpdateUnitToObjlist(target) != RET_TYPE.SUCCESS)
-							NVRUtil.OutputDebugString(1, this, "##### fail to update BackupSchedule unit - UpdateUnitToObjlist()");
+							if (UpdateUnitToObjlist(target) != RET_TYPE.SUCCESS)
+								NVRUtil.OutputDebugString(1, this, "##### fail to update BackupSchedule unit - UpdateUnitToObjlist()");
+						}
 					}
 
 					nRet = RET_TYPE.SUCCESS;
