@@ -463,10 +463,10 @@ namespace DllMstrSysMan
                 {
                     // Camera
                     Camera camera = unit as Camera;
-                    // An inactive camera ends the whole loop, so cameras after it are not
+                    // An inactive camera is skipped, and cameras after it are still
                     // processed.
                     if (camera.m_bActivated == 0)
-                        break;
+                        continue;
 
                     CameraVideoInfo objCamera = new CameraVideoInfo();
                     // With video sources, the recording source UID is sent. A negative count
