@@ -106,10 +106,10 @@ namespace DllMstrSysMan
 				GetActivatedCameraListFromObjlist(ref lstCameras);
 				for (int nIndex = 0; nIndex < lstCameras.Count; ++nIndex)
 				{
-					if ((lstCameras[nIndex].m_Record.m_RecDisk & diskChar) == diskChar)
+					if ((lstCameras[nIndex].m_Record.m_RecDisk & diskChar) != DRIVE_INDEX.NONE)
 					{
 						// Store removed disk and schedule info
-						lstCameras[nIndex].m_Record.m_RemovedRecDisk = lstCameras[nIndex].m_Record.m_RemovedRecDisk | diskChar;
+						lstCameras[nIndex].m_Record.m_RemovedRecDisk = lstCameras[nIndex].m_Record.m_RemovedRecDisk | (lstCameras[nIndex].m_Record.m_RecDisk & diskChar);
 						// The removed disk and schedule are saved before clearing, for later
 						// recovery.
 						lstCameras[nIndex].m_Record.m_nRemovedScheduleUID = lstCameras[nIndex].m_Record.m_nScheduleUID;
