@@ -247,7 +247,7 @@ namespace DllMstrSysMan
                 cfgExport.m_byteOID = storageServer.m_byteOID;
 
 				ArrayList fileList = new ArrayList();
-				string fileName = cfgExport.m_strFileName.Substring(cfgExport.m_strFileName.LastIndexOf("\\") + 1);
+				string fileName = cfgExport.m_strFileName.Substring(cfgExport.m_strFileName.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
 
                 // Running on Linux: the folder is made with the system's separator (Mono creates "config\export\" literally).
                 string strConfigPath = "config\\export\\".Replace('\\', Path.DirectorySeparatorChar);
