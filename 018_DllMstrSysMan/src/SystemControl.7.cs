@@ -248,7 +248,7 @@ namespace DllMstrSysMan
                     break;
                 case EVENT_TYPE.SCREEN_CAPTURE_IMAGE:
                     nType = LOG_TYPE.SCREEN_IMAGE_CAPTURE;
-                    return;
+                    break;
                 case EVENT_TYPE.SCREEN_CAPTURE_PRINT:
                     nType = LOG_TYPE.SCREEN_SNAPSHOT;
                     break;
