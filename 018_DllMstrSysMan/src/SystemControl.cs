@@ -131,10 +131,10 @@ namespace DllMstrSysMan
         {
             User user = new User();
             // The tool login list takes precedence. The client login list is read only when the
-            // tool list is empty.
-            if (m_dicToolLoginlist.Count > 0)
+            // session is not in the tool list.
+            if (m_dicToolLoginlist.ContainsKey(sessionID))
                 user = m_dicToolLoginlist[sessionID];
-            else if (m_dicLoginlist.Count > 0)
+            else if (m_dicLoginlist.ContainsKey(sessionID))
                 user = m_dicLoginlist[sessionID];
 
             if (user.m_nUID == DEF_NETWORK.DEFAULT_ADMIN_UID)
