@@ -465,14 +465,13 @@ namespace DllMstrSysMan
             DRIVE_INDEX driveIndex = ConvertDiskNameToDriveIndex(diskReq.m_strName.Substring(0, 1));
 
             User tmpUser = new User();
-            // The tool login list takes priority: when it holds any session the other list is
-            // never consulted, and a session ID missing from the chosen list throws
-            // KeyNotFoundException.
-            if (this.m_dicToolLoginlist.Count > 0)
+            // The tool login list takes priority: the session is looked up there first, then in
+            // the normal login list.
+            if (this.m_dicToolLoginlist.ContainsKey(sessionID))
             {
                 tmpUser = this.m_dicToolLoginlist[sessionID];
             }
-            else if (this.m_dicLoginlist.Count > 0)
+            else if (this.m_dicLoginlist.ContainsKey(sessionID))
             {
                 tmpUser = this.m_dicLoginlist[sessionID];
             }
