@@ -190,7 +190,7 @@ namespace DllMstrSysMan
             }
             else
             {
-                l_StorageSvr.m_SRBackupInfo.m_nUseAutoRemoveFile = 200;
+                l_StorageSvr.m_SRBackupInfo.m_nUseAutoRemoveFile = 0;
             }
 
             String strAutoRemoveDay = iniCfg.IniReadValue("SRBCommon", "AutoRemoveDay");
