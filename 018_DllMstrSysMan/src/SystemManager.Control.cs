@@ -217,6 +217,7 @@ namespace DllMstrSysMan
             GetDeviceFamilyFromObjlist(ref newDeviceFamily, newDevice.m_nUID);
             // Update new camera's linked UIDS
             UpdateNewCameraAfterCreateUIDS(newDeviceFamily, oldDeviceFamily, ref controlReqObj);
+            RequestToRemoting(controlReqObj);
 
             OutputDebugString(1, null, String.Format("!!!! <CD-4> Update new Device linked objs UID[{0}] Name[{1}] "
                 + "reqSeqID[{2}] !!!!", newDevice.m_nUID, newDevice.m_strName, reqObj.m_nSeqID));
@@ -384,7 +385,7 @@ namespace DllMstrSysMan
                     // video at that same index is used; if no match is found the camera keeps
                     // whatever UID it already had.
                     Video oldVideo = GetUnitFromObjlist(oldCamera.m_nLiveVideoSourceUID) as Video;
-                    Unit newUnitLiveVideo = GetUnitFromeDeviceFamiliy(newDeviceFamily, UNIT_TYPE.UNIT_VIDEO,
+                    Unit newUnitLiveVideo = oldVideo == null ? null : GetUnitFromeDeviceFamiliy(newDeviceFamily, UNIT_TYPE.UNIT_VIDEO,
                         GetUnitIndex(oldVideo, oldVideo.m_byteOID));
                     if (newUnitLiveVideo != null)
                     {
@@ -392,7 +393,7 @@ namespace DllMstrSysMan
                     }
 
                     Video oldVideo2 = GetUnitFromObjlist(oldCamera.m_nLiveVideoSource2UID) as Video;
-                    Unit newUnitLiveVideo2 = GetUnitFromeDeviceFamiliy(newDeviceFamily, UNIT_TYPE.UNIT_VIDEO,
+                    Unit newUnitLiveVideo2 = oldVideo2 == null ? null : GetUnitFromeDeviceFamiliy(newDeviceFamily, UNIT_TYPE.UNIT_VIDEO,
                          GetUnitIndex(oldVideo2, oldVideo2.m_byteOID));
                     if (newUnitLiveVideo2 != null)
                     {
@@ -400,7 +401,7 @@ namespace DllMstrSysMan
                     }
 
                     Video oldVideo3 = GetUnitFromObjlist(oldCamera.m_nRecordVideoSourceUID) as Video;
-                    Unit newUnitRecordVideo = GetUnitFromeDeviceFamiliy(newDeviceFamily, UNIT_TYPE.UNIT_VIDEO,
+                    Unit newUnitRecordVideo = oldVideo3 == null ? null : GetUnitFromeDeviceFamiliy(newDeviceFamily, UNIT_TYPE.UNIT_VIDEO,
                         GetUnitIndex(oldVideo3, oldVideo3.m_byteOID));
                     if (newUnitRecordVideo != null)
                     {
