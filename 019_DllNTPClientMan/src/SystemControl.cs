@@ -346,7 +346,7 @@ namespace DllNTPClientMan
             catch (SocketException Ex)
             {
                 // 10060 means timed out and 11001 means host not found. Other socket errors are
-                // not reported back.
+                // reported as a time-out.
                 if (Ex.ErrorCode == 10060)
                 {
                     //Error 에러 발생
@@ -355,6 +355,10 @@ namespace DllNTPClientMan
                 else if (Ex.ErrorCode == 11001)
                 {
                     OnResponse(RES_CODE.ERR_INCORRECT_NTP_ADDRESS);
+                }
+                else
+                {
+                    OnResponse(RES_CODE.ERR_NTP_TIME_OUT);
                 }
             }
             catch (ArgumentNullException)
