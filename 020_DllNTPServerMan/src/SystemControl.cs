@@ -28,6 +28,7 @@ namespace DllNTPServerMan
         /// </summary>
         private const int MaxCount = 5;
         private int statusCount;
+        private bool m_bRestartPending = true;
 
         private const int m_AnnounceFlag = 5;
 
@@ -164,14 +165,20 @@ namespace DllNTPServerMan
         }
 
         /// <summary>
-        /// Running returns SUCCESS right away. Stopped leads to Start, and Paused leads to
-        /// Continue. Any other state, such as a pending one, returns SUCCESS without a control
-        /// call.
+        /// Running returns SUCCESS right away once the service has been started since the registry
+        /// setup; before that a Running service is stopped first. Stopped leads to Start, and Paused
+        /// leads to Continue. Any other state, such as a pending one, returns SUCCESS without a
+        /// control call.
         /// </summary>
         private RES_CODE StartService()
         {
             try
             {
+                if (m_Service.Status == ServiceControllerStatus.Running && m_bRestartPending)
+                {
+                    if (StopService() != RES_CODE.SUCCESS)
+                        return RES_CODE.NTPSERVER_FAIL;
+                }
                 if (m_Service.Status == ServiceControllerStatus.Running)
                 {
                     return RES_CODE.SUCCESS;
@@ -192,6 +199,7 @@ namespace DllNTPServerMan
                             statusCount++;
                             Thread.Sleep(1000);
                         }
+                        m_bRestartPending = false;
                         NVRUtil.OutputDebugString("Start_Success");
                     }
                     catch (Exception e)
