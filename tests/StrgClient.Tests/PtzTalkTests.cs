@@ -31,6 +31,10 @@ namespace StrgClient.Tests
                 v.Dm.RequestPTZControl(v.Group, m_Storage.Camera.m_nUID, (byte)VNPE_PTZ_CONTROL.PTZ_UP, 5);
                 StubCamera cam = m_Storage.CameraDevice;
                 Assert.True(WaitFor(() => { lock (cam.PtzMoves) return cam.PtzMoves.Any(m => m[0] == 0 && m[1] == (int)PTZ_ACTION.UP && m[2] == 5); }));
+
+                // The position of a camera the storage doesn't hold is refused, not left unanswered.
+                v.Dm.RequestGetPTZPos(v.Group, 987654, global::DataMan.Seq.Increment());
+                Assert.Equal(Description.RequestDenied, v.Wait(e => e.Command == (byte)VNPE_COMMAND_ID.CMD_PTZ_GET_POS).Description);
             }
         }
 

@@ -625,7 +625,9 @@ namespace DllStrgClientMan
         {
             ExternalControlList req = new ExternalControlList();
 
-            Camera camera = (Camera)ObjectCenter.GetInstance().GetObject((uint)*(int*)pReq);
+            Camera camera = ObjectCenter.GetInstance().GetObject((uint)*(int*)pReq) as Camera;
+            if (camera == null)
+                return -1;
             byte[] OID = req.m_aOID;
             Buffer.BlockCopy(camera.m_byteOID, 0, OID, 0, OID.Length);
             req.m_nParentPID = camera.m_nParentPID;
@@ -643,7 +645,9 @@ namespace DllStrgClientMan
         {
             ExternalControlUnit req = new ExternalControlUnit();
 
-            Camera camera = (Camera)ObjectCenter.GetInstance().GetObject((uint)*(int*)pReq);
+            Camera camera = ObjectCenter.GetInstance().GetObject((uint)*(int*)pReq) as Camera;
+            if (camera == null)
+                return -1;
             byte[] OID = req.m_aOID;
             Buffer.BlockCopy(camera.m_byteOID, 0, OID, 0, OID.Length);
             req.m_nUID = (uint)*(int*)pReq;
@@ -672,7 +676,9 @@ namespace DllStrgClientMan
             int index = Convert.ToInt32(XMLHelper.GetAttribute(element, "index"));
             string name = XMLHelper.GetAttribute(element, "name");
 
-            Camera camera = (Camera)ObjectCenter.GetInstance().GetObject((uint)uid);
+            Camera camera = ObjectCenter.GetInstance().GetObject((uint)uid) as Camera;
+            if (camera == null)
+                return -1;
             byte[] OID = req.m_aOID;
             Buffer.BlockCopy(camera.m_byteOID, 0, OID, 0, OID.Length);
             req.m_nUID = (uint)uid;
@@ -716,7 +722,9 @@ namespace DllStrgClientMan
             XElement element = GetElement(packet, ref xmlHelper);
             int uid = Convert.ToInt32(XMLHelper.GetAttribute(element, "uid"));
 
-            Camera camera = (Camera)ObjectCenter.GetInstance().GetObject((uint)uid);
+            Camera camera = ObjectCenter.GetInstance().GetObject((uint)uid) as Camera;
+            if (camera == null)
+                return -1;
             byte[] OID = req.m_aOID;
             Buffer.BlockCopy(camera.m_byteOID, 0, OID, 0, OID.Length);
             req.m_nUID = (int)camera.m_nUID;
@@ -735,7 +743,9 @@ namespace DllStrgClientMan
         {
             PtzPos req = new PtzPos();
 
-            Camera camera = (Camera)ObjectCenter.GetInstance().GetObject((uint)*(int*)pReq);
+            Camera camera = ObjectCenter.GetInstance().GetObject((uint)*(int*)pReq) as Camera;
+            if (camera == null)
+                return -1;
             byte[] OID = req.m_aOID;
             Buffer.BlockCopy(camera.m_byteOID, 0, OID, 0, OID.Length);
             req.m_nUID = (int)*(int*)pReq;
@@ -762,7 +772,9 @@ namespace DllStrgClientMan
             req.m_nTilt = Convert.ToInt32(XMLHelper.GetAttribute(element, "tilt"));
             req.m_nZoom = Convert.ToInt32(XMLHelper.GetAttribute(element, "zoom"));
 
-            Camera camera = (Camera)ObjectCenter.GetInstance().GetObject((uint)req.m_nUID);
+            Camera camera = ObjectCenter.GetInstance().GetObject((uint)req.m_nUID) as Camera;
+            if (camera == null)
+                return -1;
             byte[] OID = req.m_aOID;
             Buffer.BlockCopy(camera.m_byteOID, 0, OID, 0, OID.Length);
             req.m_nParentPID = camera.m_nParentPID;
@@ -801,7 +813,9 @@ namespace DllStrgClientMan
             XElement element = GetElement(packet, ref xmlHelper);
             int uid = Convert.ToInt32(XMLHelper.GetAttribute(element, "uid"));
 
-            Camera camera = (Camera)ObjectCenter.GetInstance().GetObject((uint)uid);
+            Camera camera = ObjectCenter.GetInstance().GetObject((uint)uid) as Camera;
+            if (camera == null)
+                return -1;
             byte[] OID = req.m_aOID;
             Buffer.BlockCopy(camera.m_byteOID, 0, OID, 0, OID.Length);
             req.m_nUID = (int)camera.m_nUID;
@@ -820,7 +834,9 @@ namespace DllStrgClientMan
         {
             PtzPos req = new PtzPos();
 
-            Camera camera = (Camera)ObjectCenter.GetInstance().GetObject((uint)*(int*)pReq);
+            Camera camera = ObjectCenter.GetInstance().GetObject((uint)*(int*)pReq) as Camera;
+            if (camera == null)
+                return -1;
             byte[] OID = req.m_aOID;
             Buffer.BlockCopy(camera.m_byteOID, 0, OID, 0, OID.Length);
             req.m_nUID = (int)*(int*)pReq;
@@ -849,7 +865,9 @@ namespace DllStrgClientMan
             req.m_nZoom = Convert.ToInt32(XMLHelper.GetAttribute(element, "zoom"));
             req.m_nSpeed = Convert.ToInt32(XMLHelper.GetAttribute(element, "speed"));
 
-            Camera camera = (Camera)ObjectCenter.GetInstance().GetObject((uint)req.m_nUID);
+            Camera camera = ObjectCenter.GetInstance().GetObject((uint)req.m_nUID) as Camera;
+            if (camera == null)
+                return -1;
             byte[] OID = req.m_aOID;
             Buffer.BlockCopy(camera.m_byteOID, 0, OID, 0, OID.Length);
             req.m_nParentPID = camera.m_nParentPID;
@@ -959,10 +977,10 @@ namespace DllStrgClientMan
                 }
 
                 fileInfo = new System.IO.FileInfo[100];
-                tempFileInfo = new System.IO.FileInfo[100];
-                strList = new string[100];
-                ArrayNumber = new long[100];
                 fileInfo = dirInfo.GetFiles("*.bmp");
+                tempFileInfo = new System.IO.FileInfo[fileInfo.Length + 1];
+                strList = new string[fileInfo.Length + 1];
+                ArrayNumber = new long[fileInfo.Length + 1];
                 nCount = 0;
 
                 System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(@"[1-9][0-9]{13}_[0-9].bmp");
