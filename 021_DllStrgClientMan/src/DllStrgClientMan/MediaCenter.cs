@@ -286,15 +286,14 @@ namespace DllStrgClientMan
                 if (nMulticastSessCnt <= 0)
                     nMulticastSessCnt = 1;
 
-                // Each active multicast session gets nMaxByteRate divided by the count twice, here
-                // and below; e.g. 12,500,000 with 4 sessions gives 3,125,000 and then 781,250 per
-                // session.
+                // Each active multicast session gets nMaxByteRate divided by the count; e.g.
+                // 12,500,000 with 4 sessions gives 3,125,000 per session.
                 int nMulticastTotalByteRate = nMaxByteRate / nMulticastSessCnt;
 
                 foreach (MulticastSession multiSession in m_lstMultiSession)
                 {
                     if (multiSession.m_lstMediaID.Count > 0)
-                        multiSession.nMaxByteRate = (nMulticastTotalByteRate/nMulticastSessCnt);
+                        multiSession.nMaxByteRate = nMulticastTotalByteRate;
                 }
 
                 foreach (MediaSession pSess in lstMediaSess)
