@@ -218,8 +218,10 @@ namespace DllStrgClientMan
                 // Copies the 10-byte OID that starts at byte offset 1 of the header.
                 Marshal.Copy(new IntPtr((byte*)pHeader + 1), TalkCtrl1.m_btOID, 0, 10);
                 Unit UnitObj = ObjectCenter.GetInstance().GetObject(TalkCtrl1.m_btOID);
-                // Assumes the OID resolves to a registered unit, because GetObject returns null
-                // for an unknown OID.
+                // The clip is dropped when the OID does not resolve to a registered unit, because
+                // GetObject returns null for an unknown OID.
+                if (UnitObj == null)
+                    return;
                 TalkCtrl1.m_nUID = UnitObj.m_nUID;
                 TalkCtrl1.m_nControl = MEDIA_CONTROL.TLK_PTK_AU_END;
                 TalkCtrl = m_TalkData;
