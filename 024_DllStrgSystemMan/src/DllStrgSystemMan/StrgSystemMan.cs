@@ -502,8 +502,18 @@ namespace DllStrgSystemMan
             }
             finally
             {
-                // 주기적으로 Ack 
-                m_Timer.Change(DEF_NETWORK.HEARTBEAT_TIME << 1, 0);
+                try
+                {
+                    // 주기적으로 Ack 
+                    Timer timer = m_Timer;
+                    if (timer != null)
+                        timer.Change(DEF_NETWORK.HEARTBEAT_TIME << 1, 0);
+                }
+                catch (ObjectDisposedException e2)
+                {
+                    object[] argList = { e2.Message };
+                    NVRUtil.OutputDebugString(1, this, Utility.NiwFormat("[EXCEPTION] m_Timer->Change : {0}", argList));
+                }
             }
         }
 
