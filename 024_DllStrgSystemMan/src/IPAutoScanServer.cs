@@ -195,12 +195,18 @@ internal class IPAutoScanServer : IDisposable
 				CloseSocket();
 				return;
 			}
+
+			if (m_isStart)
+				WaitForRecvPacket(sender);
 		}
 		catch(Exception e)
 		{
 			ex = e;
 			NVRUtil.OutputDebugString(1, this, string.Format("[EXCEPTION] IPAutoScanServer::OnReceive[ErrCode(-1)] : {0}", 
 				ex.Message));
+
+			if (m_isStart)
+				WaitForRecvPacket(sender);
 		}
 	
 	}
