@@ -37,7 +37,7 @@ namespace WEB_CLIENT_CC_WEB.ActiveX
             RegistryKey rkey;
             string masterPort;
             //Installer용 레지스트리에서 검색 포트값 Setting
-            rkey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Quavilor\\VSS\\BribeNex ware\\Common", true);      //64bit 적용
+            rkey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Quavilor\\VSS\\BribeNex ware\\Common", false);      //64bit 적용
             if (rkey != null)
             {
                 masterPort = rkey.GetValue("MasterPort", "").ToString();
