@@ -154,7 +154,24 @@ namespace MediaPlayerLib
 
         public void Dispose()
         {
-            this.Finalize();
+            Monitor.Enter(this);
+            try
+            {
+                if (this.m_ConnectionPoint != null)
+                {
+                    foreach (_IMediaPlayerCtlEvents_SinkHelper aHelper in this.m_aEventSinkHelpers)
+                    {
+                        this.m_ConnectionPoint.Unadvise(aHelper.m_dwCookie);
+                    }
+                    Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                    this.m_ConnectionPoint = null;
+                    this.m_aEventSinkHelpers = null;
+                }
+            }
+            finally
+            {
+                Monitor.Exit(this);
+            }
             GC.SuppressFinalize(this);
         }
     }
