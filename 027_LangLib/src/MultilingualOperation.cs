@@ -30,13 +30,11 @@ namespace LangLib
             {
                 try
                 {
-                    language = value;
-                    
                     string rootFolder = SolralixInfoManager.Path+"Language\\Client\\SOLRALIX{0}.xml";
-                    // Exceptions are swallowed, so a failed load leaves the dictionary empty or
-                    // partial and raises no event.
-                    languageDictionary.Clear();
-                    string filepath = String.Format(rootFolder, language);
+                    // Exceptions are swallowed, so a failed load keeps the previous language and
+                    // texts and raises no event.
+                    Dictionary<string, byte[]> loaded = new Dictionary<string, byte[]>();
+                    string filepath = String.Format(rootFolder, value);
                     System.Xml.Linq.XDocument file = System.Xml.Linq.XDocument.Load(filepath);
                     var stringNodes = file.Elements().Nodes();
                     foreach (System.Xml.Linq.XElement element in stringNodes)
@@ -45,16 +43,18 @@ namespace LangLib
                         string text = (element.LastNode as System.Xml.Linq.XElement).Value;
                         // If a number appears twice, the first text is kept and later ones are
                         // ignored.
-                        if (languageDictionary.ContainsKey(key) == false)
+                        if (loaded.ContainsKey(key) == false)
                         {
                             byte[] ba = Encoding.Default.GetBytes(text);
                             // Each text gets one extra zero byte as a terminator, e.g. "OK"
                             // becomes 2 bytes plus 0, so 3 bytes.
                             byte[] ba2 = new byte[ba.Length + 1];
                             Array.Copy(ba, ba2, ba.Length);
-                            languageDictionary.Add(key, ba2);
+                            loaded.Add(key, ba2);
                         }
                     }
+                    languageDictionary = loaded;
+                    language = value;
                     if (LanguageChanged != null)
                     {
                         // Handlers get a null sender and null args, so they must read the texts
@@ -62,8 +62,9 @@ namespace LangLib
                         LanguageChanged(null, null);
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    System.Diagnostics.Debug.WriteLine(ex);
                 }
             }
         }
