@@ -35,8 +35,8 @@ namespace LangLib_SL
             return msg;
 		}
 		/// <summary>
-		/// Entry point. The args parameter is never read, so callers cannot fill placeholders
-		/// through it. Success codes and any unlisted code return the raw enum names as
+		/// Entry point. For CreateObject_Failed the first arg, when given, fills any "{0}"
+		/// placeholder; other codes ignore args. Success codes and any unlisted code return the raw enum names as
 		/// "Code\r\nDescription", which is not translated and has no trailing line break, unlike
 		/// the output of message().
 		/// </summary>
@@ -88,7 +88,7 @@ namespace LangLib_SL
 				// translated success text instead of the raw form.
 				case ResponseCode.DeviceIpInstall_OK: return MakeMessage_DeviceIpInstall_OK(description);
                 case ResponseCode.DeviceIpInstall_Failed: return MakeMessage_DeviceIpInstall_Failed(description);
-                case ResponseCode.CreateObject_Failed: return MakeMessage_CreateObject_Failed(description);
+                case ResponseCode.CreateObject_Failed: return (args != null && args.Length > 0) ? MakeMessage_CreateObject_Failed(description).Replace("{0}", Convert.ToString(args[0])) : MakeMessage_CreateObject_Failed(description);
                 case ResponseCode.DeleteObject_Failed: return MakeMessage_DeleteObject_Failed( description);
                 case ResponseCode.ChangeObject_Failed: return MakeMessage_ChangeObject_Failed(description);
 				case ResponseCode.ConnectDevice_Failed: return MakeMessage_DeviceConnection_Failed(description);
@@ -377,8 +377,8 @@ namespace LangLib_SL
                 // not exceed 64."
                 case Description.Exceed_Camera_Num: return message("Failed to register a new device.", "The number of devices should not exceed {0}.").Replace("{0}", maxChannel.ToString());
     			case Description.Device_Network_Information_Mismatch: return message("Failed to register a new device.", "Please check the items below.", " - " + MultilingualOperation.GetTransText("Device Information") + " (" + MultilingualOperation.GetTransText("ID") + " ," + MultilingualOperation.GetTransText("Password") + ")", " - " + MultilingualOperation.GetTransText("The PC time and camera time of sync status"));
-                // Here and in the next branch "{0}" is left in the returned text and is never
-                // replaced.
+                // Here and in the next branch "{0}" is left in the returned text and is
+                // replaced by MakeMessage with its first arg, when one is given.
                 case Description.Diff_User_FavoriteView_MaxCnt: return message("Failed to add a new user group.", "The number of user groups should not exceed {0}.");
 				case Description.Diff_User_MaxCnt: return message("Failed to add a new user group.", "The number of users should not exceed {0}.");
 			}
