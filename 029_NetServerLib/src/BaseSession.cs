@@ -690,7 +690,7 @@ public abstract class BaseSession
 
                 // Shrinks a buffer grown past 256 KB back to that size once more than 64 KB of it
                 // is free.
-                if (packet.Length>MAX_BUFFER_LENGTH && packet.RestLength>65536){
+                if (packet.Length>MAX_BUFFER_LENGTH && packet.RestLength>65536 && packet.RecvLength<MAX_BUFFER_LENGTH){
                     packet.Length=MAX_BUFFER_LENGTH;
                 }
             }
