@@ -38,9 +38,22 @@ namespace MasterService
                     case ServiceControllerStatus.PausePending:
                     case ServiceControllerStatus.Paused:
                         scActiveService.Start();
-                        // WaitForStatus has no timeout, so this call blocks until the service
-                        // reports Running.
-                        scActiveService.WaitForStatus(ServiceControllerStatus.Running);
+                        // Waits until the service reports Running, and gives false if it falls
+                        // back to Stopped.
+                        while (true)
+                        {
+                            try
+                            {
+                                scActiveService.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(1));
+                                break;
+                            }
+                            catch (System.ServiceProcess.TimeoutException)
+                            {
+                                scActiveService.Refresh();
+                                if (scActiveService.Status == ServiceControllerStatus.Stopped)
+                                    return false;
+                            }
+                        }
                         break;
                     case ServiceControllerStatus.Running:
                     default:
