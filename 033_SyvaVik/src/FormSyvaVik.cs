@@ -59,7 +59,7 @@ namespace SyvaVik
         Form frmMessage = new Form();
         Label labelProgress = new Label();
         ProgressBar progressHTTP = new ProgressBar();
-        ClassFileLog m_FileLog = new ClassFileLog(NiwInfoManager.IniReadValue(NiwInfoManager.UpdateSession, "DownloadFolder ") + "\\Log\\update_log_");
+        ClassFileLog m_FileLog = new ClassFileLog(NiwInfoManager.IniReadValue(NiwInfoManager.UpdateSession, "DownloadFolder") + "\\Log\\update_log_");
         bool m_bReleaseNote { get; set; }
         bool m_fCloseUpdater = false;
 
@@ -101,7 +101,7 @@ namespace SyvaVik
             m_bReleaseNote = false;
 
             ClassDefine.AllocMessage();
-            m_szUpdateFolder = ClassDefine.BRIBENEX_GROUP_NAME + "/" + NiwInfoManager.IniReadValue(NiwInfoManager.UpdateSession, "Layer2 ")
+            m_szUpdateFolder = ClassDefine.BRIBENEX_GROUP_NAME + "/" + NiwInfoManager.IniReadValue(NiwInfoManager.UpdateSession, "Layer2")
                 + "/" + NiwInfoManager.IniReadValue(NiwInfoManager.UpdateSession, "Layer3")
                 + "/" + NiwInfoManager.IniReadValue(NiwInfoManager.UpdateSession, "Layer4")
                 + "/" + NiwInfoManager.IniReadValue(NiwInfoManager.UpdateSession, "Layer5");
@@ -944,6 +944,8 @@ namespace SyvaVik
             catch (Exception ex)
             {
                 Debug.WriteLine("Server Check Error : " + ex.Message);
+                this.TrayIconEnable(true);
+                this.MainFormEnable(true);
             }
 
             this.m_thHTTPServer.Abort();
