@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 
 namespace WatchDogService.Diagnostics
@@ -14,10 +15,22 @@ namespace WatchDogService.Diagnostics
         private static PerformanceCounter StoragePC = new PerformanceCounter("Process", "% Privileged Time", StorageProcessName);
         public static int SumRunningService()
         {
-            float MasterValue = MasterPC.NextValue();
-            float StorageValue = StoragePC.NextValue();
+            float MasterValue = ReadValue(MasterPC);
+            float StorageValue = ReadValue(StoragePC);
 
             return (int)(MasterValue + StorageValue);
+        }
+
+        private static float ReadValue(PerformanceCounter pc)
+        {
+            try
+            {
+                return pc.NextValue();
+            }
+            catch (InvalidOperationException)
+            {
+                return 0;
+            }
         }
         #endregion Methods
     }
