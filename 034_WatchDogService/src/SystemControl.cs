@@ -236,6 +236,7 @@ namespace WatchDogService
             }
             OnTimerLock = true;
             int status = 0;
+            bool bKeepTimer = false;
             try
             {
                 if (m_policyServer.Status == PolicyStatus.Policy_Stopped)
@@ -273,6 +274,7 @@ namespace WatchDogService
                                 break;
                             // missing db file.
                             case -2:
+                                bKeepTimer = true;
                                 Win32Service.KillWin32Process("SetupApp.exe");
                                 if (errCount >= 1)
                                 {
@@ -441,7 +443,7 @@ namespace WatchDogService
             }
             finally
             {
-                if (errCount < 3 && installErrCount == 0)
+                if (!bKeepTimer && errCount < 3 && installErrCount == 0)
                 {
                     m_hWatchdogTimer.Change(5 * 1000, 5 * 1000);
                 }
