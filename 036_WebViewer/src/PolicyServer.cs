@@ -47,7 +47,7 @@ namespace WebViewer{
                     clientSocket.Close();
                 // Clearing worker lets a later Start create a new thread, while the existing
                 // listener is kept and restarted.
-                if (worker != null) { worker.Abort(); worker = null; }
+                if (worker != null) { Thread current = worker; worker = null; current.Abort(); }
                 return true;
              
             }
@@ -75,6 +75,7 @@ namespace WebViewer{
                 // Processes named agcp are ended before every accept, so each new connection
                 // starts with none of them running.
                 clientSocket = listener.AcceptSocket();
+                try {
 
                 // Receive the client request
                 int receivedBytesCount = clientSocket.Receive(clientData, SocketFlags.None);
@@ -86,6 +87,8 @@ namespace WebViewer{
                         // Send response
                         clientSocket.Send(policyBytes, 0, policyBytes.Length, SocketFlags.None);
                     }
+                }
+                } catch (SocketException) {
                 }
                 clientSocket.Close();
             }

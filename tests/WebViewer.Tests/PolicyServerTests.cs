@@ -38,6 +38,11 @@ namespace WebViewer.Tests
                 string policy = Ask("<policy-file-request/>");
                 Assert.Contains("<socket-resource port=\"4504-4509\" protocol=\"tcp\" />", policy);
                 Assert.Equal("", Ask("GET / HTTP/1.0\r\n\r\n"));
+                // A client that resets its connection ends only that connection: the next one is answered.
+                Socket aborted = new TcpClient("127.0.0.1", 943).Client;
+                aborted.LingerState = new LingerOption(true, 0);
+                aborted.Close();
+                Assert.Contains("<socket-resource", Ask("<policy-file-request/>"));
             }
             finally
             {
