@@ -240,13 +240,13 @@ namespace ScheduleClassLibrary
         {
             Control control = (Control)sender;
 
-            if (control == this.STime)
+            if (control == this.STime && this.STime.Value != null)
             {
                 // Leaving the control snaps start seconds to 0 and end seconds to 59, even when
                 // the user typed seconds directly. The OK check relies on this alignment.
                 this.STime.Value = this.STime.Value.Value.AddSeconds(this.STime.Value.Value.Second * (-1));
             }
-            if (control == this.ETime)
+            if (control == this.ETime && this.ETime.Value != null)
             {
                 this.ETime.Value = this.ETime.Value.Value.AddSeconds(59 - this.ETime.Value.Value.Second);
             }
