@@ -104,8 +104,8 @@ namespace ScheduleClassLibrary
             _EndIndexPoint = GetIndex(e);//mouse's X,Y
             if (_EndIndexPoint.X < 0)
                 _EndIndexPoint.X = 0;
-            else if (_EndIndexPoint.X > ScheduleItemListWidth)
-                _EndIndexPoint.X = ScheduleItemListWidth;
+            else if (_EndIndexPoint.X > (ScheduleItemListWidth - 1))
+                _EndIndexPoint.X = (ScheduleItemListWidth - 1);
 
             if (_EndIndexPoint.Y < 0)
                 _EndIndexPoint.Y = 0;
@@ -1180,7 +1180,7 @@ namespace ScheduleClassLibrary
                 case 0://Total
                     startIndex.X = 0;
                     startIndex.Y = 0;
-                    endIndex.X = ScheduleItemListWidth;
+                    endIndex.X = ScheduleItemListWidth - 1;
                     endIndex.Y = 7;
                     break;
                 case 1:
@@ -1193,7 +1193,7 @@ namespace ScheduleClassLibrary
                 case 8:
                     startIndex.X = 0;
                     startIndex.Y = index - 1;
-                    endIndex.X = ScheduleItemListWidth;
+                    endIndex.X = ScheduleItemListWidth - 1;
                     endIndex.Y = index - 1;
                     break;
             }
