@@ -106,10 +106,15 @@ namespace ServerCheck.Network
 
                 var async = this._socket.ConnectAsync(e);
                 // ConnectAsync returns false when it finished at once, and then OnConnect is not
-                // raised. This case is only treated as a failure when the socket did not connect.
+                // raised. This case is only treated as a failure when the socket did not connect;
+                // otherwise OnConnect is called here directly.
                 if (async == false && this._socket.Connected == false)
                 {
                     throw new Exception();
+                }
+                else if (async == false)
+                {
+                    this.OnConnect(this._socket, e);
                 }
             }
             catch (SocketException e)
@@ -635,6 +640,12 @@ namespace ServerCheck.Network
         {
             this.sendWait.WaitOne(1000);
 
+            // Until Connect has created a socket, queued packets are kept as they are.
+            if (this._socket == null)
+            {
+                return;
+            }
+
             // Count is checked outside the lock, while only Dequeue and Clear take sendListLock.
             while (this.queSendList.Count > 0)
             {
@@ -694,9 +705,11 @@ namespace ServerCheck.Network
                 this.backupWaiter.WaitOne();
             }
 
+            var socket = this._socket;
+
             try
             {
-                var bytesRecv = this._socket.Receive(this._buf);
+                var bytesRecv = socket.Receive(this._buf);
 
                 // A zero-byte read means the peer closed its side.
                 if (bytesRecv == 0)
@@ -800,6 +813,12 @@ namespace ServerCheck.Network
             catch (Exception e)
             {
                 NiwDebug.WriteLine(String.Format("[{0}:{1}] Exception : {2}", this.Address, this.Port, e));
+
+                // A socket replaced by Connect meanwhile belongs to the new connection.
+                if (socket != this._socket)
+                {
+                    return;
+                }
 
                 this._packet = null;
 
