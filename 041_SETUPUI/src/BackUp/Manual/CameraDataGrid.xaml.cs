@@ -86,7 +86,7 @@ namespace SETUP_UI.BackUp.Manual
 
         /// <summary>
         /// Only a mouse-driven tick is checked; ticks set through binding or the header pass
-        /// through. The guard uses the grid's selected row, which may not be the row being clicked.
+        /// through. The guard uses the row bound to the clicked checkbox.
         /// </summary>
         private void cbSelect_Checked(object sender, RoutedEventArgs e)
         {
@@ -94,7 +94,7 @@ namespace SETUP_UI.BackUp.Manual
 
             if (checkbox.IsMouseOver)
             {
-                var selectedData = cameraDataGrid.SelectedItem as CameraSource;
+                var selectedData = checkbox.DataContext as CameraSource;
 
                 if (selectedData == null || selectedData.CameraUid <= 0)
                 {
