@@ -81,10 +81,10 @@ namespace SETUP_UI.BackUp.Manual
             DateTime end_date   = uc_timeRange.EndDate;
             DateTime end_time   = uc_timeRange.EndTime;
 
-            // This assumes StartTime carries only a time of day, with fewer ticks than one day.
+            // Only the time of day of StartTime is added, so any date it carries is ignored.
             // For example, a date at midnight plus 54,000,000,000 ticks gives 01:30 on that date.
-            DateTime start_total = new DateTime(start_date.Ticks + start_time.Ticks);
-            DateTime end_total   = new DateTime(end_date.Ticks + end_time.Ticks);
+            DateTime start_total = new DateTime(start_date.Ticks + start_time.TimeOfDay.Ticks);
+            DateTime end_total   = new DateTime(end_date.Ticks + end_time.TimeOfDay.Ticks);
 
             // An equal start and end is also rejected, so a valid range is at least one tick long.
             if (start_total.Ticks >= end_total.Ticks)
@@ -128,8 +128,8 @@ namespace SETUP_UI.BackUp.Manual
             DateTime end_date   = uc_timeRange.EndDate;
             DateTime end_time   = uc_timeRange.EndTime;
 
-            DateTime start_total = new DateTime(start_date.Ticks + start_time.Ticks);
-            DateTime end_total   = new DateTime(end_date.Ticks + end_time.Ticks);
+            DateTime start_total = new DateTime(start_date.Ticks + start_time.TimeOfDay.Ticks);
+            DateTime end_total   = new DateTime(end_date.Ticks + end_time.TimeOfDay.Ticks);
 
             if (start_total.Ticks >= end_total.Ticks)
             {
