@@ -42,8 +42,8 @@ namespace SETUP_UI.BackUp.Schedule
 
         /// <summary>
         /// Enter commits the focused box's binding first, because a binding normally updates only
-        /// on lost focus, then submits. This path skips the quote checks in OKButton_Click and
-        /// relies on DoAddBackupSchedule's own name check; the description is not checked here.
+        /// on lost focus, then submits. This path goes through OKButton_Click so the quote checks
+        /// on both fields apply here too.
         /// </summary>
         private void HookKeyDown(object sender, KeyEventArgs e)
         {
@@ -68,7 +68,7 @@ namespace SETUP_UI.BackUp.Schedule
                     }
                 }
 
-                DoAddBackupSchedule();
+                OKButton_Click(sender, null);
             }
         }
 
