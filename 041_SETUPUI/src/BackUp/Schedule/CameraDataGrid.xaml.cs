@@ -129,8 +129,8 @@ namespace SETUP_UI.BackUp.Schedule
 		
 		public uint[] CheckItemUid()
 		{
-			// Throws when the grid has no rows, since the query then enumerates null.
-			var result = from obj in this.cameraDataGrid.ItemsSource as List<CameraSource>
+			// Returns an empty array when the grid has no rows.
+			var result = from obj in (this.cameraDataGrid.ItemsSource as List<CameraSource>) ?? new List<CameraSource>()
 						 where obj.IsSelected == true
 						 select obj.CameraUid;
 			return result.ToArray();
