@@ -93,6 +93,8 @@ namespace SETUP_UI.BackUp.Schedule
                     // Clamp to the last row, e.g. old index 4 with 3 rows left selects index 2.
                     if (preScheduleIndex >= scheduleDataGridSourceCollection.Count)
                         preScheduleIndex = scheduleDataGridSourceCollection.Count - 1;
+                    if (preScheduleIndex < 0)
+                        preScheduleIndex = 0;
 
                     preSelectUid = scheduleDataGridSourceCollection[preScheduleIndex].Scheduleuid;
                     scheduleDataGrid.SelectedIndex = preScheduleIndex;
