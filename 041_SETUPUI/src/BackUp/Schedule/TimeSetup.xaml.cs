@@ -18,8 +18,8 @@ namespace SETUP_UI.BackUp.Schedule
                                         new PropertyMetadata(true, OnIsScheduleEveryDayChanged));
 
         /// <summary>
-        /// Both modes start disabled until SetControlEnable is called. Only this flag and the two
-        /// selection flags have change callbacks that update the dependent pickers.
+        /// Both modes start disabled until SetControlEnable is called. Only the two enable flags and
+        /// the two selection flags have change callbacks that update the dependent pickers.
         /// </summary>
         public static readonly DependencyProperty IsScheduleEveryDayEnableProperty =
             DependencyProperty.Register("IsScheduleEveryDayEnable", typeof(bool), typeof(TimeSetup),
@@ -31,7 +31,7 @@ namespace SETUP_UI.BackUp.Schedule
 
         public static readonly DependencyProperty IsScheduleEveryWeekEnableProperty =
             DependencyProperty.Register("IsScheduleEveryWeekEnable", typeof(bool), typeof(TimeSetup),
-                                        new PropertyMetadata(false));
+                                        new PropertyMetadata(false, OnIsScheduleEveryWeekEnableChanged));
 
         /// <summary>
         /// Every time property defaults to midnight on 2000-01-01, the same base used for the
@@ -652,6 +652,18 @@ namespace SETUP_UI.BackUp.Schedule
         private static void OnIsScheduleEveryWeekChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((TimeSetup) d).OnIsScheduleEveryWeekChanged(e);
+        }
+
+        private static void OnIsScheduleEveryWeekEnableChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var ts = (TimeSetup) d;
+            bool enable = (bool) e.NewValue && ts.IsScheduleEveryWeek;
+            ts.IsScheduleWeekStartTimeEnable = enable;
+            ts.IsScheduleWeekStartTimeRangeEnable = enable;
+            ts.IsScheduleWeekEndTimeRangeEnable = enable;
+            ts.IsScheduleWeekStartDayEnable = enable;
+            ts.IsScheduleWeekStartDayRangeEnable = enable;
+            ts.IsScheduleWeekEndDayRangeEnable = enable;
         }
     }
 }
