@@ -113,11 +113,11 @@ namespace SETUP_UI.Common
                 // added the same way.
                 nRet = LocalTime_t + timezone_info.bias * 60;
 
-                DateTime daylight = Converter.DaylightSavaingTimeStartDateTime(timezone_info.daylight_month, timezone_info.daylight_dayOfweek, timezone_info.daylight_day, timezone_info.daylight_hour);
-                DateTime standard = Converter.DaylightSavaingTimeEndDateTime(timezone_info.standard_month, timezone_info.standard_dayOfweek, timezone_info.standard_day, timezone_info.standard_hour);
+                DateTime daylight = Converter.DaylightSavaingTimeStartDateTime(Time_tToYear(nRet), timezone_info.daylight_month, timezone_info.daylight_dayOfweek, timezone_info.daylight_day, timezone_info.daylight_hour);
+                DateTime standard = Converter.DaylightSavaingTimeEndDateTime(Time_tToYear(nRet), timezone_info.standard_month, timezone_info.standard_dayOfweek, timezone_info.standard_day, timezone_info.standard_hour);
                
-                // The daylight window is compared against the converted value and rebuilt for the
-                // current year, so times in other years are judged by this year's dates. Both
+                // The daylight window is compared against the converted value and built for the
+                // year of that value. Both
                 // month and day must be positive for daylight saving to apply.
                 if (timezone_info.daylight_month > 0 && timezone_info.daylight_day > 0 && nRet >= Convert.ToInt64(Converter.DateTimeToTime_t(daylight)) && nRet < Convert.ToInt64(Converter.DateTimeToTime_t(standard)))
                 {
@@ -134,8 +134,8 @@ namespace SETUP_UI.Common
             long nRet = 0;
             nRet = UtcTime_t - timezone_info.bias * 60;
 
-            DateTime daylight = Converter.DaylightSavaingTimeStartDateTime(timezone_info.daylight_month, timezone_info.daylight_dayOfweek, timezone_info.daylight_day, timezone_info.daylight_hour);
-            DateTime standard = Converter.DaylightSavaingTimeEndDateTime(timezone_info.standard_month, timezone_info.standard_dayOfweek, timezone_info.standard_day, timezone_info.standard_hour);
+            DateTime daylight = Converter.DaylightSavaingTimeStartDateTime(Time_tToYear(nRet), timezone_info.daylight_month, timezone_info.daylight_dayOfweek, timezone_info.daylight_day, timezone_info.daylight_hour);
+            DateTime standard = Converter.DaylightSavaingTimeEndDateTime(Time_tToYear(nRet), timezone_info.standard_month, timezone_info.standard_dayOfweek, timezone_info.standard_day, timezone_info.standard_hour);
             
             // Same window test as the local-to-universal direction, but the offsets are
             // subtracted.
@@ -151,6 +151,11 @@ namespace SETUP_UI.Common
         /// </summary>  
         public static DateTime DaylightSavaingTimeStartDateTime(Int32 daylightmonth, Int32 daylightdayOfweek, Int32 daylightday, Int32 daylighthour)
         {
+            return DaylightSavaingTimeStartDateTime(DateTime.Now.Year, daylightmonth, daylightdayOfweek, daylightday, daylighthour);
+        }
+
+        private static DateTime DaylightSavaingTimeStartDateTime(Int32 year, Int32 daylightmonth, Int32 daylightdayOfweek, Int32 daylightday, Int32 daylighthour)
+        {
             // Both month and day must be non-positive to skip; the returned minimum date means no
             // daylight-saving start.
             if (daylightmonth <= 0 && daylightday <= 0)
@@ -159,7 +164,7 @@ namespace SETUP_UI.Common
             }
 
 
-            Int32 nTimeT = GetTimeFomWeekly(DateTime.Now.Year, daylightmonth, daylightdayOfweek, daylightday, daylighthour);
+            Int32 nTimeT = GetTimeFomWeekly(year, daylightmonth, daylightdayOfweek, daylightday, daylighthour);
             var dt = Converter.Time_tToDateTime((uint)nTimeT);
             return dt;
 
@@ -169,16 +174,26 @@ namespace SETUP_UI.Common
         /// </summary>  
         public static DateTime DaylightSavaingTimeEndDateTime(Int32 standardmonth, Int32 standarddayOfweek, Int32 standardday, Int32 standardhour)
         {
+            return DaylightSavaingTimeEndDateTime(DateTime.Now.Year, standardmonth, standarddayOfweek, standardday, standardhour);
+        }
+
+        private static DateTime DaylightSavaingTimeEndDateTime(Int32 year, Int32 standardmonth, Int32 standarddayOfweek, Int32 standardday, Int32 standardhour)
+        {
             if (standardmonth <= 0 && standardday <= 0)
             {
                 return new DateTime(1, 1, 1, 0, 0, 0);
             }
 
-            Int32 nTimeT = GetTimeFomWeekly(DateTime.Now.Year, standardmonth, standarddayOfweek, standardday, standardhour);
+            Int32 nTimeT = GetTimeFomWeekly(year, standardmonth, standarddayOfweek, standardday, standardhour);
             var dt = Converter.Time_tToDateTime((uint)nTimeT);
             // The end moment is moved one hour earlier before use.
             dt = dt.AddHours(-1);
             return dt;
+        }
+
+        private static Int32 Time_tToYear(long time_t)
+        {
+            return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(time_t).Year;
         }
 
         private static Int32 GetTimeFomWeekly(Int32 Year, Int32 Mon, Int32 Week, Int32 WDay, Int32 Hour)
