@@ -23,8 +23,10 @@ namespace SETUP_UI.Common
         {
             double i;
 
-            // Each input is parsed on its own. Anything Double.TryParse rejects is dropped.
-            if (Double.TryParse(e.Text, out i))
+            // The text as it would read after this input is parsed. Anything Double.TryParse rejects is dropped,
+            // except a lone sign or decimal point that starts a number.
+            string candidate = this.Text.Substring(0, this.SelectionStart) + e.Text + this.Text.Substring(this.SelectionStart + this.SelectionLength);
+            if (Double.TryParse(candidate, out i) || candidate == "-" || candidate == "." || candidate == "-.")
             {
                 base.OnTextInput(e);
             }
