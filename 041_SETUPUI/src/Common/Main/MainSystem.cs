@@ -3198,8 +3198,8 @@ namespace SETUP_UI.Common.Main
             new_codecInfo.codec_type = video_info.sCodecInfo.codec_type;
             new_codecInfo.compression_count = video_info.sCodecInfo.compression_count;
             new_codecInfo.compression_value = video_info.sCodecInfo.compression_value;
-            // resolution_info_value is used here directly as an index into resolutionList.
-            int index = video_info.sCodecInfo.resolution_info_value;
+            // resolution_info_value is 1-based, so one is subtracted to index resolutionList.
+            int index = video_info.sCodecInfo.resolution_info_value - 1;
             VNP_RESOLUTION_INFO maxframe = video_info.sCodecInfo.resolutionList[index];
             new_codecInfo.frame_rate_count = (byte)maxframe.framerate_max;
 
