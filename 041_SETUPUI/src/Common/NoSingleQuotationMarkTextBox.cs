@@ -41,7 +41,7 @@ namespace SETUP_UI.Common
                 {
                     // Ctrl pressed on its own has to pass through, or pressing it would raise the
                     // error window.
-                    case Key.Ctrl: // Ctrl
+                    case Key.LeftCtrl: case Key.RightCtrl: // Ctrl
                     case Key.C:	// Ctrl+C
                     case Key.X: // Ctrl+X
                         base.OnKeyDown(e);
