@@ -41,6 +41,7 @@ namespace SETUP_UI.EventSetup
             if (main.DataManObj == null) return;
 
             VNP_EVENT_SOUND data = ObjectByteArrayConverter.Find(main.DataManObj.GetAllObjects(2), item => item.type == 52) as VNP_EVENT_SOUND;
+            if (data == null) return;
 
             data.device_event_sound = deviceEventName;
             data.record_event_sound = recordEventName;
