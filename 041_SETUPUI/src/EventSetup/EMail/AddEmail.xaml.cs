@@ -74,8 +74,8 @@ namespace SETUP_UI.EventSetup.EMail
                         be.UpdateSource();
                     }
                 }
-                // The single-quote checks in btn_ADD_Click are not applied on this path.
-                DoAddEmail();
+                // The single-quote checks in btn_ADD_Click are applied on this path as well.
+                btn_ADD_Click(sender, e);
             }
         }
 
