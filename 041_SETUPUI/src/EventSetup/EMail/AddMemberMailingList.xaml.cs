@@ -367,7 +367,7 @@ namespace SETUP_UI.EventSetup.EMail
 
         private bool EmailCheck(string email)
         {
-            string strReg = @"^[-a-zA-Z0-9][-.a-zA-Z0-9]*@[-.a-zA-Z0-9]+(\.[-.a-zA-Z0-9]+)*\.
+            string strReg = @"^[-a-zA-Z0-9_+][-.a-zA-Z0-9_+]*@[-.a-zA-Z0-9]+(\.[-.a-zA-Z0-9]+)*\.
     (com|co.kr|edu|info|gov|int|mil|net|org|biz|name|museum|coop|aero|pro|tv|[-a-zA-Z0-9][-.a-zA-Z0-9]*|[a-zA-Z]{2})$";
             // IgnorePatternWhitespace is what lets the pattern continue on a second line. The line
             // break and leading spaces inside the verbatim string are ignored when matching.
@@ -411,6 +411,7 @@ namespace SETUP_UI.EventSetup.EMail
                     int i = 1;                 
                     foreach (String em in EmailAddressData.MailToAddressCollection)
                     {
+                        b1 = em;
                         // Each stored address is matched against user records by exact address
                         // text, and the first match ends the search.
                         foreach (var users in Users)
@@ -444,8 +445,8 @@ namespace SETUP_UI.EventSetup.EMail
                             VNP_USER userdata = ObjectByteArrayConverter.Find<VNP_BASE_UNIT>(search,
                                 group => { return (group.type == 34) && (group.uid == user.parent_l_uid); }) as VNP_USER;
 
-                            emailsource.Groupname = ObjectByteArrayConverter.ByteArrayToString(userdata.name);
-                            emailsource.GroupUid = userdata.uid;
+                            emailsource.Groupname = userdata != null ? ObjectByteArrayConverter.ByteArrayToString(userdata.name) : "-";
+                            emailsource.GroupUid = userdata != null ? userdata.uid : 0;
                             emailsource.UserName = ObjectByteArrayConverter.ByteArrayToString(user.name);
                             emailsource.EmailAddr = b1;
                             emaillist.Add(emailsource);
@@ -476,6 +477,7 @@ namespace SETUP_UI.EventSetup.EMail
 
                     foreach (String em in EmailAddressData.MailCcAddressCollection)
                     {
+                        b1 = em;
                         foreach (var users in Users)
                         {
                             VNP_USER a = users as VNP_USER;
@@ -504,8 +506,8 @@ namespace SETUP_UI.EventSetup.EMail
                             VNP_USER userdata = ObjectByteArrayConverter.Find<VNP_BASE_UNIT>(search,
                                 group => { return (group.type == 34) && (group.uid == user.parent_l_uid); }) as VNP_USER;
 
-                            emailsource.Groupname = ObjectByteArrayConverter.ByteArrayToString(userdata.name);
-                            emailsource.GroupUid = userdata.uid;
+                            emailsource.Groupname = userdata != null ? ObjectByteArrayConverter.ByteArrayToString(userdata.name) : "-";
+                            emailsource.GroupUid = userdata != null ? userdata.uid : 0;
                             emailsource.UserName = ObjectByteArrayConverter.ByteArrayToString(user.name);
                             emailsource.EmailAddr = b1;
                             emaillist.Add(emailsource);
@@ -578,7 +580,7 @@ namespace SETUP_UI.EventSetup.EMail
                         // Duplicates are detected by exact, case-sensitive address text against
                         // the rows already in the grid.
                         var checksamedata = emailData.Where(i => i.EmailAddr == user.UserEmail).SingleOrDefault();
-                        if (checksamedata == null)
+                        if (checksamedata == null && !userSource.Any(u => selectUserUids.Contains(u.UserUid) && u.UserEmail == user.UserEmail))
                         {
                                 // The limit counts rows already in the grid plus those collected
                                 // in this pass. For example, with 30 rows two picks are taken, and
@@ -645,7 +647,7 @@ namespace SETUP_UI.EventSetup.EMail
                     if (user.IsNoEmail)
                     {
                         var checksamedata = emailData.Where(i => i.EmailAddr == user.UserEmail).SingleOrDefault();
-                        if (checksamedata == null)
+                        if (checksamedata == null && !userSource.Any(u => selectUserUids.Contains(u.UserUid) && u.UserEmail == user.UserEmail))
                         {
                             
                                 // Same limit rule as Add Selected: grid rows plus those collected
