@@ -242,7 +242,9 @@ namespace SETUP_UI.EventSetup.EMail
                             UI_ALARM_IN ui_alarmin = ui_camera.Children[kk] as UI_ALARM_IN;
                             for (int kkk = 0; kkk < datasAlarm.Count; kkk++)
                             {
-                                if (ui_alarmin.ObjectData.uid == datasAlarm[kkk].uid)
+                                VNP_EMAIL_CAMERA_ALARM alarmLink = datasAlarm[kkk] as VNP_EMAIL_CAMERA_ALARM;
+                                if (ui_alarmin.ObjectData.uid == datasAlarm[kkk].uid
+                                    && alarmLink != null && alarmLink.email_uid == _selectedUid)
                                 {
                                     // Stored alarm-input links mark a row as used only while the
                                     // camera record still counts at least one alarm input.
