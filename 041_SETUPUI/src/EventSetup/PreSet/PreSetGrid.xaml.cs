@@ -140,6 +140,10 @@ namespace SETUP_UI.EventSetup.PreSet
         /// </summary>
         public void ChangeEventPreset()
         {
+            if (mainSystem.DataManObj == null)
+            {
+                return;
+            }
             List<VNP_BASE_UNIT> alarms = new List<VNP_BASE_UNIT>();
             alarms = mainSystem.DataManObj.GetAllObjects(2).FindAll(item => item.type == 5);
             ObservableCollection<PresetSource> presetSource = dg_Preset.ItemsSource as ObservableCollection<PresetSource>;
