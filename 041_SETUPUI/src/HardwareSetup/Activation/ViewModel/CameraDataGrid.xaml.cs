@@ -214,10 +214,11 @@ namespace SETUP_UI.HardwareSetup.Activation.ViewModel
             
             if (mode == (int)ActivationEnum.CAMERA_SELECT_UP)
             {
-                // SelectedItems is in selection order, not grid order, so the first and last
-                // entries bound the moved range only when rows were picked top to bottom.
-                int selectedFirstIndex = items.IndexOf(this.cameradataGrid.SelectedItems[0] as CameraDataSource);
-                int selectedSecondIndex = items.IndexOf(this.cameradataGrid.SelectedItems[this.cameradataGrid.SelectedItems.Count - 1] as CameraDataSource);
+                // SelectedItems is in selection order, not grid order, so the selected indices
+                // are sorted to find the moved range.
+                List<int> selectedIndexList = this.cameradataGrid.SelectedItems.Cast<CameraDataSource>().Select(obj => items.IndexOf(obj)).OrderBy(index => index).ToList();
+                int selectedFirstIndex = selectedIndexList[0];
+                int selectedSecondIndex = selectedIndexList[selectedIndexList.Count - 1];
                 // The first row cannot move up.
                 if (selectedFirstIndex == 0)
                 {
@@ -229,6 +230,12 @@ namespace SETUP_UI.HardwareSetup.Activation.ViewModel
                 // swaps with row 1, then row 4 with row 3, row 5 with row 4.
                 for (int i = selectedFirstIndex; i <= selectedSecondIndex; i++)
                 {
+                    // Unselected rows inside the range stay in place.
+                    if (!selectedIndexList.Contains(i))
+                    {
+                        continue;
+                    }
+
                     int divideIndex = i - 1;
 
                     CameraDataSource sourceTop = items[divideIndex] as CameraDataSource;
@@ -286,14 +293,18 @@ namespace SETUP_UI.HardwareSetup.Activation.ViewModel
                     this.cameradataGrid.SelectedItems.Add(items[item]);
                 }
 
-                // Assumes at least one row was reselected; if every selected row was blocked,
-                // SelectedItems is empty here.
-                this.cameradataGrid.ScrollIntoView(this.cameradataGrid.SelectedItems[0], this.cameradataGrid.Columns[0]);
+                // Scrolls only when at least one row was reselected; if every selected row was
+                // blocked, SelectedItems is empty here.
+                if (this.cameradataGrid.SelectedItems.Count > 0)
+                {
+                    this.cameradataGrid.ScrollIntoView(this.cameradataGrid.SelectedItems[0], this.cameradataGrid.Columns[0]);
+                }
             }
             else if (mode == (int)ActivationEnum.CAMERA_SELECT_DOWN)
             {
-                int selectedFirstIndex = items.IndexOf(this.cameradataGrid.SelectedItems[0] as CameraDataSource);
-                int selectedSecondIndex = items.IndexOf(this.cameradataGrid.SelectedItems[ this.cameradataGrid.SelectedItems.Count - 1] as CameraDataSource);
+                List<int> selectedIndexList = this.cameradataGrid.SelectedItems.Cast<CameraDataSource>().Select(obj => items.IndexOf(obj)).OrderBy(index => index).ToList();
+                int selectedFirstIndex = selectedIndexList[0];
+                int selectedSecondIndex = selectedIndexList[selectedIndexList.Count - 1];
                 // The last row cannot move down.
                 if (selectedSecondIndex == items.Count - 1)
                 {
@@ -354,7 +365,10 @@ namespace SETUP_UI.HardwareSetup.Activation.ViewModel
                     this.cameradataGrid.SelectedItems.Add(items[item]);
                 }
 
-                this.cameradataGrid.ScrollIntoView(this.cameradataGrid.SelectedItems[this.cameradataGrid.SelectedItems.Count - 1], this.cameradataGrid.Columns[0]);
+                if (this.cameradataGrid.SelectedItems.Count > 0)
+                {
+                    this.cameradataGrid.ScrollIntoView(this.cameradataGrid.SelectedItems[this.cameradataGrid.SelectedItems.Count - 1], this.cameradataGrid.Columns[0]);
+                }
             }
         }
        
