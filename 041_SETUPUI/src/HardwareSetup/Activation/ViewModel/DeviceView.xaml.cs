@@ -329,7 +329,7 @@ namespace SETUP_UI.HardwareSetup.Activation.ViewModel
             if (arr != null)
             {
                 TreeItem item = arr.Where(c => c is TreeItem).OfType<TreeItem>().FirstOrDefault();
-                TreeViewItem listittem = arr.Where(v => v is TreeViewItem).OfType<TreeViewItem>().FirstOrDefault();
+                ListBoxItem listittem = arr.Where(v => v is ListBoxItem).OfType<ListBoxItem>().FirstOrDefault();
 
                 // Both elements must be found; Tag must be non-null or ToString throws.
                 if (item != null && listittem != null)
