@@ -169,6 +169,8 @@ namespace SETUP_UI.HardwareSetup.Register.ViewModel
                     // The handlers are already attached, so setting the model may refresh the grid
                     // once through the handler. The explicit assignment and refresh below do not
                     // rely on that.
+                    cbb_VenderName.SelectedValue = dev.vendor_name;
+                    SelectVendorname = dev.vendor_name;
                     cbb_ModelName.SelectedValue = dev.displayName;
                     SelectModelname = dev.displayName;
                     VendorModelNameCheckDataList();
@@ -511,11 +513,11 @@ namespace SETUP_UI.HardwareSetup.Register.ViewModel
 
         void VendorModelNameCheckDataList()
         {
-            if (SelectVendorname == null)
+            if (SelectVendorname == null && cbb_VenderName.Items.Count > 0)
             {
                 SelectVendorname = cbb_VenderName.Items[0].ToString();
             }
-            if (SelectModelname == null)
+            if (SelectModelname == null && cbb_ModelName.Items.Count > 0)
             {
                 SelectModelname = cbb_ModelName.Items[0].ToString();
             }
