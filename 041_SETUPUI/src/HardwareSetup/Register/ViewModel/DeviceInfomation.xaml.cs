@@ -325,7 +325,7 @@ namespace SETUP_UI.HardwareSetup.Register.ViewModel
             // model supports.
             VNP_VENDOR _vendor = ObjectByteArrayConverter.Find<VNP_BASE_UNIT>(mainSystem.ObjectList,
                obj => obj.type == 59 && ObjectByteArrayConverter.ByteArrayToString((obj as VNP_VENDOR).device_name) == ObjectByteArrayConverter.ByteArrayToString(_device.model_name)) as VNP_VENDOR;
-            string _modelString = ObjectByteArrayConverter.ByteArrayToString(_vendor.address_type);
+            string _modelString = _vendor != null ? ObjectByteArrayConverter.ByteArrayToString(_vendor.address_type) : "";
 
             // These two visibilities are bound to the DDNS items of the address-type combo, so a
             // service is offered only when the model's address_type text names it. Both default to
@@ -383,12 +383,12 @@ namespace SETUP_UI.HardwareSetup.Register.ViewModel
                     break;
 
                 // Stored types 3 and 5 are both read by the model's DDNS support, not by the
-                // stored number. When both services are listed the Quavilor index (2) wins; when
-                // neither is, the address type is not changed.
+                // stored number. When both services are listed the stored number picks the index;
+                // when neither is, the address type is not changed.
                 case 3:
                 case 5:
                     {
-                        if (IsQuavilorDdns == Visibility.Visible)
+                        if (IsQuavilorDdns == Visibility.Visible && (_device.addr_type == 3 || IsiPoLlisDdns != Visibility.Visible))
                         {
                             DeviceAddressType = 2; // samusung ddns
                         }
@@ -903,7 +903,7 @@ namespace SETUP_UI.HardwareSetup.Register.ViewModel
             List<VNP_BASE_UNIT> Data = mainSystem.VendorList;
             if (Data != null && Data.Count > 0 && ModelName != null)
             {
-                VNP_VENDOR _vendor = Data.First<VNP_BASE_UNIT>(obj =>
+                VNP_VENDOR _vendor = Data.FirstOrDefault<VNP_BASE_UNIT>(obj =>
                     ObjectByteArrayConverter.ByteArrayToString((obj as VNP_VENDOR).device_name).Equals(ModelName)) as VNP_VENDOR;
 
                 if (_vendor != null)
