@@ -206,14 +206,14 @@ namespace SETUP_UI.HardwareSetup.Register.ViewModel
                     }
                     else
                     {
-                        // A camera match points TreeControl at its device, so removing a deleted
-                        // camera also removes the whole device node with its other cameras.
+                        // A camera match points TreeControl at the camera node itself, so removing
+                        // a deleted camera leaves its device node and other cameras in place.
                         foreach (TreeViewItem item2 in item1.Items)
                         {
                             if ((item2.Header as TreeItem).ObjectUid == uid)
                             {
                                 TreePcontrol = item2;
-                                TreeControl = item1;
+                                TreeControl = item2;
                                 break;
                             }
                         }
@@ -283,7 +283,7 @@ namespace SETUP_UI.HardwareSetup.Register.ViewModel
                 if(deviceList.Count >0)
                     if (!deviceList.Any((obj => obj.Object_uid == preSelectedItemUid)))
                     {
-                        if (!cameraList.Any((obj => obj.Object_uid == preSelectedItemUid)))
+                        if (cameraList == null || !cameraList.Any((obj => obj.Object_uid == preSelectedItemUid)))
                         {
                             preSelectedItemUid = deviceList.Last().Object_uid;
                         }
