@@ -319,7 +319,7 @@ namespace SETUP_UI.HardwareSetup.Register.ViewModel
         #region Enter Key > Command
        
         /// <summary>
-        /// Enter works like the Register button, but without btn_Register_Click's quote checks on
+        /// Enter works like the Register button, including btn_Register_Click's quote checks on
         /// ID and URL.
         /// </summary>
         void HookKeyDown(object sender, KeyEventArgs e)
@@ -348,7 +348,7 @@ namespace SETUP_UI.HardwareSetup.Register.ViewModel
                         expression.UpdateSource();
                     } 
                 }
-                SetManulDeviceValue();
+                btn_Register_Click(sender, null);
               
             }
         }
