@@ -440,6 +440,7 @@ namespace SETUP_UI.HardwareSetup.Video
                     {
                         userConf.Foreground = new SolidColorBrush(Colors.Gray);
                         sourceInfo.IsEnabled = false;
+                        userConf.IsEnabled = false;
                     }
 
                     // datagrid_Resolution
