@@ -592,6 +592,8 @@ namespace SETUP_UI.MediaManager
                 m_videocodectype = videocodec;
                 m_audiocodectype = audiocodec;
                 m_bIsFirstFrame = true;
+                m_nWidth = 0;
+                m_nHeight = 0;
 
                 m_FrameTime = 0;
                 m_AviInfo.avi_fp = fs;
@@ -645,16 +647,15 @@ namespace SETUP_UI.MediaManager
             // Both values below are computed in integer arithmetic. For example, play_time 10000
             // over 300 frames gives 33333 µs per frame.
             m_AviInfo.avih.dwMicroSecPerFrame = (UInt32)((m_AviInfo.play_time * 1000 / m_AviInfo.v_frame_count));
-            // video_sh.dwScale is whole seconds of play time and dwRate is the frame count, so
-            // rate divided by scale is frames per second. A play time under 1000 gives a scale of
-            // 0, and then the division in dwMaxBytesPerSec fails.
-            m_AviInfo.video_sh.dwScale = (UInt32)(m_AviInfo.play_time / 1000);
-            m_AviInfo.txt_sh.dwScale = (UInt32)(m_AviInfo.play_time / 1000);	// text stream header 수정
+            // video_sh.dwScale is the play time in milliseconds and dwRate is the frame count
+            // times 1000, so rate divided by scale is frames per second.
+            m_AviInfo.video_sh.dwScale = (UInt32)(m_AviInfo.play_time);
+            m_AviInfo.txt_sh.dwScale = (UInt32)(m_AviInfo.play_time);	// text stream header 수정
             if (m_AviInfo.a_frame_count > 0) m_AviInfo.audio_sh.dwScale = 1;
             m_AviInfo.avih.dwTotalFrames = m_AviInfo.v_frame_count;
-            m_AviInfo.video_sh.dwRate = m_AviInfo.v_frame_count;
+            m_AviInfo.video_sh.dwRate = m_AviInfo.v_frame_count * 1000;
 
-            m_AviInfo.txt_sh.dwRate = m_AviInfo.t_frame_count;	// text stream header 수정
+            m_AviInfo.txt_sh.dwRate = m_AviInfo.t_frame_count * 1000;	// text stream header 수정
 
             m_AviInfo.audio_sh.dwRate = 8000;	// audio stream header 수정
             m_AviInfo.video_sh.dwLength = m_AviInfo.v_frame_count;
@@ -663,14 +664,16 @@ namespace SETUP_UI.MediaManager
             // frames over 10 s gives 307200 × 30.
             m_AviInfo.avih.dwMaxBytesPerSec = m_AviInfo.avih.dwWidth * m_AviInfo.avih.dwHeight * (m_AviInfo.video_sh.dwRate / m_AviInfo.video_sh.dwScale);	// avi header 수정
 
+            if (m_AviInfo.a_frame_count == 0) m_AviInfo.avih.dwStreams = 2;
+
             target_fp.Position = 0;
 
             WriteAviMainHeader();
             WriteVideoStream();
             WriteTextStream(); 	// text stream header 수정
 
-            // The audio strl is written only when at least one audio chunk exists. Otherwise the
-            // file has fewer stream lists than the dwStreams value of 3 set in InitAviMainHeader.
+            // The audio strl is written only when at least one audio chunk exists. Otherwise
+            // dwStreams is lowered from 3 to 2 before the main header is written.
             float audio_time = m_AviInfo.a_frame_count * 80;
 
             if (audio_time != 0)
@@ -685,6 +688,7 @@ namespace SETUP_UI.MediaManager
 
         public void CloseAviFile(AVISAVE_CLOSE closer)
         {
+            lock (_writeLock)
             try
             {
                 // This makes closing idempotent: the second and later calls, including nested
