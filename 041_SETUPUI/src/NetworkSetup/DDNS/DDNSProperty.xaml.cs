@@ -307,9 +307,9 @@ namespace SETUP_UI.NetworkSetup.DDNS
             #endregion 공통
 
             #region DalbeRex Cloud
-            // This tests the raw stored type, not the combo index. A type of 0 takes the host name
+            // This tests the raw stored type, not the combo index. A type of 1 takes the host name
             // built from the MAC address; any other type takes the host name stored on the device.
-            if (info.ddns_type == 0)
+            if (info.ddns_type == 1)
             {
                 // The host name is "z" followed by the six MAC parts in lower case with no
                 // separators. MAC "00:1A:2B:3C:4D:5E" gives "z001a2b3c4d5e.ddns-service.example".
