@@ -167,9 +167,6 @@ namespace SETUP_UI.NetworkSetup.Network
                 return;
             }
 
-            //	HTTP Client GatherInfoDevic Port Save
-            IsolatedStorageSettings.SiteSettings["systemport"] = (new_networkinfo.master_control_port);
-
             // - HTTP,RTSP Port Check
             bool use_same_port = false;
             // Each port is checked against all ports added before it, then added itself, so any
@@ -398,6 +395,8 @@ namespace SETUP_UI.NetworkSetup.Network
                         {
                             if (e.IsResult)
                             {
+                                //	HTTP Client GatherInfoDevic Port Save
+                                IsolatedStorageSettings.SiteSettings["systemport"] = (new_networkinfo.master_control_port);
                                 //Change Network Structure value
                                 main.ChangeNetworkInfo(new_networkinfo);
                                 // The new settings are handed to main before the browser window is
@@ -412,6 +411,8 @@ namespace SETUP_UI.NetworkSetup.Network
                 }
                 else
                 {
+                    //	HTTP Client GatherInfoDevic Port Save
+                    IsolatedStorageSettings.SiteSettings["systemport"] = (new_networkinfo.master_control_port);
                     //Change Network Structure value
                     main.ChangeNetworkInfo(new_networkinfo);
                 }
