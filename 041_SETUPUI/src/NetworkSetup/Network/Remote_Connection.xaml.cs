@@ -140,8 +140,13 @@ namespace SETUP_UI.NetworkSetup.Network
             if (tb.Text == "")
                 return;
             // Empty text is returned early because the conversion would fail on it. Any other
-            // non-numeric text makes the conversion throw.
-            int value = Convert.ToInt32(tb.Text);
+            // text that does not parse as a number clears the box.
+            int value;
+            if (!int.TryParse(tb.Text, out value))
+            {
+                tb.Text = "";
+                return;
+            }
             //255 보다 크면 255 로 바꿔줌
             if (value > 255)
             {
