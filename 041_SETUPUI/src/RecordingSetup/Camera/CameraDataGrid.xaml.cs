@@ -252,8 +252,9 @@ namespace SETUP_UI.RecordingSetup.Camera
       UI_CAMERA ui_camera = this.dgRecCamera.SelectedItem as UI_CAMERA;
 
       // Tag names the property this editor combo writes, since all editing columns share this
-      // handler; closing with no selection makes SelectedIndex -1, which the casts turn into 255
-      // or 65535.
+      // handler; closing with no selection leaves SelectedIndex at -1, and then no property is
+      // written.
+      if (cb.SelectedIndex >= 0)
       switch ((string)cb.Tag)
       {
         case "Normal_rec_frame_type":
