@@ -321,9 +321,11 @@ namespace SETUP_UI.RecordingSetup.GaldaNor
                     {
                         ui_update_camera.CurrentDisk = (int)listdisk_drive_id;
                         item.Insert(ui_update_camera);
-                        // Assumes ContainerFromItem finds a container for the freshly inserted
-                        // item.
-                        TreeViewWorkarounds.ContainerFromItem(treeDriveList, ui_update_camera).Foreground = new SolidColorBrush(Colors.Black);
+                        // The freshly inserted item may not have a container yet, for example
+                        // under a collapsed drive.
+                        var insertedContainer = TreeViewWorkarounds.ContainerFromItem(treeDriveList, ui_update_camera);
+                        if (insertedContainer != null)
+                            insertedContainer.Foreground = new SolidColorBrush(Colors.Black);
                     }
                 }
             }
@@ -515,7 +517,8 @@ namespace SETUP_UI.RecordingSetup.GaldaNor
                                 return;
                             }
                         }
-                        isselected = TreeViewWorkarounds.ContainerFromItem(treeDriveList, m_obDiskInfo[i].Children[j]).IsSelected;
+                        var childContainer = TreeViewWorkarounds.ContainerFromItem(treeDriveList, m_obDiskInfo[i].Children[j]);
+                        isselected = childContainer != null && childContainer.IsSelected;
                         if (isselected)
                             is_start_search = true;
                     }
