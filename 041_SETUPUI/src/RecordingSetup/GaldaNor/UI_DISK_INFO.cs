@@ -247,13 +247,17 @@ namespace SETUP_UI.RecordingSetup.GaldaNor
         }
 
         /// <summary>
-        /// HDDWrite, ObjNameRec and HDDSpace are not raised here, so bindings to them do not
+        /// HDDWrite, ObjNameRec, TextColor and HDDSpace are raised here too, so bindings to them
         /// refresh on SetData.
         /// </summary>
         public void NotifyPropertyChange()
         {
             NotifyPropertyChanged("ObjImage");
             NotifyPropertyChanged("ObjName");
+            NotifyPropertyChanged("HDDWrite");
+            NotifyPropertyChanged("ObjNameRec");
+            NotifyPropertyChanged("TextColor");
+            NotifyPropertyChanged("HDDSpace");
             NotifyPropertyChanged("HDDFreespace");
             NotifyPropertyChanged("HDDUsedspace");
             NotifyPropertyChanged("HDDTotalspace");
