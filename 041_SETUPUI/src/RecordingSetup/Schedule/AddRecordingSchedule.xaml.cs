@@ -116,8 +116,8 @@ namespace SETUP_UI.RecordingSetup.Schedule
         /// <param name="e"></param>
         private void AddRecordingSchedule_KeyDown(object sender, KeyEventArgs e)
         {
-            // Enter submits from any focused control. This path skips the single-quote check done
-            // by the Add button.
+            // Enter submits from any focused control. This path goes through the same single-quote
+            // check as the Add button.
             if (e.Key == Key.Enter) // Enter
             {
                 // Push the focused box's typed text into any binding before submitting, since
@@ -141,7 +141,7 @@ namespace SETUP_UI.RecordingSetup.Schedule
                     }
                 }
 
-                AddSchedule();
+                btnAdd_Click(btnAdd, null);
             }
         }
 
@@ -237,10 +237,8 @@ namespace SETUP_UI.RecordingSetup.Schedule
             }
             else
             {
-                // The dialog is closed here right after the request is sent, without waiting for
-                // the recorder response.
+                // The dialog stays open until the recorder response closes it in main_UIEvent.
                 AddSchedule();
-                DialogResult = true;
             }
         }
 
