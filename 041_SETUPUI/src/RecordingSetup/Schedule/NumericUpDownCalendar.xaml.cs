@@ -46,6 +46,8 @@ namespace SETUP_UI.RecordingSetup.Schedule
                 {
                     year = (int)nudYear.Maximum;
                 }
+                nudYear.Value = year;
+                nudMonth.Value = month;
             }
             if (month < 1)
             {
@@ -55,6 +57,8 @@ namespace SETUP_UI.RecordingSetup.Schedule
                 {
                     year = (int)nudYear.Minimum;
                 }
+                nudYear.Value = year;
+                nudMonth.Value = month;
             }
 
             if (month >= 1 && month <= 12 && year >= 1980 && year <= 2037)
