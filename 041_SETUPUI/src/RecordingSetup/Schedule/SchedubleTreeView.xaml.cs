@@ -407,7 +407,7 @@ namespace SETUP_UI.RecordingSetup.Schedule
                     {
                         if (temp_cam.schedule_uid == update_camera.schedule_uid)
                         {
-                            item = camerainfo;
+                            schedule.Children[schedule.Children.IndexOf(item)] = camerainfo;
                         }
                         else
                         {
