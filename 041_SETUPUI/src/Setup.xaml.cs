@@ -205,6 +205,11 @@ namespace SETUP_UI
         /// </summary>
         public void Open()
         {
+            mainSystem.UIEvent -= new MainSystem.UIEventSink(this.main_UIEvent);
+            mainSystem.UIEvent += new MainSystem.UIEventSink(this.main_UIEvent);
+            MultilingualOperation.LanguageChanged -= new EventHandler(MultilingualOperation_LanguageChanged);
+            MultilingualOperation.LanguageChanged += new EventHandler(MultilingualOperation_LanguageChanged);
+
             if(frame != null)
             {
                 ISubPage subPage = frame.Content as ISubPage;
@@ -232,6 +237,9 @@ namespace SETUP_UI
             mainSystem.RequestMediaClose(1);
             mainSystem.RetSetupAuth();
             mainSystem.UnregisterDataMan();
+
+            mainSystem.UIEvent -= new MainSystem.UIEventSink(this.main_UIEvent);
+            MultilingualOperation.LanguageChanged -= new EventHandler(MultilingualOperation_LanguageChanged);
         }
 
         private void NaviPage(int nMainPage = -1, string strSubPage = "")
@@ -476,7 +484,9 @@ namespace SETUP_UI
         {
             // Subscriptions are made on every Loaded event. The page also passes device events to
             // MainSystem through dm_Event and dm_Response.
+            mainSystem.UIEvent -= new MainSystem.UIEventSink(this.main_UIEvent);
             mainSystem.UIEvent += new MainSystem.UIEventSink(this.main_UIEvent);
+            MultilingualOperation.LanguageChanged -= new EventHandler(MultilingualOperation_LanguageChanged);
             MultilingualOperation.LanguageChanged += new EventHandler(MultilingualOperation_LanguageChanged);
 
             // Main Tab style binding
