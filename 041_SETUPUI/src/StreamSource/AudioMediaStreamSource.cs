@@ -160,7 +160,7 @@ namespace SETUP_UI.StreamSource
                     FormatTag = 1,
                     Channels = 1,
                     SamplesPerSec = 8000,
-                    AverageBytesPerSecond = 8000,
+                    AverageBytesPerSecond = 16000,
                     BlockAlign = 1 * 16 / 8,
                     BitsPerSample = 16,
                     Size = 0
@@ -176,15 +176,15 @@ namespace SETUP_UI.StreamSource
             TimeSpan.FromSeconds(0).Ticks.ToString(CultureInfo.InvariantCulture);
             _mediaSourceAttributes[MediaSourceAttributesKeys.CanSeek] = false.ToString();
 
+            // Set before reporting, so sample requests that follow the stream description are served.
+            this._isRunning = true;
+
             if (_mediaStreamDescriptions.Count > 0)
             {
                 this.ReportOpenMediaCompleted(_mediaSourceAttributes, _mediaStreamDescriptions);
             }
 
             this.ReportGetSampleProgress(0);
-            
-            // Set last, so sample requests are only served after the stream is described.
-            this._isRunning = true;
         }
 
         /// <summary>
