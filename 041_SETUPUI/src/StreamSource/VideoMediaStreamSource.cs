@@ -317,7 +317,7 @@ namespace SETUP_UI.StreamSource
 
                                 bool isIFrame = false;
 
-                                int maxFrame = 0;
+                                int maxFrame = fInfo.Frame.Length;
                                 if (b == 0x07 || b == 0x08)
                                 {
                                     isIFrame = true;
@@ -363,11 +363,10 @@ namespace SETUP_UI.StreamSource
                                     }
                                 }
 
-                                // The stream length is maxFrame, while the sample count passed is
-                                // Frame.Length.
+                                // The stream length and the sample count passed are both maxFrame.
                                 using (MemoryStream fs = new MemoryStream(fInfo.Frame, 0, maxFrame))
                                 {
-                                    MediaStreamSample vmsSample = new MediaStreamSample(_videoStreamDescription, fs, 0, fInfo.Frame.Length, pts, _emptySampleDict);
+                                    MediaStreamSample vmsSample = new MediaStreamSample(_videoStreamDescription, fs, 0, maxFrame, pts, _emptySampleDict);
 
                                     ReportGetSampleCompleted(vmsSample);
 
