@@ -113,7 +113,7 @@ namespace SETUP_UI.SystemSetup.Setting
         // Ip Items Delete
         private void DeleteIpItems()
         {
-            string task = (string)cb_AllowedIp.SelectedItem;
+            object task = cb_AllowedIp.SelectedItem;
             cb_AllowedIp.Items.Remove(task);
         }
 
