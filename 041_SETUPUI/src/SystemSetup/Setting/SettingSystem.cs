@@ -156,7 +156,7 @@ namespace SETUP_UI.SystemSetup.Setting
         }
 
         /// <summary>
-        /// Writes into the cached NTP object and sends it; day and the depth, name and uid fields
+        /// Writes into the cached NTP object and sends it; the depth, name and uid fields
         /// are not written back.
         /// </summary>
         public void SetNtpData(SETUP_UI.Common.Structs.Ntp ntp)
@@ -167,6 +167,7 @@ namespace SETUP_UI.SystemSetup.Setting
             ntpData.hour = ntp.hour;
             ntpData.minute = ntp.minute;
             ntpData.month = ntp.month;
+            ntpData.day = ntp.day;
             ntpData.second = ntp.second;
             ntpData.server_status = ntp.server_status;
             ntpData.set_mode = ntp.set_mode;
