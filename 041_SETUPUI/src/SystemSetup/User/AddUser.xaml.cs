@@ -492,7 +492,7 @@ namespace SETUP_UI.SystemSetup.User
                 tmpUser.name = AddUserName;
 
                 nameCheckResult = DataMan.Utility.SpellChecker.NiwNameCheck(tmpUser.name);
-                descCheckResult = DataMan.Utility.SpellChecker.NiwDescriptionCheck(tmpUser.description);
+                descCheckResult = DataMan.Utility.SpellChecker.NiwDescriptionCheck(AddUserDescription);
 
                 if (!nameCheckResult || !descCheckResult)
                 {
