@@ -251,8 +251,9 @@ namespace SETUP_UI.SystemSetup.User
                 IsHardwareCheck = true;
             }
 
-            // Setting Setup here runs BribenexToolPermissionCheck with the new value when it changes,
-            // which writes every Setup child listed in that method.
+            // IsSubCheck is raised while Setup is set here, so its handler does not run
+            // BribenexToolPermissionCheck and the Setup children keep their loaded values.
+            IsSubCheck = true;
             if ((userPermission & UserPermission.SETUP_LOGIN) == 0)
             {
                 IsGaldanorToolLoginCheck = false;
@@ -261,6 +262,7 @@ namespace SETUP_UI.SystemSetup.User
             {
                 IsGaldanorToolLoginCheck = true;
             }
+            IsSubCheck = false;
 
             if ((userPermission & UserPermission.SETUP_NETWORK) == 0)
             {
