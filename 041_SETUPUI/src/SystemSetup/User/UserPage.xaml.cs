@@ -291,6 +291,7 @@ namespace SETUP_UI.SystemSetup.User
                     {
                         uc_UserInformation.SetDisableAllCtrl(UserType.UserGroup);
                         uc_Permission.NoUserGroupControlEnable();
+                        btn_Apply.IsEnabled = false;
                     }
 
                     // Group permissions are loaded by the group's own uid.
@@ -333,6 +334,7 @@ namespace SETUP_UI.SystemSetup.User
                     {
                         uc_UserInformation.SetDisableAllCtrl(UserType.UserGroup);
                         uc_Permission.NoUserGroupControlEnable();
+                        btn_Apply.IsEnabled = false;
                     }
                     else if (mainSystem._useruid != 5 && mainSystem._useruid == e.SelectItemUid)
                     {
