@@ -92,7 +92,7 @@ namespace SETUP_UI.SystemSetup.User
 
         public void SetUserData(UserInfo user)
         {
-            VNP_USER vnp_user = new VNP_USER();
+            VNP_USER vnp_user = (main.UserList.Where(i => i.uid == user.uid).SingleOrDefault() as VNP_USER) ?? new VNP_USER();
             vnp_user.uid = user.uid;
             vnp_user.type = user.type;
             vnp_user.depth_l = user.depth_l;
