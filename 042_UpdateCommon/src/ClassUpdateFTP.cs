@@ -177,7 +177,7 @@ namespace UpdateCommon
                 FtpWebResponse loFTPResponse = (FtpWebResponse)loRequest.GetResponse();
                 streamReader = new StreamReader(loFTPResponse.GetResponseStream());
 
-                while (streamReader.Peek() > 0)
+                while (!streamReader.EndOfStream)
                 {
                     szFileList.Add(streamReader.ReadLine());
                 }
@@ -294,6 +294,7 @@ namespace UpdateCommon
                 request.Proxy = null;
 
                 requestStream = request.GetRequestStream();
+                bool fCanceled = false;
 
                 if (szUploadFile != "")
                 {
@@ -308,7 +309,7 @@ namespace UpdateCommon
                     {
                         if (CheckCancel != null)
                         {
-                            if (CheckCancel()) break;
+                            if (CheckCancel()) { fCanceled = true; break; }
                         }
 
                         bytesRead = fileStream.Read(buffer, 0, buffer.Length);
@@ -336,11 +337,19 @@ namespace UpdateCommon
                     requestStream.Write(buffer, 0, 0);
                 }
 
-                requestStream.Close();
-                response = (FtpWebResponse)request.GetResponse();
+                if (fCanceled)
+                {
+                    request.Abort();
+                    DeleteFile(szFileName);
+                }
+                else
+                {
+                    requestStream.Close();
+                    response = (FtpWebResponse)request.GetResponse();
 
-                // UpLoad 성공
-                fResult = true;
+                    // UpLoad 성공
+                    fResult = true;
+                }
             }
             catch (Exception ee)
             {
@@ -379,6 +388,7 @@ namespace UpdateCommon
             Stream requestStream = null;
             FileStream fileStream = null;
             StreamReader readStream = null;
+            bool fCanceled = false;
 
             try
             {
@@ -409,7 +419,7 @@ namespace UpdateCommon
                     {
                         if (CheckCancel != null)
                         {
-                            if (CheckCancel()) break;
+                            if (CheckCancel()) { fCanceled = true; break; }
                         }
                         
                         bytesRead = requestStream.Read(buffer, 0, buffer.Length);
@@ -426,7 +436,7 @@ namespace UpdateCommon
                         }
                     }
                 }
-                fResult = true;
+                fResult = !fCanceled;
             }
             catch (Exception ee)
             {
