@@ -117,6 +117,7 @@ namespace UpdateCommon
             }
 
             bool fResult = false;
+            bool fCanceled = false;
             Stream ftpStream = null;
             FileStream outputStream = null;
             StreamReader ftpReader = null;
@@ -145,7 +146,10 @@ namespace UpdateCommon
                         if (CheckCancel != null)
                         {
                             if (CheckCancel())
+                            {
+                                fCanceled = true;
                                 break;
+                            }
                         }
 
                         readCount = ftpStream.Read(buffer, 0, buffer.Length);
@@ -163,7 +167,7 @@ namespace UpdateCommon
                         }
                     }
                 }
-                fResult = true;
+                fResult = !fCanceled;
             }
             catch (Exception e)
             {
