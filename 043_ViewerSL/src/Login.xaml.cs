@@ -393,11 +393,14 @@ namespace Viewer_SL
 
 				return;
 			}
-			string host = Convert.ToString(Application.Current.Host.InitParams["ipaddress"]);
+			string host = Application.Current.Host.InitParams.ContainsKey("ipaddress")
+				? Convert.ToString(Application.Current.Host.InitParams["ipaddress"])
+				: Application.Current.Host.Source.Host;
 			var port = 0;
-			if (Application.Current.Host.InitParams["port"] != "")
+			string portParam;
+			if (Application.Current.Host.InitParams.TryGetValue("port", out portParam) && portParam != "")
 			{
-				port = Convert.ToInt32(Application.Current.Host.InitParams["port"]);
+				port = Convert.ToInt32(portParam);
 			}
 			else
 			{
