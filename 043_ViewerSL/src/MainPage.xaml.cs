@@ -738,11 +738,13 @@ namespace Viewer_SL
                                     VNP_USER data1 = item as VNP_USER;
                                     if (this.UserID == data1.uid)
                                     {
-                                        // The object list replaces UserPermission wholesale with
-                                        // the server value for this user. This also discards any
-                                        // narrowing applied from the "permission" init param at
-                                        // login.
-                                        this.UserPermission = data1.func_permission;
+                                        // The object list sets UserPermission from the server value
+                                        // for this user. On a refresh login the "permission" init
+                                        // param narrows it as at login.
+                                        if (IsRefreshLogin() == true && Application.Current.Host.InitParams.ContainsKey("permission") == true)
+                                            this.UserPermission = Convert.ToInt32(Application.Current.Host.InitParams["permission"]) & Convert.ToInt32(data1.func_permission);
+                                        else
+                                            this.UserPermission = data1.func_permission;
                                     }
                                 }
                             }
@@ -1188,14 +1190,21 @@ namespace Viewer_SL
                     bool recordInputCheck = page.IsRecordIframeInputCheck();
                     if (recordInputCheck == false)
                     {
-                        // This loop polls every 500 ms on the calling thread and has no upper
-                        // bound. It returns only once the page reports that the record input is
-                        // ready.
-                        while (recordInputCheck == false)
+                        // The wait window polls IsRecordIframeInputCheck on its timer. Recording
+                        // is stopped only when the window closes.
+                        CommonClassLibrary.CommonWindow.WaitWindow _WaitWindow = new CommonClassLibrary.CommonWindow.WaitWindow();
+                        _WaitWindow.WaitTimerStart();
+                        _WaitWindow.TimerCheckEvent += delegate(object w1, DispatcherTimer w2)
                         {
-                            recordInputCheck = page.IsRecordIframeInputCheck();
-                            System.Threading.Thread.Sleep(500);
-                        }
+                            _WaitWindow.IsTimerStop = page.IsRecordIframeInputCheck();
+                            if (_WaitWindow.IsTimerStop == true)
+                                _WaitWindow.WaitTimerStop();
+                        };
+                        _WaitWindow.Closed += delegate(object w3, EventArgs w4)
+                        {
+                            page.PageRecordStop();
+                        };
+                        return;
                     }
                     page.PageRecordStop();
                 }
