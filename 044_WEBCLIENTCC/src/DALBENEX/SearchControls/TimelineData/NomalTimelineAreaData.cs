@@ -45,7 +45,7 @@ namespace DALBENEX.SearchControls.TimelineData
                     mystr = "0" + data.Count.ToString();
                 }
                 else { mystr = data.Count.ToString(); }
-                timelinedata.Index = mystr + " . " + ((DateTime)sss[0]).ToShortDateString();
+                timelinedata.Index = mystr + " . " + ttm_s.ToShortDateString();
                 timelinedata.DaySavingTimeType = 0;
                 timelinedata.CameraID = (int)LineData.CameraID;
                 timelinedata.StartP = startPoint;
