@@ -70,9 +70,9 @@ namespace WEB_CLIENT_CC.Common
         #region ButtonMouseOverImageStretch
 
         /// <summary>
-        /// The registered name starts with a space, so it differs from the CLR property name.
+        /// The registered name matches the CLR property name.
         /// </summary>
-        public static readonly DependencyProperty ButtonMouseOverImageStretchProperty = DependencyProperty.Register(" ButtonMouseOverImageStretch", typeof(System.Windows.Media.Stretch), typeof(ImageButton), null);
+        public static readonly DependencyProperty ButtonMouseOverImageStretchProperty = DependencyProperty.Register("ButtonMouseOverImageStretch", typeof(System.Windows.Media.Stretch), typeof(ImageButton), null);
 
         public Stretch ButtonMouseOverImageStretch
         {
