@@ -164,13 +164,13 @@ namespace WEB_CLIENT_CC.GTileContainer
             OpenTileDateTimelineData list = new OpenTileDateTimelineData();
 
             var currentlist = OpenTileDateTimelineData.CurrentListTimeMetaData;
-            // Every saved timeline entry for the camera is raised to the UI, so a camera with
-            // several entries produces several TIMELINESEARCH_OK events. The computed local date
-            // is not used in the match.
+            // Every saved timeline entry for the camera on the requested day is raised to the UI,
+            // so a camera with several entries that day produces several TIMELINESEARCH_OK events.
+            // The computed local date is matched against lineDate.
             foreach (OpenTileDateTimelineData data in currentlist)
             {
                 DateTime date = Converter.Time_tToDateTime((uint)Converter.UtcTime_tToLocalTime_t(Converter.DateTimeToTime_t(data.RecordSearchMediaFirstTime), _timezone_info));
-                if (CameraID == data.CameraID)
+                if (CameraID == data.CameraID && date.Date == lineDate.Date)
                 {           
                     GetSelectedTileTimeline(data);
                 }
