@@ -644,6 +644,7 @@ namespace WEB_CLIENT_CC.GTileContainer
                     //예[녹화종료 요청] && 취소 누른 경우 녹화진행
                     if (dialog.GetValueOrDefault() == true && dialog.HasValue == true)
                     {
+                        procRecordStop(TileInfos.Instance.GetRecordingTileID());
                         ModeChange(mode);
                         return;
                     }
