@@ -744,6 +744,8 @@ namespace WEB_CLIENT_CC.GTileContainer
                         }
                         cameraCount++;
                     }
+                    // A selected camera that is not in the list starts from the first camera.
+                    isSkiped = true;
                 }
             }
 
