@@ -488,8 +488,8 @@ namespace WEB_CLIENT_CC.GTileContainer
 
         public void procAllTileRefresh()
         {
-            // Refreshes tiles 1 to 8 only, whereas the other loops here cover tiles 1 to 9.
-            for (int i = 1; i < 9; i++)
+            // Refreshes tiles 1 to 9, like the other loops here.
+            for (int i = 1; i < 10; i++)
             {
                 this.procTileRefresh(i);
             }
