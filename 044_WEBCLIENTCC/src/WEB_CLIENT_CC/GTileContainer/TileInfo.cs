@@ -118,9 +118,10 @@ namespace WEB_CLIENT_CC.GTileContainer
             m_nNextFrameCount = 0;
             m_nCodecType = 0;
             m_nTotalFrameCount = 0;
-            // Only the references are dropped here. Running timers are not disposed and can still
-            // fire afterwards.
+            // Pending timers are disposed before their references are dropped.
+            if (m_timerAutoPause != null) m_timerAutoPause.Dispose();
             m_timerAutoPause = null;
+            if (m_timerEnableMedia != null) m_timerEnableMedia.Dispose();
             m_timerEnableMedia = null;
             // TrimExcess releases the capacity the sequence list grew to.
             this.m_listSeq.Clear();
