@@ -717,6 +717,8 @@ namespace WEB_CLIENT_CC.MediaManager
                 _UIDispatcher = UIDispatcher;
                 m_videocodectype = videocodec;
                 m_audiocodectype = audiocodec;
+                m_nWidth = 0;
+                m_nHeight = 0;
 
                 m_bIsFirstFrame = true;
                 m_FrameTime = 0;
@@ -920,9 +922,10 @@ namespace WEB_CLIENT_CC.MediaManager
                             }
                             else
                             {
+                                Stream aviStream = m_AviInfo.avi_fp;
                                 _UIDispatcher.BeginInvoke(() =>
                                 {
-                                    m_AviInfo.avi_fp.Close();
+                                    aviStream.Close();
                                 });
                             }
                         }
@@ -942,9 +945,10 @@ namespace WEB_CLIENT_CC.MediaManager
                             }
                             else
                             {
+                                Stream aviStream = m_AviInfo.avi_fp;
                                 _UIDispatcher.BeginInvoke(() =>
                                 {
-                                    m_AviInfo.avi_fp.Close();
+                                    aviStream.Close();
                                 });
                             }
                         }
@@ -963,9 +967,10 @@ namespace WEB_CLIENT_CC.MediaManager
                         }
                         else
                         {
+                            Stream idxStream = m_AviInfo.idx_fp;
                             _UIDispatcher.BeginInvoke(() =>
                             {
-                                m_AviInfo.idx_fp.Close();
+                                idxStream.Close();
                             });
                         }
                     }
