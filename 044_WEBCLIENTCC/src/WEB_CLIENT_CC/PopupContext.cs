@@ -28,7 +28,7 @@ namespace WEB_CLIENT_CC
 		/// </summary>
 		public void RightMouse(UIElement Element, MouseButtonEventArgs e, bool isSelected, UI_MODE mode, bool isArea, bool isPTZ)
 		{
-			media = (MediaPlayerCtl)Element;
+			media = (WEB_CLIENT_CC.MediaPlayer.MediaPlayerCtl)Element;
 			_isSelected = isSelected;
 			_mode = mode;
 			Point mousePosition = e.GetPosition(null);
