@@ -36,6 +36,7 @@ namespace WEB_CLIENT_CC.SearchControls
         ObservableCollection<object[]> ResponseData = new ObservableCollection<object[]>();
         List<CC_LogItem> GetSearchTimeInfo = new List<CC_LogItem>();
         List<object[]> RecordSearchTimeListData = new List<object[]>();
+        Dictionary<CC_LogItem, List<object[]>> LogItemLineData = new Dictionary<CC_LogItem, List<object[]>>();
         LogDataSave logsave = LogDataSave.Instance();
         public DateTime SearchTime;
 
@@ -123,8 +124,7 @@ namespace WEB_CLIENT_CC.SearchControls
                 cameraLastLog = (DateTime)data[4];                
                 RecordState = (byte)data[6];
 
-                // Only the most recent line data is kept here, and the double-click and drop
-                // handlers forward that list.
+                // Only the most recent line data is kept here.
                 RecordSearchTimeListData = (List<object[]>)data[5];
                 
                 LogListItemInsert(CameraID, RecordState, cameraFirstLog, cameraLastLog, Object, (List<object[]>)data[5]);
@@ -203,6 +203,7 @@ namespace WEB_CLIENT_CC.SearchControls
             logitem.UTCStartTime = FirstLogTime;
             logitem.UTCEndTime = Lasttime;
             logitem.InsertDateBox(LineData);            
+            LogItemLineData[logitem] = LineData;
             CC_logList.Items.Add(logitem);
             logitem.Drag += new Dragging(logitem_itemDrag);
             logitem.SearchDrop += new SearchListDropedEventHandler(logitem_SearchDrop);
@@ -272,7 +273,7 @@ namespace WEB_CLIENT_CC.SearchControls
             // Times are recomputed from the item's stored UTC values, and the event arguments are
             // not used.
             if (SearchListDoubleClick != null)
-                SearchListDoubleClick(sender, stime, etime, RecordSearchTimeListData);
+                SearchListDoubleClick(sender, stime, etime, LogItemLineData.ContainsKey(lv) ? LogItemLineData[lv] : RecordSearchTimeListData);
         }
 
         void logitem_SearchDrop(object sender, System.Windows.Input.MouseButtonEventArgs e, UInt32 starttime, uint endtime, List<object[]> data)
@@ -282,7 +283,7 @@ namespace WEB_CLIENT_CC.SearchControls
             UInt32 etime = Converter.DateTimeToTime_t(lv.UTCEndTime);
 
             if (SearchListDrop != null)
-                SearchListDrop(sender, e, stime, etime, RecordSearchTimeListData);
+                SearchListDrop(sender, e, stime, etime, LogItemLineData.ContainsKey(lv) ? LogItemLineData[lv] : RecordSearchTimeListData);
         }
 
         /// <summary>
@@ -293,6 +294,7 @@ namespace WEB_CLIENT_CC.SearchControls
             PreviewRecordType CallPreviewRecordType = PreviewRecordType.Instance();
             GetSearchTimeInfo.Clear();
             TimelineListCollection.Clear();
+            LogItemLineData.Clear();
             CC_logList.Items.Clear();
             SearchLogItemCount = 0;
             CameraIndex = 0;
@@ -385,7 +387,7 @@ namespace WEB_CLIENT_CC.SearchControls
         private object[] ItemValueCheck(object[] data)
         {
             var listValue = from item in TimelineListCollection
-                            where item[1] == data[1]
+                            where object.Equals(item[1], data[1])
                             select item;
 
             foreach (var i in listValue)
