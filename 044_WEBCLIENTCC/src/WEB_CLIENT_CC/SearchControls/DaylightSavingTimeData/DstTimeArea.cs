@@ -17,8 +17,8 @@ namespace WEB_CLIENT_CC.SearchControls.DaylightSavingTimeData
     {
         public Boolean IsDaylightSavingEndtime = false;
         /// <summary>
-        /// Never reset, so once a split has happened every later call on this instance returns
-        /// TwoData instead of a single box.
+        /// Reset at the start of each call and set when that call splits the segment, so TwoData
+        /// is returned only for a split.
         /// </summary>
         private Boolean IsTwoData = false;
 
@@ -29,6 +29,7 @@ namespace WEB_CLIENT_CC.SearchControls.DaylightSavingTimeData
         public ObservableCollection<EventBoxMetaData> DstEventTimeArea(Object[] data, DateTime DstStartTime, DateTime DstEndTime, WEB_RES_TIMEZONE_INFO _timezone_info)
         {
             VNPE_RECORD_TYPE RecordType = (VNPE_RECORD_TYPE)data[2];
+            IsTwoData = false;
 
             EventTypeBrushData EventTypeBrushData = new EventTypeBrushData();
 
@@ -102,8 +103,8 @@ namespace WEB_CLIENT_CC.SearchControls.DaylightSavingTimeData
         }
 
         /// <summary>
-        /// A field rather than a local, so a non-split call on an instance that has split before
-        /// returns the earlier split result.
+        /// A field rather than a local; it is returned only when the current call has split the
+        /// segment.
         /// </summary>
         private ObservableCollection<EventBoxMetaData> TwoData = new ObservableCollection<EventBoxMetaData>();
 
