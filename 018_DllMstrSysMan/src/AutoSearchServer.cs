@@ -98,16 +98,10 @@ namespace DllMstrSysMan
             EndPoint ep = (EndPoint)iepClient;
             try
             {
-                // ep is overwritten with the sender's endpoint, which is later passed to the next
-                // BeginReceiveFrom.
+                // ep is overwritten with the sender's endpoint.
                 m_RecvSock.EndReceiveFrom(iar, ref ep);
                 string ip = ((IPEndPoint)ep).Address.ToString();
                 OnResponseOfScan(ip);
-
-                byte[] nextabytDataPacket = new byte[DATA_PACKET_SIZE];
-                // A fresh buffer per receive, so the callback's AsyncState never shares a buffer
-                // with the next receive.
-                m_RecvSock.BeginReceiveFrom(nextabytDataPacket, 0, DATA_PACKET_SIZE, SocketFlags.None, ref ep, new AsyncCallback(ReceiveDataPacket), nextabytDataPacket);
             }
             catch (SocketException e)
             {
@@ -118,19 +112,20 @@ namespace DllMstrSysMan
                     m_RecvSock.Close();
                     return;
                 }
-                PostReceive();
             }
             catch (Exception e)
             {
                 NVRUtil.OutputDebugString(1, this, e.ToString());
-                PostReceive();
             }
+            PostReceive();
         }
         private void PostReceive()
         {
             try
             {
                 EndPoint ep = (EndPoint)new IPEndPoint(IPAddress.Any, AUTOSCAN.CLIENT_TO_MASTER);
+                // A fresh buffer per receive, so the callback's AsyncState never shares a buffer
+                // with the next receive.
                 byte[] abytDataPacket = new byte[DATA_PACKET_SIZE];
                 m_RecvSock.BeginReceiveFrom(abytDataPacket, 0, DATA_PACKET_SIZE, SocketFlags.None, ref ep, new AsyncCallback(ReceiveDataPacket), abytDataPacket);
             }
