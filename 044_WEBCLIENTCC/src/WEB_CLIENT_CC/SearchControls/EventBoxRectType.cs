@@ -284,11 +284,10 @@ namespace WEB_CLIENT_CC.SearchControls
                 }
                 else if (LineType == VNPE_RECORD_TYPE.VNPE_RTYPE_AUDIO_DETECTION)
                 {
-                    // Matches the IV gradient except at 0.95, which takes the cyan of the audio
-                    // detection solid brush.
+                    // Uses the cyan of the audio detection solid brush at 0.05, 0.50 and 0.95.
                     pBrush = LinearBrush(0.00, Color.FromArgb(255, 0, 0, 0),
-                        0.05, Color.FromArgb(255, 87, 52, 204),
-                        0.50, Color.FromArgb(255, 131, 101, 231),
+                        0.05, Color.FromArgb(255, 0, 210, 255),
+                        0.50, Color.FromArgb(255, 0, 210, 255),
                         0.95, Color.FromArgb(255, 0, 210, 255),
                        1.00, Color.FromArgb(255, 0, 0, 0));
                     return pBrush;

@@ -108,9 +108,8 @@ namespace WEB_CLIENT_CC.SearchControls
                 }//Audio Detection 브러쉬
                 else if (LineType == GTileContainer.VNPE_RECORD_TYPE.VNPE_RTYPE_AUDIO_DETECTION)
                 {
-                    // Uses the IV Event colours except at the 0.95 stop, which takes the cyan
-                    // Audio Detection colour.
-                    brush = LinearBrush(0, Color.FromArgb(255, 0, 0, 0), 0.05, Color.FromArgb(255, 87, 52, 204), 0.5, Color.FromArgb(255, 131, 101, 231), 0.95, Color.FromArgb(255, 0, 210, 255), 1, Color.FromArgb(255, 0, 0, 0));
+                    // Uses the cyan Audio Detection colour at the 0.05, 0.5 and 0.95 stops.
+                    brush = LinearBrush(0, Color.FromArgb(255, 0, 0, 0), 0.05, Color.FromArgb(255, 0, 210, 255), 0.5, Color.FromArgb(255, 0, 210, 255), 0.95, Color.FromArgb(255, 0, 210, 255), 1, Color.FromArgb(255, 0, 0, 0));
                     return brush;
                 }// TimeSearch 브러쉬
                 else
