@@ -92,8 +92,8 @@ namespace WEB_CLIENT_CC.SearchControls
         {
             var data = new OpenTileTimelineState();
 
-            // SingleOrDefault throws if two entries share both CameraID and TileID.
-            var removeData = OpenTileTimelineState.TimelineStateScaleCollection.Where(i => i.CameraID == CameraID && i.TileID == TileID).SingleOrDefault();
+            // SingleOrDefault throws if two entries share the CameraID.
+            var removeData = OpenTileTimelineState.TimelineStateScaleCollection.Where(i => i.CameraID == CameraID).SingleOrDefault();
 
             if (removeData != null)
             {
@@ -361,17 +361,9 @@ namespace WEB_CLIENT_CC.SearchControls
                     TimeSpan totalTime = new TimeSpan(0, 0, (int)lineState.TimeValue); //전체 초 값에서 시간으로 변경
 
 
-                    // Hour 23 rounds up to 24, so the range start becomes the day end. The clamp
-                    // then makes the maximum equal DAY_TO_SECOND as well, which collapses the
-                    // width to 0.
-                    if (totalTime.Hours < 23)
-                    {
-                        Time = (int)totalTime.Hours;
-                    }
-                    else
-                    {
-                        Time = (int)totalTime.Hours + 1;
-                    }
+                    // Hour 23 stays 23, so the range starts at the playhead's hour and the clamp
+                    // below only narrows the width.
+                    Time = (int)totalTime.Hours;
 
 
                     double cTotalTime = (Time) * 60 * 60;//최대값 초단위로 계산

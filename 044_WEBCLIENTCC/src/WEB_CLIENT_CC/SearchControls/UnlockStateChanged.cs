@@ -107,8 +107,8 @@ namespace WEB_CLIENT_CC.SearchControls
         }
 
         /// <summary>
-        /// Looks up the entry for the tile and camera, applies its pending mode and re-stores it.
-        /// SingleOrDefault throws if two entries share both IDs. With no match a blank state is
+        /// Looks up the camera's entry, applies its pending mode and re-stores it.
+        /// SingleOrDefault throws if two entries share the CameraID. With no match a blank state is
         /// stored and returned. ChangedValue is not read.
         /// </summary>
         public OpenTileTimelineState GetOpenTileTimelineState(int TileID, int CameraID, double ChangedValue)
@@ -116,7 +116,7 @@ namespace WEB_CLIENT_CC.SearchControls
             OpenTileTimelineState lineState = new OpenTileTimelineState();
 
             var findItem = from i in OpenTileTimelineState.TimelineStateScaleCollection
-                           where i.CameraID == CameraID && i.TileID == TileID
+                           where i.CameraID == CameraID
                            select i;
 
             OpenTileTimelineState FindState = findItem.SingleOrDefault();
