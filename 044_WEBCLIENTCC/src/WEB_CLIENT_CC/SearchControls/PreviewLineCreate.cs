@@ -175,7 +175,7 @@ namespace WEB_CLIENT_CC.SearchControls
                 {
                     state = false;
                 }
-                else if (StartTime >= DstStartTime && EndTime > DstEndTime)
+                else if (EndTime > DstEndTime)
                 {
                     state = true;
                     break;
