@@ -114,15 +114,12 @@ namespace WEB_CLIENT_CC.SearchControls.RecordEventBox
         /// <param name="x1">tick의 X 좌표</param>
         private void ChangedTicksAdd(int index, double x1, int numberOfTicks)
         {
-            double Max = 24 * 3600;
-            double Min = 0 * 3600;
-
             if (double.IsNaN(x1))
             {
                 return;
             }
             ChangedTickList.Add(CreateTick(new Point(x1, 2), new Point(x1, 10)));
-            ChangedLabelList.Add(CreateLabel(Math.Round((Max - Min) / (numberOfTicks) * (index), 0).ToString(), 7, x1));
+            ChangedLabelList.Add(CreateLabel(index.ToString(), 7, x1));
         }
 
         public double CurrentThumbTickValue(double i, double numberOfTicks)
