@@ -294,17 +294,20 @@ namespace WEB_CLIENT_CC.SearchControls
 
         /// <summary>
         /// This is the System.Threading.Timer callback, so it runs on a thread-pool thread rather
-        /// than the UI thread. It stops the timer first so the same click raises Select at most
-        /// once.
+        /// than the UI thread; it hands the click to the UI thread, which stops the timer first so
+        /// the same click raises Select at most once.
         /// </summary>
         private void OnClick(Object arg)
         {
-            //클릭 타이머 정지
-            ClickTimer_Stop();
-            if (Select != null)
+            this.Dispatcher.BeginInvoke(delegate()
             {
-                Select(this);
-            }
+                //클릭 타이머 정지
+                ClickTimer_Stop();
+                if (Select != null)
+                {
+                    Select(this);
+                }
+            });
         }
 
         void cb_search_Unchecked(object sender, RoutedEventArgs e)
