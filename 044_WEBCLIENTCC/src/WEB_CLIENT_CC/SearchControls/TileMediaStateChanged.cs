@@ -234,6 +234,12 @@ namespace WEB_CLIENT_CC.SearchControls
                         StateItem.IsEnable_NEXTControl = false;
                         StateItem.IsEnable_PREVControl = false;
                     }
+                    else
+                    {
+                        StateItem = DefaultTileMediaState(TileID, WEB_RESPONSE_STATUS.PLAY, Speed);
+                        StateItem.IsEnable_CustomTimeline = true;
+                        StateItem.IsHitTestVisibleTimeline = true;
+                    }
                     break;
                 case WEB_RESPONSE_STATUS.NO_SIGNAL:
                     StateItem = DefaultTileMediaState(TileID, WEB_RESPONSE_STATUS.NO_SIGNAL, 0);
