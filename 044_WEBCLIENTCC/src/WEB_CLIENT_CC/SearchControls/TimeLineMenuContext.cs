@@ -34,14 +34,15 @@ namespace WEB_CLIENT_CC.SearchControls
 			ShowPopup(mousePosition);
 		}
 		/// <summary>
-		/// This overload does not update CurrentMousePosition, so a later choice carries the
-		/// position from the previous mouse right click.
+		/// This overload keeps the position the event carries, which is already relative to the
+		/// timeline element, for the choice, and places the menu at that position.
 		/// </summary>
 		public void RightMouse(UIElement Element, PositionEventArgs e)
 		{
 			FrameworkElement fwe = Element as FrameworkElement;
 			string name = fwe.Name;
 			Point mousePosition = e.Position;
+			CurrentMousePosition = mousePosition;
 			ShowPopup(mousePosition);
 		}
 		private Popup CreateContextMenu(Point currentMousePosition)
