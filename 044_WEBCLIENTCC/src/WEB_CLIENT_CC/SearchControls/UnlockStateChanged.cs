@@ -431,6 +431,7 @@ namespace WEB_CLIENT_CC.SearchControls
                     if (lineState.TimeMaximum >= (24 * 60 * 60))
                     {
                         lineState.TimeMaximum = (24 * 60 * 60);
+                        lineState.TimeMinimum = Math.Max(0, lineState.TimeMaximum - tic);
                     }
                     double MovedValue = OlfsetMinimumValue - lineState.TimeMinimum; //이동된 값
 
