@@ -244,7 +244,8 @@ namespace SETUP_UI.StreamSource
         /// <summary>
         /// Declares a single H.264 stream with a zero duration and seeking disabled, as a live
         /// source. Open completes only if a stream was described, meaning the codec is H.264.
-        /// _isRunning is set last, so sample requests before that end the stream.
+        /// _isRunning is set before open completes is reported, so that the first sample request
+        /// finds the source running.
         /// </summary>
         protected override void OpenMediaAsync()
         {
@@ -266,6 +267,7 @@ namespace SETUP_UI.StreamSource
             _mediaSourceAttributes[MediaSourceAttributesKeys.Duration] = TimeSpan.FromSeconds(0).Ticks.ToString(
                 CultureInfo.InvariantCulture);
             _mediaSourceAttributes[MediaSourceAttributesKeys.CanSeek] = false.ToString();
+            _isRunning = true;
 
             if (_mediaStreamDescriptions.Count != 0)
             {
@@ -273,7 +275,6 @@ namespace SETUP_UI.StreamSource
             }
 
             ReportGetSampleProgress(0);
-            _isRunning = true;
         }
 
         int count = 0;

@@ -764,7 +764,8 @@ namespace WEB_CLIENT_CC.StreamSource
 
 		/// <summary>
 		/// The reported duration is zero and seeking is disabled. Open completes only for H.264.
-		/// _isRunning is set last, so that no sample is served before open completes.
+		/// _isRunning is set before open completes is reported, so that the first sample request
+		/// finds the source running.
 		/// </summary>
 		protected override void OpenMediaAsync()
 		{
@@ -787,6 +788,8 @@ namespace WEB_CLIENT_CC.StreamSource
 			_mediaSourceAttributes[MediaSourceAttributesKeys.Duration] = ( TimeSpan.FromSeconds( 0 ).Ticks ).ToString( System.Globalization.CultureInfo.InvariantCulture );
 			_mediaSourceAttributes[MediaSourceAttributesKeys.CanSeek] = false.ToString();
 
+			_isRunning = true;
+
 			if ( _mediaStreamDescriptions.Count != 0 )
 			{
 				// Report that the source has been initialized.
@@ -794,8 +797,6 @@ namespace WEB_CLIENT_CC.StreamSource
 			}
 
 			ReportGetSampleProgress( 0.0 );
-
-			_isRunning = true;
 		}
 
 		/// <summary>
@@ -891,12 +892,12 @@ namespace WEB_CLIENT_CC.StreamSource
                                                         prebyte = 0;
                                                 }
                                                 long TimeStamp = GetVideoPT(info);
-                                                // A P_SETUP frame replaced by the nine-byte copy is
-                                                // read only up to nine bytes.
-                                                int frameLength = info.frame_type == (int)La5FrameType.P_SETUP ? 9 : (int)info.frame_size;
+                                                // The kept frame is read in full. A frame replaced by
+                                                // the nine-byte copy is therefore nine bytes long.
+                                                int frameLength = info.Frame.Length;
                                                 using (MemoryStream msOut = new MemoryStream(info.Frame, 0, frameLength))
                                                 {
-                                                    MediaStreamSample mediaStreamSample = new MediaStreamSample(_videoStreamDescription, msOut, 0, info.Frame.Length, TimeStamp, _emptySampleDict);
+                                                    MediaStreamSample mediaStreamSample = new MediaStreamSample(_videoStreamDescription, msOut, 0, frameLength, TimeStamp, _emptySampleDict);
 
                                                     ReportGetSampleCompleted(mediaStreamSample);
                                                     _LastVideoPT = TimeStamp;
