@@ -89,8 +89,10 @@ namespace WEB_CLIENT_CC_UI
                 // capture keeps tracking outside the control.
                 hdif = e.GetPosition(null).X - mouseHorizontalPosition;
                 left = hdif + (double)this.IMG_THUMB.GetValue(Canvas.LeftProperty);
-                // A move that would leave 0..154 minus half the thumb is ignored, but the
-                // reference point still advances.
+                // A move that would leave 0..154 minus half the thumb is held at the nearer end,
+                // and the reference point still advances.
+                if (left < 0) left = 0;
+                if (left > 154 - (IMG_THUMB.Width / 2)) left = 154 - (IMG_THUMB.Width / 2);
                 if (left >= 0 && left <= 154 - (IMG_THUMB.Width / 2))
                 {
                     this.IMG_THUMB.SetValue(Canvas.LeftProperty, left);
