@@ -77,6 +77,9 @@ namespace WEB_CLIENT_CC_UI
 
         private DispatcherTimer Record_Stoptimer;
 
+        private DispatcherTimer TileStateCheckTimer;
+        private TileInfo TileStateCheckTile;
+
         CustomCursor customCursor = new CustomCursor();
 
         private UI_MODE _mode = UI_MODE.SEARCH;
@@ -1135,13 +1138,25 @@ namespace WEB_CLIENT_CC_UI
             else if (tileinfo._status == TILE_STATUS.CONNECT)
             {
                 // A tile still connecting has no time to show yet. This timer checks the tile
-                // every 2 seconds and keeps the timeline locked and reset until the tile leaves
-                // CONNECT and IDLE. It then unlocks the controls and stops itself.
+                // every 2 seconds and keeps the timeline locked and reset while the tile stays in
+                // CONNECT. If the tile goes IDLE the timer just stops. Otherwise it unlocks the
+                // controls and stops itself once the tile leaves CONNECT.
+                if (TileStateCheckTimer != null && TileStateCheckTimer.IsEnabled && TileStateCheckTile == tileinfo)
+                    return;
+                if (TileStateCheckTimer != null)
+                    TileStateCheckTimer.Stop();
+                TileStateCheckTile = tileinfo;
                 DispatcherTimer tilestate_check_timer = new DispatcherTimer();
+                TileStateCheckTimer = tilestate_check_timer;
                 tilestate_check_timer.Interval = TimeSpan.FromSeconds(2);
                 tilestate_check_timer.Start();
                 tilestate_check_timer.Tick += new EventHandler((s1, r1) =>
                 {
+                    if (tileinfo._status == TILE_STATUS.IDLE)
+                    {
+                        tilestate_check_timer.Stop();
+                        return;
+                    }
                     if (tileinfo._status != TILE_STATUS.CONNECT && tileinfo._status != TILE_STATUS.IDLE)
                     {
                         tilestate_check_timer.Stop();
