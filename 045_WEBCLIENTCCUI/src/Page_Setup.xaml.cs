@@ -483,10 +483,9 @@ namespace WEB_CLIENT_CC_UI
         {
             List<string> framerate = new List<string>();
             framerate.Add(videoInfo.sCodecInfo.frame_rate_value.ToString());
-            // The stored resolution value is used here as a 0-based index into resolutionList,
-            // while UpdateVideoInfo treats the same value as 1-based for the resolution combo box;
-            // the frame-rate range therefore comes from whichever entry this index names.
-            int i = videoInfo.sCodecInfo.resolution_info_value;
+            // The stored resolution value is 1-based, as in UpdateVideoInfo, so it is turned into
+            // a 0-based index into resolutionList; a value of 0 or less uses the first entry.
+            int i = Math.Max(videoInfo.sCodecInfo.resolution_info_value - 1, 0);
             VNP_RESOLUTION_INFO resInfo = videoInfo.sCodecInfo.resolutionList[i];
             // Frame rates are listed 1 to framerate_max; a framerate_max of 0 leaves only the
             // leading current value, so the combo box ends up empty.
@@ -628,7 +627,7 @@ namespace WEB_CLIENT_CC_UI
                     return;
                 }
 
-                _DataMan.RequestChangeVideoSettings(ServerGroupID, videosetting, VideoSource.PRIMARY_PROFILE);
+                _DataMan.RequestChangeVideoSettings(ServerGroupID, videosetting, tabItem1.IsSelected ? VideoSource.PRIMARY_PROFILE : VideoSource.SECONDARY_PROFILE);
             }
             catch { }
         }
