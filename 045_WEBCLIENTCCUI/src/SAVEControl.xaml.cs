@@ -658,7 +658,7 @@ namespace WEB_CLIENT_CC_UI
             }
                      
 
-            return _stream.GetBuffer();
+            return _stream.ToArray();
         }
 
         public void Disconnect()
