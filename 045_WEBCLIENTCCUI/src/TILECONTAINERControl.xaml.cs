@@ -339,10 +339,10 @@ namespace WEB_CLIENT_CC_UI
 
                         if (mediaCtl._isClicked)        // 선택된 클릭 타일은 분할화면 위치로 되돌린다.
                         {
-                            // The tile returns to half the container size whatever the tile count,
-                            // so the size is right only for a 2x2 layout.
-                            mediaCtl.Width = this.WP_TILECONTAINER.Width / 2;
-                            mediaCtl.Height = this.WP_TILECONTAINER.Height / 2;
+                            // The tile returns to one grid cell of the current column and row
+                            // count.
+                            mediaCtl.Width = this.WP_TILECONTAINER.Width / this.MediaTileColumn;
+                            mediaCtl.Height = this.WP_TILECONTAINER.Height / this.MediaTileRow;
                             // _Transform_pre_division is null until a tile has been selected,
                             // moved or enlarged in split view. A null value here clears the tile's
                             // transform.
@@ -920,7 +920,8 @@ namespace WEB_CLIENT_CC_UI
         public void SetVolume()
         {
             TileInfo tileinfo = TileInfos.Instance.GetSelectedTileInfo();
-            // This throws if no tile is selected, because the null result is not checked.
+            // Nothing changes if no tile is selected.
+            if (tileinfo == null) return;
             int tileid = tileinfo._tileID;
 
             foreach (MediaPlayerCtl mediactl in this.WP_TILECONTAINER.Children)
@@ -936,6 +937,7 @@ namespace WEB_CLIENT_CC_UI
         public void SetMute()
         {
             TileInfo tileinfo = TileInfos.Instance.GetSelectedTileInfo();
+            if (tileinfo == null) return;
             int tileid = tileinfo._tileID;
 
             if (tileinfo._isMute == true)
