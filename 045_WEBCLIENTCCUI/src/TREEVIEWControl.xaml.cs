@@ -148,10 +148,10 @@ namespace WEB_CLIENT_CC_UI
                     m_nTreeIndex2CameraID = new int[List.Count];
                 }
                 uint index = 0;
-                // Walks the old items before they are cleared, so each slot in m_nTreeIndex2TileId
-                // holds the tile of the camera that was at that position before the refresh; the
-                // index check stops it writing past an array sized to the new list.
-                foreach (TileIconItem item in TV_CHLIST.Items)
+                // Walks the new list, so each slot in m_nTreeIndex2TileId holds the tile of the
+                // camera at that position after the refresh; the index check stops it writing
+                // past an array sized to the new list.
+                foreach (TileIconItem item in List)
                 {
                     if (List.Count <= index)
                         break;
@@ -189,6 +189,7 @@ namespace WEB_CLIENT_CC_UI
                         TV_CHLIST.SelectedIndex = selectindex;
                     else
                     {
+                        bool reported = false;
                         foreach (TileIconItem item in List)
                         {
                             // The first camera whose status is none of these seven is reported as
@@ -203,13 +204,15 @@ namespace WEB_CLIENT_CC_UI
                             {
                                 if (SetupCameraSelect != null)
                                     SetupCameraSelect(this, item.CameraID);
+                                reported = true;
                                 break;
                             }
                         }
-                        // This call runs after the loop even when a camera was already reported,
-                        // and it is not guarded against a null event; with no subscriber it
-                        // throws, and the catch below then selects the first row.
-                        SetupCameraSelect(this, 0);
+                        // This call runs only when no camera was reported, and it is not guarded
+                        // against a null event; with no subscriber it throws, and the catch below
+                        // then selects the first row.
+                        if (!reported)
+                            SetupCameraSelect(this, 0);
                     }
 
                 }
