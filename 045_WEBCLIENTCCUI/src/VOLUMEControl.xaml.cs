@@ -42,8 +42,9 @@ namespace WEB_CLIENT_CC_UI
         void SL_VOLUME_valueChage(object sender, double value)
         {
             // Reads the selected tile again on each slider change, so the stored volume always
-            // follows whichever tile is selected now; a null tile here would throw.
+            // follows whichever tile is selected now.
             TileInfo _tileinfo = TileInfos.Instance.GetSelectedTileInfo();
+            if (_tileinfo != null)
             _tileinfo._volume = this.SL_VOLUME.Value;
             if (volumeChange != null)
                 this.volumeChange(this, this.SL_VOLUME.Value);
@@ -106,6 +107,7 @@ namespace WEB_CLIENT_CC_UI
 
             // The tile's mute flag is written before muteChange fires, so handlers read the new
             // state from the selected tile.
+            if (_tileinfo != null)
             _tileinfo._isMute = false;
 
             if (this.muteChange != null)
