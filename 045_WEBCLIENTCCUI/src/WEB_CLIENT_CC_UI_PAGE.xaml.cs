@@ -665,7 +665,7 @@ namespace WEB_CLIENT_CC_UI
         public int OpenedAppCount()
         {
             IsolatedStorageFile isFile = IsolatedStorageFile.GetUserStoreForApplication();
-            string[] fileNames = isFile.GetFileNames("AppOpened_");
+            string[] fileNames = isFile.GetFileNames("AppOpened_*");
             string fileName = fileNames[0];
             string[] splitFileName = fileName.Split('_');
             int OpenCount = Convert.ToInt32(splitFileName[1]);
@@ -675,22 +675,19 @@ namespace WEB_CLIENT_CC_UI
         public void CloseAppCount()
         {
             IsolatedStorageFile isFile = IsolatedStorageFile.GetUserStoreForApplication();
-            string[] fileNames = isFile.GetFileNames("AppOpened_");
+            string[] fileNames = isFile.GetFileNames("AppOpened_*");
             if (fileNames.Length != 0)
             {
                 string fileName = fileNames[0];
                 string[] splitFileName = fileName.Split('_');
                 int CloseCount = Convert.ToInt32(splitFileName[1]);
+                isFile.DeleteFile(fileName);
                 if (CloseCount >= 1)
                 {
                     CloseCount--;
+                    string newFileName = string.Format("AppOpened_{0}", CloseCount.ToString());
+                    IsolatedStorageFileStream createFile = new IsolatedStorageFileStream(newFileName, System.IO.FileMode.Create, isFile);
                 }
-                else if (CloseCount == 0)
-                {
-                    isFile.DeleteFile(fileName);
-                }
-                string newFileName = string.Format("AppOpened_{0}", CloseCount.ToString());
-                IsolatedStorageFileStream createFile = new IsolatedStorageFileStream(newFileName, System.IO.FileMode.Create, isFile);
             }
         }
 
@@ -698,7 +695,7 @@ namespace WEB_CLIENT_CC_UI
         {
             bool isRetval = false;
             IsolatedStorageFile isFile = IsolatedStorageFile.GetUserStoreForApplication();
-            string[] fileNames = isFile.GetFileNames("AppOpened_");
+            string[] fileNames = isFile.GetFileNames("AppOpened_*");
             if (fileNames.Length == 0)
             {
                 isRetval = false;
