@@ -220,6 +220,15 @@ namespace MstrClientMan.Tests
                 Assert.Equal(ResponseCode.ChangeObject_OK, a.Ask(c => c.Dm.RequestChangeObject(c.Group, nvr, (byte)VNPE_SUB_COMMAND_ID.CMD_SUB_NVR_REGISTER),
                     Is(ResponseCode.ChangeObject_OK, ResponseCode.ChangeObject_Failed)).ResponseCode);
                 Assert.Equal(exportedName + "-renamed", m.ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID).m_strName);
+                // The storage's answer to the rename is saved too (a second event with the name): the import comes
+                // after it, or that answer would bring the new name back.
+                HashSet<DeviceEventArgs> renamed = new HashSet<DeviceEventArgs>();
+                Assert.NotNull(a.C.WaitEvent(e =>
+                {
+                    if (e.EventCode == EventCode.ObjectEvent && ((List<VNP_BASE_UNIT>)e.Data).Any(o => o is VNP_NVR && Name(o) == exportedName + "-renamed"))
+                        renamed.Add(e);
+                    return renamed.Count >= 2;
+                }));
 
                 DeviceEventArgs imported = a.Ask(c => c.Dm.RequestConfigImport(c.Group, DEF_NETWORK.LOCAL_STORAGE_UID, 0x3F /* every area */, Encoding.UTF8.GetBytes(name), File.OpenRead(path)),
                     Is(ResponseCode.ConfigImport_OK, ResponseCode.ConfigImport_Failed));
