@@ -1176,7 +1176,14 @@ namespace DllMstrSysMan
 
         #region Unit update (storage answers / events)
         private RET_TYPE OnUpdateServerMode(RequestObj resObj) { return OnUpdateSimpleUnit(resObj); }
-        private RET_TYPE OnUpdateStorageServer(RequestObj resObj) { return OnUpdateSimpleUnit(resObj); }
+        private RET_TYPE OnUpdateStorageServer(RequestObj resObj)
+        {
+            return OnUpdateStorageSetting(resObj, (storage, setting) =>
+            {
+                storage.m_strName = ((StorageServer)setting).m_strName;
+                storage.m_strDescription = ((StorageServer)setting).m_strDescription;
+            });
+        }
         private RET_TYPE OnUpdateStorageDisk(RequestObj resObj)
         {
             foreach (DiskInfo disk in resObj.m_lstData.OfType<DiskInfo>())
@@ -1204,10 +1211,11 @@ namespace DllMstrSysMan
         private RET_TYPE OnUpdateBackupCommon(RequestObj resObj) { return OnUpdateStorageSetting(resObj, (storage, setting) => storage.m_BackupInfo = (BackupInfo)setting); }
 
         /// <summary>
-        /// The storage answers a setting it was sent alone with that setting (the system setting with
-        /// the unit as sent): it goes onto the storage unit, which is kept, answered and sent to the
-        /// clients. Writing back a whole unit would undo a client's change saved meanwhile; the copy
-        /// and a client's change run one after the other under lockStorageServer.
+        /// The storage answers a setting it was sent alone with that setting (the name and description,
+        /// and the system setting, with the unit as sent): it goes onto the storage unit, which is
+        /// kept, answered and sent to the clients. Writing back a whole unit would undo a client's
+        /// change saved meanwhile; the copy and a client's change run one after the other under
+        /// lockStorageServer.
         /// </summary>
         private RET_TYPE OnUpdateStorageSetting(RequestObj resObj, Action<StorageServer, BaseObj> setSetting)
         {
