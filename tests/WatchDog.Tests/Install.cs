@@ -73,6 +73,22 @@ namespace WatchDog.Tests
             }
         }
 
+        /// <summary>
+        /// Whether the process has ended: gone, or a zombie (no command line) that whoever inherited
+        /// it has not reaped yet.
+        /// </summary>
+        public static bool Ended(int pid)
+        {
+            try
+            {
+                return File.ReadAllText("/proc/" + pid + "/cmdline").Length == 0;
+            }
+            catch (Exception)
+            {
+                return true;
+            }
+        }
+
         public static void Signal(int pid, string signal)
         {
             Process.Start(new ProcessStartInfo("kill", "-" + signal + " " + pid) { UseShellExecute = false }).WaitForExit();

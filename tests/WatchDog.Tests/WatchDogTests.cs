@@ -91,7 +91,7 @@ namespace WatchDog.Tests
                 Install.Signal(hung, "STOP");
 
                 Assert.True(Install.WaitFor(() => Install.Pid(Install.Storage) != 0 && Install.Pid(Install.Storage) != hung, 240));
-                Assert.False(Directory.Exists("/proc/" + hung));
+                Assert.True(Install.WaitFor(() => Install.Ended(hung), 60));
             }
         }
 
