@@ -131,7 +131,7 @@ namespace WatchDog.Tests
                 if (pid == 0)
                     continue;
                 Signal(pid, "KILL");
-                WaitFor(() => !Directory.Exists("/proc/" + pid), 30);
+                WaitFor(() => Ended(pid), 30);
             }
             Directory.Delete(Root, true);
         }
