@@ -887,19 +887,7 @@ namespace DataMan
             MasterServer masterServer = GetMasterServer();
             if (masterServer != null)
             {
-                Dictionary<StorageServer, List<byte[]>> cameraIDs2 = new Dictionary<StorageServer, List<byte[]>>();
-                VNP_CAMERA camera;
-                foreach (uint cameraID in cameraIDs)
-                {
-                    camera = masterServer.GetObject(cameraID) as VNP_CAMERA;
-                    StorageServer owner = (camera != null) ? GetStorageServer(cameraID) : null;
-                    if (owner != null)
-                    {
-                        if (!cameraIDs2.ContainsKey(owner))
-                            cameraIDs2[owner] = new List<byte[]>();
-                        cameraIDs2[owner].Add(camera.oid);
-                    }
-                }
+                Dictionary<StorageServer, List<byte[]>> cameraIDs2 = GetCameraOIDsByStorageServer(masterServer, cameraIDs);
                 if (cameraIDs2.Count == 0) return;
 
                 // The search is sent to each storage server that owns some of the requested
@@ -909,24 +897,34 @@ namespace DataMan
             }
         }
 
+        /// <summary>
+        /// The OIDs of the cameras the master knows, grouped by the storage server GetStorageServer
+        /// gives for each; a camera it gives none for is left out.
+        /// </summary>
+        private Dictionary<StorageServer, List<byte[]>> GetCameraOIDsByStorageServer(MasterServer masterServer, uint[] cameraIDs)
+        {
+            Dictionary<StorageServer, List<byte[]>> cameraIDs2 = new Dictionary<StorageServer, List<byte[]>>();
+            VNP_CAMERA camera;
+            foreach (uint cameraID in cameraIDs)
+            {
+                camera = masterServer.GetObject(cameraID) as VNP_CAMERA;
+                StorageServer owner = (camera != null) ? GetStorageServer(cameraID) : null;
+                if (owner != null)
+                {
+                    if (!cameraIDs2.ContainsKey(owner))
+                        cameraIDs2[owner] = new List<byte[]>();
+                    cameraIDs2[owner].Add(camera.oid);
+                }
+            }
+            return cameraIDs2;
+        }
+
         public void RequestTimeSearch(uint[] cameraIDs, int mediaType, int startTime, int endTime, byte[] timezone, ushort seq)
         {
             MasterServer masterServer = GetMasterServer();
             if (masterServer != null)
             {
-                Dictionary<StorageServer, List<byte[]>> cameraIDs2 = new Dictionary<StorageServer, List<byte[]>>();
-                VNP_CAMERA camera;
-                foreach (uint cameraID in cameraIDs)
-                {
-                    camera = masterServer.GetObject(cameraID) as VNP_CAMERA;
-                    StorageServer owner = (camera != null) ? GetStorageServer(cameraID) : null;
-                    if (owner != null)
-                    {
-                        if (!cameraIDs2.ContainsKey(owner))
-                            cameraIDs2[owner] = new List<byte[]>();
-                        cameraIDs2[owner].Add(camera.oid);
-                    }
-                }
+                Dictionary<StorageServer, List<byte[]>> cameraIDs2 = GetCameraOIDsByStorageServer(masterServer, cameraIDs);
                 if (cameraIDs2.Count == 0) return;
 
                 foreach (KeyValuePair<StorageServer, List<byte[]>> pair in cameraIDs2)
