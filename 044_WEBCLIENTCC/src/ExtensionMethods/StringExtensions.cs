@@ -1,6 +1,6 @@
 using System;
 
-namespace ExtensionMethods_1
+namespace ExtensionMethods
 {
     public static class StringExtensions
     {
