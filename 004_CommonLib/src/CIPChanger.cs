@@ -43,11 +43,11 @@ namespace CommonLib
             // write leaves the adapter untouched.
             if (result == 0)
             {
-                int num2 = MakeIPAddress(szIPAddress);
+                int nIPAddress = MakeIPAddress(szIPAddress);
                 int nMask = MakeIPAddress(szSubnet);
                 int nGateway = MakeIPAddress(szGateway);
                 // The second argument 0 asks for a static address instead of DHCP.
-                SetAdapterIpAddress(szGUID, 0, num2, nMask, nGateway);
+                SetAdapterIpAddress(szGUID, 0, nIPAddress, nMask, nGateway);
             }           
             return result;
         }
@@ -93,25 +93,25 @@ namespace CommonLib
         public int EnableNetworkAdapter(string szMAC, int nOnOff)
         {
             IP_ADAPTER_INFO ip_adapter_info;
-            uint num2 = uint.MaxValue;
+            uint nResult = uint.MaxValue;
             int nLength = Marshal.SizeOf(typeof(IP_ADAPTER_INFO));
-            IntPtr ptr = Marshal.AllocHGlobal(nLength);
-            IntPtr ptr2 = ptr;
+            IntPtr pUnmanagedMemory = Marshal.AllocHGlobal(nLength);
+            IntPtr pAdapterInfo = pUnmanagedMemory;
             // The first call uses a buffer sized for one entry. 0x6f means the buffer was too
             // small, and nLength then holds the size needed.
-            int adaptersInfo = GetAdaptersInfo(ptr, ref nLength);
+            int adaptersInfo = GetAdaptersInfo(pUnmanagedMemory, ref nLength);
             if (adaptersInfo == 0x6f)
             {
-                // The first buffer is freed before reallocating, so only ptr2 must be freed at the
+                // The first buffer is freed before reallocating, so only pAdapterInfo must be freed at the
                 // end.
-                Marshal.FreeHGlobal(ptr);
-                ptr2 = Marshal.AllocHGlobal(nLength);
-                adaptersInfo = GetAdaptersInfo(ptr2, ref nLength);
+                Marshal.FreeHGlobal(pUnmanagedMemory);
+                pAdapterInfo = Marshal.AllocHGlobal(nLength);
+                adaptersInfo = GetAdaptersInfo(pAdapterInfo, ref nLength);
             }
             if (adaptersInfo == 0x00)
             {
-                IntPtr pNext = ptr2;
-                while (pNext != IntPtr.Zero && num2 == uint.MaxValue)
+                IntPtr pNext = pAdapterInfo;
+                while (pNext != IntPtr.Zero && nResult == uint.MaxValue)
                 {
                     ip_adapter_info = (IP_ADAPTER_INFO)Marshal.PtrToStructure(pNext, typeof(IP_ADAPTER_INFO));
                     pNext = ip_adapter_info.Next;
@@ -126,25 +126,25 @@ namespace CommonLib
                         ip_adapter_index_map.Name = "\\DEVICE\\TCPIP_" + ip_adapter_info.AdapterName;
                         if (nOnOff == 1)
                         {
-                            num2 = (uint)IpRenewAddress(ip_adapter_index_map);
+                            nResult = (uint)IpRenewAddress(ip_adapter_index_map);
                         }
                         else
                         {
-                            num2 = (uint)IpReleaseAddress(ip_adapter_index_map);
+                            nResult = (uint)IpReleaseAddress(ip_adapter_index_map);
                         }                    
                     }                
                 }
             }
             else
             {
-                num2 = uint.MaxValue;
+                nResult = uint.MaxValue;
             }
 
-            Marshal.FreeHGlobal(ptr2);
+            Marshal.FreeHGlobal(pAdapterInfo);
             int nRet = -1;
-            // num2 starts at uint.MaxValue, so no match, a failed call or a failed lookup all
+            // nResult starts at uint.MaxValue, so no match, a failed call or a failed lookup all
             // give -1.
-            if (num2 == 0)
+            if (nResult == 0)
             {
                 // ~(-1) is 0, which turns the failure code into success.
                 nRet = ~nRet;
@@ -161,17 +161,17 @@ namespace CommonLib
             string strGUID = "";
             int nLength = Marshal.SizeOf(typeof(IP_ADAPTER_INFO));
             IntPtr pUnmanagedMemory = Marshal.AllocHGlobal(nLength);
-            IntPtr ptr2 = pUnmanagedMemory;
+            IntPtr pAdapterInfo = pUnmanagedMemory;
             int adaptersInfo = GetAdaptersInfo(pUnmanagedMemory, ref nLength);
             if (adaptersInfo == 0x6f)
             {
                 Marshal.FreeHGlobal(pUnmanagedMemory);
-                ptr2 = Marshal.AllocHGlobal(nLength);
-                adaptersInfo = GetAdaptersInfo(ptr2, ref nLength);
+                pAdapterInfo = Marshal.AllocHGlobal(nLength);
+                adaptersInfo = GetAdaptersInfo(pAdapterInfo, ref nLength);
             }
             if (adaptersInfo == 0x00)
             {
-                IntPtr pNext = ptr2;
+                IntPtr pNext = pAdapterInfo;
                 while (pNext != IntPtr.Zero && strGUID == "")
                 {
                     IP_ADAPTER_INFO ip_adapter_info = (IP_ADAPTER_INFO)Marshal.PtrToStructure(pNext, typeof(IP_ADAPTER_INFO));
@@ -184,7 +184,7 @@ namespace CommonLib
                 }
             }
 
-            Marshal.FreeHGlobal(ptr2);
+            Marshal.FreeHGlobal(pAdapterInfo);
             return strGUID;
         }
 
@@ -196,17 +196,17 @@ namespace CommonLib
             string strName = "";
             int nLength = Marshal.SizeOf(typeof(IP_ADAPTER_INFO));
             IntPtr pUnmanagedMemory = Marshal.AllocHGlobal(nLength);
-            IntPtr ptr2 = pUnmanagedMemory;
+            IntPtr pAdapterInfo = pUnmanagedMemory;
             int adaptersInfo = GetAdaptersInfo(pUnmanagedMemory, ref nLength);
             if (adaptersInfo == 0x6f)
             {
                 Marshal.FreeHGlobal(pUnmanagedMemory);
-                ptr2 = Marshal.AllocHGlobal(nLength);
-                adaptersInfo = GetAdaptersInfo(ptr2, ref nLength);
+                pAdapterInfo = Marshal.AllocHGlobal(nLength);
+                adaptersInfo = GetAdaptersInfo(pAdapterInfo, ref nLength);
             }
             if (adaptersInfo == 0x00)
             {
-                IP_ADAPTER_INFO ip_adapter_info = (IP_ADAPTER_INFO)Marshal.PtrToStructure(ptr2, typeof(IP_ADAPTER_INFO));
+                IP_ADAPTER_INFO ip_adapter_info = (IP_ADAPTER_INFO)Marshal.PtrToStructure(pAdapterInfo, typeof(IP_ADAPTER_INFO));
                 string strSource = string.Format("{0:X02}:{1:X02}:{2:X02}:{3:X02}:{4:X02}:{5:X02}", new object[] { ip_adapter_info.Address[0], ip_adapter_info.Address[1], ip_adapter_info.Address[2], ip_adapter_info.Address[3], ip_adapter_info.Address[4], ip_adapter_info.Address[5] });
                 if (szCompareMAC.ToUpper() == strSource.ToUpper())
                 {
@@ -214,7 +214,7 @@ namespace CommonLib
                 }
             }
 
-            Marshal.FreeHGlobal(ptr2);
+            Marshal.FreeHGlobal(pAdapterInfo);
             return strName;
         }
 

@@ -160,11 +160,11 @@ namespace DllMediaMan
 
             // Example: a base of 1000 s, a start stamp of 5000 and a stamp of 7500 give 1002500
             // ms, so high 1002 and low 500.
-            long num1 = ((long)this.m_nStartRecTime * 1000L + nTimeStamp - this.m_nStartTimeStamp) + this.m_nStartTimeStampAdj;
+            long nRecTimeMs = ((long)this.m_nStartRecTime * 1000L + nTimeStamp - this.m_nStartTimeStamp) + this.m_nStartTimeStampAdj;
 
-            long num2 = num1 / 1000L;
-            nRecTimeHigh = (uint)num2;
-            nRecTimeLow = (uint)(num1 - (num2 * 1000L));
+            long nRecTimeSec = nRecTimeMs / 1000L;
+            nRecTimeHigh = (uint)nRecTimeSec;
+            nRecTimeLow = (uint)(nRecTimeMs - (nRecTimeSec * 1000L));
 
             if (nRecTime != 0)
             {
