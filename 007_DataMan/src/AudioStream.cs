@@ -20,7 +20,7 @@ namespace DataMan
             int headerSize = Marshal.SizeOf(typeof(VNP_MEDIA_HEADER));
 
             if (packetStream == null || packetStream.Length < headerSize
-                || (long)packetHeader.length > (long)(packetStream.Length - headerSize))
+                || packetHeader.length > packetStream.Length - headerSize)
                 return;
 
             index = _packetList.FindIndex(item => item.PacketHeader.packet_sequence == packetHeader.packet_sequence);
@@ -84,7 +84,7 @@ namespace DataMan
                         var packetHeader = item.PacketHeader;
                         var packetStream = item.PacketStream;
 
-                        int count = (int)Math.Min((long)packetHeader.length, (long)(_frame.Length - index));
+                        int count = (int)Math.Min(packetHeader.length, _frame.Length - index);
                         Array.Copy(packetStream, headerSize, _frame, index, count);
                         index += count;
 

@@ -170,7 +170,7 @@ namespace DataMan
         public int OnVideo(int serverGroupID, uint serverID, EventArgs.MediaEventArgs e)
         {
             VideoStream videoStream = e.MediaStream as VideoStream;            
-            Tile tile               = _tileList[(int)(byte)videoStream.MediaID];
+            Tile tile               = _tileList[(byte)videoStream.MediaID];
             uint targetMediaID      = (tile.MulticastMediaID == 0) ? tile.MediaID : tile.MulticastMediaID;
                         
             if (targetMediaID == videoStream.MediaID)
@@ -188,7 +188,7 @@ namespace DataMan
         public int OnAudio(int serverGroupID, uint serverID, EventArgs.MediaEventArgs e)
         {
             AudioStream audioStream = e.MediaStream as AudioStream;
-            Tile tile               = _tileList[(int)(byte)audioStream.MediaID];
+            Tile tile               = _tileList[(byte)audioStream.MediaID];
             uint targetMediaID      = (tile.MulticastMediaID == 0) ? tile.MediaID : tile.MulticastMediaID;
                         
             if (targetMediaID == audioStream.MediaID)

@@ -1772,7 +1772,7 @@ namespace DataMan
                 XMLHelper msg = new XMLHelper("CMD_MEDIA_CONTROL");
                 msg.SetAttribute("mid", tile.MediaID);
                 msg.SetAttribute("cmd", (Int16)seekType);
-                msg.SetAttribute("speed", (Int16)playbackSpeed);
+                msg.SetAttribute("speed", playbackSpeed);
                 msg.SetAttribute("time_pos", seekTime);
                 msg.SetAttribute("record_id", recordingIndex);
                 msg.SetAttribute("track_id", trackID);

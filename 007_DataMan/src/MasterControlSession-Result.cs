@@ -136,7 +136,7 @@ namespace DataMan
             {
                 // For a duplicate MAC, the local list is left untouched only when reserved1 equals
                 // CHANGE_OBJ. The failure event is raised either way.
-                if (header.reserved1 != (int)VNP.VNET.CHANGE_OBJ)
+                if (header.reserved1 != VNP.VNET.CHANGE_OBJ)
                 {
                     UpdateObjectList(objList, vList, header.command_sub);
                 }
@@ -258,7 +258,7 @@ namespace DataMan
             DeviceEventArgs args = new DeviceEventArgs()
             {
                 Seq = header.sequence,
-                ResponseCode = header.rescode == (ushort)VNP.VNET.RESPONSE_OK ? ResponseCode.ChangeVideoSettings_OK : ResponseCode.ChangeVideoSettings_Failed,
+                ResponseCode = header.rescode == VNP.VNET.RESPONSE_OK ? ResponseCode.ChangeVideoSettings_OK : ResponseCode.ChangeVideoSettings_Failed,
                 Command = header.command,
                 SubCommand = header.command_sub
             };
@@ -277,7 +277,7 @@ namespace DataMan
             DeviceEventArgs args = new DeviceEventArgs
             {
                 Seq = header.sequence,
-                ResponseCode = header.rescode == (ushort)VNP.VNET.RESPONSE_OK ? ResponseCode.SyncSystemTime_OK : ResponseCode.SyncSystemTime_Failed
+                ResponseCode = header.rescode == VNP.VNET.RESPONSE_OK ? ResponseCode.SyncSystemTime_OK : ResponseCode.SyncSystemTime_Failed
             };
             FireResponse(args);
         }
@@ -293,7 +293,7 @@ namespace DataMan
             DeviceEventArgs args = new DeviceEventArgs 
             {
                 Seq = header.sequence,
-                ResponseCode = header.rescode == (ushort)VNP.VNET.RESPONSE_OK ? ResponseCode.RequestWindowsLogon_OK : ResponseCode.RequestWindowsLogon_Failed,
+                ResponseCode = header.rescode == VNP.VNET.RESPONSE_OK ? ResponseCode.RequestWindowsLogon_OK : ResponseCode.RequestWindowsLogon_Failed,
                 Command = header.command,
                 SubCommand = header.command_sub,
                 Data = data
@@ -316,7 +316,7 @@ namespace DataMan
                 SubCommand = header.command_sub,
                 Data = data
             };
-            if (header.rescode == (ushort)VNP.VNET.RESPONSE_OK)
+            if (header.rescode == VNP.VNET.RESPONSE_OK)
             {
                 args.ResponseCode = ResponseCode.TestEmail_OK;
             }
@@ -334,7 +334,7 @@ namespace DataMan
         private void OnResultToTestDDNS(Packet<VNP_CMD_HEADER> packet)
         {
             VNP_CMD_HEADER header = packet.PacketHeader;
-            if (header.rescode == (ushort)VNP.VNET.RESPONSE_OK)
+            if (header.rescode == VNP.VNET.RESPONSE_OK)
             {
                 byte[] data = new byte[PayloadLength(packet)];
                 Array.Copy(packet.PacketStream, Marshal.SizeOf(typeof(VNP_CMD_HEADER)), data, 0, data.Length);
@@ -390,7 +390,7 @@ namespace DataMan
         private void OnResultToTestFTPBackup(Packet<VNP_CMD_HEADER> packet)
         {
             VNP_CMD_HEADER header = packet.PacketHeader;
-            if (header.rescode == (ushort)VNP.VNET.RESPONSE_OK) 
+            if (header.rescode == VNP.VNET.RESPONSE_OK) 
             {
                 byte[] data = new byte[PayloadLength(packet)];
                 Array.Copy(packet.PacketStream, Marshal.SizeOf(typeof(VNP_CMD_HEADER)), data, 0, data.Length);
@@ -413,7 +413,7 @@ namespace DataMan
         private void OnResultToCalculateManualBackupSize(Packet<VNP_CMD_HEADER> packet) 
         {
             VNP_CMD_HEADER header = packet.PacketHeader;
-            if (header.rescode == (ushort)VNP.VNET.RESPONSE_OK)
+            if (header.rescode == VNP.VNET.RESPONSE_OK)
             {
                 byte[] data = new byte[PayloadLength(packet)];
                 Array.Copy(packet.PacketStream, Marshal.SizeOf(typeof(VNP_CMD_HEADER)), data, 0, data.Length);
@@ -508,8 +508,8 @@ namespace DataMan
             // The arithmetic is done in long so that subtracting the header size from a small or
             // zero length cannot wrap, and a large declared length cannot overflow before the
             // comparison.
-            long available = Math.Min((long)packet.PacketStreamLength, (long)packet.PacketStream.Length) - offset;
-            return (int)Math.Max(0L, Math.Min((long)packet.PacketHeader.length, available));
+            long available = Math.Min(packet.PacketStreamLength, (long)packet.PacketStream.Length) - offset;
+            return (int)Math.Max(0L, Math.Min(packet.PacketHeader.length, available));
         }
     }
 }

@@ -405,11 +405,11 @@ namespace DataMan
             // Bounds the copy by the smaller of the declared stream length and the real buffer
             // size, minus the header. For example, with a 32-byte header and a 40-byte buffer, at
             // most 8 payload bytes are available even if PacketStreamLength claims more.
-            long available = Math.Min((long)packet.PacketStreamLength, (long)packet.PacketStream.Length) - offset;
+            long available = Math.Min(packet.PacketStreamLength, (long)packet.PacketStream.Length) - offset;
             // The header's own length field is trusted only up to what is actually available; a
             // negative result (a stream shorter than the header) is clamped to zero, so the result
             // is an empty array rather than an exception.
-            long length = Math.Max(0L, Math.Min((long)packet.PacketHeader.length, available));
+            long length = Math.Max(0L, Math.Min(packet.PacketHeader.length, available));
             var data = new byte[(int)length];
             // Array.Copy is skipped for an empty payload, so a packet holding only a header never
             // reaches the copy with an offset past the end of the buffer.

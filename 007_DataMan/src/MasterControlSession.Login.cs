@@ -370,7 +370,7 @@ namespace DataMan
 
             VNP_EVT_HEADER header = packet.PacketHeader;
             int offset = Marshal.SizeOf(typeof(VNP_EVT_HEADER));
-            int size = (int)Math.Min((long)header.length, (long)Math.Max(0, packet.PacketStreamLength - offset));
+            int size = (int)Math.Min(header.length, Math.Max(0, packet.PacketStreamLength - offset));
 
             List<VNP_BASE_UNIT> list = new List<VNP_BASE_UNIT>();
             List<VideoInfo> videoInfoList = new List<VideoInfo>();

@@ -35,7 +35,7 @@ namespace DataMan
                         if (nvr.oid.CompareByteArrays(objectID2) == false)
                             continue;
                         else
-                            return nvr as VNP_BASE_UNIT;
+                            return nvr;
                     }
                 }
                 else if (obj.type == VNUrls.TYPE.VN_CAMERA_SERVER || obj.type == VNUrls.TYPE.VN_RECORDING_SERVER || obj.type == VNUrls.TYPE.VN_LIVE_SERVER || obj.type == VNUrls.TYPE.VN_LIVE_RECORD_SERVER)
@@ -46,7 +46,7 @@ namespace DataMan
                         if (device.oid.CompareByteArrays(objectID2) == false)
                             continue;
                         else
-                            return device as VNP_BASE_UNIT;
+                            return device;
                     }
                 }
                 else if (obj.type == VNUrls.TYPE.VN_CAMERA)
@@ -55,7 +55,7 @@ namespace DataMan
                     if (camera != null)
                     {
                         if (camera.oid.CompareByteArrays(objectID2))
-                            return camera as VNP_BASE_UNIT;
+                            return camera;
                     }
                 }
                 else if (obj.type == VNUrls.TYPE.VN_VIDEO)
@@ -66,7 +66,7 @@ namespace DataMan
                         if (video.oid.CompareByteArrays(objectID2) == false)
                             continue;
                         else
-                            return video as VNP_BASE_UNIT;
+                            return video;
                     }
                 }
                 else if (obj.type == VNUrls.TYPE.VN_ALARM_IN)
@@ -77,7 +77,7 @@ namespace DataMan
                         if (alarmin.oid.CompareByteArrays(objectID2) == false)
                             continue;
                         else
-                            return alarmin as VNP_BASE_UNIT;
+                            return alarmin;
                     }
                 }
                 else if (obj.type == VNUrls.TYPE.VN_ALARM_OUT)
@@ -86,7 +86,7 @@ namespace DataMan
                     if (alarmout != null)
                     {
                         if (alarmout.oid.CompareByteArrays(objectID2))
-                            return alarmout as VNP_BASE_UNIT;
+                            return alarmout;
                     }
                 }
             }

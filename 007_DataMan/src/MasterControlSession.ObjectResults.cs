@@ -52,7 +52,7 @@ namespace DataMan
                 // The trailing file_size bytes must fit inside the packet body after the header;
                 // otherwise the copy below would read past the stream, so a progress of 0 is
                 // reported as a failed export instead.
-                if ((long)obj.file_size > (long)packet.PacketStreamLength - Marshal.SizeOf(typeof(VNP_CMD_HEADER)))
+                if (obj.file_size > (long)packet.PacketStreamLength - Marshal.SizeOf(typeof(VNP_CMD_HEADER)))
                 {
                     progress.progress = 0;
 
@@ -249,7 +249,7 @@ namespace DataMan
 
             // The payload is copied only when the declared header length fits in the bytes after
             // the header; a shorter packet is reported as a failure rather than read out of range.
-            if (header.rescode == 0 && (long)header.length <= (long)packet.PacketStreamLength - Marshal.SizeOf(typeof(VNP_CMD_HEADER))) //success
+            if (header.rescode == 0 && header.length <= (long)packet.PacketStreamLength - Marshal.SizeOf(typeof(VNP_CMD_HEADER))) //success
             {
                 var validity = new byte[header.length];
                 System.Array.Copy(packet.PacketStream, Marshal.SizeOf(typeof(VNP_CMD_HEADER)), validity, 0, validity.Length);
@@ -630,7 +630,7 @@ namespace DataMan
                             activates, // search in
                             ObjectByteArrayConverter.Find( //search item
                             loadCameras,
-                            item => item == (uint)camera.uid)); //search condition
+                            item => item == camera.uid)); //search condition
 
                         if (findIndex != -1)
                         {

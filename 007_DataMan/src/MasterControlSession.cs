@@ -533,7 +533,7 @@ namespace DataMan
                     // length larger than the packet cannot overrun the stream. Example: a 100-byte
                     // stream with a 20-byte header and a header length of 200 copies only 80
                     // bytes. A stream shorter than the header gives an empty body.
-                    int available = Math.Max(0, Math.Min((int)response.PacketStreamLength, response.PacketStream.Length) - headerSize);
+                    int available = Math.Max(0, Math.Min(response.PacketStreamLength, response.PacketStream.Length) - headerSize);
                     // Takes the smaller of the declared body length and the bytes available. The
                     // cast to uint is safe because available is never negative.
                     int bodyLength = header.length > (uint)available ? available : (int)header.length;

@@ -379,7 +379,7 @@ namespace DataMan
                         lock (RecvBitrateLock)
                         {
                             if (l.Count > 0)
-                                _RecvBitrateList = new List<VNP_BASE_UNIT>((IEnumerable<VNP_BASE_UNIT>)l);
+                                _RecvBitrateList = new List<VNP_BASE_UNIT>(l);
                             else
                                 _RecvBitrateList.Clear();
                         }
@@ -628,7 +628,7 @@ namespace DataMan
                     XMLHelper xml = new XMLHelper("PTZ_CONTROL");
                     xml.SetAttribute("uid", camera.uid);
                     xml.SetAttribute("command_sub", (Int16)VNPE_PTZ_COMMAND_SUB.SCAN_PRESET_STOP);
-                    xml.SetAttribute("index", (Int32)0);
+                    xml.SetAttribute("index", 0);
                     xml.SetAttribute("name", "");
                     byte[] xbuff = xml.XmlToArray();
                     RequestStorage(VNPE_COMMAND_ID.CMD_PRESET, xbuff, Seq.Increment());

@@ -295,7 +295,7 @@ namespace DataMan
             XMLHelper body = GetBody(packet.PacketStream, Marshal.SizeOf(typeof(VNP_EVT_HEADER)), header.length);
 
             DeviceEventArgs e = new DeviceEventArgs();
-            if (header.event_id == (uint)VNPE_EVENT_ID_MEDIA_INFO)
+            if (header.event_id == VNPE_EVENT_ID_MEDIA_INFO)
             {
                 e.EventCode = EventCode.MediaInfoChangeEvent;
                 if (body != null)
@@ -320,7 +320,7 @@ namespace DataMan
 
         private static byte[] CopyBody(byte[] stream, int offset, uint length)
         {
-            int count = (int)Math.Min((long)length, (long)Math.Max(0, stream.Length - offset));
+            int count = (int)Math.Min(length, Math.Max(0, stream.Length - offset));
             byte[] body = new byte[count];
             Array.Copy(stream, offset, body, 0, count);
             return body;

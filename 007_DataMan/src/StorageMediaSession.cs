@@ -150,7 +150,7 @@ namespace DataMan
             if (packet == null)
                 return;
 
-            VNP_CMD_HEADER cmdHeader = (VNP_CMD_HEADER)packet.PacketHeader;
+            VNP_CMD_HEADER cmdHeader = packet.PacketHeader;
 
             if (cmdHeader.command == (Int32)Enumerations.VNPE_COMMAND_ID.CMD_PING_REQ)
                 return;
@@ -197,7 +197,7 @@ namespace DataMan
 
         protected void OnResultToAuthenticate(Packet<VNP_CMD_HEADER> packet)
         {
-            VNP_CMD_HEADER cmdHeader = (VNP_CMD_HEADER)packet.PacketHeader;
+            VNP_CMD_HEADER cmdHeader = packet.PacketHeader;
 
             if ((VNPE_RESPONSE_CODE)cmdHeader.rescode == VNPE_RESPONSE_CODE.OK)
             {
@@ -357,7 +357,7 @@ namespace DataMan
             audioFrameCount++;
             audioFrameLength += packet.PacketStreamLength;
 
-            VNP_MEDIA_HEADER packetHeader = (VNP_MEDIA_HEADER)packet.PacketHeader;
+            VNP_MEDIA_HEADER packetHeader = packet.PacketHeader;
 
 
             AudioStreamList audioStreamList;

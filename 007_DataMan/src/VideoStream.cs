@@ -44,7 +44,7 @@ namespace DataMan
             if (index != -1) return;          // duplicate packet
 
             if (packet.PacketStream == null ||
-                (long)header.length > (long)packet.PacketStream.Length - Marshal.SizeOf(typeof(VNP_MEDIA_HEADER))) return;      // length exceeds packet data
+                header.length > (long)packet.PacketStream.Length - Marshal.SizeOf(typeof(VNP_MEDIA_HEADER))) return;      // length exceeds packet data
 
             if (header.is_extension == 1)
             {

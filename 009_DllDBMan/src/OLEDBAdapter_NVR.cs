@@ -71,7 +71,7 @@ namespace DllDBMan
             AlarmIn e = qryObj as AlarmIn;
 
             OleDbParameter oleDbParameter = new OleDbParameter("@EmailUID", OleDbType.Integer);
-            oleDbParameter.Value = (int)e.m_nParam;
+            oleDbParameter.Value = e.m_nParam;
             oleDbCommand.Parameters.Add(oleDbParameter);
 
             oleDbParameter = new OleDbParameter("@CameraUID", OleDbType.Integer);

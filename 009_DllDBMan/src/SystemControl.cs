@@ -972,7 +972,7 @@ namespace DllDBMan
 
                         foreach (EmailReceiver re in email.m_lstReceiver)
                         {
-                            BaseObj element = re as BaseObj;
+                            BaseObj element = re;
                             if (m_ADOMan.InsertUnit(ref element, QUERY_MODE.QM_CREATE_EMAIL_RECEIVER) != RET_TYPE.RET_SUCCESS)
                             {
                                 return RET_TYPE.RET_ERROR_INPUT_VALUE;
@@ -981,7 +981,7 @@ namespace DllDBMan
 
                         foreach (EmailCC cc in email.m_lstCC)
                         {
-                            BaseObj element = cc as BaseObj;
+                            BaseObj element = cc;
                             if (m_ADOMan.InsertUnit(ref element, QUERY_MODE.QM_CREATE_EMAIL_CC) != RET_TYPE.RET_SUCCESS)
                             {
                                 return RET_TYPE.RET_ERROR_INPUT_VALUE;
@@ -990,7 +990,7 @@ namespace DllDBMan
 
                         foreach (Camera cam in email.m_lstCamera)
                         {
-                            BaseObj element = cam as BaseObj;
+                            BaseObj element = cam;
                             if (m_ADOMan.InsertUnit(ref element, QUERY_MODE.QM_CREATE_EMAIL_CAM) == RET_TYPE.RET_SUCCESS)
                             {
                                 foreach (uint alarmInUid in cam.m_lstEmailAlarmInUID)
@@ -999,9 +999,9 @@ namespace DllDBMan
                                     // The e-mail camera alarm row carries the camera's parent UID
                                     // in m_nParam alongside the camera and alarm UIDs.
                                     alarm.m_nParam = (int)cam.m_nParentLID;
-                                    (alarm as Unit).m_nParentLID = cam.m_nUID;
-                                    (alarm as Unit).m_nUID = alarmInUid;
-                                    BaseObj element2 = alarm as BaseObj;
+                                    alarm.m_nParentLID = cam.m_nUID;
+                                    alarm.m_nUID = alarmInUid;
+                                    BaseObj element2 = alarm;
                                     if (m_ADOMan.InsertUnit(ref element2, QUERY_MODE.QM_CREATE_EMAIL_CAMERA_ALARM) != RET_TYPE.RET_SUCCESS)
                                     {
                                         return RET_TYPE.RET_ERROR_INPUT_VALUE;
@@ -1033,9 +1033,9 @@ namespace DllDBMan
                     foreach (uint camId in backUp.m_lstCameraUID)
                     {
                         Camera cam = new Camera();
-                        (cam as Unit).m_nParentLID = backUp.m_nUID;
-                        (cam as Unit).m_nUID = camId;
-                        BaseObj element = cam as BaseObj;
+                        cam.m_nParentLID = backUp.m_nUID;
+                        cam.m_nUID = camId;
+                        BaseObj element = cam;
                         if (m_ADOMan.InsertUnit(ref element, QUERY_MODE.QM_CREATE_BACKUP_SCHEDULE_CAMERA) != RET_TYPE.RET_SUCCESS)
                         {
                             return RET_TYPE.RET_ERROR_INPUT_VALUE;

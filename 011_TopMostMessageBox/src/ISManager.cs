@@ -704,7 +704,7 @@ public class ISManager
             if (lGroupName == pLGroupName)
             {
                 // The buffer is passed back to the API as the group-name pointer.
-                NetLocalGroupGetMembers(IntPtr.Zero, pLGInfo.lpszGroupName, ((uint)1), ref buffer2, 0xffffffff, ref entriesread2, ref totalentries2, IntPtr.Zero);
+                NetLocalGroupGetMembers(IntPtr.Zero, pLGInfo.lpszGroupName, 1, ref buffer2, 0xffffffff, ref entriesread2, ref totalentries2, IntPtr.Zero);
                 for (int pNICounter = 0; pNICounter < totalentries2; pNICounter++)
                 {
                     long itemAddr2 = buffer2.ToInt64() + (long)length2 * pNICounter;

@@ -21,9 +21,9 @@ namespace MstrClientMan.Tests
                 m.Sys.Request(req);
                 NetworkInfo held = ((StorageServer)req.m_lstData[0]).m_NetworkInfo;
                 VNP_NETWORK_INFO net = a.C.Dm.GetAllObjects(a.C.Group).OfType<VNP_NETWORK_INFO>().Single(o => o.parent_p_uid == DEF_NETWORK.LOCAL_STORAGE_UID);
-                Assert.NotEqual(0, (int)net.storage_control_port);
-                Assert.Equal(held.m_nStorageControlPort, (int)net.storage_control_port);
-                Assert.Equal(held.m_nHTTPPort, (int)net.http_port);
+                Assert.NotEqual(0, net.storage_control_port);
+                Assert.Equal(held.m_nStorageControlPort, net.storage_control_port);
+                Assert.Equal(held.m_nHTTPPort, net.http_port);
             }
         }
     }

@@ -256,7 +256,7 @@ namespace DataMan.Utility
 
       if (t.Name == "Byte[]")
       {
-        byte[] buf = (byte[])value;
+        byte[] buf = value;
         StringBuilder ss = new StringBuilder();
         foreach (byte b in buf)
         {
@@ -633,7 +633,7 @@ namespace DataMan.Utility
                       if (marshal.Length > 0)
                       {
                         uint[] destVal = new uint[marshal[0].SizeConst];
-                        byte[] srcVal = (byte[])
+                        byte[] srcVal =
                           Encoding.UTF8.GetBytes(attr.Value);
                         int len = (destVal.Length < srcVal.Length) ?
                           destVal.Length : srcVal.Length;

@@ -38,10 +38,10 @@ namespace DataMan.Utility
                     comparand = device;
                     device = System.Threading.Interlocked.CompareExchange<DataMan.DeviceEventSink>(
                     ref ie,
-                    ((DataMan.DeviceEventSink)(System.Delegate.Combine((System.Delegate)device, (System.Delegate)value))),
+                    ((DataMan.DeviceEventSink)(System.Delegate.Combine(device, value))),
                     comparand);
                 }
-                while ((object)device != (object)comparand);
+                while (device != (object)comparand);
             }
             remove
             {
@@ -54,10 +54,10 @@ namespace DataMan.Utility
                     comparand = device;
                     device = System.Threading.Interlocked.CompareExchange<DataMan.DeviceEventSink>(
                     ref ie,
-                    ((DataMan.DeviceEventSink)(System.Delegate.Remove((System.Delegate)device, (System.Delegate)value))),
+                    ((DataMan.DeviceEventSink)(System.Delegate.Remove(device, value))),
                     comparand);
                 }
-                while ((object)device != (object)comparand);
+                while (device != (object)comparand);
             }
         }
          
