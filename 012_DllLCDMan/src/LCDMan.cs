@@ -43,8 +43,7 @@ namespace DllLCDMan
 
         public static LCDMan GetInstance()
         {
-            LCDMan ret = m_Instance;
-            return ret;
+            return m_Instance;
         }
 
 
@@ -84,14 +83,12 @@ namespace DllLCDMan
 
         public override int OnResponse(RequestObj ResObj)
         {
-            int ret = 0;
-            return ret;
+            return 0;
         }
 
         public override int OnEvent(EventObj EvtObj)
         {
-            int ret = 0;
-            return ret;
+            return 0;
         }
 
         public override int StartService()
@@ -108,22 +105,19 @@ namespace DllLCDMan
                 StartLCD(0);
             }
 
-            int ret = 0;
-            return ret;
+            return 0;
         }
 
         public override int PauseService()
         {
             m_nStatus = SERVICE_STATUS.PAUSED;
-            int ret = 0;
-            return ret;
+            return 0;
         }
         
         public override int ContinueService()
         {
             m_nStatus = SERVICE_STATUS.STARTING;
-            int ret = 0;
-            return ret;
+            return 0;
         }
         
         public override int StopService()
@@ -136,14 +130,12 @@ namespace DllLCDMan
             DateTime curTime2 = DateTime.Now;
             NVRUtil.OutputDebugString(string.Format("[Stop Service (LCDManager) - End] : {0}", curTime2));
 
-            int ret = 0;
-            return ret;
+            return 0;
         }
 
         public override int AcceptInput(IManInput Input)
         {
-            int ret = 0;
-            return ret;
+            return 0;
         }
 
         public int RequestToSysMan(RequestObj reqObj)
@@ -176,8 +168,7 @@ namespace DllLCDMan
                 }
                 m_pLCDMenu = null;
             }
-            int ret = 0;
-            return ret;
+            return 0;
         }
 
         public static unsafe int ParseSerialProtocol(byte* buf)
@@ -190,8 +181,7 @@ namespace DllLCDMan
                     ret = KeyInput(buf);
                 }
             }
-            int KeyInputVal = ret;
-            return KeyInputVal;
+            return ret;
         }
 
         public static unsafe int KeyInput(byte* buf)
@@ -204,8 +194,7 @@ namespace DllLCDMan
             {
                 ret = *(buf + 3) + 7 - 1;
             }
-            int val = ret;
-            return val;
+            return ret;
         }
 
         public static int WriteFront(LCDFRONT type, int val)
@@ -216,8 +205,7 @@ namespace DllLCDMan
                 case LCDFRONT.TYPE_LCD: ret = WriteLCD(val); break;
                 case LCDFRONT.TYPE_LED: ret = WriteLED(val); break;
             }
-            int FrontVal = ret;
-            return FrontVal;
+            return ret;
         }
 
         public static unsafe int ProcessCurrentJob(int val)
@@ -256,8 +244,7 @@ namespace DllLCDMan
             }
             NVRUtil.OutputDebugString(string.Format("[BRINEMEX]ProcessCurrentJob(int val) - after: Radix : {0} Val : {1} {2} {3} {4} curPos : {5} / prevPos : {6} SetIP : {7}", *(int*)((byte*)m_pLCDMenu + 16), *((byte*)m_pLCDMenu + 4), *((byte*)m_pLCDMenu + 5),
                     *((byte*)m_pLCDMenu + 6), *((byte*)m_pLCDMenu + 7), *(int*)((byte*)m_pLCDMenu + 24), *(int*)((byte*)m_pLCDMenu + 28), *(int*)((byte*)m_pLCDMenu + 20)));
-            int NormalStatus = CurFunVal;
-            return NormalStatus;
+            return CurFunVal;
         }
         public static int ProcessErrorMsg(int val)
         {
@@ -280,8 +267,7 @@ namespace DllLCDMan
             *(pCopy + 20) = 0;
             WriteLCDPannel(pCopy);
             NativeMethods.delete((void*)pCopy);
-            int CurFunVal = 0;
-            return CurFunVal;
+            return 0;
         }
 
         public static int ProcessSystemPowerReboot(int reboot)
@@ -289,8 +275,7 @@ namespace DllLCDMan
             int ret = 0;
             ProcessSystemPowerRebootTitle(reboot);
             PowerReboot(reboot);
-            int NormalStatus = ret;
-            return NormalStatus;
+            return ret;
         }
 
         public static unsafe int GetPortInfo(int step, int type)
@@ -434,8 +419,7 @@ namespace DllLCDMan
                 CurFunVal = 1;
             }
 
-            int NextLCD = CurFunVal;
-            return NextLCD;
+            return CurFunVal;
         }
 
         public static unsafe int GetDDNSInfo(int step, int type)
@@ -472,8 +456,7 @@ namespace DllLCDMan
                 }
                 *((sbyte*)m_pLCDMenu + 56) = 0;
             }
-            int CurFunVal = 0;
-            return CurFunVal;
+            return 0;
         }
 
         public static int SetDDNSInfo(int step)
@@ -510,8 +493,7 @@ namespace DllLCDMan
             {
                 CurFunVal = 1;
             }
-            int NextLCD = CurFunVal;
-            return NextLCD;
+            return CurFunVal;
         }
         ///////////////////////////////////////
         //
@@ -522,8 +504,7 @@ namespace DllLCDMan
         {
             int ret = 0;
             Console.Beep(2000, 100);
-            int NowPlay = ret;
-            return NowPlay;
+            return ret;
         }
 
         ///////////////////////////////////////
@@ -574,8 +555,7 @@ namespace DllLCDMan
                     NVRUtil.OutputDebugString("IsUSB Error : " + Err.Message);
                 }
             }
-            int ReturnUpdateFile = ret;
-            return ReturnUpdateFile;
+            return ret;
         }
 
         ///////////////////////////////////////
@@ -659,8 +639,7 @@ namespace DllLCDMan
             reqObj.m_nCommand = REQ_TYPE.FACTORY_RESET;
             GetInstance().RequestToSysMan(reqObj);
 
-            int FactoryResetVal = ret;
-            return FactoryResetVal;
+            return ret;
         }
 
         ///////////////////////////////////////
@@ -687,8 +666,7 @@ namespace DllLCDMan
             }
             GetInstance().RequestToSysMan(reqObj);
 
-            int PowerRebootVal = ret;
-            return PowerRebootVal;
+            return ret;
         }
 
         public static int WriteLED(int val)
@@ -710,8 +688,7 @@ namespace DllLCDMan
             {
                 ret = -1;
             }
-            int LedStatus = ret;
-            return LedStatus;
+            return ret;
         }
 
         public static unsafe int WriteLCD(int val)
@@ -782,8 +759,7 @@ namespace DllLCDMan
                 }
                 NVRUtil.OutputDebugString(string.Format("[BRINEMEX]WriteLCD(int val) :HostName({0}) Password({1})", m_modfiedDDNSInfo.m_strHostName, "****"));
             }
-            int CurWriteLcd = cmd;
-            return CurWriteLcd;
+            return cmd;
         }
 
         public static unsafe int WriteLCDPannel(sbyte* row1, sbyte* row2)
@@ -794,8 +770,7 @@ namespace DllLCDMan
             WriteLCDPannel(row1);
             WriteLCDControl(0xC0);
             WriteLCDPannel(row2);
-            int LcdPannelVal = ret;
-            return LcdPannelVal;
+            return ret;
         }
 
         public static unsafe int WriteLCDPannel()
@@ -828,8 +803,7 @@ namespace DllLCDMan
                         break;
                     }
             }
-            int CurPannel = ret;
-            return CurPannel;
+            return ret;
         }
 
         public static unsafe int WriteLCDDefault()
@@ -843,8 +817,7 @@ namespace DllLCDMan
             WriteLCDPannel(1);
             WriteLCDControl(0xC0);
             WriteLCDPannel(2);
-            int LCDDefaultVal = ret;
-            return LCDDefaultVal;
+            return ret;
         }
 
         public static unsafe int WriteLCDCursor(int val)
@@ -874,8 +847,7 @@ namespace DllLCDMan
             *(int*)((byte*)m_pLCDMenu + 32) = 0;
             WriteLCDControl(0x0F);
 
-            int ProcessCursorVal = ret;
-            return ProcessCursorVal;
+            return ret;
         }
 
         public static unsafe int WriteModifyAddress(int val)
@@ -891,8 +863,7 @@ namespace DllLCDMan
             {
                 WriteLCDControl(0x14);
             }
-            int ModifyAddressVal = ret;
-            return ModifyAddressVal;
+            return ret;
         }
 
     }
