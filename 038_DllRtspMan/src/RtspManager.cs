@@ -724,7 +724,7 @@ namespace DllRtspMan
                         }
                         else
                         {
-                            m_nRTSPPort = 1554;
+                            m_nRTSPPort = DEF_NETWORK.DEFAULT_RTSP_PORT;
                         }
                         StopService();
                         StartService();

@@ -438,8 +438,7 @@ namespace CommonLib.Control
         #region "이걸로 변경하세요.."
 
         /// <summary>
-        /// The port defaults 4505 and 80 match DEF_NETWORK DEFAULT_CONTROL_MASTER_PORT and
-        /// DEFAULT_HTTP_PORT; keep them in step.
+        /// The master control and HTTP ports start at DEF_NETWORK's defaults.
         /// </summary>
         public void Initialize()
         {
@@ -450,8 +449,8 @@ namespace CommonLib.Control
             m_strPassword  = "";					// 등록시 사용한 패스워드
             m_nUpdateDuration = 5;				// 갱신 주기	
             m_strMACAddress = "";					// MAC Address (IPOLIS DDNS Service 전용)		
-            m_nMasterControlPort = 4505;			// Master Control Port (IPOLIS DDNS Service 전용) 
-            m_nHTTPPort = 80;						// HTTP port (IPOLIS DDNS Service 전용)
+            m_nMasterControlPort = DEF_NETWORK.DEFAULT_CONTROL_MASTER_PORT;			// Master Control Port (IPOLIS DDNS Service 전용) 
+            m_nHTTPPort = DEF_NETWORK.DEFAULT_HTTP_PORT;						// HTTP port (IPOLIS DDNS Service 전용)
         }
 
         #endregion

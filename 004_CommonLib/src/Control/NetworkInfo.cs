@@ -34,15 +34,15 @@ namespace CommonLib.Control
             if (model != MODEL_TYPE.SRN_0000)
                 m_nNicUseCount = 1;
 
-            m_nStorageRemotePort = 4508;
-            m_nMasterControlPort = 4505;
-            m_nStorageControlPort = 4506;
-            m_nStorageMediaPort = 4507;
-            m_nReservedPort = 4509;
-            m_nHTTPPort = 80;
-            m_nRTSPPort = 1554;
+            m_nStorageRemotePort = DEF_NETWORK.DEFAULT_REMOTE_STORAGE_PORT;
+            m_nMasterControlPort = DEF_NETWORK.DEFAULT_CONTROL_MASTER_PORT;
+            m_nStorageControlPort = DEF_NETWORK.DEFAULT_CONTROL_STORAGE_PORT;
+            m_nStorageMediaPort = DEF_NETWORK.DEFAULT_MEDIA_STORAGE_PORT;
+            m_nReservedPort = DEF_NETWORK.DEFAULT_RESERVED_PORT;
+            m_nHTTPPort = DEF_NETWORK.DEFAULT_HTTP_PORT;
+            m_nRTSPPort = DEF_NETWORK.DEFAULT_RTSP_PORT;
 
-            m_nMaxUserCount = 10;
+            m_nMaxUserCount = DEF_NETWORK.DEFAULT_MAX_USER_COUNT;
             m_nProtocolType = CLIENT_PROTOCOL_TYPE.TCP;
             m_strMulticastAddress = String.Format(DEF_NETWORK.DEFAULT_MULTICAST_ADDRESS);
             m_nMulticastPort = 4504;
