@@ -187,7 +187,7 @@ namespace DllMstrSysMan
                     break;
                 case REQ_TYPE.REQ_CONFIG_SYNC:
                     StorageServer ss = new StorageServer();
-                    ss.m_nUID = 9;
+                    ss.m_nUID = DEF_NETWORK.LOCAL_STORAGE_UID;
                     request.m_lstData.Add(ss);
                     break;
                 case REQ_TYPE.REQ_OBJECT_INFO:

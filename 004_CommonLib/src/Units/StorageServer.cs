@@ -24,7 +24,7 @@ namespace CommonLib.Units
         public StorageServer()
         {
             m_nType = UNIT_TYPE.STORAGE_SERVER;
-            m_nUID = 9;
+            m_nUID = DEF_NETWORK.LOCAL_STORAGE_UID;
             m_strName = "BribeNex ware";
             m_strUserID = "admin";
             m_strPassword = "4321";
