@@ -45,8 +45,8 @@ namespace CommonLib.Control
             m_nMaxUserCount = DEF_NETWORK.DEFAULT_MAX_USER_COUNT;
             m_nProtocolType = CLIENT_PROTOCOL_TYPE.TCP;
             m_strMulticastAddress = String.Format(DEF_NETWORK.DEFAULT_MULTICAST_ADDRESS);
-            m_nMulticastPort = 4504;
-            m_nMulticastTTL = 3;
+            m_nMulticastPort = DEF_NETWORK.DEFAULT_MULTICAST_PORT;
+            m_nMulticastTTL = DEF_NETWORK.DEFAULT_MULTICAST_TTL;
 
             if (model != MODEL_TYPE.SRN_0000)
             {
