@@ -102,8 +102,8 @@ namespace CommonLib
             int adaptersInfo = GetAdaptersInfo(pUnmanagedMemory, ref nLength);
             if (adaptersInfo == 0x6f)
             {
-                // The first buffer is freed before reallocating, so only pAdapterInfo must be freed at the
-                // end.
+                // The first buffer is freed before reallocating, so only pAdapterInfo must be freed
+                // at the end.
                 Marshal.FreeHGlobal(pUnmanagedMemory);
                 pAdapterInfo = Marshal.AllocHGlobal(nLength);
                 adaptersInfo = GetAdaptersInfo(pAdapterInfo, ref nLength);
