@@ -96,8 +96,7 @@ namespace DllMstrSysMan
 
             Unit parentUnit = null;
 
-            // Sending happens outside the lock, while the per-event fields written into each Email
-            // by the search can be overwritten by another event in the meantime.
+            // Sending happens outside the lock, on the copies the search made with the event's fields.
             foreach (var email in aEmailListToSend)
             {
                 // The mail goes to the storage that owns the camera: the camera's parent when it
@@ -138,13 +137,13 @@ namespace DllMstrSysMan
                             {
                                 if (CheckEmailEvent(camera, evtObj) == true)
                                 {
-                                    // These fields are written on the shared rule object, not a
-                                    // copy, and carry the event details to SendEmail. A rule
+                                    // These fields carry the event details to SendEmail; the
+                                    // list gets a copy of the rule as it stands now. A rule
                                     // naming the same camera twice is added twice.
                                     email.m_Camera = unitSearched as Camera;
                                     email.m_CameraEventType = emailEventType;
                                     email.m_tEventTime = evtObj.m_tEvent;
-                                    sendEmailList.Add(email);
+                                    sendEmailList.Add(email.Copy());
                                 }
                             }
                         }
@@ -167,7 +166,7 @@ namespace DllMstrSysMan
                                         email.m_Camera = pUnit as Camera;
                                         email.m_CameraEventType = emailEventType;
                                         email.m_tEventTime = evtObj.m_tEvent;
-                                        sendEmailList.Add(email);
+                                        sendEmailList.Add(email.Copy());
                                     }
                                 }
                             }

@@ -364,9 +364,59 @@ namespace MstrSysMan.Tests
             server.Start();
 
             Camera cam = CreateCamera("cam-mail");
+            CreateMotionMailRule("rule", port, cam);
+            MotionEvent(cam.m_nUID);
+
+            // The storage that owns the camera (its parent) sends the mail.
+            bool bSent = server.Join(60000);
+            smtp.Stop();
+            Assert.True(bSent);
+            Assert.Contains(received, l => l.StartsWith("RCPT TO:") && l.Contains("guard@test.local"));
+        }
+
+        /// <summary>
+        /// An encoder's event is mailed for each of its cameras that a rule lists, each mail naming its own camera.
+        /// </summary>
+        [Fact]
+        public void DeviceEventMailsEachRuleCameraByName()
+        {
+            TcpListener smtp = new TcpListener(IPAddress.Loopback, 0);
+            smtp.Start();
+            List<string> received = new List<string>();
+            Thread server = new Thread(() => { try { SmtpSession(smtp, received); SmtpSession(smtp, received); } catch (SocketException) { } });
+            server.Start();
+
+            Device device = new Device();
+            device.m_nType = UNIT_TYPE.ENCODER;
+            device.m_strName = "dev-mail";
+            device.m_nParentPID = DEF_NETWORK.LOCAL_STORAGE_UID;
+            device.m_byteOID = Guid.NewGuid().ToByteArray().Take(10).ToArray();
+            m.Request(REQ_TYPE.CREATE_OBJECT, SUB_REQ_TYPE.UNIT, device);
+            uint deviceUID = ((Unit)m.Client.WaitResponse(REQ_TYPE.CREATE_OBJECT, r => r.m_lstData.OfType<Device>().Any(d => d.m_strName == "dev-mail")).m_lstData[0]).m_nUID;
+            Camera[] cams = new Camera[2];
+            for (int i = 0; i < 2; i++)
+            {
+                Camera cam = NewCamera("cam-dev" + (i + 1));
+                cam.m_nParentPID = deviceUID;
+                m.Request(REQ_TYPE.CREATE_OBJECT, SUB_REQ_TYPE.UNIT, cam);
+                cams[i] = (Camera)m.Client.WaitResponse(REQ_TYPE.CREATE_OBJECT, r => r.m_lstData.OfType<Camera>().Any(c => c.m_strName == cam.m_strName)).m_lstData[0];
+            }
+            CreateMotionMailRule("rule-dev", ((IPEndPoint)smtp.LocalEndpoint).Port, cams);
+            MotionEvent(deviceUID);
+
+            bool bSent = server.Join(60000);
+            smtp.Stop();
+            Assert.True(bSent);
+            // The body is sent in base64: "Camera Name  :  cam-devN" is 24 bytes, 32 characters encoded.
+            foreach (string name in new[] { "cam-dev1", "cam-dev2" })
+                Assert.Contains(received, l => l.StartsWith(Convert.ToBase64String(Encoding.UTF8.GetBytes("Camera Name  :  " + name))));
+        }
+
+        private void CreateMotionMailRule(string name, int port, params Camera[] cams)
+        {
             Email rule = new Email();
             rule.m_nType = UNIT_TYPE.EMAIL;
-            rule.m_strName = "rule";
+            rule.m_strName = name;
             rule.m_strSenderAddr = "nvr@test.local";
             rule.m_strSenderServer = "127.0.0.1";
             rule.m_nSMTPPort = port;
@@ -374,25 +424,25 @@ namespace MstrSysMan.Tests
             EmailReceiver to = new EmailReceiver();
             to.m_strAddress = "guard@test.local";
             rule.m_lstReceiver.Add(to);
-            Camera ruleCam = cam.Copy();
-            ruleCam.m_EmailEventType = CommonLib.Control.CAMERA_EVENT_TYPE.EVENT_MOTION_DETECT;
-            rule.m_lstCamera.Add(ruleCam);
+            foreach (Camera cam in cams)
+            {
+                Camera ruleCam = cam.Copy();
+                ruleCam.m_EmailEventType = CommonLib.Control.CAMERA_EVENT_TYPE.EVENT_MOTION_DETECT;
+                rule.m_lstCamera.Add(ruleCam);
+            }
             Assert.Equal(RES_CODE.SUCCESS, m.Request(REQ_TYPE.CREATE_OBJECT, SUB_REQ_TYPE.UNIT, rule).m_nResCode);
-            Assert.Equal(RES_CODE.SUCCESS, m.Client.WaitResponse(REQ_TYPE.CREATE_OBJECT, r => r.m_lstData.OfType<Email>().Any()).m_nResCode);
+            Assert.Equal(RES_CODE.SUCCESS, m.Client.WaitResponse(REQ_TYPE.CREATE_OBJECT, r => r.m_lstData.OfType<Email>().Any(e => e.m_strName == name)).m_nResCode);
+        }
 
+        private void MotionEvent(uint uid)
+        {
             using (EventObj evt = new EventObj())
             {
                 evt.m_nCommand = EVENT_TYPE.EVENT_TYPE_MOTION_DECT;
-                evt.m_nUID = cam.m_nUID;
+                evt.m_nUID = uid;
                 evt.m_tEvent = DateTime.Now;
                 m.Sys.OnEvent(evt);
             }
-
-            // The storage that owns the camera (its parent) sends the mail.
-            bool bSent = server.Join(60000);
-            smtp.Stop();
-            Assert.True(bSent);
-            Assert.Contains(received, l => l.StartsWith("RCPT TO:") && l.Contains("guard@test.local"));
         }
 
         private static void SmtpSession(TcpListener listener, List<string> received)

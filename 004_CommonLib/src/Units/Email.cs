@@ -47,6 +47,14 @@ namespace CommonLib.Units
             m_lstCC = new List<EmailCC>();
             m_lstCamera = new List<Camera>();
         }
+
+        /// <summary>
+        /// Shallow copy: one per mailed event, with the rule's lists shared.
+        /// </summary>
+        public Email Copy()
+        {
+            return (Email)this.MemberwiseClone();
+        }
     }
 
     [Serializable]
