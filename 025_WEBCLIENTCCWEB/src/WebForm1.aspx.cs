@@ -13,23 +13,25 @@ namespace WEB_CLIENT_CC_WEB
     protected void Page_Load(object sender, EventArgs e)
     {
       Response.Expires = 0;
-      if (Request.QueryString["ID"] != null)
+      // The clients post the values as a form (the login stays out of the URL); a query string is taken too.
+      System.Collections.Specialized.NameValueCollection values = Request.Form.Count > 0 ? Request.Form : Request.QueryString;
+      if (values["ID"] != null)
       {
-        Session["ID"] = Request.QueryString["ID"];
+        Session["ID"] = values["ID"];
       }
-      if (Request.QueryString["PW"] != null)
+      if (values["PW"] != null)
       {
-        Session["PW"] = Request.QueryString["PW"];
+        Session["PW"] = values["PW"];
       }
-      if (Request.QueryString["MODE"] != null)
+      if (values["MODE"] != null)
       {
-        Session["MODE"] = Request.QueryString["MODE"];
+        Session["MODE"] = values["MODE"];
       }
-      if (Request.QueryString["PERMISSION"] != null)
+      if (values["PERMISSION"] != null)
       {
-        Session["PERMISSION"] = Request.QueryString["PERMISSION"];
+        Session["PERMISSION"] = values["PERMISSION"];
       }
-      if (Request.QueryString.Count == 0)
+      if (values.Count == 0)
       {
         Session["ID"] = null;
         Session["PW"] = null;

@@ -38,6 +38,11 @@ namespace WebClient.Tests
                     host.Get("Login.aspx", out page);
                     host.Get("Default.aspx", out page);
                     Assert.Contains("value=\"port=4515,ipaddress=127.0.0.1\"", page);
+
+                    // the viewers post the login as a form, out of the URL
+                    host.Get("Login.aspx", out page, "ID=user2&PW=pw2&");
+                    host.Get("Default.aspx", out page);
+                    Assert.Contains("value=\"port=4515,id=user2,pw=pw2,ipaddress=127.0.0.1\"", page);
                 }
             }
             finally

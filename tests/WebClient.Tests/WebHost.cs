@@ -29,11 +29,18 @@ namespace WebClient.Tests
             process.StandardOutput.ReadLine();   // "Serving ..." once it listens
         }
 
-        public HttpStatusCode Get(string url, out string body)
+        /// <summary>A GET, or with <paramref name="form"/> a POST of that form (as the viewers send it).</summary>
+        public HttpStatusCode Get(string url, out string body, string form = null)
         {
             var request = (HttpWebRequest)WebRequest.Create(string.Format("http://127.0.0.1:{0}/{1}", Port, url));
             request.CookieContainer = Cookies;
             request.Timeout = 120000;
+            if (form != null)
+            {
+                request.Method = "POST";
+                request.ContentType = "application/x-www-form-urlencoded";
+                using (var writer = new StreamWriter(request.GetRequestStream())) writer.Write(form);
+            }
             HttpWebResponse response;
             try { response = (HttpWebResponse)request.GetResponse(); }
             catch (WebException ex) when (ex.Response != null) { response = (HttpWebResponse)ex.Response; }

@@ -15,13 +15,13 @@ namespace Viewer_SL.Session
 					"http://{0}/{1}",
 					string.Format("{0}:{1}", Application.Current.Host.Source.Host, Application.Current.Host.Source.Port),
 					SessionManager.page_session);
-			string text = string.Format("?{0}={1}", Uri.EscapeDataString(key ?? string.Empty), Uri.EscapeDataString(value ?? string.Empty));
-			string text2 = string.Format("{0}{1}", address, text);
-			var address2 = new Uri(text2);
+			string text = string.Format("{0}={1}", Uri.EscapeDataString(key ?? string.Empty), Uri.EscapeDataString(value ?? string.Empty));
+			var address2 = new Uri(address);
+			webClient.Headers["Content-Type"] = "application/x-www-form-urlencoded";
 			webClient.UploadStringCompleted += delegate(object sender1, UploadStringCompletedEventArgs e1)
 				{
 				};
-			webClient.UploadStringAsync(address2, "");
+			webClient.UploadStringAsync(address2, "POST", text);
 		}
 
 		public static void SetSession(IDictionary<string, string> collection, UploadStringCompletedEventHandler eventHandler = null)
@@ -33,7 +33,6 @@ namespace Viewer_SL.Session
 					string.Format("{0}:{1}", Application.Current.Host.Source.Host, Application.Current.Host.Source.Port),
 					SessionManager.page_session);
 			string text = string.Empty;
-			text += "?";
 			if (collection.Count > 0)
 			{
 				IEnumerator<KeyValuePair<string, string>> enumerator = collection.GetEnumerator();
@@ -46,13 +45,13 @@ namespace Viewer_SL.Session
 					text += "&";
 				}
 			}
-			string text2 = string.Format("{0}{1}", address, text);
-			var address2 = new Uri(text2);
+			var address2 = new Uri(address);
+			webClient.Headers["Content-Type"] = "application/x-www-form-urlencoded";
 			if (eventHandler != null)
 			{
 				webClient.UploadStringCompleted += eventHandler;
 			}
-			webClient.UploadStringAsync(address2, "");
+			webClient.UploadStringAsync(address2, "POST", text);
 		}
 
 		public static void ClearAllSession(UploadStringCompletedEventHandler eventHandler = null)
