@@ -1486,7 +1486,7 @@ internal partial class Module1
                     {
                         *((int*)ptr + 12) = (int)num4 + 64;
                         *((int*)ptr + 13) = (int)num4;
-                        *((int*)ptr + 14) = (int)realloc((void*)num3, num4);
+                        *((int*)ptr + 14) = (int)realloc((void*)num3, num4 + 64);
                         *((int*)ptr + 15) = 1;
                     }
                 }

@@ -123,8 +123,7 @@ namespace SETUP_UI.MediaManager
 
         public byte[] GetByte()
         {
-            // The buffer is 64 bytes. The last write (bottom) ends well before that, so the tail
-            // stays zero.
+            // The buffer is 64 bytes; the last write (rcFrame.bottom) fills 62..63.
             byte[] buffer = new byte[64];
             byte[] temp;
             int insertLoc = 0;
@@ -143,20 +142,19 @@ namespace SETUP_UI.MediaManager
             temp = BitConverter.GetBytes(this.dwFlags);
             insertLoc += copyLenth;
             Array.Copy(temp, 0, buffer, insertLoc, (int)temp.Length);
-            // Each step adds the width of the field just written. The offset before wPriority
-            // moves by the width of dwFlags, which is 4. Changing copyLenth to 2 here puts
-            // wPriority at offset 18, two bytes into the space dwFlags fills at 16..19.
-            copyLenth = 2;
+            // Each step adds the width of the field just written: wPriority lands at 20 after the
+            // four bytes of dwFlags, wLanguage at 22 and dwInitialFrames at 24.
             temp = BitConverter.GetBytes(this.wPriority);
             insertLoc += copyLenth;
             Array.Copy(temp, 0, buffer, insertLoc, (int)temp.Length);
+            copyLenth = 2;
             temp = BitConverter.GetBytes(this.wLanguage);
             insertLoc += copyLenth;
             Array.Copy(temp, 0, buffer, insertLoc, (int)temp.Length);
-            copyLenth = 4;
             temp = BitConverter.GetBytes(this.dwInitialFrames);
             insertLoc += copyLenth;
             Array.Copy(temp, 0, buffer, insertLoc, (int)temp.Length);
+            copyLenth = 4;
             temp = BitConverter.GetBytes(this.dwScale);
             insertLoc += copyLenth;
             Array.Copy(temp, 0, buffer, insertLoc, (int)temp.Length);
@@ -181,9 +179,7 @@ namespace SETUP_UI.MediaManager
             temp = BitConverter.GetBytes(this.rcFrame.left);
             insertLoc += copyLenth;
             Array.Copy(temp, 0, buffer, insertLoc, (int)temp.Length);
-            // The width switch decides how far each later field is placed from the one before it.
-            // Fields written after this point move in steps of 2 even though the values written
-            // are four-byte ints, so every later field partly overwrites the previous one.
+            // The rcFrame fields are two-byte shorts: left at 56, then steps of 2 up to bottom at 62.
             copyLenth = 2;
             temp = BitConverter.GetBytes(this.rcFrame.top);
             insertLoc += copyLenth;

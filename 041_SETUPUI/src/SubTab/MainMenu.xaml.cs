@@ -39,8 +39,7 @@ namespace SETUP_UI.SubTab
             newTab.Tag = tag;
             newTab.Foreground = new SolidColorBrush(Colors.Black);
 
-            // Header is overwritten here with the number 35, replacing the header passed in.
-            newTab.Header = 35;
+            newTab.Height = 35;
             newTab.Width = 127;
 
             newTab.HorizontalAlignment = HorizontalAlignment.Left;

@@ -189,8 +189,7 @@ namespace SETUP_UI.NetworkSetup.Network
 
                     
                 }
-                // The index counts every record, including ones skipped below for an empty name,
-                // so a match after a skipped record points one entry too far in the list.
+                // The index counts the listed records only, so it is the match's place in the list.
                 if (networkCardItem.NetworkCardMac == network_mac1)
                 {
                     networkCard1Index = i;
@@ -209,14 +208,13 @@ namespace SETUP_UI.NetworkSetup.Network
                     networkCardItem.NetworkCardName = ip_name + " (" + networkCardItem.NetworkCardIP + ")";
                 }
 
-                // Records with an empty name are not listed, but the counter still advances for
+                // Records with an empty name are not listed, and the counter does not advance for
                 // them.
                 if (ip_name != "")
                 {
                     rootNodes.Add(networkCardItem);
+                    i++;
                 }
-
-                i++;
             }
             cb_NetworkCard1.ItemsSource = rootNodes;
             cb_NetworkCard1.DisplayMemberPath = "NetworkCardName";

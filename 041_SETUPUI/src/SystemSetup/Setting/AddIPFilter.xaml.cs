@@ -278,8 +278,8 @@ namespace SETUP_UI.SystemSetup.Setting
         }
 
         /// <summary>
-        /// Digit keys on either row and Tab are left unhandled. Enter repeats the Add button's
-        /// checks, and every other key is marked handled.
+        /// Digit keys on either row (the top row without Shift) and Tab are left unhandled. Enter
+        /// repeats the Add button's checks, and every other key is marked handled.
         /// </summary>
         private void AddIPFilter_KeyDown(object sender, KeyEventArgs e)
         {
@@ -306,8 +306,9 @@ namespace SETUP_UI.SystemSetup.Setting
                 case Key.D8:
                 case Key.D9:
                 case Key.Tab:
-                    // Left unhandled so the focused element still receives these keys.
-                    e.Handled = false;
+                    // Left unhandled so the focused element still receives these keys; a digit-row
+                    // key with Shift types a symbol, so it is handled.
+                    e.Handled = e.Key >= Key.D0 && e.Key <= Key.D9 && Keyboard.Modifiers.HasFlag(ModifierKeys.Shift);
                     break;
 
                 case Key.Enter:

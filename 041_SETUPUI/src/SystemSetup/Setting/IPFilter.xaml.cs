@@ -233,12 +233,10 @@ namespace SETUP_UI.SystemSetup.Setting
 
         private void add_AddIpValues(object sender, AddIpValuesEventArg e)
         {
-            IPArray ipData = new IPArray();
+            string ipData = string.Empty;
             ipData = e.IPArray;
 
-            // Items can be strings from GetIpList or IPArray objects added here, so Contains
-            // compares against both kinds and may not catch a string duplicate of the same
-            // address.
+            // Items are address strings, from GetIpList or added here.
             if (cb_AllowedIp.Items.Contains(ipData) == true)
             {
                 string[] wParam = { MultilingualOperation.GetTransText("The same item name already exists.") };

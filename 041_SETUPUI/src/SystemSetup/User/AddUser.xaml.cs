@@ -80,11 +80,11 @@ namespace SETUP_UI.SystemSetup.User
             PasswordBox pb = sender as PasswordBox;
             
             // Focus goes to txtTrash, the zero-size, transparent TextBox, before any check. When
-            // Shift is held, the password box stays unfocused until the error dialog's callback
+            // Ctrl is held, the password box stays unfocused until the error dialog's callback
             // returns focus to it. Otherwise focus returns to it at once.
             txtTrash.Text = "";
             txtTrash.Focus();
-            if ((Keyboard.Modifiers).HasFlag(ModifierKeys.Shift))
+            if ((Keyboard.Modifiers).HasFlag(ModifierKeys.Control))
             {
                 CommonWindow.WindowManager.ShowErrWindow(delegate(object sender2, SelectedChildWindowExResultEventArg e2) { pb.Focus(); }, new string[] { MultilingualOperation.GetTransText("An invalid character or key was entered.") });
             }

@@ -311,11 +311,9 @@ namespace WEB_CLIENT_CC.GTileContainer
                     m_pAviSave = null;                    
                     break;
                 case AVISAVE_EVENT.STOP_RECORD_ERROR:
+                    m_bRec = false;
                     if (RecordStop != null)
                     {
-                        // Recording stays on for this error when no RecordStop handler is
-                        // attached.
-                        m_bRec = false;
                         RecordStop(this, AVISAVE_EVENT.STOP_RECORD_ERROR, (string)arg);
                     }
                     m_pAviSave.AviSaveEvent -= new CAviSave.AviSaveEventHandler(m_pAviSave_AviSaveEvent);

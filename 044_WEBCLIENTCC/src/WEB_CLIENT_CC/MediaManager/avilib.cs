@@ -147,13 +147,13 @@ namespace WEB_CLIENT_CC.MediaManager
                 offset += len;
                 Array.Copy(temp, 0, count, offset, temp.Length);
                 temp = BitConverter.GetBytes(wPriority);
-                offset += 2;
+                offset += len;
                 Array.Copy(temp, 0, count, offset, temp.Length);
                 temp = BitConverter.GetBytes(wLanguage);
                 offset += 2;
                 Array.Copy(temp, 0, count, offset, temp.Length);
                 temp = BitConverter.GetBytes(dwInitialFrames);
-                offset += len;
+                offset += 2;
                 Array.Copy(temp, 0, count, offset, temp.Length);
                 temp = BitConverter.GetBytes(dwScale);
                 offset += len;

@@ -90,13 +90,12 @@ namespace SETUP_UI.HardwareSetup.Register.ViewModel
         {
             PasswordBox pb = sender as PasswordBox;
             // Focus moves briefly to the invisible txtTrash box and then back to the password box,
-            // or to the error window when Shift is held.
+            // or to the error window when Ctrl is held.
             txtTrash.Text = "";
             txtTrash.Focus();
 
-            // Any key pressed with Shift held raises an error instead of being accepted. This also
-            // blocks the Shift+quote key that would type a single quote.
-            if (Keyboard.Modifiers.HasFlag(ModifierKeys.Shift))
+            // Any key pressed with Ctrl held (copy, paste) raises an error instead of being accepted.
+            if (Keyboard.Modifiers.HasFlag(ModifierKeys.Control))
             {
                 WindowManager.ShowErrWindow((obj1, arg) =>
                 {

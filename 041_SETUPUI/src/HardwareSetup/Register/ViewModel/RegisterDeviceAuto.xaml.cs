@@ -232,7 +232,7 @@ namespace SETUP_UI.HardwareSetup.Register.ViewModel
 
         /// <summary>
         /// Each key press moves focus to the hidden, zero-width txtTrash box and then back to the
-        /// password box. With Shift held, focus returns only when the error window is closed.
+        /// password box. With Ctrl held, focus returns only when the error window is closed.
         /// </summary>
         private void tbPb_KeyDown(object sender, KeyEventArgs e)
         {
@@ -241,8 +241,8 @@ namespace SETUP_UI.HardwareSetup.Register.ViewModel
             this.txtTrash.Text = "";
             this.txtTrash.Focus();
 
-            // Any key pressed with Shift is rejected here, before focus is put back.
-            if (System.Windows.Input.Keyboard.Modifiers.HasFlag(System.Windows.Input.ModifierKeys.Shift))
+            // Any key pressed with Ctrl (copy, paste) is rejected here, before focus is put back.
+            if (System.Windows.Input.Keyboard.Modifiers.HasFlag(System.Windows.Input.ModifierKeys.Control))
             {
                 CommonClassLibrary.CommonWindow.WindowManager.ShowErrWindow((sender2, e2) =>
                 {
