@@ -1258,7 +1258,7 @@ namespace DataMan
             {
                 Tile tile = _tileList[tileID];
                 if (tile == null)
-                    _tileList[tileID] = new Tile(tileID);
+                    _tileList[tileID] = tile = new Tile(tileID);
 
                 if (tile.ServerGroupID == serverGroupID &&
                     tile.CameraID == cameraID)
@@ -1357,7 +1357,7 @@ namespace DataMan
             {
                 Tile tile = _tileList[tileID];
                 if (tile == null)
-                    _tileList[tileID] = new Tile(tileID);
+                    _tileList[tileID] = tile = new Tile(tileID);
 
                 if (tile.CameraID != 0)
                     RequestMediaClose(tileID, Seq.Increment());
