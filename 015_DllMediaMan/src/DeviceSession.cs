@@ -271,10 +271,8 @@ namespace DllMediaMan
                         Monitor.Exit(m_lstUnit);
                         return 0;
                     }
-                    // Index only moves for entries that have an OID, so an entry of an unknown
-                    // type in front of the match would put the replacement at the wrong position.
-                    Index = Index + 1;
                 }
+                Index = Index + 1;
             }
             Monitor.Exit(m_lstUnit);
             return -1;

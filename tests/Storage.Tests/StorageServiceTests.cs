@@ -83,5 +83,33 @@ namespace Storage.Tests
             Assert.Equal(RECORD_TYPE.CONTINUOUS, first.RecType);
             Directory.Delete(strDir, true);
         }
+
+        /// <summary>
+        /// The device manager's units of a device: an updated unit takes the place of the one with its OID, also
+        /// behind a unit of a type that has no OID.
+        /// </summary>
+        [Fact]
+        public void DeviceUnitUpdateReplacesTheUnitWithItsOID()
+        {
+            Type type = System.Reflection.Assembly.Load("DllMediaMan").GetType("DllMediaMan.DeviceSession");
+            object session = Activator.CreateInstance(type);
+            Action<Unit> add = unit => type.GetMethod("AddObject").Invoke(session, new object[] { unit });
+            Unit other = new Unit();
+            other.m_nParentPID = DEVICE_UID;
+            Camera cam = new Camera();
+            cam.m_nUID = CAMERA_UID;
+            cam.m_byteOID = new byte[10];
+            cam.m_strName = "before";
+            add(other);
+            add(cam);
+            Camera renamed = cam.Copy();
+            renamed.m_strName = "after";
+            add(renamed);
+
+            List<Unit> units = (List<Unit>)type.GetField("m_lstUnit").GetValue(session);
+            Assert.Equal(2, units.Count);
+            Assert.Same(other, units[0]);
+            Assert.Equal("after", units[1].m_strName);
+        }
     }
 }
