@@ -778,11 +778,9 @@ namespace DllStrgSystemMan
 
             lock (m_lstMediaAgent)
             {
-                // The list is emptied here in one step, so the lookup below never finds an agent
-                // and the close loop is skipped. Only the snapshot is kept.
+                // A snapshot to walk; each agent is taken off the list below as it is closed.
                 MediaAgentList = new MediaAgent[m_lstMediaAgent.Count];
                 m_lstMediaAgent.CopyTo(MediaAgentList);
-                m_lstMediaAgent.Clear();
             }
 
             for (int i = 0; i < MediaAgentList.Length; i++)
