@@ -567,8 +567,8 @@ namespace SyvaVik
         {
             bool fResult = true;
             DateTime dtUpdate = ClassDefine.DTFormat(szToken[1] + szToken[2]);
-            String szFileType = szToken[5];
-            String szReleaseNote = szToken[6];
+            String szFileType = Path.GetFileName(szToken[5]);
+            String szReleaseNote = Path.GetFileName(szToken[6]);
             String szUpdateDate = dtUpdate.ToString("yyyy-MM-dd HH:mm:ss");
             
             DisplayMessage(2, ClassDefine.GetMessage(42).Replace("%s", szToken[0]));
@@ -601,10 +601,10 @@ namespace SyvaVik
             {
                 DisplayMessage(2, "[" + szToken[0] + "] " + szFileType + ClassDefine.GetMessage(43));
 
-                if (szToken[6].Trim() != "")
+                if (szReleaseNote.Trim() != "")
                 {
 
-                    NiwInfoManager.IniWriteValue(NiwInfoManager.UpdateSession, "LastReleaseNote ", m_szDownloadPath + szToken[6]);
+                    NiwInfoManager.IniWriteValue(NiwInfoManager.UpdateSession, "LastReleaseNote ", m_szDownloadPath + szReleaseNote);
                 }
                 else
                 {
