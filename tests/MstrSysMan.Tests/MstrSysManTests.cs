@@ -136,6 +136,27 @@ namespace MstrSysMan.Tests
             return (Camera)res.m_lstData[0];
         }
 
+        /// <summary>A device of the type under the local storage, with two cameras named prefix1 and prefix2.</summary>
+        private Camera[] CreateDeviceWithTwoCameras(UNIT_TYPE type, string name, string cameraPrefix, out uint deviceUID)
+        {
+            Device device = new Device();
+            device.m_nType = type;
+            device.m_strName = name;
+            device.m_nParentPID = DEF_NETWORK.LOCAL_STORAGE_UID;
+            device.m_byteOID = Guid.NewGuid().ToByteArray().Take(10).ToArray();
+            m.Request(REQ_TYPE.CREATE_OBJECT, SUB_REQ_TYPE.UNIT, device);
+            deviceUID = ((Unit)m.Client.WaitResponse(REQ_TYPE.CREATE_OBJECT, r => r.m_lstData.OfType<Device>().Any(d => d.m_strName == name)).m_lstData[0]).m_nUID;
+            Camera[] cams = new Camera[2];
+            for (int i = 0; i < 2; i++)
+            {
+                Camera cam = NewCamera(cameraPrefix + (i + 1));
+                cam.m_nParentPID = deviceUID;
+                m.Request(REQ_TYPE.CREATE_OBJECT, SUB_REQ_TYPE.UNIT, cam);
+                cams[i] = (Camera)m.Client.WaitResponse(REQ_TYPE.CREATE_OBJECT, r => r.m_lstData.OfType<Camera>().Any(c => c.m_strName == cam.m_strName)).m_lstData[0];
+            }
+            return cams;
+        }
+
         [Fact]
         public void CameraCreateUpdateDeleteReachListAndDB()
         {
@@ -227,21 +248,7 @@ namespace MstrSysMan.Tests
         [Fact]
         public void ActivatedCamerasKeepTheirChannelSlots()
         {
-            Device device = new Device();
-            device.m_nType = UNIT_TYPE.DEVICE;
-            device.m_strName = "dev-channels";
-            device.m_nParentPID = DEF_NETWORK.LOCAL_STORAGE_UID;
-            device.m_byteOID = Guid.NewGuid().ToByteArray().Take(10).ToArray();
-            m.Request(REQ_TYPE.CREATE_OBJECT, SUB_REQ_TYPE.UNIT, device);
-            uint deviceUID = ((Unit)m.Client.WaitResponse(REQ_TYPE.CREATE_OBJECT, r => r.m_lstData.OfType<Device>().Any(d => d.m_strName == "dev-channels")).m_lstData[0]).m_nUID;
-            Camera[] cams = new Camera[2];
-            for (int i = 0; i < 2; i++)
-            {
-                Camera cam = NewCamera("cam-ch" + (i + 1));
-                cam.m_nParentPID = deviceUID;
-                m.Request(REQ_TYPE.CREATE_OBJECT, SUB_REQ_TYPE.UNIT, cam);
-                cams[i] = (Camera)m.Client.WaitResponse(REQ_TYPE.CREATE_OBJECT, r => r.m_lstData.OfType<Camera>().Any(c => c.m_strName == cam.m_strName)).m_lstData[0];
-            }
+            Camera[] cams = CreateDeviceWithTwoCameras(UNIT_TYPE.DEVICE, "dev-channels", "cam-ch", out _);
 
             StorageServer storage = ((StorageServer)m.ObjectInfo(DEF_NETWORK.LOCAL_STORAGE_UID)).Copy();
             storage.m_arrActivatedCamUID = new uint[128];
@@ -386,21 +393,8 @@ namespace MstrSysMan.Tests
             Thread server = new Thread(() => { try { SmtpSession(smtp, received); SmtpSession(smtp, received); } catch (SocketException) { } });
             server.Start();
 
-            Device device = new Device();
-            device.m_nType = UNIT_TYPE.ENCODER;
-            device.m_strName = "dev-mail";
-            device.m_nParentPID = DEF_NETWORK.LOCAL_STORAGE_UID;
-            device.m_byteOID = Guid.NewGuid().ToByteArray().Take(10).ToArray();
-            m.Request(REQ_TYPE.CREATE_OBJECT, SUB_REQ_TYPE.UNIT, device);
-            uint deviceUID = ((Unit)m.Client.WaitResponse(REQ_TYPE.CREATE_OBJECT, r => r.m_lstData.OfType<Device>().Any(d => d.m_strName == "dev-mail")).m_lstData[0]).m_nUID;
-            Camera[] cams = new Camera[2];
-            for (int i = 0; i < 2; i++)
-            {
-                Camera cam = NewCamera("cam-dev" + (i + 1));
-                cam.m_nParentPID = deviceUID;
-                m.Request(REQ_TYPE.CREATE_OBJECT, SUB_REQ_TYPE.UNIT, cam);
-                cams[i] = (Camera)m.Client.WaitResponse(REQ_TYPE.CREATE_OBJECT, r => r.m_lstData.OfType<Camera>().Any(c => c.m_strName == cam.m_strName)).m_lstData[0];
-            }
+            uint deviceUID;
+            Camera[] cams = CreateDeviceWithTwoCameras(UNIT_TYPE.ENCODER, "dev-mail", "cam-dev", out deviceUID);
             CreateMotionMailRule("rule-dev", ((IPEndPoint)smtp.LocalEndpoint).Port, cams);
             MotionEvent(deviceUID);
 
