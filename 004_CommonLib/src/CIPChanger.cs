@@ -32,12 +32,14 @@ namespace CommonLib
 
         /// <summary>
         /// Returns the DNS write's result only; the value returned by SetAdapterIpAddress is
-        /// discarded, so 0 does not mean the address was applied. An empty GUID from an unmatched
-        /// MAC still runs both steps.
+        /// discarded, so 0 does not mean the address was applied. A MAC that matches no adapter
+        /// changes nothing and returns -1.
         /// </summary>
         public int SetNetworkInfo(string szMAC, string szIPAddress, string szSubnet, string szGateway, string szFirstDNS, string szSecondDNS)
         {
             string szGUID = GetGUIDByMAC(szMAC);
+            if (szGUID == "")
+                return -1;
             int result = this.ChangeDNSServer(szGUID, szFirstDNS, szSecondDNS);
             // The address is applied only after the DNS servers were stored, so a failed registry
             // write leaves the adapter untouched.
