@@ -23,8 +23,8 @@ namespace DataMan.Network
             {
                 byte[] tmpPacket = new byte[length];
                 Array.Copy(packetStream, tmpPacket, length);
-                PacketHeader = (T)ObjectByteArrayConverter.ByteArrayToObject(tmpPacket, typeof(T));
                 PacketStream = tmpPacket;
+                PacketHeader = (T)ObjectByteArrayConverter.ByteArrayToObject(tmpPacket, typeof(T));
             }
             catch (Exception exp)
             {
