@@ -252,8 +252,8 @@ namespace WEB_CLIENT_CC_UI
                 // it to its numeric code.
                 resolution = tab1_txbCodec.Text;
                 selectedResolution = tab1_cbbResolution.SelectedItem.ToString();
-                // Entries are split on '*': the first part becomes "height" and the second becomes
-                // "width", so "480*640" yields height 480 and width 640.
+                // Entries are "width*height" and split on '*', so "640*480" yields width 640 and
+                // height 480.
                 sResolution = tab1_cbbResolution.SelectedItem.ToString().Split('*');
                 framerate = tab1_cbbFramerate.SelectedItem.ToString();
                 compression = tab1_cbbCompression.SelectedItem.ToString();
@@ -292,8 +292,8 @@ namespace WEB_CLIENT_CC_UI
 
             if (selectedResolution != "Not supported")
             {
-                videoSetInfo.Add("height", Convert.ToInt32(sResolution[0]));
-                videoSetInfo.Add("width", Convert.ToInt32(sResolution[1]));
+                videoSetInfo.Add("height", Convert.ToInt32(sResolution[1]));
+                videoSetInfo.Add("width", Convert.ToInt32(sResolution[0]));
             }
             else
             {

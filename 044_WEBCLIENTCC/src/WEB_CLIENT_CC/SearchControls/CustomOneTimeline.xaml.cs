@@ -2295,7 +2295,7 @@ namespace WEB_CLIENT_CC.SearchControls
                 if (cb_Track.Items.Count > 0)
                 {
                     // Selects the entry whose track ID equals _OverlapTrackID. If none matches,
-                    // idx ends at Items.Count, which is out of range for SelectedIndex.
+                    // the selection is left as it is.
                     for (idx = 0; idx < cb_Track.Items.Count; idx++)
                     {
                         if (_OverlapTrackID == _OverlapTrack.m_nTrackValue[idx])
@@ -2305,7 +2305,8 @@ namespace WEB_CLIENT_CC.SearchControls
                     }
 
 
-                    cb_Track.SelectedIndex = idx;
+                    if (idx < cb_Track.Items.Count)
+                        cb_Track.SelectedIndex = idx;
                 }
             }
         }

@@ -85,8 +85,8 @@ namespace WEB_CLIENT_CC.SearchControls
         #endregion
         #region 리스트 데이터 체크
         /// <summary>
-        /// The result depends only on the last item, since each pass overwrites the flag; an empty
-        /// list gives false. Starttime must be convertible by Convert.ToDateTime, or an exception
+        /// True when any item starts on the given date; stops at the first match. An empty list
+        /// gives false. Starttime must be convertible by Convert.ToDateTime, or an exception
         /// is thrown.
         /// </summary>
         public bool ListDataChecked(object list, DateTime SelectedDate)
@@ -100,6 +100,7 @@ namespace WEB_CLIENT_CC.SearchControls
                     if (SelectedDate.Date == DisPutDate.Date)
                     {
                         bDateChecked = true;
+                        break;
                     }
                     else
                     {
