@@ -754,7 +754,7 @@ namespace DllMstrSysMan
             {
                 Unit parentNVR = GetUnitFromObjlist(target.m_nParentPID);
                 if (parentNVR != null && parentNVR.m_nStatus != (int)STATUS_TYPE.NONE)
-                    target.AddUnitStatus((int)STATUS_TYPE.VIDEO_OFF);
+                    target.SubtractUnitStatus((int)STATUS_TYPE.VIDEO_OFF);
             }
 
             return RET_TYPE.SUCCESS;

@@ -171,6 +171,13 @@ namespace MstrSysMan.Tests
             Assert.Equal("cam-renamed", m.ObjectInfo(cam.m_nUID).m_strName);
             Assert.Contains(m.SelectFromDB(QUERY_MODE.QM_SELECT_CAMERA_LIST), o => ((Unit)o).m_nUID == cam.m_nUID && ((Unit)o).m_strName == "cam-renamed");
 
+            // Video turned on under the connected storage: the camera is not marked video off.
+            Camera av = ((Camera)m.ObjectInfo(cam.m_nUID)).Copy();
+            av.m_bVideoOn = 1;
+            Assert.Equal(RES_CODE.SUCCESS, m.Request(REQ_TYPE.REQ_UPDATE_UNIT, SUB_REQ_TYPE.SUB_RT_CAMERA_AV, av).m_nResCode);
+            Assert.Equal(1, ((Camera)m.ObjectInfo(cam.m_nUID)).m_bVideoOn);
+            Assert.Equal(0, m.ObjectInfo(cam.m_nUID).m_nStatus & 0x0400);
+
             m.Request(REQ_TYPE.DELETE_OBJECT, SUB_REQ_TYPE.UNIT, m.ObjectInfo(cam.m_nUID));
             Assert.True(StorageRun.WaitFor(() => m.ObjectInfo(cam.m_nUID) == null));
             Assert.DoesNotContain(m.SelectFromDB(QUERY_MODE.QM_SELECT_CAMERA_LIST), o => ((Unit)o).m_nUID == cam.m_nUID);
