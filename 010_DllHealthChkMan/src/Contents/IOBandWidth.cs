@@ -303,7 +303,7 @@ namespace DllHealthChkMan.Contents
 						bool boolExist = false;
 						for (int index = 0; index < lstPDriveBandwidthInfo.Count(); index++)
 						{
-							if (aDriveNameInOS.Contains(lstPDriveBandwidthInfo[index].GetDriveName()) && aDriveNameInOS.Length > 2 && aDriveNameInOS.Substring(2).Equals(lstPDriveBandwidthInfo[index].GetDriveName()))
+							if (aDriveNameInOS.Contains(lstPDriveBandwidthInfo[index].GetDriveName()) && aDriveNameInOS.Length > 2 && aDriveNameInOS.Substring(aDriveNameInOS.IndexOf(' ') + 1).Equals(lstPDriveBandwidthInfo[index].GetDriveName()))
 							{
 								boolExist = true;
 								avaiableArray[index] = true;
