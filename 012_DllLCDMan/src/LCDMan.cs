@@ -676,13 +676,13 @@ namespace DllLCDMan
             {
                 ret = WriteLEDOff(val);
             }
-            else if (val >= 1 && val <= 16)
+            else if (val >= 17 && val <= 32)
             {
-                ret = WriteLEDOn1(val);
+                ret = WriteLEDOn1(val - 16);
             }
-            else if (val >= 1 && val <= 16)
+            else if (val >= 33 && val <= 48)
             {
-                ret = WriteLEDOn2(val);
+                ret = WriteLEDOn2(val - 32);
             }
             else
             {
