@@ -158,10 +158,14 @@ namespace SETUP_UI.EventSetup.PreSet
                         {
                             VNP_ALARM_IN Event_In = new VNP_ALARM_IN();
                             Event_In = alarm;
-                            // Non-empty Preset text must parse as an Int32, or Convert throws.
+                            // Non-empty Preset text that is no short number is not saved, and
+                            // the alarm keeps its preset.
                             if (PreSource.Preset != "")
                             {
-                                Event_In.preset = (short)Convert.ToInt32(PreSource.Preset);//短整形
+                                short preset;
+                                if (!short.TryParse(PreSource.Preset, out preset))
+                                    continue;
+                                Event_In.preset = preset;//短整形
                             }
                             else
                             {

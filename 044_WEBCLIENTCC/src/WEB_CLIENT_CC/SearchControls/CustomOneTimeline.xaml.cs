@@ -737,13 +737,16 @@ namespace WEB_CLIENT_CC.SearchControls
                 TileIdCheckTimer_Start(5);
 
                 //Timer가 Tick 했을 때
-                TileIdCheck_Timer.Tick += (s1, r3) =>
+                EventHandler onTick = null;
+                onTick = (s1, r3) =>
                 {
                     //Timer 종료
+                    TileIdCheck_Timer.Tick -= onTick;
                     TileIdCheckTimer_Stop();
                     RunningTimelineChange(SelectedVideoLocalTime);
 
                 };
+                TileIdCheck_Timer.Tick += onTick;
             }
 
             if (currentTimevalue > this.CustomTimeLineSlider.Maximum || this.CustomTimeLineSlider.Minimum > currentTimevalue)

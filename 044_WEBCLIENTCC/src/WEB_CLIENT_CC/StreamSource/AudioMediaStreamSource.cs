@@ -204,15 +204,16 @@ namespace WEB_CLIENT_CC.StreamSource
             // This is a live source: the duration is 0 and seeking is refused.
             _mediaSourceAttributes[MediaSourceAttributesKeys.CanSeek] = (false).ToString();
 
+            // Running is set before the open is reported, so that the first sample request finds
+            // the source running.
+            _isRunning = true;
+
             if (_mediaStreamDescriptions.Count > 0)
             {
                 ReportOpenMediaCompleted(_mediaSourceAttributes, _mediaStreamDescriptions);
             }
 
-            // Setting running last lets GetSampleAsync deliver frames only once the open has been
-            // reported.
             ReportGetSampleProgress(0);
-            _isRunning = true;
         }
 
         /// <summary>
