@@ -275,12 +275,11 @@ namespace DataMan
                                         foreach (uint num in list13)
                                         {
                                             uint cameraID = num;
-                                            // Every cached entry whose uid equals a linked
-                                            // camera_uid is dropped, whatever its type. For
-                                            // example, camera_uid 5 removes every entry with uid
-                                            // 5, not only one camera.
+                                            // Only this e-mail's alarm links of the camera are
+                                            // dropped; the camera itself stays cached.
                                             this._objList.RemoveAll(delegate(VNP_BASE_UNIT obj) {
-                                                return obj.uid == cameraID;
+                                                VNP_EMAIL_CAMERA_ALARM alarm = obj as VNP_EMAIL_CAMERA_ALARM;
+                                                return (alarm != null) && (alarm.camera_uid == cameraID) && (alarm.email_uid == email.uid);
                                             });
                                         }
                                         this._objList.RemoveAll(delegate(VNP_BASE_UNIT obj) {
