@@ -1653,7 +1653,7 @@ namespace DataMan
                 msg.SetAttribute("cmd", (state == true) ? (int)ClientTalkCmdEvent.start : (int)ClientTalkCmdEvent.pause);
                 
                 Byte[] buff = msg.XmlToArray();
-                serverGroup.RequestStorage(VNPE_COMMAND_ID.CMD_ALARM_OUT_CONTROL, buff, seq);
+                serverGroup.RequestStorage(VNPE_COMMAND_ID.CMD_MEDIA_TALK_CONTROL, buff, seq);
                 serverGroup.StartAudioTransfer(cameraID);
             }
         }

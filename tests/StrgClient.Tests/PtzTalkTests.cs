@@ -44,7 +44,7 @@ namespace StrgClient.Tests
             using (Viewer v = new Viewer(m_Storage, StorageFixture.UserName, StorageFixture.Password))
             {
                 v.Dm.RequestTalk(v.Group, m_Storage.Camera.m_nUID, true, global::DataMan.Seq.Increment());
-                Assert.NotNull(v.Wait(e => e.Command == (byte)VNPE_COMMAND_ID.CMD_ALARM_OUT_CONTROL));
+                Assert.NotNull(v.Wait(e => e.Command == (byte)VNPE_COMMAND_ID.CMD_MEDIA_TALK_CONTROL));
                 byte[] audio = Enumerable.Range(0, 320).Select(i => (byte)i).ToArray();
                 v.Dm.RequestSendAudioFrame(v.Group, m_Storage.Camera.m_nUID, audio);
                 StubCamera cam = m_Storage.CameraDevice;

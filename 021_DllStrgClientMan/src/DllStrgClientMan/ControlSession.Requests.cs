@@ -106,13 +106,7 @@ namespace DllStrgClientMan
                             nRet = Req_RecordXML(pHeader, packet);
                             break;
                         case (byte)VNPE_COMMAND_ID.CMD_ALARM_OUT_CONTROL:
-                            // The client sends its talk request (root RequestTalk) under this command too.
-                            XMLHelper xmlHelper = null;
-                            XElement element = GetElement(packet, ref xmlHelper);
-                            if (element != null && element.Name.LocalName == "RequestTalk")
-                                nRet = Req_MediaTalkControlXML(pHeader, packet);
-                            else
-                                nRet = Req_AlarmOutXML(pHeader, packet);
+                            nRet = Req_AlarmOutXML(pHeader, packet);
                             break;
                         case (byte)VNPE_COMMAND_ID.CMD_HEARTBEAT:
                             nRet = Req_HeartBeatXML(pHeader, packet);
