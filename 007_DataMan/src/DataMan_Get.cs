@@ -1081,6 +1081,7 @@ namespace DataMan
             if (serverGroup != null)
             {
                 XMLHelper msg = new XMLHelper("PTZ_CONTROL");
+                msg.SetAttribute("uid", cameraID);
                 msg.SetAttribute("x", x);
                 msg.SetAttribute("y", y);
                 msg.SetAttribute("zoom", zoom);
