@@ -625,7 +625,7 @@ partial class DDNSRegisterURL : IDisposable
         int nErrCode = 0;
         int i = 0;
 		int nLength;
-        byte [] buffer = new byte[256];//유니코드일 경우 사이즈를 2로 할 것.
+        byte [] buffer = new byte[1024];//유니코드일 경우 사이즈를 2로 할 것.
         string [] strArrLine = null;
 		string strTemp=null;
 
