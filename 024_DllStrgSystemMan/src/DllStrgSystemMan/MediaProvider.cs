@@ -361,7 +361,7 @@ namespace DllStrgSystemMan
                 Camera MediaCamera = ((Email)ReqObj.m_lstData[0]).m_Camera;
                 if (MediaCamera != null)
                 {
-                    MediaAgent MedAgent = GetMediaAgentWithVideoUID(MediaCamera.m_nRecordVideoSourceUID,
+                    MediaAgent MedAgent = GetMediaAgentWithVideoUID(MediaCamera.m_nRecordVideoSourceUID != 0 ? MediaCamera.m_nRecordVideoSourceUID : MediaCamera.m_nUID,
                         STREAM_TYPE.STREAM_MAIN);
 
                     if (MedAgent != null)
