@@ -129,6 +129,7 @@ namespace PipeLibrary
                 }
                 catch (Exception)
                 {
+                    Thread.Sleep(5000);
                 }
             }
             lock (this) if (Keep != null) { Keep.Close(); Keep = null; }
