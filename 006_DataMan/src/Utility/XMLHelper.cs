@@ -70,8 +70,7 @@ namespace DataMan.Utility
           Array.Copy(data, index, temp, 0, len);
           MemoryStream ms = new MemoryStream(temp);
 
-          // doc is assigned before Load. If Load throws, the exception is only logged, HasDoc
-          // still reports true, and the document has no root element.
+          // If Load throws, the exception is logged and doc is dropped, so HasDoc reports false.
           doc = new XmlDocument();
           // With no resolver, external DTDs and entities are not fetched while loading data that
           // came off the wire.
@@ -98,6 +97,7 @@ namespace DataMan.Utility
       }
       catch (Exception e)
       {
+        doc = null;
         SolralixDebug.WriteLine(string.Format("Exception : {0} - {1}", e.GetBaseException().StackTrace, e));
       }
     }
@@ -119,6 +119,7 @@ namespace DataMan.Utility
       }
       catch (Exception e)
       {
+        doc = null;
         Debug.WriteLine("[XMLHelper] XMLHelper : " + e.ToString());
       }
     }
@@ -140,6 +141,7 @@ namespace DataMan.Utility
       }
       catch (Exception e)
       {
+        doc = null;
         SolralixDebug.WriteLine(string.Format("Exception : {0} - {1}", e.GetBaseException().StackTrace, e));
       }
     }
