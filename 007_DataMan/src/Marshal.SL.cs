@@ -562,6 +562,12 @@ namespace DataMan
                 switch (fi.FieldType.Name)
                 {
                     case "Boolean[]":
+                        value = new byte[size];
+                        var bltmp = (bool[])fi.GetValue(obj);
+                        for (var i = 0; i < bltmp.Length; i++)
+                        {
+                            value[i] = (byte)(bltmp[i] ? 1 : 0);
+                        }
                         break;
                     case "SByte[]":
                         // ReSharper disable PossibleNullReferenceException
@@ -587,6 +593,24 @@ namespace DataMan
                         {
                             var tmp = BitConverter.GetBytes(itmp[i]);
                             ByteArrayCopy(tmp, 0, tmp.Length, ref value, 4 * i);
+                        }
+                        break;
+                    case "Int16[]":
+                        value = new byte[size * 2];
+                        var itmp16 = (short[])fi.GetValue(obj);
+                        for (var i = 0; i < itmp16.Length; i++)
+                        {
+                            var tmp = BitConverter.GetBytes(itmp16[i]);
+                            ByteArrayCopy(tmp, 0, tmp.Length, ref value, 2 * i);
+                        }
+                        break;
+                    case "Int64[]":
+                        value = new byte[size * 8];
+                        var itmp64 = (long[])fi.GetValue(obj);
+                        for (var i = 0; i < itmp64.Length; i++)
+                        {
+                            var tmp = BitConverter.GetBytes(itmp64[i]);
+                            ByteArrayCopy(tmp, 0, tmp.Length, ref value, 8 * i);
                         }
                         break;
                     case "UInt16[]":
