@@ -1609,10 +1609,9 @@ namespace DataMan
 
             switch (e.EventCode)
             {
-                // When a recorder starts reconnecting, every tile bound to it is closed locally.
-                // Because RequestMediaClose resets the tile, the reopen step at
-                // StorageServerReconnectEnd only finds tiles whose MediaID is still 0 and whose
-                // group and server still match.
+                // When a recorder starts reconnecting, every tile bound to it is closed on the server
+                // and keeps its camera, group and server with MediaID 0, so that the reopen step at
+                // StorageServerReconnectEnd finds it.
                 case EventCode.StorageServerReconnectStart:
 
                     NiwDebug.WriteLine("<<<<< DataMan.OnEvent() - EventCode.StorageServerReconnectStart");
@@ -1624,7 +1623,10 @@ namespace DataMan
                     {
                         if (tile.ServerGroupID == serverGroupID && tile.ServerID == serverID)
                         {
-                            this.RequestMediaClose(tile.TileID, Seq.Increment());
+                            ServerGroup group = this._serverGroupList.Find(item => item.ServerGroupID == serverGroupID);
+                            if (group != null)
+                                group.RequestMediaClose(tile.CameraID, tile.CameraID2, tile.MediaID, tile.MediaType, Seq.Increment());
+                            tile.MediaID = 0;
                         }
                     }
 
