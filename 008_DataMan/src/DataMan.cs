@@ -1619,11 +1619,11 @@ namespace DataMan
                     StackTrace str0 = new StackTrace();
                     NiwDebug.WriteLine(str0.ToString());
                     
+                    ServerGroup group = this._serverGroupList.Find(item => item.ServerGroupID == serverGroupID);
                     foreach (Tile tile in this._tileList)
                     {
                         if (tile.ServerGroupID == serverGroupID && tile.ServerID == serverID)
                         {
-                            ServerGroup group = this._serverGroupList.Find(item => item.ServerGroupID == serverGroupID);
                             if (group != null)
                                 group.RequestMediaClose(tile.CameraID, tile.CameraID2, tile.MediaID, tile.MediaType, Seq.Increment());
                             tile.MediaID = 0;
